@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class ArMirrorCamera : MonoBehaviour
+{
+
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+    }
+}

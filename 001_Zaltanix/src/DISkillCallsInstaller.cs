@@ -1,0 +1,6 @@
+using Zenject;
+public class DISkillCallsInstaller : MonoInstaller {
+	public override void InstallBindings() {
+		Container.Bind<SkillImproveCall>();
+	}
+}

@@ -1,0 +1,35 @@
+using Zaltanix.Core.Game.CodiCore;
+using Zaltanix.PowerRings.base_;
+using zaltanix.corebase;
+using zaltanix.corebase.calls;
+using zaltanix.corebase.processes;
+using zaltanix.coreserver;
+using zaltanix.coreserver.calls;
+using zaltanix.taskmanager;
+using Zaltanix.Utils;
+using Newtonsoft.Json;
+using Zenject;
+
+namespace Zaltanix.Kongregate.Calls
+{
+    public class SetKongDataCall : CallBase
+    {
+        [Inject(Id = "localplayer")]
+        public IGameDynamicModel dynamicData;
+        [Inject]
+        public CoreServerSettings serverSettings;
+
+        [JsonIgnore]
+        public string KongId { set { AddParameter("kongId", value); } }
+        [JsonIgnore]
+        public string KongUserName { set { AddParameter("kongUserName", value); } }
+        public class Factory : CallCreator<SetKongDataCall> { }
+
+        [Inject]
+        public void OnInject()
+        {
+            AddParameter("session", serverSettings.session);
+            command = "/User/SetKongData";
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using Zaltanix.Messaging;
+
+namespace Zaltanix.Rings.Base
+{
+	public class EventRefreshWarehouses : IMessageBusEvent
+	{
+		public EventRefreshWarehouses()
+		{
+		}
+	}
+}

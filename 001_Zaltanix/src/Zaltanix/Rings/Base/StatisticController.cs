@@ -1,0 +1,6 @@
+namespace Zaltanix.Rings.Base
+{
+    class StatisticController
+    {
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace Zaltanix.Rings.Battle {
+    public class BattleEnums {
+
+    }
+}

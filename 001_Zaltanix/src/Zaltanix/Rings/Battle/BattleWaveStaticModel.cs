@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+using Zaltanix.Core.Game.Utils;
+using Zaltanix.Rings.GameUI.Events;
+using Zaltanix.Rings.UI;
+using Zaltanix.Rings.UI.PopUp;
+using DG.Tweening;
+using DoozyUI;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Zaltanix.Rings.Battle
+{
+	public class BattleWaveStaticModel
+	{
+		public int battleTerrainSection = 0;
+		public List<BattleEnemyStaticModel> enemies = new List<BattleEnemyStaticModel>();
+		public int bossIndex = -1;
+	}
+}

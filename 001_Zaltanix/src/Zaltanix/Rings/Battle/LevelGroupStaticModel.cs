@@ -1,0 +1,7 @@
+namespace Zaltanix.Rings.Battle
+{
+	public class LevelGroupStaticModel
+	{
+	    public BattleLevelStaticModel[] levels;
+	}
+}

@@ -1,0 +1,52 @@
+using System;
+using zaltanix.corebase.exceptions;
+using zaltanix.coreserver;
+using zaltanix.coreserver.calls;
+using zaltanix.corebase;
+using zaltanix.corebase.user;
+using Zaltanix.Rings.Items;
+using Zaltanix.Rings.Shop.Merchant;
+using Zaltanix.Rings.Base;
+using Zenject;
+using zaltanix.rings.sharedconfig.character;
+using zaltanix.rings.sharedconfig.items;
+using zaltanix.corebase.consumables;
+using zaltanix.rings.image.character;
+using zaltanix.rings.sharedconfig;
+using UnityEngine;
+using Newtonsoft.Json;
+using zaltanix.coreserver.calls.user;
+using zaltanix.coreserver.serverdata.error;
+using zaltanix.coreserver.calls.user.currency;
+using zaltanix.coreserver.exceptions;
+namespace Zaltanix.Rings.Calls.Merchant
+{
+    public class CallRingsMerchantRefresh : CallBase
+    {
+        [Inject(Id = "localplayer")] public UserModel player;
+        [Inject(Id = "localplayer")] public IGameDynamicModel dynamicData;
+
+        [Inject] private CoreServerSettings settings;
+
+        private CallRingsMerchantRefresh()
+        {
+            command = "Merchant/Refresh";
+        }
+
+        public string MerchantId
+        {
+            set { AddParameter("merchant_id", value); }
+        }
+
+        public override void Call(Action<CallBase> actionOnOk = null, Action<CallBase> actionOnFail = null)
+        {
+            AddParameter("session", settings.session);
+            base.Call(actionOnOk, actionOnFail);
+        }
+
+
+        public class Factory : CallCreator<CallRingsMerchantRefresh>
+        {
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using zaltanix.corebase;
+using zaltanix.grid;
+using zaltanix.taskmanager;
+using UnityEngine;
+using Zenject;
+using Zaltanix.Rings.Base;
+using zaltanix.coreserver.calls.arena;
+using Zaltanix.Rings.Battle;
+using Zaltanix.Rings.RingsCharacter;
+
+namespace Zaltanix.Rings.Gameplay {
+    public class TaskSkillValidation : Task {
+        [Inject]
+        IGameStaticModel _baseGameStaticModel = null;
+
+        protected override void DoStart() {
+            RingsGameStaticModel ui = null;
+        }
+    }
+}

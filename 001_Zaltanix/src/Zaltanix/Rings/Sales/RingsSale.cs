@@ -1,0 +1,70 @@
+using System.Collections.Generic;
+using zaltanix.corebase;
+using Zaltanix.Core.Game.Base.Model.Sales;
+using Zaltanix.ExtensionMethods;
+using Zaltanix.Rings.Base;
+using zaltanix.taskmanager;
+using Zaltanix.Rings.InApp;
+using Zaltanix.Rings.LocalNotification;
+using Zaltanix.Rings.Notification;
+using Zaltanix.Rings.Systems.IncrementalSales;
+using Zaltanix.Rings.UI;
+using Zaltanix.Rings.Base.Gameplay.Inventory.ItemRarityModel;
+using Zaltanix.Rings.UI.Sales;
+using zaltanix.user;
+using Zaltanix.Rings.UI.Menus.Common;
+using Zaltanix.Rings.Systems.RingsSalesSystem;
+using Zaltanix.Rings.UI.Currency;
+using Zaltanix.Rings.Resource;
+using zaltanix;
+using Zaltanix.Assets.Scripts.Lib.Utils;
+
+namespace Zaltanix.Rings.Sales
+{
+    public class RingsSale : IRingsSale
+    {
+    
+        public string Id
+        {
+            get
+            {
+                return Data.id;
+            }
+            set
+            {
+                Data.id = value;
+            }
+        }
+
+        public SaleDynamicModel Data { get; private set; }
+        public RingsSaleDynamicModel RingsSaleData {
+            get
+            {
+                return (RingsSaleDynamicModel)Data;
+            }
+            set
+            {
+                Data = value;
+            }
+        }
+        
+        public string InAppId => Data.in_app;
+
+        public InAppStaticModel InApp { get; set; }
+        
+        public int StartTime => Data.start_time;
+
+        public int EndTime => Data.end_time;
+
+        public float Price => InApp.pseudoprice;
+
+        public virtual void AssociateWith(SaleDynamicModel data)
+        {
+            Data = data;
+        }
+
+        public RingsSaleDescriptionStaticModel Description { get; set; }
+
+        public List<SaleItemData> saleItems{ get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+using Zenject;
+
+namespace Zaltanix.Rings.Sales
+{
+    public class RingsSaleFactory : Factory<IRingsSale>
+    {
+    }
+}

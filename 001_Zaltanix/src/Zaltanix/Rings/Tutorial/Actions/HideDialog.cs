@@ -1,0 +1,29 @@
+using HutongGames.PlayMaker;
+using TreeEditor;
+using Zaltanix.Controllers.Tutorial;
+using Zaltanix.Rings.UI;
+using Zaltanix.Rings.UI.Tutorial;
+using Zaltanix.Lang;
+using UnityEngine;
+using UnityEngine.UI;
+namespace Zaltanix.Rings.Tutorial.Actions
+{
+	[ActionCategory("Zaltanix/Tutorial")]
+	[Tooltip("Hides the dialog menu")]
+	public class HideDialog : FsmStateAction
+	{
+		#region implemented abstract members of FsmStateAction
+
+		public override void OnEnter ()
+		{
+			TutorialController tutorialController = Owner.GetComponent<TutorialController> ();
+
+			if(tutorialController.currentPopup != null)
+				tutorialController.currentPopup.Hide ();
+			
+			Finish ();
+		}
+
+		#endregion
+	}
+}

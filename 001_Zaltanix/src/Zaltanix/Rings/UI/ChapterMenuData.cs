@@ -1,0 +1,7 @@
+namespace Zaltanix.Rings.UI
+{
+    public class ChapterMenuData : BaseMenuData
+    {
+        public string zonekey;
+    }
+}

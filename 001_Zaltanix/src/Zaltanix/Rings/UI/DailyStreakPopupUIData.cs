@@ -1,0 +1,12 @@
+using Zaltanix.Rings.UI;
+
+namespace Zaltanix.Rings.UI
+{
+    public class DailyStreakPopupUIData : BasePopupData
+    {
+        public DailyStreakPopupUIData()
+        {
+            
+        }
+    }
+}

@@ -1,0 +1,97 @@
+using System.Collections.Generic;
+using Zaltanix.ExtensionMethods;
+using Modules.Core.UISystem.Windows;
+using Zaltanix.Rings.MethodCollection;
+using UnityEngine;
+using Zaltanix.Core.Game.AssetsProviders;
+using Zaltanix.Rings.Player;
+
+namespace Zaltanix.Rings.UI
+{
+    public class RewardWidget : BaseWidget
+    {
+        public GameObject myBackground;
+        public List<ResourceWidget> resourceWidgets;
+
+
+        protected SeasonDataWidgetData data
+        {
+            get { return (SeasonDataWidgetData)baseData; }
+            set { baseData = value; }
+        }
+
+        protected virtual void FillResources()
+        {
+            int j = 0;
+            for (int i = 0; i < data.model.items.Length && i < resourceWidgets.Count; i++)
+            {
+                if (data.model.items[i].Equals("none"))
+                {
+                    j--;
+                    break;
+                }
+                Sprite crafting = WidgetHelpers.GetResourceSprite(data.model.items[i], data.assetProvider);
+
+                if (crafting == null)
+                {
+                    crafting = WidgetHelpers.GetCraftingIcon(data.model.items[i], data.assetProvider);
+                }
+
+                if (crafting == null)
+                {
+                    Debug.LogError("SPRITE: " + data.model.items[i]);
+                }
+
+
+                var widgetData = new ResourceWidgetData(crafting, data.model.item_amounts[i], 0);
+                resourceWidgets[i].Initialize(widgetData);
+                resourceWidgets[i].Enable();
+                j = i;
+            }
+            j++;
+
+            var offset = j;
+            for (int i = offset; i < data.model.resources.Length + offset && i < resourceWidgets.Count; i++)
+            {
+                int idx = i - offset;
+                if (data.model.resources[idx].Equals("none"))
+                {
+                    j--;
+                    break;
+                }
+
+                var sprite = WidgetHelpers.GetResourceSprite(data.model.resources[idx], data.assetProvider);
+
+                if (sprite == null)
+                {
+                    Debug.LogError("SPRITE: " + data.model.resources[idx]);
+                }
+
+
+                var widgetData = new ResourceWidgetData(WidgetHelpers.GetResourceSprite(data.model.resources[idx], data.assetProvider), data.model.amounts[idx], 0);
+                resourceWidgets[i].Initialize(widgetData);
+                resourceWidgets[i].Enable();
+                j = i;
+            }
+
+            j++;
+
+            for (int i = j; i < resourceWidgets.Count; i++)
+            {
+                resourceWidgets[i].Disable();
+            }
+        }
+
+        public override void Refresh()
+        {
+        }
+
+        protected override void BlockingWidget()
+        {
+        }
+
+        protected override void UnBlockingWidget()
+        {
+        }
+    }
+}

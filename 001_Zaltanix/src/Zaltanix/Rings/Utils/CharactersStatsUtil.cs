@@ -1,0 +1,34 @@
+using Zaltanix.Rings.RPG;
+using Zaltanix.Rings.RingsCharacter;
+using DG.Tweening;
+using UnityEngine;
+using System.Collections.Generic;
+using Zaltanix.RPG.Stats;
+using Zaltanix.Core.Game.Base.Audio;
+using Zenject;
+using Zaltanix.Core.Game.Base.GameStates;
+using zaltanix.coreserverbase;
+using Zaltanix.Rings.combat;
+using TMPro;
+using UnityEngine.UI;
+using Zaltanix.Rings.Base;
+using Zaltanix.Rings.UI;
+
+namespace Zaltanix.Rings.Utils
+{
+    public class CharactersStatsUtil : MonoBehaviour
+    {
+        [SerializeField]
+        private List<CharacterStatsUtil> characters = new List<CharacterStatsUtil>();
+
+        void Awake()
+        {
+            this.gameObject.SetActive(false);
+        }
+
+        public void InitChar(int index, RingsBattleCharacterController owner)
+        {
+            characters[index].Initialize(owner);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using Zaltanix.Frameworks.MVC;
+
+namespace zaltanix.game
+{
+    public class LevelData : IModel
+    {
+        public string text;
+
+        public string Id { get; set; }
+    }
+}
