@@ -1,0 +1,11 @@
+using System;
+
+namespace zaltanix.kernel
+{
+	[Serializable]
+	public class SceneModel
+	{
+		public int id;
+		public string sceneName;
+	}
+}
