@@ -1,6 +1,5 @@
 using UnityEngine;
 using Zenject;
-using DG;
 using DG.Tweening;
 using System;
 using System.Collections.Generic;

@@ -4,7 +4,6 @@ using BehaviorDesigner.Runtime.Tasks;
 using BehaviorDesigner.Runtime;
 using Zaltanix.Rings.Base;
 using Zaltanix.Rings.RingsCharacter;
-using Zaltanix.Rings.Gameplay.Character;
 
 [TaskCategory("RINGS")]
 [TaskDescription("Can character attack?")]

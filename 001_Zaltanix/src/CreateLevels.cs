@@ -1,6 +1,5 @@
 using Zaltanix.Core.Game.AssetsProviders;
 using Zaltanix.Rings.Base;
-using zaltanix.core.behaviours;
 using zaltanix.corebase;
 using zaltanix.corebase.user;
 using HedgehogTeam.EasyTouch;
@@ -9,14 +8,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Zenject;
 using Zaltanix.Rings.Calls;
-using Zaltanix.Core.Game.Base.Cooldown;
-using Zaltanix.Core.Game.Base.Model.GUI;
-using Zaltanix.Rings.RingsUser;
-using Zaltanix.Rings.Services;
-using Zaltanix.Rings.ProgressSystem;
-using Zaltanix.Rings.Kistasos;
 using Zaltanix.Rings.Tower;
-using Zaltanix.Rings.Services.GUIServiceMessages;
 using Zaltanix.Core.Game.Base.Model.Progress;
 
 public partial class CreateLevels : MonoBehaviour

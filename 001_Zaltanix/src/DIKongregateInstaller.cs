@@ -1,4 +1,3 @@
-using zaltanix.multiplayerrings.processes;
 using Zaltanix.Kongregate.Analitics;
 using Zaltanix.Kongregate.Calls;
 using Zaltanix.Kongregate.Analytics.Collectors;

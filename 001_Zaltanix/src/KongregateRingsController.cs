@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using zaltanix.multiplayerrings.general;
 using UnityEngine;
 using Kongregate;
 using Zenject;
@@ -10,12 +9,8 @@ using zaltanix.coreserver.calls;
 using Zaltanix.Kongregate.Analytics.Fields;
 using Zaltanix.Kongregate.Analytics.Collectors;
 using Newtonsoft.Json;
-using Zaltanix.Utils;
 using Zaltanix.Core.Game.Utils.ExtensionMethods;
-using Zaltanix.Rings.Data.Packets.Achievement;
-using zaltanix.corebase.analytics;
 using Zaltanix.Kongregate.Analitics;
-using zaltanix.multiplayerrings.framework;
 
 public class KongregateRingsController : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using Zenject;
 using zaltanix.corebase;
-using zaltanix.api.entity;
 using Zaltanix.Rings.Base;
 using Zaltanix.Rings.Gameplay.Skill;
 using Zaltanix.Rings.Gameplay.Effect;

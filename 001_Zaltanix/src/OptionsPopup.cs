@@ -1,9 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Zaltanix.Core.Account;
 using Zaltanix.Core.Game.Authentication;
 using zaltanix.coreserver.calls.user;
-using Zaltanix.Rings.Networking;
 using Prime31;
 using Zaltanix.Rings.UI;
 using zaltanix.coreserver.calls;
@@ -11,7 +9,6 @@ using zaltanix.kernel;
 using TMPro;
 using zaltanix;
 using System;
-using zaltanix.coreserver.calls.marketing;
 using zaltanix.corebase.user;
 using zaltanix.corebase;
 using Zenject;

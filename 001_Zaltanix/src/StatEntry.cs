@@ -1,5 +1,4 @@
 using TMPro;
-using Zaltanix.Rings.Constants;
 using UnityEngine.UI;
 using UnityEngine;
 using Zaltanix.Core.Game.AssetsProviders;

@@ -1,11 +1,5 @@
-using Zaltanix.Core.Game.CodiCore;
 using zaltanix.corebase;
-using zaltanix.corebase.processes;
-using zaltanix.corebase.startup;
-using zaltanix.multiplayerrings.general;
-using zaltanix.multiplayerrings.processes;
 using zaltanix.taskmanager;
-using Zaltanix.Utils;
 using UnityEngine;
 using Zenject;
 

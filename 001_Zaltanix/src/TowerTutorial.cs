@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Zaltanix.Rings.Parallax;
 using Zaltanix.Rings.UI;
 using TMPro;
 using Zenject;

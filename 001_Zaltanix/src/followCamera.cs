@@ -1,4 +1,3 @@
-using Zaltanix.Rings.Parallax;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -10,17 +10,12 @@ using zaltanix.corebase.user;
 using zaltanix.coreserver.calls;
 using zaltanix.coreserver.calls.buildingservice;
 using zaltanix.coreserver.calls.user;
-using zaltanix.coreserver.calls.siege;
 using zaltanix.coreserver.controllers;
-using zaltanix.dynamicmodel;
 using haxe.root;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Zenject;
-using zaltanix.audio;
-using zaltanix.coreserver.calls.research;
-using Zaltanix.Core.Cloud;
 
 namespace zaltanix.buildings
 {

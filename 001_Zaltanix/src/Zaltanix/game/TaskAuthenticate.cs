@@ -9,7 +9,6 @@ using Zaltanix.Messaging;
 using Zaltanix.Kernel;
 using zaltanix.kernel;
 
-using zaltanix.coreserver.session;
 using zaltanix.corebase.user;
 using zaltanix.coreserver.calls.user;
 

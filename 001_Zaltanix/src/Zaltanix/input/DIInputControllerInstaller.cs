@@ -4,7 +4,6 @@ using Zenject;
 using zaltanix.coreserver.controllers;
 using zaltanix.corebase;
 using Zaltanix.Rings.Utils;
-using zaltanix.utils;
 
 namespace zaltanix.input{
 	public class DIInputControllerInstaller : MonoInstaller

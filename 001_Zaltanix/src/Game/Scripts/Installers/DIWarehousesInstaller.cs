@@ -2,7 +2,6 @@ using Zenject;
 
 using Zaltanix.Core.Game.Base.Model.Progress;
 using Zaltanix.Core.Game.Base.Warehouses;
-using Zaltanix.Core.Game.Statistics.Warehouses;
 using Zaltanix.Game.Warehouses;
 using zaltanix.corebase;
 using Zaltanix.Assets.Game.Scripts.Warehouses;

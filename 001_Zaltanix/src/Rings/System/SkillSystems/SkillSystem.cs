@@ -11,7 +11,6 @@ using Zaltanix.Rings.RingsCharacter;
 using Zaltanix.Rings.Gameplay.Skill;
 using zaltanix.coreserver.controllers;
 using Zaltanix.Rings.Base;
-using Zaltanix.Rings.RingsUser;
 using Assets.Zaltanix.Kongregate.Analytics.Collectors;
 using UnityEngine;
 

@@ -1,9 +1,6 @@
-using zaltanix.corebase.analytics;
-using zaltanix.multiplayerrings.framework;
 using Zaltanix.Kongregate.Analitics;
 using Zaltanix.Kongregate.Analytics.Collectors;
 using Zaltanix.Kongregate.Analytics.Fields;
-using Zaltanix.Utils;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using UnityEngine;

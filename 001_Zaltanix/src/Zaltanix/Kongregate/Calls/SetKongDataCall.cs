@@ -1,12 +1,7 @@
-using Zaltanix.Core.Game.CodiCore;
-using Zaltanix.PowerRings.base_;
 using zaltanix.corebase;
-using zaltanix.corebase.calls;
-using zaltanix.corebase.processes;
 using zaltanix.coreserver;
 using zaltanix.coreserver.calls;
 using zaltanix.taskmanager;
-using Zaltanix.Utils;
 using Newtonsoft.Json;
 using Zenject;
 

@@ -19,10 +19,7 @@ using Zaltanix.Rings.Base.Merchant;
 using UnityEngine;
 using Zenject;
 using zaltanix.corebase;
-using Zaltanix.Core.Game.Base.Quests;
 using Zaltanix.Core.Game.Base.Model.Quests;
-using zaltanix.brawlerServerModel.model.quests;
-using zaltanix.brawlerServerModel.server.request.quests;
 using Zaltanix.Core.Game.Base.Systems;
 
 namespace Zaltanix.Rings.Base

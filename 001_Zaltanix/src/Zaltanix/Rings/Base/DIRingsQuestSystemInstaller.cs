@@ -2,9 +2,6 @@ using UnityEngine;
 using Zenject;
 using Zaltanix.Core.Game.Base.Systems;
 using Zaltanix.Core.Game.Base.Model.Quests;
-using zaltanix.brawlerServerModel.model.quests;
-using zaltanix.brawlerServerModel.server.request.quests;
-using Zaltanix.Core.Game.Base.Quests;
 using Zaltanix.Frameworks.Statistics;
 using Zaltanix.Core.Game.Base.Model.Statistics;
 

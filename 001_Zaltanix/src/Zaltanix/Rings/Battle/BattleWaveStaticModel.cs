@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Zaltanix.Core.Game.Utils;
-using Zaltanix.Rings.GameUI.Events;
 using Zaltanix.Rings.UI;
-using Zaltanix.Rings.UI.PopUp;
 using DG.Tweening;
 using DoozyUI;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Photon;
 
 namespace Zaltanix.Rings.Battle
 {

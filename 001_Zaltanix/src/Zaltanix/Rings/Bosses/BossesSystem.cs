@@ -5,15 +5,11 @@ using zaltanix.corebase;
 
 using zaltanix.corebase.user;
 using zaltanix.core.model.character;
-using zaltanix.corebase.specialitems;
 using Zenject;
-using zaltanix.Rings.GameUI.Events;
 using zaltanix.coreserver;
 using zaltanix.coreserver.controllers;
 using zaltanix.coreserver.calls;
-using Zaltanix.Core.Game.Analytics;
 using Zaltanix.Rings.Base;
-using Zaltanix.Rings.Messages.Events.Bosses;
 using Zaltanix.Rings.RingsCharacter;
 using Zaltanix.Messaging;
 using Zaltanix.Rings.Config;

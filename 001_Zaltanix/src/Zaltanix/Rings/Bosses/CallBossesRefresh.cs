@@ -1,6 +1,5 @@
 using zaltanix.corebase;
 using zaltanix.corebase.user;
-using zaltanix.core.implement.calls;
 using zaltanix.coreserver;
 using zaltanix.coreserver.calls;
 using Zaltanix.Rings.Player;

@@ -3,17 +3,13 @@ using System.Collections.Generic;
 using zaltanix;
 using zaltanix.buildings;
 using zaltanix.buildings.records;
-using zaltanix.core.model.buildings;
 using zaltanix.corebase;
 using zaltanix.coreserver;
 using zaltanix.coreserver.calls.buildingservice;
 using Zaltanix.Rings.Calls.Building;
 using Zaltanix.Rings.Config;
-using Zaltanix.Rings.Config.RingsResourceModel;
 using zaltanix.corebase.user;
 using Zaltanix.Core.Analytics;
-using Zaltanix.Rings.Analytics;
-using Zaltanix.Rings.Player.Observers;
 using Assets.Zaltanix.Kongregate.Analytics.Collectors;
 using Zenject;
 

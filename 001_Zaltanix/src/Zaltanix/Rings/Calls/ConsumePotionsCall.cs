@@ -3,7 +3,6 @@ using zaltanix.coreserver;
 using zaltanix.corebase.user;
 using Zaltanix.Rings.Items;
 using zaltanix.corebase;
-using zaltanix.rings.model;
 using Newtonsoft.Json;
 using Zenject;
 

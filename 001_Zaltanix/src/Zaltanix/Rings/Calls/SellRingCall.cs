@@ -1,11 +1,8 @@
 using zaltanix.coreserver.calls;
 using zaltanix.coreserver;
 using zaltanix.corebase.user;
-using zaltanix.corebase.items;
-using zaltanix.rings.model;
 using Newtonsoft.Json;
 using Zenject;
-using zaltanix.rings.sharedconfig.items;
 using Zaltanix.Rings.Items;
 using zaltanix.corebase;
 

@@ -4,7 +4,6 @@ using Zaltanix.Messaging;
 using Zaltanix.Rings.Base;
 using Zenject;
 using zaltanix.corebase;
-using Zaltanix.Shared.Authoring;
 using Zaltanix.Kernel;
 
 namespace Zaltanix.Rings.Characters

@@ -1,8 +1,5 @@
 using zaltanix.corebase;
-using zaltanix.coreserver.calls.player;
-using zaltanix.kernel.components;
 using zaltanix.taskmanager;
-using zaltanix.tasks;
 using UnityEngine;
 
 namespace Zaltanix.Rings.Gameplay
@@ -10,7 +7,7 @@ namespace Zaltanix.Rings.Gameplay
     public class TaskSetAspectRatio : Task
     {
         [SerializeField]
-        private Camera cameraStart;
+        private UnityEngine.Camera cameraStart;
 
         protected override void DoStart()
         {

@@ -1,10 +1,8 @@
 using zaltanix.corebase;
-using zaltanix.grid;
 using zaltanix.taskmanager;
 using UnityEngine;
 using Zenject;
 using Zaltanix.Rings.Base;
-using zaltanix.coreserver.calls.arena;
 using Zaltanix.Rings.Battle;
 using Zaltanix.Rings.RingsCharacter;
 

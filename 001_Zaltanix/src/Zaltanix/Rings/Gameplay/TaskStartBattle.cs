@@ -1,5 +1,4 @@
 using zaltanix.ar;
-using zaltanix.grid;
 using zaltanix.taskmanager;
 using UnityEngine;
 using Zenject;

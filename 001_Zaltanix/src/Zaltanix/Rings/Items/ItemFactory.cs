@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 using Zaltanix.ExtensionMethods;
 using Zaltanix.RPG.Stats;
-using Zaltanix.Rings.Platform;
-using zaltanix.api;
-using zaltanix.api.request;
-using zaltanix.api.queue;
 using zaltanix.corebase;
 
 namespace Zaltanix.Rings.Items

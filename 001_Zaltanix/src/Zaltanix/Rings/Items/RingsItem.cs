@@ -1,12 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using zaltanix.api;
-using zaltanix.api.entity;
-using zaltanix.api.model;
-using zaltanix.api.request;
-using zaltanix.api.queue;
-using zaltanix.api.authentication;
 using Zaltanix.Rings.Base;
 using zaltanix.corebase;
 using Zaltanix.RPG.Stats;

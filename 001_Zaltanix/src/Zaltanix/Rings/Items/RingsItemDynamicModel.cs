@@ -1,6 +1,5 @@
 using UnityEngine;
 using zaltanix.corebase;
-using zaltanix.api.entity;
 using Zaltanix.RPG.Stats;
 using Zaltanix.Lang;
 

@@ -1,13 +1,11 @@
 using Zaltanix.Core.Game.Base.Warehouses;
 using zaltanix.corebase;
 using zaltanix.coreserver.controllers;
-using zaltanix.coreserver.calls.userservice;
 using System;
 using Zaltanix.Kernel;
 using Zaltanix.Lang;
 using zaltanix.corebase.user;
 using System.Collections.Generic;
-using Zaltanix.Service.CallsFactory;
 using Assets.Zaltanix.Kongregate.Analytics.Collectors;
 using Zenject;
 

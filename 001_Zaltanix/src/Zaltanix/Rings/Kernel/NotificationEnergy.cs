@@ -1,5 +1,4 @@
 using zaltanix.localpushnotification;
-using Zaltanix.Usables;
 using System;
 using Zenject;
 using zaltanix.buildings;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using zaltanix.taskmanager;
-using Zaltanix.Rings.MenuSelector;
 using Zenject;
 using Zaltanix.Rings.Base;
 using zaltanix.corebase.user;

@@ -6,10 +6,6 @@ using Zaltanix.Messaging;
 using Zaltanix.Rings.UI;
 using Zaltanix.Rings.RingsCharacter;
 using Zaltanix.Rings.Battle;
-using Zaltanix.Rings.Gameplay.Battle;
-using Zaltanix.Rings.Data;
-using Zaltanix.Rings.Constants;
-using Zaltanix.Rings.Service;
 using Zenject;
 using Zaltanix.Rings.Base;
 

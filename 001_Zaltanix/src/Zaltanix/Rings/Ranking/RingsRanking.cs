@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using zaltanix.resources;
 using Zaltanix.Rings.Base;
-using Zaltanix.Rings.Base.Ranking;
 using Newtonsoft.Json;
 
 namespace Zaltanix.Rings.Ranking

@@ -4,7 +4,6 @@ using System;
 using DG.Tweening;
 using UnityEngine.UI;
 using Zaltanix.Rings.Gameplay.Buff;
-using Zaltanix.Rings.MyEvent;
 using Zaltanix.Rings.Gameplay.Skill;
 using Zaltanix.Rings.Gameplay.CharacterStats;
 using Zaltanix.Messaging;

@@ -4,7 +4,6 @@ using Zaltanix.RPG.Stats;
 using zaltanix.corebase;
 using System.Collections.Generic;
 using Zaltanix.Rings.Inventories;
-using Zaltanix.Rings.Gift;
 using Zaltanix.Rings;
 using Zaltanix.Rings.RPG;
 using Zaltanix.Rings.RPG.Skills;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using zaltanix.core.model.character;
-using zaltanix.corebase.props;
 using Zaltanix.RPG.Stats;
 using Zaltanix.Rings.Items;
 using zaltanix.corebase;

@@ -5,19 +5,11 @@ using Zaltanix.ExtensionMethods;
 using Zaltanix.Rings.Base;
 using zaltanix.taskmanager;
 using Zaltanix.Rings.InApp;
-using Zaltanix.Rings.LocalNotification;
 using Zaltanix.Rings.Notification;
-using Zaltanix.Rings.Systems.IncrementalSales;
 using Zaltanix.Rings.UI;
-using Zaltanix.Rings.Base.Gameplay.Inventory.ItemRarityModel;
-using Zaltanix.Rings.UI.Sales;
-using zaltanix.user;
-using Zaltanix.Rings.UI.Menus.Common;
 using Zaltanix.Rings.Systems.RingsSalesSystem;
-using Zaltanix.Rings.UI.Currency;
 using Zaltanix.Rings.Resource;
 using zaltanix;
-using Zaltanix.Assets.Scripts.Lib.Utils;
 
 namespace Zaltanix.Rings.Sales
 {

@@ -8,7 +8,6 @@ using zaltanix.kernel;
 using TMPro;
 using UnityEngine;
 using Zenject;
-using Zaltanix.Rings.PopupMessage;
 using zaltanix.taskmanager;
 using Zaltanix.Rings.RingsCharacter;
 using Zaltanix.Core.Game.Utils.ExtensionMethods;

@@ -1,24 +1,14 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Zaltanix.Core.Game.Model.Wallet;
 using Zaltanix.ExtensionMethods;
-using Zaltanix.Internationalization;
 using Zaltanix.Rings.Base;
-using Zaltanix.Rings.Base.ExtendedComponents;
-using Zaltanix.Rings.Fights;
-using Zaltanix.Rings.Motes;
-using Zaltanix.Rings.Movement;
 using Zaltanix.Rings.Player;
-using Zaltanix.Rings.PlayerData;
 using Zaltanix.Rings.Ranking;
 using Zaltanix.Rings.UI;
-using Zaltanix.Rings.AssetsProvider;
-using zaltanix.coreserver.entity;
 
 using Zaltanix.Core.Game;
 using Zaltanix.Core.Game.AssetsProviders;
-using Zaltanix.Rings.Autoevents;
 using Zaltanix.Rings.Tutorial;
 using Zenject;
 

@@ -1,6 +1,5 @@
 using System;
 using Zaltanix.Rings.Player;
-using Zaltanix.Rings.Network;
 using UnityEngine;
 using Zenject;
 

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 using Zaltanix.Rings.Gameplay.Skill;
-using Zaltanix.RPG.Experience;
-using Zaltanix.RPG.Stats.Factory;
 using UnityEngine;
 using UnityEngine.UI;
 using Zaltanix.Rings.RingsCharacter;

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Zaltanix.RPG.Stats.Factory;
-using Zaltanix.RPG.Modules;
 using System;
 using Zaltanix.RPG.Stats;
 using System.Linq;

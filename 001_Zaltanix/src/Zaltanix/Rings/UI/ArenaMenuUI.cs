@@ -1,4 +1,3 @@
-using Zaltanix.Utils;
 using UnityEngine;
 using System;
 using System.Collections.Generic;
@@ -9,20 +8,15 @@ using zaltanix.corebase.user;
 using zaltanix.corebase;
 using Zaltanix.Rings.Base;
 using Zaltanix.Rings.Calls.Arena;
-using Zaltanix.Rings.Calls.Base;
 using Zaltanix.Rings.RingsCharacter;
 using Zaltanix.Core.Game.AssetsProviders;
 using Zaltanix.Core.Game.Base.Warehouses;
 using Zaltanix.Rings.Utils;
 using DG.Tweening;
-using UnityToolbag;
 using DoozyUI;
-using Zaltanix.Core.Game.Base.Warehouses.InfraPacks.Models;
 using Zaltanix.Core.Analytics;
-using Zaltanix.Rings.Perks;
 using Zaltanix.ExtensionMethods;
 
-using zaltanix.Rings.Shared;
 using Zaltanix.Messaging;
 using Zaltanix.Rings.Config;
 

@@ -1,8 +1,5 @@
 using Zaltanix.ExtensionMethods;
 using DoozyUI;
-using Modules.Core.UISystem.Windows;
-using Zaltanix.Rings.Controllers;
-using Modules.Core.Shared;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,3 @@
-using Modules.Core.UISystem.Windows;
-using Zaltanix.Rings.Sfxs;
 using System;
 using System.Collections;
 using System.Collections.Generic;

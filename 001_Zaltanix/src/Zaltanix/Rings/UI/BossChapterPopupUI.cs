@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using zaltanix.corebase;
 using Zaltanix.Core.Game.AssetsProviders;
-using Zaltanix.Rings.Installers;
 using Zaltanix.Rings.RingsCharacter;
 using DoozyUI;
 using TMPro;

@@ -1,4 +1,3 @@
-using zaltanix.corebase.log.tracert;
 using Zaltanix.Core.Game;
 using HedgehogTeam.EasyTouch;
 using System;

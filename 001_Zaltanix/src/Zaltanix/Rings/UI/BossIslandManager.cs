@@ -1,9 +1,6 @@
 using zaltanix.corebase;
-using zaltanix.corebase.log.tracert;
 using zaltanix.corebase.user;
 using zaltanix.Rings.Commands.Global;
-using zaltanix.Rings.Resources;
-using zaltanix.Rings.Support;
 using zaltanix.coreserver.controllers;
 using Zaltanix.Core.Game;
 using Zaltanix.Rings.Base;

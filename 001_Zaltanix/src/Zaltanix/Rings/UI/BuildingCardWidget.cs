@@ -1,8 +1,4 @@
-using Zaltanix.Rings.Sfxs;
 using System;
-using Modules.Core.UISystem.Windows;
-using Zaltanix.Rings.Controllers;
-using Zaltanix.Rings.MethodCollection;
 using TMPro;
 using zaltanix.buildings;
 using UnityEngine;

@@ -12,10 +12,8 @@ using zaltanix.localpushnotification;
 using zaltanix.corebase;
 using Zaltanix.Rings.Buildings;
 using Zenject;
-using zaltanix.rings.characters.Base;
 using Zaltanix.Rings.Utils;
 using Zaltanix.Rings.Camera;
-using zaltanix.corebase.models;
 using zaltanix.rings.chat;
 
 namespace Zaltanix.Rings.UI

@@ -1,11 +1,7 @@
 using Zaltanix.Rings.Config;
-using Zaltanix.Rings.GameUI.Events;
 using UnityEngine;
 using Zenject;
 using Newtonsoft.Json;
-using Zaltanix.Rings.Building.Facebook;
-using Zaltanix.Rings.Config.RingsResourceModel;
-using Zaltanix.Rings.Player.Observers;
 using UnityEngine.UI;
 using Zaltanix.Messaging;
 

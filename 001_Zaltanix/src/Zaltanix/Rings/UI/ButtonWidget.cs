@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Modules.Core.UISystem.Windows;
-using Zaltanix.Rings.MethodCollection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

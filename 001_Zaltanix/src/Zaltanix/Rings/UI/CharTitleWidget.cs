@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using System.Linq;
-using Zaltanix.Rings.Story.Dialog;
 
 namespace Zaltanix.Rings.UI
 {

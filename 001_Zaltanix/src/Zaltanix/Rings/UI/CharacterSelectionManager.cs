@@ -1,26 +1,16 @@
 using System;
 using System.Collections.Generic;
 using static zaltanix.RingsAPI.BaseUserOperations;
-using I2.Loc;
 using UnityEngine;
 using Zenject;
 using zaltanix;
-using zaltanix.Rings.Calls.Base.Divisions;
-using zaltanix.Rings.Calls.Base;
 using Zaltanix.Core.Game.AssetsProviders;
 using Zaltanix.Rings.Utils;
 using Zaltanix.Rings.Base;
-using Client;
 using DG.Tweening;
 using Zaltanix.Rings.RingsCharacter;
-using zaltanix.Rings.Shared;
 using Zaltanix.Rings.Config;
 using Zaltanix.Core.Game.Base.Warehouses;
-using Zaltanix.Rings.Data.Deserializers;
-using Zaltanix.Rings.Arena;
-using Zaltanix.Core.Game.Base.Warehouses.InfraPacks.Models;
-using Zaltanix.Rings.Perks;
-using Zaltanix.Rings.Power.UI;
 namespace Zaltanix.Rings.UI
 {
     public class CharacterSelectionManager : MonoBehaviour

@@ -4,18 +4,13 @@ using zaltanix.corebase;
 using Zenject;
 using UnityEngine.UI;
 using Zaltanix.Core.Game.AssetsProviders;
-using Zaltanix.Core.Game.MenuCanvasLoader;
-using Zaltanix.Core.Game.Base.UI;
 using Zaltanix.Rings.Base;
 using UnityEngine.EventSystems;
 using Zaltanix.Rings.RingsCharacter;
 using Zaltanix.Core.Game.Base.Warehouses;
 using DG.Tweening;
-using DerekUnityCommon;
-using zaltanix.avatars;
 using Zaltanix.Rings.Utils;
 using TMPro;
-using Zaltanix.RPG.Characters;
 
 namespace Zaltanix.Rings.UI
 {

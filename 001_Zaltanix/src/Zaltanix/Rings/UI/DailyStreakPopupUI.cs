@@ -8,7 +8,6 @@ using Zaltanix.Core.Game.AssetsProviders;
 using Zaltanix.Core.Game.Base.Model.Quests;
 using Zaltanix.Core.Game.Base.Warehouses;
 using Zaltanix.Core.Game.Base.Systems;
-using zaltanix.corebase.calls.users;
 using System;
 using zaltanix.coreserver.calls;
 using zaltanix.corebase;

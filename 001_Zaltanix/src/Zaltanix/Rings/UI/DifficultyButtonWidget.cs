@@ -1,6 +1,5 @@
 using UnityEngine;
 using TMPro;
-using Zaltanix.Core.Game.Base;
 
 namespace Zaltanix.Rings.UI
 {

@@ -10,7 +10,6 @@ using Zaltanix.Controllers;
 using Zaltanix.Controllers.Tutorial;
 using Zaltanix.Tasks;
 using GooglePlayGames;
-using GooglePlayGames.BasicApi;
 using DG.Tweening;
 using DoozyUI;
 using Newtonsoft.Json;

@@ -7,7 +7,6 @@ using Zaltanix.Rings.Base;
 using Zaltanix.Rings.Items;
 using Zaltanix.Rings.RingItemSystems;
 using Zaltanix.Rings.RingsCharacter;
-using Zaltanix.Rings.Warehouses;
 using zaltanix.corebase;
 using UniRx;
 using UnityEngine;

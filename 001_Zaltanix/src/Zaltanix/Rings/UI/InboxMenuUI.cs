@@ -3,16 +3,13 @@ namespace Zaltanix.Rings.UI
     using System.Collections;
     using System.Collections.Generic;
     using zaltanix.corebase;
-    using zaltanix.corebase.model.base_.achievement;
     using zaltanix.coreserver.calls.inbox;
     using zaltanix.coreserver.controllers;
     using zaltanix.rings.chat;
     using Zaltanix.Core.Game.AssetsProviders;
     using Zaltanix.Core.Game.Base.Events;
-    using Zaltanix.Core.Game.Base.Loggings;
     using Zaltanix.Core.Game.Base.Model.Inbox;
     using Zaltanix.Core.Game.Base.Systems;
-    using Zaltanix.Frameworks.Utils.Tools;
     using Assets.Zaltanix.Kongregate.Analytics.Collectors;
     using System;
     using DG.Tweening;

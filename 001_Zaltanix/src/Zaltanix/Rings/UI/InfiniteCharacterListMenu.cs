@@ -1,10 +1,5 @@
 using Zaltanix.Core.Game.AssetsProviders;
-using Zaltanix.Core.Game.Base.EventBus;
-using Zaltanix.Core.Game.Base.Loggings;
 using Zaltanix.Core.Game.Base.Warehouses;
-using Zaltanix.Core.Helpers;
-using Zaltanix.EventType.Game.Base.UI;
-using zaltanix.rings.hero;
 using EnhancedUI.EnhancedScroller;
 using System;
 using System.Collections.Generic;
@@ -12,7 +7,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
 using zaltanix.corebase;
-using zaltanix.corebase.model.rings;
 
 namespace Zaltanix.Rings.UI
 {

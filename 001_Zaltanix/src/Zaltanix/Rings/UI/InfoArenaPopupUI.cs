@@ -1,9 +1,6 @@
 using Zaltanix.Core.Game.AssetsProviders;
-using Zaltanix.Core.Game.Base.Loggings;
 using Zaltanix.Core.Game.Base.Systems;
 using zaltanix.corebase;
-using Zaltanix.Frameworks.Utils.Tools;
-using Zaltanix.Rings.Game;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

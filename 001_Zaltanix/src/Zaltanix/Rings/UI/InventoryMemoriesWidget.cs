@@ -7,7 +7,6 @@ using TMPro;
 using zaltanix.corebase;
 using zaltanix.corebase.user;
 using Zaltanix.Rings.Base;
-using Zaltanix.Rings.RingsInventory;
 using Zaltanix.ExtensionMethods;
 using DG.Tweening;
 using Zaltanix.Rings.RingsCharacter;

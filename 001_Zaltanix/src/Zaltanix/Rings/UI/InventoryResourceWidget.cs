@@ -8,8 +8,6 @@ using TMPro;
 using zaltanix.corebase;
 using zaltanix.corebase.user;
 using Zaltanix.ExtensionMethods;
-using Zaltanix.Rings.BattleRunes.Base;
-using Zaltanix.Rings.RingsInventory;
 using Zaltanix.Rings.Base;
 using zaltanix.coreserver.calls.user;
 

@@ -5,19 +5,12 @@ using DoozyUI;
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using Zaltanix.Rings.GameUI.Events;
 using Zaltanix.Messaging;
 using Zenject;
-using Zaltanix.Rings.Initialization;
 using zaltanix.localpushnotification;
 using zaltanix.corebase;
 using zaltanix.coreserver.controllers;
 using zaltanix.buildings;
-using Assets.Scripts._MANAGERS.Anims;
-using Zaltanix.Rings.Audio;
-using Zaltanix.Rings.Config.RingsResourceModel;
-using Zaltanix.Rings.UI.PopUp;
-using Zaltanix.Rings.Player.Observers;
 
 namespace Zaltanix.Rings.UI
 {

@@ -1,8 +1,4 @@
 using UnityEngine;
-using zaltanix.coreserver.model.characters;
-using zaltanix.coreserver.model;
-using zaltanix.coreserver.model.players;
-using zaltanix.rings.characters;
 using zaltanix.corebase;
 
 namespace Zaltanix.Rings.UI

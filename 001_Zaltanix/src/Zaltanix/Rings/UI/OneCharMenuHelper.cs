@@ -2,8 +2,6 @@ using Zaltanix.Core.Game.AssetsProviders;
 using Zaltanix.Rings.Base;
 using Zaltanix.Rings.Characters;
 using Zaltanix.Rings.RingsCharacter;
-using Zaltanix.Rings.Runes;
-using Zaltanix.Rings.UI.OneCharMenus;
 using System;
 using UnityEngine.UI;
 using Zenject;

@@ -13,7 +13,6 @@ using zaltanix.corebase;
 using Zaltanix.Messaging;
 using Zaltanix.Kernel;
 using DG.Tweening;
-using Zaltanix.RPG.Skills;
 using Zenject;
 using UnityEngine;
 using UnityEngine.UI;

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using UnityEngine;
 using Zaltanix.Rings.Battle;
 using Zenject;
-using Zaltanix.Rings.Data;
 using input = zaltanix.input;
 using Zaltanix.Rings.Config;
 using Zaltanix.Tasks;

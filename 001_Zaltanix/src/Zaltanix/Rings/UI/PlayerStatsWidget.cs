@@ -1,7 +1,3 @@
-using Zaltanix.Core.Utils;
-using Zaltanix.Rings.Calls.SoultBattle;
-using Modules.Core.UISystem.Windows;
-using Zaltanix.Rings.MethodCollection;
 using TMPro;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
-using Zaltanix.MVC.Presenter;
 using TMPro;
 
 

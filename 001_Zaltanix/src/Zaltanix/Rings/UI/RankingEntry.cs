@@ -1,8 +1,6 @@
 using Zaltanix.Rings.UI;
 using Zaltanix.Core.Game.AssetsProviders;
 using Zaltanix.Rings.Calls.Arena;
-using Modules.Core.UISystem.Windows;
-using Zaltanix.Rings.MethodCollection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Zaltanix.Core.Account;
-using Zaltanix.Rings.Networking;
 using Prime31;
 using zaltanix.coreserver.calls;
 using Zaltanix.Core.Analytics;

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using Zaltanix.ExtensionMethods;
-using Modules.Core.UISystem.Windows;
-using Zaltanix.Rings.MethodCollection;
 using UnityEngine;
 using Zaltanix.Core.Game.AssetsProviders;
 using Zaltanix.Rings.Player;

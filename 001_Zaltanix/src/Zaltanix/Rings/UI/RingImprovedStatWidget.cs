@@ -1,5 +1,4 @@
 using Zaltanix.Rings.UI;
-using Core;
 using DG.Tweening;
 using System;
 using TMPro;

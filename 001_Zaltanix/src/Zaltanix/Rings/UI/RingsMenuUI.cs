@@ -11,8 +11,6 @@ using Zaltanix.RPG.Stats;
 using Zaltanix.Lang;
 using Zaltanix.Core.Game.AssetsProviders;
 using Zaltanix.Core.Analytics;
-using Zaltanix.PUM;
-using Zaltanix.Core.UI;
 using Zaltanix.ExtensionMethods;
 using Zaltanix.Rings.Items;
 using Zaltanix.Rings.RingsCharacter;

@@ -1,7 +1,6 @@
 using Zaltanix.Core.Game.AssetsProviders;
 using Zaltanix.Rings.Base;
 using Zaltanix.Rings.Player;
-using Modules.Core.UISystem.Windows;
 using zaltanix.corebase;
 using zaltanix.corebase.user;
 using System;

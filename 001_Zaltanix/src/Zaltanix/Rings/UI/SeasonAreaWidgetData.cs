@@ -1,7 +1,5 @@
 using Zaltanix.Core.Game.AssetsProviders;
-using Modules.Core.UISystem.Windows;
 using Zaltanix.Rings.Player;
-using Zaltanix.Rings.MethodCollection;
 using UnityEngine;
 
 namespace Zaltanix.Rings.UI

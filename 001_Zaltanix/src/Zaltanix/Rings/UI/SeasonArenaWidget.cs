@@ -1,6 +1,4 @@
 using Zaltanix.ExtensionMethods;
-using Modules.Core.UISystem.Windows;
-using Zaltanix.Rings.MethodCollection;
 using System;
 using TMPro;
 using UnityEngine;

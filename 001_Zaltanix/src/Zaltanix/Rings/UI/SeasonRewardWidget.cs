@@ -1,5 +1,3 @@
-using Modules.Core.UISystem.Windows;
-using Zaltanix.Rings.MethodCollection;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -3,12 +3,8 @@ using Zaltanix.Core.Game.AssetsProviders;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using Zaltanix.Rings.Data;
-using Zaltanix.Rings.Constants;
-using Zaltanix.Rings.Gameplay.Battle;
 using Zaltanix.Rings.RingsCharacter;
 using Zaltanix.Rings.Gameplay.Skill;
-using Zaltanix.Core.Game.AssetsProviders.Canvas;
 using Zenject;
 
 namespace Zaltanix.Rings.UI

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Zaltanix.Rings.Base;
-using Zaltanix.Rings.Constants;
 using TMPro;
 
 namespace Zaltanix.Rings.UI

@@ -7,7 +7,6 @@ namespace Zaltanix.Rings.UI
   using zaltanix.coreserver.calls;
   using zaltanix.coreserver.calls.gachas;
   using zaltanix.coreserver.gachas;
-  using Code.Rings.Base.Warehouse;
   using Zaltanix.Core.Analytics;
   using Zaltanix.Kongregate.Analytics.Collectors;
   using Assets.Zaltanix.Kongregate.Analytics.Collectors;

@@ -4,19 +4,11 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using System.Collections.Generic;
-using Zaltanix.Core.Game.AssetsProviders.Canvas;
 using Zaltanix.Core.Game.AssetsProviders;
-using Zaltanix.Rings.Constants;
-using Zaltanix.Rings.Battle.Mapping;
 using Zaltanix.Rings.Battle;
-using Zaltanix.Rings.Injecting;
-using Zaltanix.Rings.Service;
-using Zaltanix.Core.Game.SharedData;
 using Zenject;
 using Zaltanix.Messaging;
-using Zaltanix.Rings.Network.Messages;
 using Zaltanix.Rings.RingsCharacter;
-using Zaltanix.Canvas;
 
 namespace Zaltanix.Rings.UI
 {

@@ -2,17 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using zaltanix.corebase;
-using zaltanix.corebase.Item.Static;
 using zaltanix.corebase.user;
-using zaltanix.corebase.user.Character;
 using Zaltanix.Core.Game.AssetsProviders;
 using Zaltanix.Core.Game.Base.Warehouses;
 using Zaltanix.Rings.Base;
 using Zaltanix.Rings.Gameplay.Skill;
-using Zaltanix.Rings.Gameplay.Skill.Statics;
 using Zaltanix.Rings.RingsCharacter;
-using Zaltanix.Rings.Rules;
-using Zaltanix.Rings.Tools.Static.Crafting.Statics;
 using UnityEngine;
 
 namespace Zaltanix.Rings.UI

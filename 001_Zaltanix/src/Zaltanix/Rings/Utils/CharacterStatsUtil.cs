@@ -8,7 +8,6 @@ using Zaltanix.RPG.Stats;
 using Zaltanix.Rings.UI;
 using Zaltanix.Rings.RingsCharacter;
 using Zaltanix.Rings.RPG;
-using zaltanix.avatars;
 
 namespace Zaltanix.Rings.Utils
 {

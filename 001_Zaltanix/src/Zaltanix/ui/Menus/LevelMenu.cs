@@ -8,12 +8,10 @@ using Zaltanix.Rings.UI;
 using DG.Tweening;
 using Zaltanix.Core.Game.AssetsProviders;
 using Zaltanix.Core.Game.Base.Warehouses;
-using Zaltanix.Core.Game.Analytics;
 using zaltanix.corebase;
 using Zaltanix.Core.Game.Utils;
 using Zaltanix.Core.Game.Utils.ExtensionMethods;
 using zaltanix.kernel;
-using Zaltanix.Core.Game.Utils.Reports;
 using Zaltanix.Rings.Utils;
 
 namespace Zaltanix.UI.Menus

@@ -6,7 +6,6 @@ using Zaltanix.Frameworks.Statistics;
 using Zaltanix.Kongregate.Analitics;
 using Zaltanix.Rings.Base;
 using Zaltanix.Rings.Config;
-using Zaltanix.Rings.LightHouseIntegration;
 using zaltanix.coreserver;
 using zaltanix.corebase;
 using zaltanix.corebase.user;

@@ -1,25 +1,14 @@
-using zaltanix.corebase.exceptions;
 using zaltanix.coreserver;
 using zaltanix.coreserver.calls;
 using zaltanix.corebase;
 using zaltanix.corebase.user;
 using Zaltanix.Rings.Items;
-using Zaltanix.Rings.Shop.Merchant;
 using Zaltanix.Rings.Base;
 using Zaltanix.Kernel;
 using Zenject;
-using zaltanix.rings.sharedconfig.character;
-using zaltanix.rings.sharedconfig.items;
-using zaltanix.corebase.consumables;
-using zaltanix.rings.image.character;
-using zaltanix.rings.sharedconfig;
 using UnityEngine;
 using Newtonsoft.Json;
 using zaltanix.coreserver.calls.user;
-using zaltanix.coreserver.serverdata.error;
-using zaltanix.coreserver.calls.user.currency;
-using zaltanix.coreserver.exceptions;
-using Zaltanix.Kernel.Messaging;
 namespace Zaltanix.Rings.Calls.Merchant
 {
     public class CallRingsMerchantUpdate : CallBase

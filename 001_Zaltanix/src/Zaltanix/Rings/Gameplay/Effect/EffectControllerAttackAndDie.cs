@@ -1,14 +1,12 @@
 using Zaltanix.Core.Game.Utils;
 using Zaltanix.Rings.Battle;
 using Zaltanix.Rings.Gameplay.Skill;
-using Zaltanix.Rings.Configs;
 using Zaltanix.Rings.RingsCharacter;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Zaltanix.RPG.Stats;
 using Zaltanix.Rings.Gameplay.Buff;
-using Zaltanix.Core.Localization;
 using Zaltanix.Lang;
 
 namespace Zaltanix.Rings.Gameplay.Effect

@@ -1,7 +1,6 @@
 using Zaltanix.Core.Game.Utils;
 using Zaltanix.Core.Game.Utils.ExtensionMethods;
 using Zaltanix.Rings.Battle;
-using Zaltanix.Rings.Configs;
 using Zaltanix.Rings.Gameplay.Skill;
 using Zaltanix.Rings.RingsCharacter;
 using System;

@@ -1,5 +1,4 @@
 using Zaltanix.Rings.Battle;
-using Zaltanix.Rings.Configs;
 using Zaltanix.Rings.Gameplay.Skill;
 using Zaltanix.Rings.RingsCharacter;
 using System;

@@ -1,6 +1,5 @@
 using Zaltanix.Core.Game.Utils;
 using Zaltanix.Rings.Battle;
-using Zaltanix.Rings.Configs;
 using Zaltanix.Rings.Gameplay.Skill;
 using Zaltanix.Rings.RingsCharacter;
 using System;

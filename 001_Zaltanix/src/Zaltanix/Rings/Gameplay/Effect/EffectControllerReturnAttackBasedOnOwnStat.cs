@@ -3,12 +3,9 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using zaltanix.corebase;
-using Code.Main.GameSession;
 using Zaltanix.Lang;
-using Zaltanix.RPG.Factions;
 using Zaltanix.RPG.Stats;
 using Zaltanix.Rings.RPG;
-using Zaltanix.Rings.Platform;
 using Zaltanix.Rings.Battle;
 using Zaltanix.Rings.RingsCharacter;
 using Zaltanix.Rings.Gameplay.Buff;

@@ -3,14 +3,11 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using zaltanix.corebase;
-using zaltanix.api;
 using Zaltanix.RPG.Stats;
-using Code.Main.GameSession;
 using Zaltanix.Rings.Battle;
 using Zaltanix.Rings.RingsCharacter;
 using Zaltanix.Rings.Gameplay.Buff;
 using Zaltanix.Rings.Gameplay.Skill;
-using Zaltanix.Rings.Platform;
 
 namespace Zaltanix.Rings.Gameplay.Effect
 {

@@ -2,17 +2,12 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using zaltanix.corebase;
-using zaltanix.api;
-using zaltanix.api.queue;
-using zaltanix.api.request;
 using Zaltanix.RPG.Stats;
-using Code.Main.GameSession;
 using Zaltanix.Messaging;
 using Zaltanix.Rings.Battle;
 using Zaltanix.Rings.RingsCharacter;
 using Zaltanix.Rings.Gameplay.Buff;
 using Zaltanix.Rings.Gameplay.Skill;
-using Zaltanix.Rings.Platform;
 
 namespace Zaltanix.Rings.Gameplay.Effect
 {

@@ -1,10 +1,6 @@
 using UnityEngine;
 using Zenject;
 using zaltanix.corebase;
-using zaltanix.api.entity;
-using zaltanix.api.vo;
-using zaltanix.api.request;
-using zaltanix.api.queue;
 
 using Zaltanix.Rings.Gameplay.Effect;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Zaltanix.Rings.Gameplay.Skill;
 using UnityEngine;
 using System.Linq;
-using Zaltanix.Rings.Base.Gameplay.Skill;
 
 namespace Zaltanix.Rings.RPG.Skills
 {

@@ -4,13 +4,10 @@ using Zaltanix.Core.Game.Base.Warehouses;
 using zaltanix.corebase;
 using zaltanix.inapp;
 using Zaltanix.Kernel;
-using Zaltanix.Rings.Gameplay.Sales;
 using Zaltanix.Rings.Base;
 using Zaltanix.Rings.Sales;
 using UnityEngine;
 using Zenject;
-using zaltanix.coreserver.user;
-using MiniJSON;
 using Assets.Zaltanix.Kongregate.Analytics.Collectors;
 using Zaltanix.Rings.InApp;
 

@@ -1,5 +1,4 @@
 using HutongGames.PlayMaker;
-using TreeEditor;
 using Zaltanix.Controllers.Tutorial;
 using Zaltanix.Rings.UI;
 using Zaltanix.Rings.UI.Tutorial;

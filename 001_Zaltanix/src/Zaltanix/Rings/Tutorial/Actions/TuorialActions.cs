@@ -1,16 +1,12 @@
 using System;
 using System.Collections.Generic;
 using Zaltanix.Core.Analytics;
-using Kongregate.Analytics.Action;
 using Zaltanix.Controllers.Tutorial;
 using Zaltanix.Core.Game.Base.Model.Progress;
 using Zaltanix.Events;
 using Zaltanix.Kongregate.Analytics.Collectors;
 using Zaltanix.Rings.Camera;
-using Zaltanix.Rings.Core.Services;
 using Zaltanix.Rings.UI;
-using Zaltanix.Rings.UI.Buildings;
-using Zaltanix.Rings.UI.Environment;
 using Zaltanix.Rings.UI.Tutorial;
 using Zaltanix.Tasks;
 using DoozyUI;

@@ -1,6 +1,5 @@
 using HutongGames.PlayMaker;
 using Zaltanix.Controllers.Tutorial;
-using Zaltanix.Pool;
 using Zaltanix.Rings.UI;
 using zaltanix.taskmanager;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using System;
 using HutongGames.PlayMaker;
 using Zaltanix.Controllers.Tutorial;
-using Zaltanix.Pool;
 using Zaltanix.Rings.UI;
 using zaltanix.taskmanager;
 using UnityEngine;

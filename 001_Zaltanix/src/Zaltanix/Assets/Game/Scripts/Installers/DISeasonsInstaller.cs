@@ -1,6 +1,4 @@
 using Zaltanix.Core.Game.Base.Model.Seasons;
-using Zaltanix.Core.Game.Base.System;
-using Zaltanix.Game.Scripts.Warehouses;
 using Zenject;
 
 namespace Zaltanix.Assets.Game.Scripts.Installers

@@ -1,0 +1,61 @@
+// Registers what Unity would hold as project data: the ProjectContext prefab (the Kernel and the project-wide
+// installers) and the scenes, each as a builder.
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using zaltanix.corebase;
+using zaltanix.game;
+using zaltanix.kernel;
+using zaltanix.localpushnotification;
+using Zaltanix.Frameworks.MVC;
+using Zaltanix.Rings.Config;
+using Zenject;
+
+namespace Host
+{
+    public static class Game
+    {
+        public static readonly SceneModel[] Scenes =
+        {
+            new SceneModel { id = 0, sceneName = "Start_Rings" },
+            new SceneModel { id = 1, sceneName = "Game_Rings" },
+            new SceneModel { id = 2, sceneName = "Tower_Rings" },
+            new SceneModel { id = 3, sceneName = "Battle_Rings" },
+        };
+
+        /// <summary>The folder holding Zaltanix.sln, found upwards from the working folder or from the host's own folder.</summary>
+        public static string RepoRoot()
+        {
+            foreach (var start in new[] { Directory.GetCurrentDirectory(), System.AppContext.BaseDirectory })
+                for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+                    if (File.Exists(Path.Combine(dir.FullName, "Zaltanix.sln"))) return dir.FullName;
+            throw new FileNotFoundException("Zaltanix.sln not found above " + Directory.GetCurrentDirectory());
+        }
+
+        /// <summary>Registers the project data and scenes with the engine, then creates the ProjectContext, which wakes the Kernel.</summary>
+        public static ProjectContext Start(string repoRoot)
+        {
+            EngineLoop.ResourcesFolder = Path.Combine(repoRoot, "001_Zaltanix", "Resources");
+            EngineLoop.RegisterResource("ProjectContext", BuildProjectContext);
+            EngineLoop.RegisterScene("Start_Rings", StartRings.Build);
+            EngineLoop.RegisterScene("Game_Rings", GameRings.Build);
+            return ProjectContext.Instance;
+        }
+
+        static Object BuildProjectContext()
+        {
+            var go = new GameObject("ProjectContext");
+            go.SetActive(false);
+            var settings = Build.Asset<KernelSettings>(("scenes", Scenes.ToArray()));
+            var kernel = Build.Add<Kernel>(go, ("settings", settings));
+            var notifications = go.AddComponent<LocalPushNotificationApi>();
+            var pooled = go.AddComponent<PooledByTypeController>();
+            Build.Add<DIRingsKernelInstaller>(go, ("settings", settings), ("kernel", kernel), ("notificationApi", notifications),
+                ("gameSettings", Build.Asset<GameSettings>()));
+            Build.Add<RingsGameConfigInstaller>(go, ("ringsGameConfigInstaller", Build.Asset<RingsGameConfig>()));
+            Build.Add<DIControllerInstaller>(go, ("pooledByTypeController", pooled));
+            go.AddComponent<ProjectContext>();
+            return go;
+        }
+    }
+}

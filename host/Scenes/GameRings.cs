@@ -1,0 +1,17 @@
+// Game_Rings, the island and its menus (scene id 1).
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using zaltanix.taskmanager;
+using Zenject;
+
+namespace Host
+{
+    public static class GameRings
+    {
+        public static void Build(Scene scene)
+        {
+            Host.Build.Add<SceneContext>(Host.Build.Object("SceneContext"));
+            Host.Build.Object("Tasks").AddComponent<TaskList>();
+        }
+    }
+}

@@ -1,0 +1,35 @@
+// Start_Rings, the boot scene: its camera and the boot tasks, run by the Kernel in this order.
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using zaltanix.game;
+using zaltanix.kernel;
+using zaltanix.taskmanager;
+using Zaltanix.Core.Game.Utils.Pools;
+using Zaltanix.Rings.Gameplay;
+using Zenject;
+
+namespace Host
+{
+    public static class StartRings
+    {
+        public static void Build(Scene scene)
+        {
+            Host.Build.Add<SceneContext>(Host.Build.Object("SceneContext"));
+            var camera = Host.Build.Object("CameraStart").AddComponent<Camera>();
+            camera.tag = "MainCamera";
+            var pool = Host.Build.Object("ObjectsPool").AddComponent<GameObjectPool>();
+
+            var tasks = Host.Build.Object("Tasks");
+            var list = tasks.AddComponent<TaskList>();
+            list.tasks = new Task[]
+            {
+                Host.Build.Add<TaskSetAspectRatio>(tasks, ("cameraStart", camera)),
+                tasks.AddComponent<TaskInitControllers>(),
+                Host.Build.Add<TaskLoadObjectsPool>(tasks, ("pool", pool),
+                    ("pooledPrefabModels", new GameObjectPool.PooledPrefabModel[0]),
+                    ("pooledPrefabNameModels", new TaskLoadObjectsPool.PooledPrefabNameModel[0]),
+                    ("pooledPrefabTypes", new TaskLoadObjectsPool.PooledPrefabNameModel[0])),
+            };
+        }
+    }
+}
