@@ -2,7 +2,6 @@ using System;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Language = Zaltanix.Rings.UI.Language;
 
 namespace Zaltanix.Rings.Utils.Localization
 {
