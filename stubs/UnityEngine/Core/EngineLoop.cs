@@ -173,7 +173,9 @@ namespace UnityEngine
             if (value) Wake(mb); else Sleep(mb);
         }
 
-        internal static void Message(object target, string method, object arg)
+        // Calls the target's method of that name (taking no argument or one); false when it has none. An
+        // AnimationEvent argument is passed as Unity passes it: itself, or the parameter that the method's type takes.
+        internal static bool Message(object target, string method, object arg)
         {
             var type = target.GetType();
             if (!messages.TryGetValue((type, method), out var m))
@@ -183,14 +185,16 @@ namespace UnityEngine
                         .FirstOrDefault(x => x.Name == method && x.GetParameters().Length <= 1 && !x.IsGenericMethodDefinition);
                 messages[(type, method)] = m;
             }
-            if (m == null) return;
+            if (m == null) return false;
             try
             {
                 var ps = m.GetParameters();
+                if (ps.Length == 1 && arg is AnimationEvent ev) arg = ev.ArgumentFor(ps[0].ParameterType);
                 var result = m.Invoke(target, ps.Length == 0 ? null : new[] { arg ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) });
                 if (result is System.Collections.IEnumerator routine && target is MonoBehaviour mb) mb.StartCoroutine(routine);
             }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+            return true;
         }
 
         // ---- destruction -----------------------------------------------------------------------------------------
