@@ -8,6 +8,7 @@ using zaltanix.game;
 using zaltanix.kernel;
 using zaltanix.localpushnotification;
 using Zaltanix.Frameworks.MVC;
+using Zaltanix.Messaging;
 using Zaltanix.Rings.Config;
 using Zenject;
 
@@ -50,6 +51,7 @@ namespace Host
             var kernel = Build.Add<Kernel>(go, ("settings", settings));
             var notifications = go.AddComponent<LocalPushNotificationApi>();
             var pooled = go.AddComponent<PooledByTypeController>();
+            go.AddComponent<DIMessageBusInstaller>();
             Build.Add<DIRingsKernelInstaller>(go, ("settings", settings), ("kernel", kernel), ("notificationApi", notifications),
                 ("gameSettings", Build.Asset<GameSettings>()));
             Build.Add<RingsGameConfigInstaller>(go, ("ringsGameConfigInstaller", Build.Asset<RingsGameConfig>()));

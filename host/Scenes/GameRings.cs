@@ -10,7 +10,8 @@ namespace Host
     {
         public static void Build(Scene scene)
         {
-            Host.Build.Add<SceneContext>(Host.Build.Object("SceneContext"));
+            var context = Host.Build.Object("SceneContext");
+            context.AddComponent<SceneContext>().Installers.Add(context.AddComponent<Zaltanix.Messaging.DIMessageBusInstaller>());
             Host.Build.Object("Tasks").AddComponent<TaskList>();
         }
     }

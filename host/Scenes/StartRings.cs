@@ -14,7 +14,8 @@ namespace Host
     {
         public static void Build(Scene scene)
         {
-            Host.Build.Add<SceneContext>(Host.Build.Object("SceneContext"));
+            var context = Host.Build.Object("SceneContext");
+            context.AddComponent<SceneContext>().Installers.Add(context.AddComponent<Zaltanix.Messaging.DIMessageBusInstaller>());
             var camera = Host.Build.Object("CameraStart").AddComponent<Camera>();
             camera.tag = "MainCamera";
             var pool = Host.Build.Object("ObjectsPool").AddComponent<GameObjectPool>();

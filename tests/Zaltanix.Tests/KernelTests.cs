@@ -13,7 +13,7 @@ namespace Zaltanix.Tests
         // A task that enters another scene once it runs, as the boot's last task does.
         class TaskEnterScene : Task
         {
-            [Inject] Kernel kernel = null;
+            [Inject] zaltanix.kernel.Kernel kernel = null;
             public string sceneName;
             protected override void DoStart()
             {
@@ -48,7 +48,7 @@ namespace Zaltanix.Tests
                 "Kernel: entering scene Game_Rings",
             }, tasks);
             Assert.Equal("Game_Rings", SceneManager.GetActiveScene().name);
-            Assert.Equal("Game_Rings", ProjectContext.Instance.Container.Resolve<Kernel>().currentScene.sceneName);
+            Assert.Equal("Game_Rings", ProjectContext.Instance.Container.Resolve<zaltanix.kernel.Kernel>().currentScene.sceneName);
             Assert.Equal(16f / 9f, ConfigGeneral.aspectRatio, 3);
         }
 

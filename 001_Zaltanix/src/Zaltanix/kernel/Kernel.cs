@@ -3,6 +3,8 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using zaltanix.taskmanager;
+using Zaltanix.Messaging;
+using Zenject;
 
 namespace zaltanix.kernel
 {
@@ -10,6 +12,9 @@ namespace zaltanix.kernel
 	{
 		public KernelSettings settings;
 		public SceneModel currentScene;
+
+		[Inject]
+		private IMessageBus bus;
 
 		private bool entering;
 
@@ -31,6 +36,7 @@ namespace zaltanix.kernel
 		private IEnumerator DoEnterScene(SceneModel scene, LoadingScreen loadingScreen)
 		{
 			entering = true;
+			float startTime = Time.realtimeSinceStartup;
 			if (loadingScreen != null)
 				loadingScreen.gameObject.SetActive(true);
 			if (currentScene != null)
@@ -46,6 +52,7 @@ namespace zaltanix.kernel
 				loadingScreen.gameObject.SetActive(false);
 			yield return RunTasks(SceneManager.GetSceneByName(scene.sceneName), false);
 			Debug.Log("Kernel: scene " + scene.sceneName + " ready");
+			bus.Notify(new LoadingEndEvent { scene = scene.sceneName, delta = Time.realtimeSinceStartup - startTime });
 		}
 
 		private IEnumerator RunTasks(Scene scene, bool exitTasks)

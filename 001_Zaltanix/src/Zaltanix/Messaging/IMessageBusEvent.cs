@@ -1,0 +1,6 @@
+namespace Zaltanix.Messaging
+{
+	public interface IMessageBusEvent
+	{
+	}
+}
