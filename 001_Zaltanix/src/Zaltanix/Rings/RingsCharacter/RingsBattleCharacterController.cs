@@ -34,7 +34,7 @@ namespace Zaltanix.Rings.RingsCharacter
         public bool waitingForSkillFlag;
 
         IMessageBus bus;
-        UniRx.IObservable<float> hpOnValueChange;
+        IObservable<float> hpOnValueChange;
         IDisposable disposableOnCharacterDie;
         private ModelFactory modelFactory;
         private StatModifierFactory statFactory;
