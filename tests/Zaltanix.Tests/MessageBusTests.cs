@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+using zaltanix.taskmanager;
+using Zaltanix.Messaging;
+using Zenject;
+
+namespace Zaltanix.Tests
+{
+    public class MessageBusTests : EngineTest
+    {
+        [Fact]
+        public void KernelEventReachesProjectAndSceneSubscribersUntilUnsubscribedOrSceneEnds()
+        {
+            Boot(() => Log.Contains("Kernel: scene Start_Rings ready"));
+            var kernel = ProjectContext.Instance.Container.Resolve<zaltanix.kernel.Kernel>();
+            var projectBus = ProjectContext.Instance.Container.Resolve<IMessageBus>();
+            var sceneBus = Object.FindObjectOfType<SceneContext>().Container.Resolve<IMessageBus>();
+            Assert.NotSame(projectBus, sceneBus);
+
+            var project = new List<string>();
+            var scene = new List<string>();
+            System.Action<IMessageBusEvent> onProject = e => project.Add(((LoadingEndEvent)e).scene);
+            projectBus.Subscribe<LoadingEndEvent>(onProject);
+            sceneBus.Subscribe<LoadingEndEvent>(e => scene.Add(((LoadingEndEvent)e).scene));
+
+            sceneBus.Notify(new LoadingEndEvent { scene = "from scene" });
+            Assert.Equal(new[] { "from scene" }, project);
+            Assert.Equal(new[] { "from scene" }, scene);
+
+            kernel.EnterScene(kernel.settings.GetSceneByName("Game_Rings"));
+            Assert.True(EngineLoop.RunUntil(() => Log.Contains("Kernel: scene Game_Rings ready"), 50));
+            Assert.Equal(new[] { "from scene", "Game_Rings" }, project);
+            Assert.Equal(new[] { "from scene" }, scene);
+
+            projectBus.UnSubscribe<LoadingEndEvent>(onProject);
+            kernel.EnterScene(kernel.settings.GetSceneByName("Start_Rings"));
+            Assert.True(EngineLoop.RunUntil(() => Log.FindAll(l => l == "Kernel: scene Start_Rings ready").Count == 2, 50));
+            Assert.Equal(new[] { "from scene", "Game_Rings" }, project);
+        }
+    }
+}
