@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using zaltanix.corebase;
 using Zaltanix.Rings.Items;
 using Zaltanix.Lang;
-using Core.Game.Base.Warehouses;
 using System;
 using Zaltanix.Core.Game.Base.Warehouses;
 

@@ -14,7 +14,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using Zenject;
-using Scene = Zaltanix.Core.Game.Base.Model.Grid.Scene;
 
 namespace Zaltanix.Rings.UI
 {

@@ -8,7 +8,6 @@ using zaltanix.coreserver.calls.gachas;
 using Zaltanix.Core.Game.AssetsProviders;
 using Zaltanix.Rings.UI;
 using Zenject;
-using ConfigurableData = zaltanix.corebase.ConfigurableData;
 
 namespace Zaltanix.Rings.UI
 {

@@ -1,0 +1,8 @@
+using zaltanix.corebase;
+
+namespace Zaltanix.Assets.Game.Scripts.Warehouses
+{
+	public class InventoryWarehouse : DataWarehouse<Inventory>
+	{
+	}
+}

@@ -1,0 +1,11 @@
+namespace Zaltanix.Core.Game.Base.Model.IncrementalSales
+{
+	public interface IIncrementalSale
+	{
+		string Id { get; }
+
+		string CurrentInAppId { get; }
+
+		void AssociateWith(IncrementalSaleDynamicModel data);
+	}
+}

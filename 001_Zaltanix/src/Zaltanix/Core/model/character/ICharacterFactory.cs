@@ -1,0 +1,7 @@
+namespace zaltanix.core.model.character
+{
+	public interface ICharacterFactory<TCharacter, TStaticModel, TDynamicModel>
+	{
+		TCharacter Create(TStaticModel template, TDynamicModel dynamicModel);
+	}
+}

@@ -1,0 +1,6 @@
+namespace zaltanix.core.model.character
+{
+	public interface ICharacterStaticModel
+	{
+	}
+}

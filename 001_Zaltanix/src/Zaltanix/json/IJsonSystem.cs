@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+
+namespace zaltanix.json
+{
+	public interface IJsonSystem
+	{
+		T DeserializeObject<T>(string json);
+
+		string SerializeObject(object value);
+
+		void PopulateObject(string json, object target);
+
+		void PopulateDictionary<TKey, TValue>(Dictionary<TKey, TValue> target, Dictionary<TKey, TValue> source);
+	}
+}
