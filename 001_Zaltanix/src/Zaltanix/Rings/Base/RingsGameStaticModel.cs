@@ -435,6 +435,11 @@ namespace Zaltanix.Rings.Base
             }
         }
 
+        public Dictionary<string, SkillStaticModel> GetAllSkillStaticModel()
+        {
+            return skills;
+        }
+
         public List<string> GetNameOfAllTheSkills()
         {
             List<string> skillsName = new List<string>(skills.Keys);
