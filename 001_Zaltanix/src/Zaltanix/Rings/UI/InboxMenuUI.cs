@@ -10,7 +10,7 @@ namespace Zaltanix.Rings.UI
     using Zaltanix.Core.Game.Base.Events;
     using Zaltanix.Core.Game.Base.Model.Inbox;
     using Zaltanix.Core.Game.Base.Systems;
-    using Assets.Zaltanix.Kongregate.Analytics.Collectors;
+    using global::Assets.Zaltanix.Kongregate.Analytics.Collectors;
     using System;
     using DG.Tweening;
     using UnityEngine;

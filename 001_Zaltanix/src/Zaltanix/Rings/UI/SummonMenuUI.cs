@@ -9,7 +9,7 @@ namespace Zaltanix.Rings.UI
   using zaltanix.coreserver.gachas;
   using Zaltanix.Core.Analytics;
   using Zaltanix.Kongregate.Analytics.Collectors;
-  using Assets.Zaltanix.Kongregate.Analytics.Collectors;
+  using global::Assets.Zaltanix.Kongregate.Analytics.Collectors;
   using Zaltanix.Core.Game.AssetsProviders;
   using Zaltanix.Core.Game.Base.Model.Sales;
   using Zaltanix.Core.Game.Base.Warehouses;

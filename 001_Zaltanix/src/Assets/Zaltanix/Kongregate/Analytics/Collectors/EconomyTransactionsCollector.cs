@@ -43,5 +43,10 @@ namespace Assets.Zaltanix.Kongregate.Analytics.Collectors
             SetProp(EconomyTransactionsFields.context_of_offer, context);
             return this.props;
         }
+
+        public override Dictionary<string, object> Collect(params object[] list)
+        {
+            return CollectEconomy((string)list[0], (string)list[1], (int)list[2], (int)list[3], (string)list[4], (string)list[5]);
+        }
     }
 }

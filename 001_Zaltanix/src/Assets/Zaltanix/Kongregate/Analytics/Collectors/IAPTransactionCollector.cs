@@ -91,5 +91,10 @@ namespace Assets.Zaltanix.Kongregate.Analytics.Collectors
             SetProp(IapAttemptsFields.context_of_offer, context);
             return this.props;
         }
+
+        public override Dictionary<string, object> Collect(params object[] list)
+        {
+            return CollectFromInApp((string)list[0], (global::Zaltanix.Rings.InApp.RingsInAppStaticModel)list[1], (float)list[2], (string)list[3], (string)list[4], (zaltanix.coreserver.calls.inapp.CallInApp)list[5]);
+        }
     }
 }

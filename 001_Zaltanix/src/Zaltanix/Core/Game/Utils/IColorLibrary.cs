@@ -1,0 +1,7 @@
+namespace Zaltanix.Core.Game.Utils
+{
+	// The game's colour palette.
+	public interface IColorLibrary
+	{
+	}
+}
