@@ -3,7 +3,15 @@
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using zaltanix.authentication;
+using zaltanix.converter;
 using zaltanix.corebase;
+using Zaltanix.Core.Analytics;
+using Zaltanix.Core.Game.AssetsProviders;
+using Zaltanix.Core.Game.Utils;
+using Zaltanix.Events;
+using Zaltanix.Game.Installers;
+using Zaltanix.Zombies.Installers;
 using zaltanix.game;
 using zaltanix.kernel;
 using zaltanix.localpushnotification;
@@ -56,6 +64,12 @@ namespace Host
                 ("gameSettings", Build.Asset<GameSettings>()));
             Build.Add<RingsGameConfigInstaller>(go, ("ringsGameConfigInstaller", Build.Asset<RingsGameConfig>()));
             Build.Add<DIControllerInstaller>(go, ("pooledByTypeController", pooled));
+            go.AddComponent<DIAssetProviderInstaller>();
+            Build.Add<DIAnalyticsInstaller>(go, ("settings", Build.Asset<AnalyticsSettings>()));
+            go.AddComponent<DIAuthenticationSystemInstaller>();
+            Build.Add<DIColorLibraryInstaller>(go, ("colorLibrary", Build.Asset<ColorLibrary>()));
+            go.AddComponent<DICurrencyConverterInstaller>();
+            Build.Add<DIEventSystemInstaller>(go, ("inputModule", go.AddComponent<FilteredInputModule>()));
             go.AddComponent<ProjectContext>();
             return go;
         }
