@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.EventSystems (Unity engine): the event system that knows the selected object, the pointer
-// data passed to handlers, and the handler interfaces that the host's touches call. Written for this project.
+// Stand-in for UnityEngine.EventSystems (Unity engine): the event system that knows the selected object (and tells the
+// old and new one when it changes), the pointer data passed to handlers, and the handler interfaces that the host's
+// touches call. Written for this project.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -51,7 +52,15 @@ namespace UnityEngine.EventSystems
         public GameObject currentSelectedGameObject { get { return selected; } }
         /// <summary>Not a Unity API: set by the host while it delivers a touch on a UI object.</summary>
         public bool pointerOverUI;
-        public void SetSelectedGameObject(GameObject go) { selected = go; }
+        public void SetSelectedGameObject(GameObject go)
+        {
+            if (go == selected) return;
+            var previous = selected;
+            var data = new BaseEventData();
+            if (previous != null) ExecuteEvents.Execute(previous, data, ExecuteEvents.deselectHandler);
+            selected = go;
+            if (go != null) ExecuteEvents.Execute(go, data, ExecuteEvents.selectHandler);
+        }
         public bool IsPointerOverGameObject() { return pointerOverUI; }
         public bool IsPointerOverGameObject(int pointerId) { return pointerOverUI; }
     }
@@ -71,5 +80,7 @@ namespace UnityEngine.EventSystems
         public static readonly EventFunction<IBeginDragHandler> beginDragHandler = (h, d) => h.OnBeginDrag((PointerEventData)d);
         public static readonly EventFunction<IDragHandler> dragHandler = (h, d) => h.OnDrag((PointerEventData)d);
         public static readonly EventFunction<IEndDragHandler> endDragHandler = (h, d) => h.OnEndDrag((PointerEventData)d);
+        public static readonly EventFunction<ISelectHandler> selectHandler = (h, d) => h.OnSelect(d);
+        public static readonly EventFunction<IDeselectHandler> deselectHandler = (h, d) => h.OnDeselect(d);
     }
 }
