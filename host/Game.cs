@@ -57,6 +57,7 @@ namespace Host
             go.SetActive(false);
             var settings = Build.Asset<KernelSettings>(("scenes", Scenes.ToArray()));
             var kernel = Build.Add<Kernel>(go, ("settings", settings));
+            go.AddComponent<AudioController>();
             var notifications = go.AddComponent<LocalPushNotificationApi>();
             var pooled = go.AddComponent<PooledByTypeController>();
             go.AddComponent<DIMessageBusInstaller>();

@@ -2,10 +2,12 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using zaltanix.game;
+using zaltanix.game.ui;
 using zaltanix.kernel;
 using zaltanix.taskmanager;
 using Zaltanix.Core.Game.Utils.Pools;
 using Zaltanix.Rings.Gameplay;
+using Zaltanix.Rings.Kernel;
 using Zenject;
 
 namespace Host
@@ -19,6 +21,11 @@ namespace Host
             var camera = Host.Build.Object("CameraStart").AddComponent<Camera>();
             camera.tag = "MainCamera";
             var pool = Host.Build.Object("ObjectsPool").AddComponent<GameObjectPool>();
+            Host.Build.Object("SceneControllerStart");
+            var canvas = Host.Build.Object("Canvas");
+            canvas.AddComponent<RectTransform>();
+            canvas.AddComponent<Canvas>();
+            var splash = Host.Build.Wire(Host.Build.Object("SplashScreen", canvas.transform).AddComponent<SplashScreen>());
 
             var tasks = Host.Build.Object("Tasks");
             var list = tasks.AddComponent<TaskList>();
@@ -30,6 +37,8 @@ namespace Host
                     ("pooledPrefabModels", new GameObjectPool.PooledPrefabModel[0]),
                     ("pooledPrefabNameModels", new TaskLoadObjectsPool.PooledPrefabNameModel[0]),
                     ("pooledPrefabTypes", new TaskLoadObjectsPool.PooledPrefabNameModel[0])),
+                tasks.AddComponent<TaskWaitStartRingsReady>(),
+                Host.Build.Add<TaskEnterGame>(tasks, ("splashScreen", splash)),
             };
         }
     }

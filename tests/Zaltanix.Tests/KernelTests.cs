@@ -10,32 +10,10 @@ namespace Zaltanix.Tests
 {
     public class KernelTests : EngineTest
     {
-        // A task that enters another scene once it runs, as the boot's last task does.
-        class TaskEnterScene : Task
-        {
-            [Inject] zaltanix.kernel.Kernel kernel = null;
-            public string sceneName;
-            protected override void DoStart()
-            {
-                Complete();
-                kernel.EnterScene(kernel.settings.GetSceneByName(sceneName));
-            }
-        }
-
         [Fact]
-        public void BootRunsStartRingsTasksInOrderThenEntersTheNextScene()
+        public void BootRunsStartRingsTasksInOrderThenEntersTheGameScene()
         {
-            Host.Game.Start(Host.Game.RepoRoot());
-            EngineLoop.RegisterScene("Start_Rings", scene =>
-            {
-                Host.StartRings.Build(scene);
-                var list = Object.FindObjectOfType<TaskList>();
-                var enter = list.gameObject.AddComponent<TaskEnterScene>();
-                enter.sceneName = "Game_Rings";
-                list.tasks = list.tasks.Concat(new Task[] { enter }).ToArray();
-            });
-
-            Assert.True(EngineLoop.RunUntil(() => Log.Contains("Kernel: scene Game_Rings ready"), 100), string.Join("\n", Log));
+            Boot(() => Log.Contains("Kernel: scene Game_Rings ready"), 100);
 
             var tasks = Log.Where(l => l.StartsWith("Task ") || l.StartsWith("Kernel: entering")).ToList();
             Assert.Equal(new[]
@@ -44,8 +22,10 @@ namespace Zaltanix.Tests
                 "Task started: TaskSetAspectRatio", "Task completed: TaskSetAspectRatio",
                 "Task started: TaskInitControllers", "Task completed: TaskInitControllers",
                 "Task started: TaskLoadObjectsPool", "Task completed: TaskLoadObjectsPool",
-                "Task started: TaskEnterScene", "Task completed: TaskEnterScene",
+                "Task started: TaskWaitStartRingsReady", "Task completed: TaskWaitStartRingsReady",
+                "Task started: TaskEnterGame",
                 "Kernel: entering scene Game_Rings",
+                "Task completed: TaskEnterGame",
             }, tasks);
             Assert.Equal("Game_Rings", SceneManager.GetActiveScene().name);
             Assert.Equal("Game_Rings", ProjectContext.Instance.Container.Resolve<zaltanix.kernel.Kernel>().currentScene.sceneName);
@@ -55,7 +35,7 @@ namespace Zaltanix.Tests
         [Fact]
         public void InstallerBindingIsInjectedIntoTaskThatThenDoesNotRunAgain()
         {
-            Boot(() => Log.Contains("Kernel: scene Start_Rings ready"));
+            Boot(() => Log.Contains("Task completed: TaskInitControllers"));
             var list = Object.FindObjectOfType<TaskList>();
             var task = list.GetComponent<zaltanix.game.TaskInitControllers>();
             var pooled = ProjectContext.Instance.Container.Resolve<Zaltanix.Frameworks.MVC.PooledByTypeController>();
@@ -64,11 +44,10 @@ namespace Zaltanix.Tests
             Assert.True(task.dontRunAgain);
 
             Log.Clear();
-            bool done = false;
-            list.StartTasks(() => done = true);
-            Assert.True(done);
+            list.StartTasks();
             Assert.DoesNotContain("Task started: TaskInitControllers", Log);
             Assert.Contains("Task started: TaskSetAspectRatio", Log);
+            Assert.Contains("Task started: TaskLoadObjectsPool", Log);
         }
     }
 }

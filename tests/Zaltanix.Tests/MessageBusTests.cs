@@ -12,7 +12,7 @@ namespace Zaltanix.Tests
         [Fact]
         public void KernelEventReachesProjectAndSceneSubscribersUntilUnsubscribedOrSceneEnds()
         {
-            Boot(() => Log.Contains("Kernel: scene Start_Rings ready"));
+            Boot(() => Log.Contains("Kernel: scene Game_Rings ready"));
             var kernel = ProjectContext.Instance.Container.Resolve<zaltanix.kernel.Kernel>();
             var projectBus = ProjectContext.Instance.Container.Resolve<IMessageBus>();
             var sceneBus = Object.FindObjectOfType<SceneContext>().Container.Resolve<IMessageBus>();
@@ -28,14 +28,15 @@ namespace Zaltanix.Tests
             Assert.Equal(new[] { "from scene" }, project);
             Assert.Equal(new[] { "from scene" }, scene);
 
+            System.Func<int> entered = () => Log.FindAll(l => l == "Kernel: scene Game_Rings ready").Count;
             kernel.EnterScene(kernel.settings.GetSceneByName("Game_Rings"));
-            Assert.True(EngineLoop.RunUntil(() => Log.Contains("Kernel: scene Game_Rings ready"), 50));
+            Assert.True(EngineLoop.RunUntil(() => entered() == 2, 50));
             Assert.Equal(new[] { "from scene", "Game_Rings" }, project);
             Assert.Equal(new[] { "from scene" }, scene);
 
             projectBus.UnSubscribe<LoadingEndEvent>(onProject);
-            kernel.EnterScene(kernel.settings.GetSceneByName("Start_Rings"));
-            Assert.True(EngineLoop.RunUntil(() => Log.FindAll(l => l == "Kernel: scene Start_Rings ready").Count == 2, 50));
+            kernel.EnterScene(kernel.settings.GetSceneByName("Game_Rings"));
+            Assert.True(EngineLoop.RunUntil(() => entered() == 3, 50));
             Assert.Equal(new[] { "from scene", "Game_Rings" }, project);
         }
     }
