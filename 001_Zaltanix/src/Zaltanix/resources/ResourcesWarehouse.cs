@@ -1,41 +1,55 @@
-using UnityEngine;
+using System;
 
 namespace zaltanix.resources
 {
-	/// <summary>
-	/// Reads a value from a table of ranges: range[i] is the upper end of the i-th range and value[i] its value.
-	/// </summary>
+	// Prices an amount of a resource by a table of ranges: ranges[i] (ascending) is an amount and values[i] its price.
 	public class ResourcesWarehouse
 	{
-		public int ValueByRange(int amount, int[] range, int[] value)
+		// The price of the first range the amount fits in; past the last range, at the last range's price per unit.
+		public int ValueByRange(int amount, int[] ranges, int[] values)
 		{
-			for (int i = 0; i < range.Length; i++)
+			if (amount <= 0 || !IsTable(ranges, values))
 			{
-				if (amount <= range[i])
-					return value[i];
+				return 0;
 			}
-			return value[value.Length - 1];
+			int last = ranges.Length - 1;
+			for (int i = 0; i <= last; i++)
+			{
+				if (amount <= ranges[i])
+				{
+					return values[i];
+				}
+			}
+			return (int)Math.Ceiling((double)amount * values[last] / ranges[last]);
 		}
 
-		// Between two range ends the value goes in a straight line (from 0 below the first one); past the last
-		// end it grows in the proportion of the last range.
-		public int InterpolatedValueByRange(int amount, int[] range, int[] value)
+		// The price on the line between the ranges around the amount (from 0 for the first one), rounded up; past the
+		// last range, at the last range's price per unit.
+		public int InterpolatedValueByRange(int amount, int[] ranges, int[] values)
 		{
-			if (amount <= 0)
-				return 0;
-			int lowAmount = 0;
-			int lowValue = 0;
-			for (int i = 0; i < range.Length; i++)
+			if (amount <= 0 || !IsTable(ranges, values))
 			{
-				if (amount <= range[i])
-				{
-					float t = (float)(amount - lowAmount) / (range[i] - lowAmount);
-					return Mathf.CeilToInt(lowValue + t * (value[i] - lowValue));
-				}
-				lowAmount = range[i];
-				lowValue = value[i];
+				return 0;
 			}
-			return Mathf.CeilToInt((float)amount * lowValue / lowAmount);
+			int last = ranges.Length - 1;
+			int fromAmount = 0;
+			int fromValue = 0;
+			for (int i = 0; i <= last; i++)
+			{
+				if (amount <= ranges[i])
+				{
+					double part = ranges[i] == fromAmount ? 1.0 : (double)(amount - fromAmount) / (ranges[i] - fromAmount);
+					return (int)Math.Ceiling(fromValue + part * (values[i] - fromValue));
+				}
+				fromAmount = ranges[i];
+				fromValue = values[i];
+			}
+			return (int)Math.Ceiling((double)amount * values[last] / ranges[last]);
+		}
+
+		private static bool IsTable(int[] ranges, int[] values)
+		{
+			return ranges != null && values != null && ranges.Length > 0 && ranges.Length == values.Length && ranges[ranges.Length - 1] > 0;
 		}
 	}
 }
