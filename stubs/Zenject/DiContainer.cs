@@ -23,7 +23,7 @@ namespace Zenject
             public object id;
             public Type concrete;
             public object instance;
-            public bool hasInstance, fromResolve, single, cached, nonLazy;
+            public bool hasInstance, fromResolve, single, cached, nonLazy, instanceInjected;
             public Func<DiContainer, object> method;
             public object cachedValue;
             public bool hasCached;
@@ -136,7 +136,11 @@ namespace Zenject
 
         object Produce(Binding b)
         {
-            if (b.hasInstance) return b.instance;
+            if (b.hasInstance)
+            {
+                InjectInstance(b);
+                return b.instance;
+            }
             if (b.cached && b.hasCached) return b.cachedValue;
             if (b.single && b.method == null && !b.fromResolve && singletons.TryGetValue(b.concrete, out var single)) return single;
             if (b.single && b.method != null && b.hasCached) return b.cachedValue;
@@ -153,6 +157,15 @@ namespace Zenject
             if (b.cached || b.single) { b.cachedValue = value; b.hasCached = true; }
             return value;
         }
+
+        // An instance bound with FromInstance is injected once, after installing (scene objects are injected by their context).
+        void InjectInstance(Binding b)
+        {
+            if (b.instanceInjected) return;
+            b.instanceInjected = true;
+            if (b.instance != null && !(b.instance is Component) && !(b.instance is DiContainer) && injectedInstances.Add(b.instance)) Inject(b.instance);
+        }
+        readonly HashSet<object> injectedInstances = new HashSet<object>(ReferenceEqualityComparer.Instance);
 
         // ---- instantiation and injection ----------------------------------------------------------------------------
 
@@ -271,6 +284,7 @@ namespace Zenject
         /// <summary>Creates the NonLazy bindings, then calls Initialize on this container's IInitializables (as a context does after installing).</summary>
         public void ResolveRoots()
         {
+            foreach (var b in all.Where(b => b.hasInstance).ToList()) InjectInstance(b);
             foreach (var b in all.Where(b => b.nonLazy).ToList()) Produce(b);
             if (bindings.TryGetValue(typeof(IInitializable), out var inits))
                 foreach (var b in inits.ToList()) ((IInitializable)Produce(b)).Initialize();
