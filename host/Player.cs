@@ -1,16 +1,28 @@
-// The player's side of the host: runs the typed lines (see README) and knows when the game has settled (the Kernel
-// finished entering its last scene).
+// The player's side of the host: the typed lines (see README) press what is on the screen, fill input fields, wait,
+// and print the screen; it also knows when the game has settled (the Kernel finished entering its last scene).
 using System;
+using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
+using System.Text;
+using DoozyUI;
+using HedgehogTeam.EasyTouch;
+using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Zaltanix.Events;
+using Zenject;
 
 namespace Host
 {
     public class Player
     {
+        const float FindSeconds = 10f;
         float waitUntil;
         int scenesEntering;
-        float settleDeadline = 120f;
+        string pending;
+        float pendingSince;
 
         public Player()
         {
@@ -21,28 +33,151 @@ namespace Host
             };
         }
 
-        public bool Idle { get { return Time.unscaledTime >= waitUntil; } }
-        /// <summary>No scene is being entered (or it has taken past the deadline).</summary>
-        public bool Settled { get { return scenesEntering <= 0 && Time.frameCount > 2 || Time.unscaledTime > settleDeadline; } }
+        public bool Idle { get { return pending == null && Time.unscaledTime >= waitUntil; } }
+        /// <summary>No scene is being entered (or it has taken past two minutes).</summary>
+        public bool Settled { get { return scenesEntering <= 0 && Time.frameCount > 2 || Time.unscaledTime > 120f; } }
 
-        public void Frame() { }
+        /// <summary>Retries a line whose object is not on the screen yet, for up to ten seconds.</summary>
+        public void Frame()
+        {
+            if (pending == null) return;
+            var line = pending;
+            pending = null;
+            if (!Run(line) && Time.unscaledTime - pendingSince < FindSeconds) pending = line;
+            else if (pending == null && Time.unscaledTime - pendingSince >= FindSeconds) Console.WriteLine("Not on the screen: " + line);
+        }
 
         public void Execute(string line)
         {
+            if (!Run(line))
+            {
+                pending = line;
+                pendingSince = Time.unscaledTime;
+            }
+        }
+
+        bool Run(string line)
+        {
             var parts = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
-            if (parts.Length == 0) return;
+            if (parts.Length == 0) return true;
+            string arg = parts.Length > 1 ? parts[1].Trim() : "";
             switch (parts[0].ToLowerInvariant())
             {
                 case "quit":
                     Application.Quit();
-                    break;
+                    return true;
                 case "wait":
-                    waitUntil = Time.unscaledTime + float.Parse(parts.Length > 1 ? parts[1] : "1", CultureInfo.InvariantCulture);
-                    break;
+                    waitUntil = Time.unscaledTime + float.Parse(arg.Length > 0 ? arg : "1", CultureInfo.InvariantCulture);
+                    return true;
+                case "screen":
+                    Console.Write(Screen());
+                    return true;
+                case "press":
+                case "tap":
+                    return Press(arg);
+                case "fill":
+                    var split = arg.Split(new[] { ' ' }, 2);
+                    return Fill(split[0], split.Length > 1 ? split[1] : "");
                 default:
-                    Console.WriteLine("Unknown command: " + line);
-                    break;
+                    Console.WriteLine("Unknown command: " + line + " (press NAME, fill NAME TEXT, wait SECONDS, screen, quit)");
+                    return true;
             }
+        }
+
+        /// <summary>The active object with that name, or with that path ending (a/b/c), first in hierarchy order.</summary>
+        public static GameObject Find(string name)
+        {
+            return Active().FirstOrDefault(g => g.name == name || Path(g).EndsWith("/" + name));
+        }
+
+        static IEnumerable<GameObject> Active()
+        {
+            return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.activeInHierarchy);
+        }
+
+        static string Path(GameObject g)
+        {
+            var names = new List<string>();
+            for (var t = g.transform; t != null; t = t.parent) names.Insert(0, t.name);
+            return "/" + string.Join("/", names);
+        }
+
+        /// <summary>Presses the Button or Toggle on the object, or clicks its pointer handlers, or touches it as a 3D object.</summary>
+        public static bool Press(string name)
+        {
+            var go = Find(name);
+            if (go == null) return false;
+            var filter = UnityEngine.Object.FindObjectOfType<FilteredInputModule>();
+            if (filter != null && !filter.FilterTouch(go))
+            {
+                Console.WriteLine("The game lets no touch through to " + name + " now");
+                return true;
+            }
+            var button = go.GetComponent<Button>();
+            var toggle = go.GetComponent<Toggle>();
+            var handlers = go.GetComponents<IPointerClickHandler>();
+            if (button != null) { if (!button.Press()) Console.WriteLine(name + " is not interactable"); }
+            else if (toggle != null) { if (!toggle.Press()) Console.WriteLine(name + " is not interactable"); }
+            else if (handlers.Length > 0)
+            {
+                var data = new PointerEventData(EventSystem.current) { pointerPress = go };
+                foreach (var h in handlers) h.OnPointerClick(data);
+            }
+            else
+            {
+                go.SendMessage("OnMouseDown");
+                EasyTouch.RaiseTap(go, Vector2.zero);
+            }
+            return true;
+        }
+
+        public static bool Fill(string name, string text)
+        {
+            var go = Find(name);
+            if (go == null) return false;
+            var tmp = go.GetComponent<TMP_InputField>();
+            var field = go.GetComponent<InputField>();
+            if (tmp != null) { tmp.text = text; tmp.onEndEdit.Invoke(text); }
+            else if (field != null) { field.text = text; field.onEndEdit.Invoke(text); }
+            else Console.WriteLine(name + " is not an input field");
+            return true;
+        }
+
+        /// <summary>What the screen shows: each visible menu (UIElement) or canvas, with its texts and buttons.</summary>
+        public static string Screen()
+        {
+            var sb = new StringBuilder("---- screen ----\n");
+            foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null && t.gameObject.activeInHierarchy))
+                Describe(root, null, sb);
+            sb.Append("----------------\n");
+            return sb.ToString();
+        }
+
+        static void Describe(Transform t, string section, StringBuilder sb)
+        {
+            if (!t.gameObject.activeInHierarchy) return;
+            var element = t.GetComponent<UIElement>();
+            if (element != null && element.isVisible)
+            {
+                section = element.elementName;
+                sb.Append("[" + section + "]\n");
+            }
+            else if (section == null && t.GetComponent<Canvas>() != null)
+            {
+                section = t.name;
+                sb.Append("[" + section + "]\n");
+            }
+            if (section != null)
+            {
+                var text = t.GetComponent<Text>()?.text ?? t.GetComponent<TMP_Text>()?.text;
+                if (!string.IsNullOrEmpty(text)) sb.Append("  " + t.name + ": " + text.Replace("\n", " ") + "\n");
+                var button = t.GetComponent<Selectable>();
+                if (button is Button || button is Toggle)
+                    sb.Append("  (" + (button is Toggle tg ? (tg.isOn ? "x" : " ") + "toggle" : "button") + ") " + t.name + (button.interactable ? "" : " [locked]") + "\n");
+                if (t.GetComponent<TMP_InputField>() != null || t.GetComponent<InputField>() != null)
+                    sb.Append("  (input) " + t.name + "\n");
+            }
+            foreach (Transform child in t) Describe(child, section, sb);
         }
     }
 }
