@@ -1,5 +1,5 @@
 using UnityEngine;
-using Zaltanix.Rings.RingsCharacter;
+using RingsCharacter = Zaltanix.Rings.RingsCharacter;
 
 public class CharacterPlaceHolderManager : MonoBehaviour {
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Zaltanix.Rings.Battle;
 using Zaltanix.Rings.Gameplay;
+using Buff = Zaltanix.Rings.Gameplay.Buff;
 using Zaltanix.Rings.Gameplay.Skill;
 using Zaltanix.Rings.RingsCharacter;
 using Zaltanix.Rings.UI;
@@ -210,7 +211,7 @@ public class VisualSkillProcessor
                 continue;
             }
 
-            if (tr.resultType == SkillResultTarget.ResultType.HIT)
+            if (tr.resultType == SkillResultSuccess.SUCCESS)
             {
                 switch (tr.effectType)
                 {
@@ -292,7 +293,7 @@ public class VisualSkillProcessor
 
     public void AttemptToReviveCharacter(string id, SkillResultTarget skillResultTarget)
     {
-        if (skillResultTarget.resultType == SkillResultTarget.ResultType.HIT)
+        if (skillResultTarget.resultType == SkillResultSuccess.SUCCESS)
         {
             battleManager.ReviveCharacter(id);
             skillResultTarget.target.CreateBuff(skillResult.fromCharacter, skillResultTarget);

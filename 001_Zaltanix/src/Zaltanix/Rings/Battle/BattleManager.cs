@@ -7,7 +7,7 @@ using Zaltanix.Rings.Calls.Battle;
 using Zaltanix.Rings.Gameplay.Buff;
 using Zaltanix.Rings.Gameplay.Effect;
 using Zaltanix.Rings.RingsCharacter;
-using Zaltanix.Rings.RingsCharacter.AnimationObjects;
+using static Zaltanix.Rings.RingsCharacter.AnimationObjects;
 using Zaltanix.Rings.RPG.TurnManager;
 using Zaltanix.Rings.Config;
 using Zaltanix.Rings.UI;

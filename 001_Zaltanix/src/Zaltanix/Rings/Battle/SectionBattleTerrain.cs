@@ -17,12 +17,12 @@ namespace Zaltanix.Rings.Battle
         public Transform localCenterPosition;
         public Transform enemyCenterPosition;
 
-        public Camera sectionCamera;
+        public UnityEngine.Camera sectionCamera;
 
-        public Camera localSkillCamera;
+        public UnityEngine.Camera localSkillCamera;
         public Transform localSkillPosition;
 
-        public Camera bossCamera;
+        public UnityEngine.Camera bossCamera;
         public GameObject enemyBossPosition;
 
         [Header("BOSS SECTION")]

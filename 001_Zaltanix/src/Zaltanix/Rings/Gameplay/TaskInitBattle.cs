@@ -176,7 +176,7 @@ namespace Zaltanix.Rings.Gameplay
 				{
 					battleConfig.levelNumber = model.GetZoneLevelModel(bc.levelAreaId).level_number;
 					
-					battleConfig.battleType = BattleType.CAMPAING;
+					battleConfig.battleType = BattleType.CAMPAIGN;
 					for(int i = 0; i < battleWaveStaticModel.enemies.Count; i++)
 					{
 						BattleEnemyStaticModel tempEnemy = battleWaveStaticModel.enemies[i];

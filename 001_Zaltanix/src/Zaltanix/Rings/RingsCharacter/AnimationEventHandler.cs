@@ -205,7 +205,7 @@ namespace Zaltanix.Rings.RingsCharacter
                 if (!firstHit)
                 {
                     if (!isTestScene)
-                        visualSkillProcessor.HitEvent(); // LLAMADA AL EVALUADOR
+                        visualSkillProcessor.HitEvent(0, null); // LLAMADA AL EVALUADOR
                 }
                 else
                 {

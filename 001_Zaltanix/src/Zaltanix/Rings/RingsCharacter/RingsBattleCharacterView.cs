@@ -183,7 +183,7 @@ namespace Zaltanix.Rings.RingsCharacter
         {
             deadCallback = _callback;
             canDieCallback = true;
-            animationEvent.PlayAnim(ConfigAnimation.ANIMATION_TYPE.DEAD, callback: DieCallback);
+            animationEvent.PlayAnim(ConfigAnimation.ANIMATION_TYPE.DEAD, null, false, DieCallback);
             if (gameObject.activeInHierarchy)
             {
                 StartCoroutine(DeadAnim());

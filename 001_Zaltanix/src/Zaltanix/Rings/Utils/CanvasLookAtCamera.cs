@@ -9,7 +9,7 @@ namespace Zaltanix.Rings.Utils
 
         private void Start()
         {
-            targetCamera = Camera.main.gameObject;
+            targetCamera = UnityEngine.Camera.main.gameObject;
 
             if (targetCamera != null)
             {

@@ -113,26 +113,6 @@ namespace Zaltanix.Rings.Gameplay.Effect {
         }
     }
 
-    public struct AddConditions {
-        public List<ElementClassConditions> conditions;
-
-        public AddConditions(List<ElementClassConditions> _conditions) {
-            conditions = _conditions;
-        }
-    }
-
-    public struct ElementClassConditions {
-        public COND_ELEMENT_CLASS_TYPE conditionType;
-        public CLASS_TYPE classType;
-        public ELEMENT_TYPE elementType;
-
-        public ElementClassConditions(COND_ELEMENT_CLASS_TYPE _conditionType, CLASS_TYPE _classType, ELEMENT_TYPE _elementType) {
-            conditionType = _conditionType;
-            classType = _classType;
-            elementType = _elementType;
-        }
-    }
-
     public class DivideStatParams {
         private StatType stat = StatType.NONE;
         private EffectType conditionBuff;

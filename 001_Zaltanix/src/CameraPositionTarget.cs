@@ -1,0 +1,5 @@
+public enum CameraPositionTarget
+{
+	WORLD,
+	UNDER_WORLD
+}

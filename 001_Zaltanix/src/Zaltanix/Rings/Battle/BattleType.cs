@@ -1,0 +1,8 @@
+namespace Zaltanix.Rings.Battle
+{
+	public enum BattleType
+	{
+		CAMPAIGN,
+		ARENA
+	}
+}

@@ -1,0 +1,8 @@
+namespace Zaltanix.Rings.Gameplay.Buff
+{
+	public enum BuffType
+	{
+		BUFF,
+		DEBUFF
+	}
+}

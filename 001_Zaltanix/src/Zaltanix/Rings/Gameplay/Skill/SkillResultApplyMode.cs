@@ -1,0 +1,7 @@
+namespace Zaltanix.Rings.Gameplay.Skill
+{
+	public enum SkillResultApplyMode
+	{
+		ONCE
+	}
+}

@@ -1,0 +1,8 @@
+namespace Zaltanix.Rings.Gameplay.Skill
+{
+	public enum SkillResultPermanent
+	{
+		NOT_PERMANENT,
+		PERMANENT
+	}
+}

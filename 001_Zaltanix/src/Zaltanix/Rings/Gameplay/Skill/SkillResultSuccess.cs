@@ -1,0 +1,8 @@
+namespace Zaltanix.Rings.Gameplay.Skill
+{
+	public enum SkillResultSuccess
+	{
+		SUCCESS,
+		FAILED
+	}
+}

@@ -1,0 +1,8 @@
+namespace Zaltanix.Rings.RingsCharacter
+{
+	public enum CharacterSelectableState
+	{
+		NOT_SELECTABLE,
+		SELECTABLE
+	}
+}

@@ -1,0 +1,7 @@
+namespace Zaltanix.Rings.RingsCharacter
+{
+	public enum ROL_TYPE
+	{
+		NONE
+	}
+}

@@ -1,0 +1,8 @@
+namespace Zaltanix.Rings.RingsCharacter
+{
+	public enum TYPE_CONDITIONAL
+	{
+		HAVE,
+		DONT_HAVE
+	}
+}

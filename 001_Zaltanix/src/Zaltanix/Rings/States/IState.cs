@@ -1,0 +1,8 @@
+namespace Zaltanix.Rings.States
+{
+	public interface IState
+	{
+		void Enter();
+		void Exit();
+	}
+}
