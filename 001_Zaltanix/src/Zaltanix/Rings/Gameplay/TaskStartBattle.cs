@@ -53,8 +53,8 @@ namespace Zaltanix.Rings.Gameplay
             // activa variable para dar el touch
             waitingForTouch = true;
 
-            arManager.ARCamera = GameObject.Find("ARCamera").GetComponent<Camera>();
-            arManager.gameCamera = GameObject.Find("GameCamera").GetComponent<Camera>();
+            arManager.ARCamera = GameObject.Find("ARCamera").GetComponent<UnityEngine.Camera>();
+            arManager.gameCamera = GameObject.Find("GameCamera").GetComponent<UnityEngine.Camera>();
 
             arManager.StartEngine();
         }

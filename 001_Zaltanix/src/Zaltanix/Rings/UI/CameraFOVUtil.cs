@@ -3,7 +3,7 @@ using UnityEngine;
 namespace Zaltanix.Rings.UI {
     public class CameraFOVUtil : MonoBehaviour {
         [SerializeField]
-        private Camera guiCamera;
+        private UnityEngine.Camera guiCamera;
         [SerializeField]
         private float iPadFOV = 46f;
         [SerializeField]

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 namespace Zaltanix.Rings.UI {
     public class CanvasScalerUtil : MonoBehaviour {
         [SerializeField]
-        private Camera guiCamera;
+        private UnityEngine.Camera guiCamera;
         [SerializeField]
         private CanvasScaler canvasScaler;
 

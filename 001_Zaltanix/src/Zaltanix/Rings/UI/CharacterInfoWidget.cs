@@ -66,7 +66,7 @@ namespace Zaltanix.Rings.UI
         System.Action<string> callback;
         string templateId;
         string dynamicId;
-        static Camera doozyCamera;
+        static UnityEngine.Camera doozyCamera;
         CharacterInfoWidgetState currentState;
         CharacterInfoWidgetState SelectedState;
         CharacterInfoWidgetState NotSelectableState;
@@ -121,7 +121,7 @@ namespace Zaltanix.Rings.UI
 
             if (doozyCamera == null)
             {
-                doozyCamera = GameObject.Find("UI Camera").GetComponent<Camera>();
+                doozyCamera = GameObject.Find("UI Camera").GetComponent<UnityEngine.Camera>();
             }
 
             var template = (RingsCharacterStaticModel)_gameStaticModel.GetCharacter(character.staticId);

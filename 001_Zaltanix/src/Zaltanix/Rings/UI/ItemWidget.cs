@@ -187,7 +187,7 @@ namespace Zaltanix.Rings.UI
         public Image selectedEffect;
         public Image border;
         public LongClickableWidget longClickWidget;
-        private static Camera doozyCamera;
+        private static UnityEngine.Camera doozyCamera;
 
         private int handlers;
 

@@ -39,9 +39,9 @@ namespace Zaltanix.Rings.UI
         [SerializeField]
         private GameObject directionalLight;
         [SerializeField]
-        private Camera previewCamera;
+        private UnityEngine.Camera previewCamera;
         [SerializeField]
-        private Camera mainCamera;
+        private UnityEngine.Camera mainCamera;
         [SerializeField]
         private CharacterPlaceHolderManager characterPlaceHolder;
         [SerializeField]

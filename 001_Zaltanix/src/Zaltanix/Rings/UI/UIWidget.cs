@@ -15,7 +15,7 @@ namespace Zaltanix.Rings.UI
         private GameObject targetGo;
         private bool follow;
 
-        private Camera mainCamera;
+        private UnityEngine.Camera mainCamera;
 
         public void SetBattleManager(BattleManager battleManager)
         {
@@ -24,7 +24,7 @@ namespace Zaltanix.Rings.UI
 
         public void SetPositionByGameObject(GameObject go, bool follow = false)
         {
-            mainCamera = Camera.main;
+            mainCamera = UnityEngine.Camera.main;
             this.follow = follow;
             targetGo = go;
             SetPosition();
@@ -40,7 +40,7 @@ namespace Zaltanix.Rings.UI
             // We check the main camera
             if (mainCamera == null || !mainCamera.gameObject.activeSelf)
             {
-                mainCamera = Camera.main;
+                mainCamera = UnityEngine.Camera.main;
             }
             if (mainCamera != null && targetGo != null)
             {
