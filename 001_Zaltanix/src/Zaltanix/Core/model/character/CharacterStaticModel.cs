@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using zaltanix.corebase;
 
 namespace zaltanix.core.model.character
 {

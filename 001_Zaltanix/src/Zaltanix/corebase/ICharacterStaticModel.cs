@@ -1,4 +1,4 @@
-namespace zaltanix.core.model.character
+namespace zaltanix.corebase
 {
 	public interface ICharacterStaticModel
 	{
