@@ -22,7 +22,7 @@ using Zenject;
 
 namespace Host
 {
-    public static class Game
+    public static partial class Game
     {
         public static readonly SceneModel[] Scenes =
         {
@@ -47,7 +47,9 @@ namespace Host
             EngineLoop.ResourcesFolder = Path.Combine(repoRoot, "001_Zaltanix", "Resources");
             EngineLoop.RegisterResource("ProjectContext", BuildProjectContext);
             EngineLoop.RegisterScene("Start_Rings", StartRings.Build);
-            EngineLoop.RegisterScene("Game_Rings", GameRings.Build);
+            var scenesRegistered = false;
+            RegisterGameScenes(ref scenesRegistered);
+            if (!scenesRegistered) EngineLoop.RegisterScene("Game_Rings", EmptyScene);
             return ProjectContext.Instance;
         }
 
@@ -71,8 +73,22 @@ namespace Host
             Build.Add<DIColorLibraryInstaller>(go, ("colorLibrary", Build.Asset<ColorLibrary>()));
             go.AddComponent<DICurrencyConverterInstaller>();
             Build.Add<DIEventSystemInstaller>(go, ("inputModule", go.AddComponent<FilteredInputModule>()));
+            AddGameInstallers(go);
             go.AddComponent<ProjectContext>();
             return go;
+        }
+
+        // The scene builders and project-wide installers that use the game's core (host/Scenes/, host/ProjectInstallers.cs)
+        // join through these when their types are in the build (host.csproj lists the files still left out).
+        static partial void RegisterGameScenes(ref bool registered);
+        static partial void AddGameInstallers(GameObject go);
+
+        /// <summary>A scene with its context and an empty task list, while the game's scenes cannot be built yet.</summary>
+        static void EmptyScene(UnityEngine.SceneManagement.Scene scene)
+        {
+            var context = Build.Object("SceneContext");
+            context.AddComponent<SceneContext>().Installers.Add(context.AddComponent<DIMessageBusInstaller>());
+            Build.Object("Tasks").AddComponent<zaltanix.taskmanager.TaskList>();
         }
     }
 }

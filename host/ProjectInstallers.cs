@@ -1,0 +1,69 @@
+// The game's project-wide installers on the ProjectContext prefab (see Game.BuildProjectContext), with the objects
+// their inspector fields name. Where a generic installer of the first commit and a Rings one bind the same contracts,
+// the Rings one is used (DIGameDataInstaller, DIWarehousesInstaller, DIBuildingInstaller, DIItemInstaller,
+// DICharacterInstaller, DISalesInstaller, DIQuestsSystemInstaller and DISkillCallsInstaller are left out).
+using UnityEngine;
+using zaltanix.buildings;
+using zaltanix.input;
+using zaltanix.kernel;
+using zaltanix.taskmanager;
+using zaltanix.video;
+using Zaltanix.Assets.Game.Scripts.Installers;
+using Zaltanix.Core.Game.Base.Model.Statistics;
+using Zaltanix.Frameworks.Statistics;
+using Zaltanix.Game;
+using Zaltanix.Game.Installers;
+using Zaltanix.Kongregate.Analitics;
+using Zaltanix.Rings.Base;
+using Zaltanix.Rings.Bosses;
+using Zaltanix.Rings.Calls;
+using Zaltanix.Rings.Characters;
+using Zaltanix.Rings.InApp;
+using Zaltanix.Rings.Kernel;
+using Zaltanix.Rings.Resource;
+using Zaltanix.Rings.Sales;
+using Zaltanix.Rings.Util;
+using Zaltanix.Tasks;
+using zaltanix.rings.chat;
+
+namespace Host
+{
+    public static partial class Game
+    {
+        static partial void AddGameInstallers(GameObject go)
+        {
+            go.AddComponent<DIRingsGameStaticModelInstaller>();
+            go.AddComponent<DIRingsServerCallsInstaller>();
+            go.AddComponent<DIRingsItemInstaller>();
+            go.AddComponent<DIRingsBuildingInstaller>();
+            Build.Add<DIRingsSalesInstaller>(go, ("_ringsInAppSystem", Build.Wire(Build.Object("RingsInAppSystem", go.transform).AddComponent<RingsInAppSystem>())));
+            Build.Add<DIRingsQuestSystemInstaller>(go, ("statisticsSettings", Build.Asset<StatisticsSettings>()));
+            Build.Add<DIChatControllerInstaller>(go, ("privateChatController", Build.Wire(Build.Object("PrivateChatController", go.transform).AddComponent<PrivateChatController>())));
+            Build.Add<DIKongregateInstaller>(go, ("kongregateController", Build.Wire(Build.Object("KongregateController", go.transform).AddComponent<KongregateRingsController>())));
+            Build.Add<DIInputControllerInstaller>(go, ("inputController", Build.Wire(Build.Object("InputController", go.transform).AddComponent<InputController>())));
+            Build.Add<DIResourcesProviderInstaller>(go, ("resourcesProvider", Build.Wire(Build.Object("ResourcesProvider", go.transform).AddComponent<ResourcesProvider>())));
+            Build.Add<DIVideoAdInstaller>(go, ("IronSourceSettings", Build.Asset<IronSourceSettings>()),
+                ("videoAdSystem", Build.Wire(Build.Object("VideoAdSystem", go.transform).AddComponent<VideoAdSystem>())));
+            go.AddComponent<DIFriendSystemInstaller>();
+            go.AddComponent<DISeasonsInstaller>();
+            go.AddComponent<DIInboxSystemInstaller>();
+            go.AddComponent<DIChestInstaller>();
+            go.AddComponent<DIRankingInstaller>();
+            go.AddComponent<DIBossCallInvokeInstaller>();
+            go.AddComponent<DICharacterCallInvokeInstaller>();
+            go.AddComponent<DIBuildingsEventsDispatcher>();
+
+            // the restart: on a sync error or a long pause the game stops what runs and starts over
+            var restart = Build.Object("RestartManager", go.transform);
+            var restartTasks = Build.Object("RestartTasks", restart.transform);
+            var list = restartTasks.AddComponent<TaskList>();
+            list.tasks = new Task[]
+            {
+                restartTasks.AddComponent<TaskStopAllTutorials>(),
+                restartTasks.AddComponent<TaskStopCallbacks>(),
+            };
+            var manager = Build.Add<RingsRestartManager>(restart, ("restartTasks", list));
+            Build.Add<BindInstance>(go, ("instance", manager), ("contract", typeof(RestartManager).AssemblyQualifiedName));
+        }
+    }
+}

@@ -1,0 +1,258 @@
+// The menu canvas (the game's UI prefab, carried by Game_Rings, Battle_Rings and Tower_Rings): every menu and popup
+// on its own object with a DoozyUI UIElement named as TYPE_MENU says (MenuProvider finds them by that name), hidden
+// until the game shows them; the widgets the menus fill in place, and the prefabs they instantiate.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DoozyUI;
+using UnityEngine;
+using UnityEngine.UI;
+using Zaltanix.Rings.Base;
+using Zaltanix.Rings.Config;
+using Zaltanix.Rings.Gacha;
+using Zaltanix.Rings.Tower;
+using Zaltanix.Rings.Tower.UI;
+using Zaltanix.Rings.UI;
+using Zaltanix.Rings.UI.Tutorial;
+using Zaltanix.UI.Menus;
+using Zaltanix.UI.Widgets;
+using zaltanix.game.testui;
+
+namespace Host
+{
+    public static class MenuCanvas
+    {
+        /// <summary>The element name (a TYPE_MENU value) and the component of each menu, popup and designer menu.</summary>
+        public static readonly (string name, Type type)[] Menus =
+        {
+            (nameof(TYPE_MENU.GameMenuUI), typeof(GameMenuUI)),
+            (nameof(TYPE_MENU.OneCharMenuUI), typeof(OneCharMenuUI)),
+            (nameof(TYPE_MENU.ShopMenuUI), typeof(ShopMenuUI)),
+            (nameof(TYPE_MENU.MultiPopupUI), typeof(MultiPopupUI)),
+            (nameof(TYPE_MENU.ChatWidget), typeof(ChatWidget)),
+            (nameof(TYPE_MENU.ChapterMenuUI), typeof(ChapterMenuUI)),
+            (nameof(TYPE_MENU.ChatMenuUI), typeof(ChatMenuUI)),
+            (nameof(TYPE_MENU.ArenaMenuUI), typeof(ArenaMenuUI)),
+            (nameof(TYPE_MENU.MapMenuUI), typeof(MapMenuUI)),
+            (nameof(TYPE_MENU.EndBattleMenu), typeof(EndBattleMenu)),
+            (nameof(TYPE_MENU.CharactersMenuUI), typeof(CharactersMenuUI)),
+            (nameof(TYPE_MENU.WaitingServerPopupUI), typeof(WaitingServerPopupUI)),
+            (nameof(TYPE_MENU.TutorialPopup), typeof(TutorialPopupController)),
+            (nameof(TYPE_MENU.SummonMenuUI), typeof(SummonMenuUI)),
+            (nameof(TYPE_MENU.LoginPopupUI), typeof(LoginPopupUI)),
+            (nameof(TYPE_MENU.LevelUpPopupUI), typeof(LevelUpPopupUI)),
+            (nameof(TYPE_MENU.ExplorerMenuUI), typeof(ExplorerMenuUI)),
+            (nameof(TYPE_MENU.ArrowController), typeof(ArrowController)),
+            (nameof(TYPE_MENU.TowerTutorialMenu), typeof(TowerTutorial)),
+            (nameof(TYPE_MENU.TowerMenu), typeof(TowerMenu)),
+            (nameof(TYPE_MENU.SummonBossMenuUI), typeof(SummonBossMenuUI)),
+            (nameof(TYPE_MENU.RingsMenuUI), typeof(RingsMenuUI)),
+            (nameof(TYPE_MENU.MineMenuUI), typeof(MineMenuUI)),
+            (nameof(TYPE_MENU.ItemInfoPopupUI), typeof(ItemInfoPopupUI)),
+            (nameof(TYPE_MENU.IntroPopup), typeof(IntroPopup)),
+            (nameof(TYPE_MENU.InboxMenuUI), typeof(InboxMenuUI)),
+            (nameof(TYPE_MENU.BattleCharacterSelectionMenuUI), typeof(BattleCharacterSelectionMenu)),
+            (nameof(TYPE_MENU.ActivityRewardMenuUI), typeof(ActivityRewardMenuUI)),
+            (nameof(TYPE_MENU.TowerRankPopup), typeof(TowerRankPopup)),
+            (nameof(TYPE_MENU.StatsPopup), typeof(StatsPopup)),
+            (nameof(TYPE_MENU.SetDefenseMenu), typeof(SetDefenseMenu)),
+            (nameof(TYPE_MENU.SalePopupB), typeof(SalesPopupB)),
+            (nameof(TYPE_MENU.SalePopupA), typeof(SalesPopupA)),
+            (nameof(TYPE_MENU.RulesPopup), typeof(RulesPopup)),
+            (nameof(TYPE_MENU.RoomSelection), typeof(ChatRoomSelection)),
+            (nameof(TYPE_MENU.RolesPopup), typeof(RolesPopup)),
+            (nameof(TYPE_MENU.RateMenuUI), typeof(RateMenuUI)),
+            (nameof(TYPE_MENU.QuestMenuUI), typeof(QuestMenuUI)),
+            (nameof(TYPE_MENU.OptionsMenu), typeof(OptionsPopup)),
+            (nameof(TYPE_MENU.InventoryMenuUI), typeof(InventoryMenuUI)),
+            (nameof(TYPE_MENU.InfoArenaPopup), typeof(InfoArenaPopupUI)),
+            (nameof(TYPE_MENU.ImproveRingPopupUI), typeof(ImproveRingPopupUI)),
+            (nameof(TYPE_MENU.HighLightItemPopup), typeof(HighLightItemPopup)),
+            (nameof(TYPE_MENU.GachaRewardPopup), typeof(GachaRewardPopup)),
+            (nameof(TYPE_MENU.FriendsMenuUI), typeof(FriendsMenuUI)),
+            (nameof(TYPE_MENU.ElementsPopup), typeof(ElementsPopup)),
+            (nameof(TYPE_MENU.DailyStreakPopupUI), typeof(DailyStreakPopupUI)),
+            (nameof(TYPE_MENU.BossChapterPopupUI), typeof(BossChapterPopupUI)),
+            (nameof(TYPE_MENU.BuildingConstructionMenuUI), typeof(BuildingConstruictionMenuUI)),
+            (nameof(TYPE_MENU.BuildingSelectionMenu), typeof(BuildingSelectionMenu)),
+            (nameof(TYPE_MENU.InfiniteCharacterListMenu), typeof(InfiniteCharacterListMenu)),
+            (nameof(TYPE_MENU.InfiniteChatMessageListMenu), typeof(InfiniteChatMessageListMenu)),
+            (nameof(TYPE_MENU.NotificationPopupUI), typeof(NotificationPopupUI)),
+            (nameof(TYPE_MENU.SelectTeam), typeof(SelectTeam)),
+            (nameof(TYPE_MENU.BattleEditorMenu), typeof(BattleEditorMenu)),
+            // designer menus that no TYPE_MENU value names (job 13): found by their objects' names
+            ("LevelMenu", typeof(LevelMenu)),
+            ("SkillsTestMenu", typeof(SkillsTestMenu)),
+            ("ProjectilesTestMenu", typeof(ProjectilesTestMenu)),
+        };
+
+        /// <summary>
+        /// Builds the canvas with every menu under it (hidden), linked to the scene's objects in Build.Shared and
+        /// to the city object (GameMenuUI.city; an empty stand-in where the scene has no island).
+        /// </summary>
+        public static GameObject Build(GameObject city, RingsGameStaticModel data, Action<Dictionary<Type, Component>> setUp = null)
+        {
+            // the camera the UI is drawn with (widgets look it up by name)
+            Host.Build.Object("UI Camera").AddComponent<Camera>().enabled = false;
+            var canvas = Host.Build.UIObject("MenuCanvas", null);
+            canvas.AddComponent<Canvas>();
+            var menus = new Dictionary<Type, Component>();
+            foreach (var (name, type) in Menus)
+            {
+                var go = Host.Build.UIObject(name, canvas.transform);
+                var element = go.AddComponent<UIElement>();
+                element.elementName = name;
+                var menu = go.AddComponent(type);
+                if (menu is BaseMenuUI baseMenu) baseMenu.uiElement = element;
+                menus[type] = menu;
+                Host.Build.Share(menu);
+            }
+
+            SetUp((GameMenuUI)menus[typeof(GameMenuUI)], city);
+            SetUp((MapMenuUI)menus[typeof(MapMenuUI)], data);
+            SetUpPrefabs(menus);
+            setUp?.Invoke(menus);
+
+            // the tower's 3D objects are in Tower_Rings only (elsewhere the prefab's links to them are empty)
+            Host.Build.WireExcept(Get<TowerMenu>(menus), "createLevels", "dragHandler");
+            foreach (var menu in menus.Values)
+                Host.Build.Wire(menu);
+            SetUpNestedPrefabs(canvas);
+            foreach (var menu in menus.Values)
+                menu.gameObject.SetActive(false);
+            return canvas;
+        }
+
+        static T Get<T>(Dictionary<Type, Component> menus) where T : Component
+        {
+            return (T)menus[typeof(T)];
+        }
+
+        // The main menu: its city, the two groups of buttons (named as their functions, for the player's touches), the
+        // resources bar and the explorer's boat.
+        static void SetUp(GameMenuUI menu, GameObject city)
+        {
+            menu.city = city;
+            var t = menu.transform;
+            menu.allButtonWithPosition = new List<GameMenuUI.ButtonPositions>
+            {
+                Buttons(t, ConfigUI.GAME_MENU_BUTTON_POSITIONS.BOTTOM_LEFT,
+                    ConfigUI.GAME_MENU_BUTTON_FUNCIONS.FRIENDS, ConfigUI.GAME_MENU_BUTTON_FUNCIONS.INBOX, ConfigUI.GAME_MENU_BUTTON_FUNCIONS.CHAT),
+                Buttons(t, ConfigUI.GAME_MENU_BUTTON_POSITIONS.BOTTOM_RIGHT,
+                    ConfigUI.GAME_MENU_BUTTON_FUNCIONS.PLAY, ConfigUI.GAME_MENU_BUTTON_FUNCIONS.HEROES, ConfigUI.GAME_MENU_BUTTON_FUNCIONS.ARENA,
+                    ConfigUI.GAME_MENU_BUTTON_FUNCIONS.INVENTORY, ConfigUI.GAME_MENU_BUTTON_FUNCIONS.MISSIONS, ConfigUI.GAME_MENU_BUTTON_FUNCIONS.SHOP),
+            };
+            menu.allResourcesWidget = Resources(t, "allResourcesWidget",
+                RESOURCE_TYPE.ENERGY, RESOURCE_TYPE.GOLD, RESOURCE_TYPE.GEMS, RESOURCE_TYPE.ARENA_TICKETS, RESOURCE_TYPE.TECH);
+
+            // the boat sails in the city; the menu shows it by its children's names
+            var boat = Host.Build.Object("Boat", city.transform);
+            var position = Host.Build.Object("BoatPosition", boat.transform);
+            position.AddComponent<Animator>();
+            Host.Build.Object("BoatShadow", position.transform);
+            boat.SetActive(false);
+            Host.Build.Set(menu, "boatPrefab", boat);
+        }
+
+        static GameMenuUI.ButtonPositions Buttons(Transform parent, ConfigUI.GAME_MENU_BUTTON_POSITIONS position, params ConfigUI.GAME_MENU_BUTTON_FUNCIONS[] functions)
+        {
+            var group = Host.Build.UIObject("Buttons_" + position, parent);
+            group.AddComponent<UIElement>();
+            var widget = group.AddComponent<AllButtonsWidget>();
+            widget.buttonWidgets = functions.Select(f => new AllButtonsWidget.ButtonWithFunction
+            {
+                button = Host.Build.Child<ButtonWidget>(group.transform, f.ToString(), new[] { typeof(Button), typeof(UIElement) }),
+                particleMore = Host.Build.Child<ParticleSystem>(group.transform, f + "_more"),
+                function = f,
+            }).ToList();
+            Host.Build.Wire(widget);
+            return new GameMenuUI.ButtonPositions { allButtons = widget, position = position };
+        }
+
+        /// <summary>A resources bar showing the given resources, one ResourceWidget each (named as the resource).</summary>
+        public static AllResourcesWidget Resources(Transform parent, string name, params RESOURCE_TYPE[] resources)
+        {
+            var bar = Host.Build.UIObject(name, parent);
+            bar.AddComponent<UIElement>();
+            var widget = bar.AddComponent<AllResourcesWidget>();
+            widget.resourcesNames = resources.ToList();
+            widget.resourceWidgets = resources.Select(r => Host.Build.Child<ResourceWidget>(bar.transform, r.ToString(), new[] { typeof(UIElement) })).ToList();
+            return Host.Build.Wire(widget);
+        }
+
+        // The map: a card per chapter of the game data (and one more, "more levels soon"), per temple and per boss zone.
+        static void SetUp(MapMenuUI menu, RingsGameStaticModel data)
+        {
+            var keys = data != null ? data.GetZoneModelKeys() : new List<string>();
+            var t = menu.transform;
+            Host.Build.Set(menu, "campaingCards", Enumerable.Range(0, keys.Count(k => k.Contains("CHAPTER")) + 1)
+                .Select(i => Host.Build.Child<CampaingCardWidget>(t, "Chapter" + (i + 1), new[] { typeof(Button) })).ToList());
+            Host.Build.Set(menu, "templesCards", Enumerable.Range(0, Math.Max(1, keys.Count(k => k.Contains("TEMPLE"))))
+                .Select(i => Host.Build.Child<TempleCardWidget>(t, "Temple" + (i + 1))).ToList());
+            Host.Build.Set(menu, "bossesCards", Enumerable.Range(0, keys.Count(k => k.Contains("BOSS")))
+                .Select(i => Host.Build.Child<CampaingCardWidget>(t, "Boss" + (i + 1), new[] { typeof(Button) })).ToList());
+        }
+
+        // The prefabs the menus instantiate (field: the component the code then takes from the copy).
+        static void SetUpPrefabs(Dictionary<Type, Component> menus)
+        {
+            var characterInfo = Host.Build.Prefab<CharacterInfoWidget>("CharacterInfoWidget", w => w.gameObject.AddComponent<Button>());
+            var characterWidget = Host.Build.Prefab<CharacterWidget>("CharacterWidget", w => w.gameObject.AddComponent<Button>());
+            var offerSmall = Host.Build.Prefab<OfferWidget>("OfferWidgetSmall");
+            var offerBig = Host.Build.Prefab<OfferWidget>("OfferWidgetBig");
+            var ringIcon = Host.Build.Prefab<RingsRingIconGachaView>("RingIconGachaView");
+
+            Host.Build.Set(Get<LevelMenu>(menus), "AreaWidgetPrefab", Host.Build.Prefab<AreaWidget>("AreaWidget").gameObject);
+            Get<InfiniteChatMessageListMenu>(menus).cellViewPrefab = Host.Build.Prefab<MessageChatWidget>("MessageChatWidget");
+            Get<InfiniteCharacterListMenu>(menus).cellViewPrefab = Host.Build.Prefab<CharacterLineWidget>("CharacterLineWidget",
+                w => w.characterWidgetPrefab = characterWidget.gameObject);
+            Get<BuildingSelectionMenu>(menus).buildingCardWidget = Host.Build.Prefab<BuildingCardWidget>("BuildingCardWidget").gameObject;
+            Host.Build.Set(Get<EndBattleMenu>(menus), "gachaViewPrefab", Host.Build.Prefab<RingsIconGachaView>("IconGachaView"));
+            Host.Build.Set(Get<EndBattleMenu>(menus), "gachaRingViewPrefab", ringIcon);
+            Host.Build.Set(Get<FriendsMenuUI>(menus), "friendPrefab", Host.Build.Prefab<FriendWidget>("FriendWidget", w => w.gameObject.AddComponent<UIElement>()));
+            Host.Build.Set(Get<FriendsMenuUI>(menus), "suggestedFriendPrefab", Host.Build.Prefab<FriendWidget>("SuggestedFriendWidget", w => w.gameObject.AddComponent<UIElement>()));
+            Host.Build.Set(Get<SalesPopupB>(menus), "smallItemPrefab", offerSmall.gameObject);
+            Host.Build.Set(Get<SalesPopupA>(menus), "smallItemPrefab", offerSmall.gameObject);
+            Host.Build.Set(Get<SalesPopupA>(menus), "bigItemPrefab", offerBig.gameObject);
+            Host.Build.Set(Get<GachaRewardPopup>(menus), "smallItemPrefab", offerSmall.gameObject);
+            Host.Build.Set(Get<GachaRewardPopup>(menus), "bigItemPrefab", offerBig.gameObject);
+            Host.Build.Set(Get<GachaRewardPopup>(menus), "gachaRingViewPrefab", ringIcon.gameObject);
+            Host.Build.Set(Get<ActivityRewardMenuUI>(menus), "smallItemPrefab", offerSmall.gameObject);
+            Host.Build.Set(Get<ActivityRewardMenuUI>(menus), "bigItemPrefab", offerBig.gameObject);
+            Host.Build.Set(Get<SetDefenseMenu>(menus), "characterInfoWidgetPrefab", characterInfo.gameObject);
+            Host.Build.Set(Get<SummonMenuUI>(menus), "characterPrefab", characterInfo);
+            Host.Build.Set(Get<BattleCharacterSelectionMenu>(menus), "characterWidget", characterInfo.gameObject);
+            Host.Build.Set(Get<BattleCharacterSelectionMenu>(menus), "FX_AppearParticles", Host.Build.Prefab<ParticleSystem>("FX_AppearParticles"));
+            Host.Build.Set(Get<RingsMenuUI>(menus), "ringCompleteWidget", Host.Build.Prefab<RingCompleteWidget>("RingCompleteWidget"));
+            Host.Build.Set(Get<InboxMenuUI>(menus), "messagePrefab", Host.Build.Prefab<InboxItemWidget>("InboxItemWidget"));
+            Host.Build.Set(Get<ChapterMenuUI>(menus), "mapPrefab", Host.Build.Prefab<LevelMapWidget>("LevelMapWidget").gameObject);
+            Host.Build.Set(Get<ChapterMenuUI>(menus), "enemySlotWidget", SlotPrefab("EnemySlotWidget"));
+            Host.Build.Set(Get<ChapterMenuUI>(menus), "characterRewardWidget", SlotPrefab("CharacterRewardWidget"));
+            Host.Build.Set(Get<ChapterMenuUI>(menus), "itemRewardWidget", SlotPrefab("ItemRewardWidget"));
+            Host.Build.Set(Get<QuestMenuUI>(menus), "missionWidgetPrefab", Host.Build.Prefab<MissionWidget>("MissionWidget", w => w.gameObject.AddComponent<UIElement>()));
+            Get<ProjectilesTestMenu>(menus).cellViewPrefab = Host.Build.Prefab<ProjectileTestWidget>("ProjectileTestWidget");
+            Get<SkillsTestMenu>(menus).cellViewPrefab = Host.Build.Prefab<ProjectileTestWidget>("SkillTestWidget");
+            Host.Build.Set(Get<ChatRoomSelection>(menus), "CharRoomWidgetPrefab", Host.Build.Prefab<ChatRoomWidget>("ChatRoomWidget", w => w.gameObject.AddComponent<Button>()).gameObject);
+            Host.Build.Set(Get<ChatWidget>(menus), "miniMessageChatPrefab", Host.Build.Prefab<MiniMessageChat>("MiniMessageChat").gameObject);
+        }
+
+        // Prefab fields of the widgets that wiring created inside the menus.
+        static void SetUpNestedPrefabs(GameObject canvas)
+        {
+            GameObject characterWidget = null;
+            foreach (var widget in canvas.GetComponentsInChildren<AllCharactersWidget>(true))
+                widget.characterWidgetPrefab = characterWidget ?? (characterWidget =
+                    Host.Build.Prefab<CharacterWidget>("CharacterWidget", w => w.gameObject.AddComponent<Button>()).gameObject);
+            // the battle editor's lists (a designer tool) are EnhancedScrollers of prefabs too
+            foreach (var waves in canvas.GetComponentsInChildren<BattleWavesEditorWidget>(true))
+                waves.cellViewPrefab = Host.Build.Prefab<BattleWaveEditorWidget>("BattleWaveEditorWidget").gameObject;
+            foreach (var enemies in canvas.GetComponentsInChildren<EnemiesEditorWidget>(true))
+                enemies.cellViewPrefab = Host.Build.Prefab<EnemyEditorWidget>("EnemyEditorWidget").gameObject;
+        }
+
+        static ButtonWidget SlotPrefab(string name)
+        {
+            return Host.Build.Prefab<ButtonWidget>(name, w => { w.gameObject.AddComponent<Button>(); w.gameObject.AddComponent<UIElement>(); });
+        }
+    }
+}
