@@ -31,7 +31,12 @@ namespace Host
             for (var t = target.GetType(); t != null; t = t.BaseType)
             {
                 var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null) { f.SetValue(target, value); return; }
+                if (f != null)
+                {
+                    f.SetValue(target, value);
+                    setByBuilder.Add((target, field));
+                    return;
+                }
             }
             throw new ArgumentException(target.GetType().Name + " has no field " + field);
         }
@@ -46,6 +51,28 @@ namespace Host
     
         /// <summary>Objects a wired field of their type links to instead of getting its own child (menus, managers).</summary>
         public static readonly Dictionary<Type, Component> Shared = new Dictionary<Type, Component>();
+        /// <summary>
+        /// Elements a wired, empty List or array of components or GameObjects gets (children named after the field and
+        /// their index; 0 leaves it empty), and the counts of particular fields ("Type.field"; 0 where the code fills it).
+        /// </summary>
+        public static int ListElements;
+        public static readonly Dictionary<string, int> ListElementsOf = new Dictionary<string, int>();
+        static readonly HashSet<(object, string)> setByBuilder = new HashSet<(object, string)>();
+
+        /// <summary>Starts building a scene's objects: shared objects and lists as given; EndScene forgets them.</summary>
+        public static void BeginScene(int listElements)
+        {
+            Shared.Clear();
+            setByBuilder.Clear();
+            ListElements = listElements;
+        }
+
+        public static void EndScene()
+        {
+            Shared.Clear();
+            setByBuilder.Clear();
+            ListElements = 0;
+        }
         static int prefabDepth;
         // prefabs are assets: made once (until the engine is reset) and shared by every scene that uses them
         static readonly Dictionary<(Type, string), Component> prefabs = new Dictionary<(Type, string), Component>();
@@ -56,7 +83,8 @@ namespace Host
         /// Fills the serialized reference fields of a game component, as its prefab would: a field whose type is on
         /// the same object, or is a shared object, links to it (a widget's own uiElement sits on its object); other
         /// components, GameObjects and transforms get a child object named after the field (wired in turn); assets
-        /// get a blank placeholder; arrays and lists are left empty. Fields already set are kept. Inside a prefab,
+        /// get a blank placeholder; empty lists and arrays of components get ListElements children. Fields already set by
+        /// Set or Add are kept. Inside a prefab,
         /// shared (scene) objects are not linked.
         /// </summary>
         public static T Wire<T>(T component, int depth = 0) where T : Component
@@ -83,23 +111,35 @@ namespace Host
                     if (depth == 0 && skipped.Contains(f.Name)) continue;
                     if (f.GetCustomAttributes().Any(a => a.GetType().Name.StartsWith("Inject"))) continue;
                     var current = f.GetValue(target);
+                    if (current is System.Collections.IList list && list.Count == 0 && !setByBuilder.Contains((target, f.Name)))
+                        current = null;
                     if (current is UnityEngine.Object uo ? uo != null : current != null) continue;
-                    var value = ValueFor(owner, f.FieldType, f.Name, depth);
+                    int count = ListElementsOf.TryGetValue(f.DeclaringType.Name + "." + f.Name, out var n) ? n : ListElements;
+                    var value = ValueFor(owner, f.FieldType, f.Name, depth, count);
                     if (value != null) f.SetValue(target, value);
                 }
         }
 
-        static object ValueFor(GameObject owner, Type ft, string name, int depth)
+        static object ValueFor(GameObject owner, Type ft, string name, int depth, int listCount = 0)
         {
-            if (ft.IsArray) return Array.CreateInstance(ft.GetElementType(), 0);
-            if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(ft);
+            var elementType = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
+            if (elementType != null)
+            {
+                bool objects = elementType == typeof(GameObject) || (typeof(Component).IsAssignableFrom(elementType) && !elementType.IsAbstract);
+                var items = new List<object>();
+                for (int i = 0; objects && depth < 4 && i < listCount; i++) items.Add(Element(owner, elementType, name + i, depth));
+                var collection = ft.IsArray ? (System.Collections.IList)Array.CreateInstance(elementType, items.Count) : (System.Collections.IList)Activator.CreateInstance(ft);
+                for (int i = 0; i < items.Count; i++)
+                    if (ft.IsArray) collection[i] = items[i]; else collection.Add(items[i]);
+                return collection;
+            }
             if (ft == typeof(GameObject)) return name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 ? null : Object(name, owner.transform);
             if (typeof(ScriptableObject).IsAssignableFrom(ft) && !ft.IsAbstract) return ScriptableObject.CreateInstance(ft);
             if (ft == typeof(Sprite) || ft == typeof(Texture) || ft == typeof(Texture2D) || ft == typeof(Material) || ft == typeof(AudioClip))
                 return Activator.CreateInstance(ft, true) is UnityEngine.Object asset ? Named(asset, name) : null;
             if (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract || ft.IsInterface) return null;
             if (ft == typeof(DoozyUI.UIElement) && name.TrimStart('_').Equals("uiElement", StringComparison.OrdinalIgnoreCase))
-                return owner.GetComponent<DoozyUI.UIElement>() ?? owner.AddComponent<DoozyUI.UIElement>();
+                return UIElementOn(owner);
             var same = owner.GetComponent(ft);
             if (same != null && !(same is Transform)) return same;
             var shared = SharedFor(ft);
@@ -110,6 +150,18 @@ namespace Host
             if (typeof(Transform).IsAssignableFrom(ft)) return child.transform;
             var c = child.AddComponent(ft);
             Wire(c, ft, child, depth + 1);
+            return c;
+        }
+
+        // An element of a wired list: a child object of its own, holding the component (wired in turn).
+        static object Element(GameObject owner, Type elementType, string name, int depth)
+        {
+            var child = Object(name, owner.transform);
+            if (owner.transform is RectTransform || typeof(RectTransform).IsAssignableFrom(elementType)) child.AddComponent<RectTransform>();
+            if (elementType == typeof(GameObject)) return child;
+            if (typeof(Transform).IsAssignableFrom(elementType)) return child.transform;
+            var c = child.AddComponent(elementType);
+            Wire(c, elementType, child, depth + 1);
             return c;
         }
 
@@ -167,6 +219,14 @@ namespace Host
             if (parent is RectTransform) holder.AddComponent<RectTransform>();
             Wire(element, typeof(T), holder, 1);
             return (T)element;
+        }
+
+        /// <summary>The DoozyUI element of a widget's object (named after it when it has no name).</summary>
+        public static DoozyUI.UIElement UIElementOn(GameObject go)
+        {
+            var element = go.GetComponent<DoozyUI.UIElement>() ?? go.AddComponent<DoozyUI.UIElement>();
+            if (string.IsNullOrEmpty(element.elementName)) element.elementName = go.name;
+            return element;
         }
 
         /// <summary>A UI object (with a RectTransform) under the parent.</summary>

@@ -44,7 +44,7 @@ namespace Host
         {
             var data = Game.StaticData;
             RegisterBattleScenes(data);
-            Host.Build.Shared.Clear();
+            Host.Build.BeginScene(MenuCanvas.ListElements);
             try
             {
                 var managerObject = Host.Build.Object("BattleManager");
@@ -97,7 +97,7 @@ namespace Host
             }
             finally
             {
-                Host.Build.Shared.Clear();
+                Host.Build.EndScene();
             }
         }
 

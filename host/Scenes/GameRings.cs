@@ -57,7 +57,7 @@ namespace Host
         public static void Build(Scene scene)
         {
             var data = Game.StaticData;
-            Host.Build.Shared.Clear();
+            Host.Build.BeginScene(MenuCanvas.ListElements);
             try
             {
                 var portrait = CameraRig();
@@ -147,7 +147,7 @@ namespace Host
             }
             finally
             {
-                Host.Build.Shared.Clear();
+                Host.Build.EndScene();
             }
         }
 

@@ -86,6 +86,25 @@ namespace Host
             ("ProjectilesTestMenu", typeof(ProjectilesTestMenu)),
         };
 
+        /// <summary>Children a widget's list of widgets gets (enough for a team, a row of stars, the days of a week).</summary>
+        public static readonly int ListElements = 7;
+
+        /// <summary>The lists the code fills itself (it adds the copies of a prefab), and lists of a particular size.</summary>
+        static readonly (string field, int count)[] Lists =
+        {
+            ("AllCharactersWidget.characterWidgets", 0), ("ChapterMenuUI.enemiesSlot", 0), ("ChapterMenuUI.rewardsItemsSlot", 0),
+            ("ChapterMenuUI.rewardscharactersSlot", 0), ("ChapterMenuUI.levelMapList", 0), ("ExplorerMenuUI.explorerList", 0),
+            ("InboxMenuUI.messageWidgets", 0), ("InventoryMenuUI.essencesWidgets", 0), ("InventoryMenuUI.memoriesWidgets", 0),
+            ("InventoryMenuUI.resourcesWidgets", 0), ("RingsMenuUI.ringsWidgets", 0), ("SummonMenuUI.charactersWidgets", 0),
+            ("ActivityRewardWidget.rewardSteps", 0), ("CreateLevels.levelsHolder", 0), ("SkillsAnimationTestController.characters", 0),
+            ("TaskStartBattle.hideUIForAR", 0), ("InboxMenuUI.emptyChildrend", 0),
+        };
+
+        static MenuCanvas()
+        {
+            foreach (var (field, count) in Lists) Host.Build.ListElementsOf[field] = count;
+        }
+
         /// <summary>
         /// Builds the canvas with every menu under it (hidden), linked to the scene's objects in Build.Shared and
         /// to the city object (GameMenuUI.city; an empty stand-in where the scene has no island).
@@ -157,11 +176,11 @@ namespace Host
         static GameMenuUI.ButtonPositions Buttons(Transform parent, ConfigUI.GAME_MENU_BUTTON_POSITIONS position, params ConfigUI.GAME_MENU_BUTTON_FUNCIONS[] functions)
         {
             var group = Host.Build.UIObject("Buttons_" + position, parent);
-            group.AddComponent<UIElement>();
+            Host.Build.UIElementOn(group);
             var widget = group.AddComponent<AllButtonsWidget>();
             widget.buttonWidgets = functions.Select(f => new AllButtonsWidget.ButtonWithFunction
             {
-                button = Host.Build.Child<ButtonWidget>(group.transform, f.ToString(), new[] { typeof(Button), typeof(UIElement) }),
+                button = Host.Build.Child<ButtonWidget>(group.transform, f.ToString(), new[] { typeof(Button) }),
                 particleMore = Host.Build.Child<ParticleSystem>(group.transform, f + "_more"),
                 function = f,
             }).ToList();
@@ -173,10 +192,11 @@ namespace Host
         public static AllResourcesWidget Resources(Transform parent, string name, params RESOURCE_TYPE[] resources)
         {
             var bar = Host.Build.UIObject(name, parent);
-            bar.AddComponent<UIElement>();
+            Host.Build.UIElementOn(bar);
             var widget = bar.AddComponent<AllResourcesWidget>();
             widget.resourcesNames = resources.ToList();
-            widget.resourceWidgets = resources.Select(r => Host.Build.Child<ResourceWidget>(bar.transform, r.ToString(), new[] { typeof(UIElement) })).ToList();
+            widget.resourceWidgets = resources.Select(r => Host.Build.UIElementOn(Host.Build.UIObject(r.ToString(), bar.transform)).gameObject)
+                .Select(g => Host.Build.Wire(g.AddComponent<ResourceWidget>())).ToList();
             return Host.Build.Wire(widget);
         }
 
@@ -209,8 +229,8 @@ namespace Host
             Get<BuildingSelectionMenu>(menus).buildingCardWidget = Host.Build.Prefab<BuildingCardWidget>("BuildingCardWidget").gameObject;
             Host.Build.Set(Get<EndBattleMenu>(menus), "gachaViewPrefab", Host.Build.Prefab<RingsIconGachaView>("IconGachaView"));
             Host.Build.Set(Get<EndBattleMenu>(menus), "gachaRingViewPrefab", ringIcon);
-            Host.Build.Set(Get<FriendsMenuUI>(menus), "friendPrefab", Host.Build.Prefab<FriendWidget>("FriendWidget", w => w.gameObject.AddComponent<UIElement>()));
-            Host.Build.Set(Get<FriendsMenuUI>(menus), "suggestedFriendPrefab", Host.Build.Prefab<FriendWidget>("SuggestedFriendWidget", w => w.gameObject.AddComponent<UIElement>()));
+            Host.Build.Set(Get<FriendsMenuUI>(menus), "friendPrefab", Host.Build.Prefab<FriendWidget>("FriendWidget", w => Host.Build.UIElementOn(w.gameObject)));
+            Host.Build.Set(Get<FriendsMenuUI>(menus), "suggestedFriendPrefab", Host.Build.Prefab<FriendWidget>("SuggestedFriendWidget", w => Host.Build.UIElementOn(w.gameObject)));
             Host.Build.Set(Get<SalesPopupB>(menus), "smallItemPrefab", offerSmall.gameObject);
             Host.Build.Set(Get<SalesPopupA>(menus), "smallItemPrefab", offerSmall.gameObject);
             Host.Build.Set(Get<SalesPopupA>(menus), "bigItemPrefab", offerBig.gameObject);
@@ -229,7 +249,7 @@ namespace Host
             Host.Build.Set(Get<ChapterMenuUI>(menus), "enemySlotWidget", SlotPrefab("EnemySlotWidget"));
             Host.Build.Set(Get<ChapterMenuUI>(menus), "characterRewardWidget", SlotPrefab("CharacterRewardWidget"));
             Host.Build.Set(Get<ChapterMenuUI>(menus), "itemRewardWidget", SlotPrefab("ItemRewardWidget"));
-            Host.Build.Set(Get<QuestMenuUI>(menus), "missionWidgetPrefab", Host.Build.Prefab<MissionWidget>("MissionWidget", w => w.gameObject.AddComponent<UIElement>()));
+            Host.Build.Set(Get<QuestMenuUI>(menus), "missionWidgetPrefab", Host.Build.Prefab<MissionWidget>("MissionWidget", w => Host.Build.UIElementOn(w.gameObject)));
             Get<ProjectilesTestMenu>(menus).cellViewPrefab = Host.Build.Prefab<ProjectileTestWidget>("ProjectileTestWidget");
             Get<SkillsTestMenu>(menus).cellViewPrefab = Host.Build.Prefab<ProjectileTestWidget>("SkillTestWidget");
             Host.Build.Set(Get<ChatRoomSelection>(menus), "CharRoomWidgetPrefab", Host.Build.Prefab<ChatRoomWidget>("ChatRoomWidget", w => w.gameObject.AddComponent<Button>()).gameObject);
@@ -252,7 +272,7 @@ namespace Host
 
         static ButtonWidget SlotPrefab(string name)
         {
-            return Host.Build.Prefab<ButtonWidget>(name, w => { w.gameObject.AddComponent<Button>(); w.gameObject.AddComponent<UIElement>(); });
+            return Host.Build.Prefab<ButtonWidget>(name, w => w.gameObject.AddComponent<Button>());
         }
     }
 }

@@ -20,7 +20,7 @@ namespace Host
         public static void Build(Scene scene)
         {
             var data = Game.StaticData;
-            Host.Build.Shared.Clear();
+            Host.Build.BeginScene(MenuCanvas.ListElements);
             try
             {
                 var config = Config(data);
@@ -63,7 +63,7 @@ namespace Host
             }
             finally
             {
-                Host.Build.Shared.Clear();
+                Host.Build.EndScene();
             }
         }
 

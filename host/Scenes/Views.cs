@@ -63,8 +63,7 @@ namespace Host
             if (id.Contains("MINE"))
             {
                 var bubble = Host.Build.Object("ResourceBubble", go.transform);
-                bubble.AddComponent<UIElement>();
-                Host.Build.Wire(Host.Build.Add<MineViewController>(go, ("resourceUIElement", bubble.GetComponent<UIElement>())));
+                Host.Build.Wire(Host.Build.Add<MineViewController>(go, ("resourceUIElement", Host.Build.UIElementOn(bubble))));
             }
             if (id == "INVOCATION")
             {
