@@ -23,4 +23,12 @@ public class AudioController : MonoBehaviour
 		if (musicSource != null)
 			musicSource.mute = mute;
 	}
+
+	// Plays a clip once at the volume, on the music source when the event names it, else on the sound source.
+	public void PlayClip(AudioClip clip, float volume, string nameSource)
+	{
+		AudioSource source = nameSource == "music" ? musicSource : soundSource;
+		if (source != null && clip != null)
+			source.PlayOneShot(clip, volume);
+	}
 }

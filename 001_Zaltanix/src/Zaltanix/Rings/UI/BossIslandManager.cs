@@ -1,6 +1,5 @@
 using zaltanix.corebase;
 using zaltanix.corebase.user;
-using zaltanix.Rings.Commands.Global;
 using zaltanix.coreserver.controllers;
 using Zaltanix.Core.Game;
 using Zaltanix.Rings.Base;
@@ -12,7 +11,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Zenject;
-using static BuildingsListMenu;
 
 namespace Zaltanix.Rings.UI
 {

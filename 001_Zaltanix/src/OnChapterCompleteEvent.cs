@@ -1,0 +1,6 @@
+using Zaltanix.Messaging;
+
+// A campaign chapter was completed.
+public struct OnChapterCompleteEvent : IMessageBusEvent
+{
+}

@@ -1,0 +1,9 @@
+using Zaltanix.Messaging;
+
+namespace Zaltanix.Rings.UI
+{
+	// The player changed the nick.
+	public struct OnChangeNick : IMessageBusEvent
+	{
+	}
+}
