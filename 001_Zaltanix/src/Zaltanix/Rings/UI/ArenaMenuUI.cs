@@ -106,7 +106,7 @@ namespace Zaltanix.Rings.UI
             ActivateCountDown();
             ShowRivalsList(ringsDynamicModel.arena.rivals);
             matchButton.isOn = true;
-            seasonArenaWidget.Initialize();
+            seasonArenaWidget.Initialize(null);
         }
 
         public void ShowRivals(bool active)

@@ -444,7 +444,7 @@ namespace Zaltanix.Rings.UI
 				{
 					string title = LanguageWrapper.Get("BU_TOWER_TITLE", LanguageSheetType.BUILDER);
 					string text = string.Empty;
-					if (type == TowerMenu.TOWER_LEVEL_TYPE.PREVIOUS)
+					if (type == TowerMenu.TOWER_LEVEL_TYPE.PAST)
 					{
 						text = LanguageWrapper.Get("BU_TOWER_ALREADY_COMPLETED", LanguageSheetType.BUILDER);
 					}

@@ -123,7 +123,7 @@ namespace Zaltanix.Rings.UI
             return default(T);
         }
 
-        public static MultiPopupUI EnablePopup(string _title, string _message, Action _callback, BaseMenuUI _fromMenu = null)
+        public static MultiPopupUI EnablePopup(string _title, string _message, Action _callback = null, BaseMenuUI _fromMenu = null)
         {
             return (EnableGenericPopup(TYPE_MENU.MultiPopupUI, new MultiPopupData(_title, _message, _callback), _fromMenu) as MultiPopupUI);
         }

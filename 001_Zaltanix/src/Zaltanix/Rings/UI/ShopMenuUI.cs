@@ -19,6 +19,7 @@ namespace Zaltanix.Rings.UI
 {
 	public class ShopMenuUI : BaseMenuUI
 	{
+		public enum TabBarItems { OFFERS, GEMS, RESOURCES, RUNES, PRESTIGE }
 		[Inject(Id = "localplayer")]
 		IGameDynamicModel _iGameDynamicModel;
 		[Inject] public IAssetProvider _assetProvider { get; private set; }

@@ -390,10 +390,10 @@ namespace Zaltanix.Rings.UI
 			{
 				GachaPrizesModel prize = prizes[viPrizes];
 				
-				if (prize.Type == GachaType.character || prize.Type == GachaType.characterFragment)
+				if (prize.Type == GachaType.CHARACTER || prize.Type == GachaType.CHARACTER_FRAGMENT)
 				{
 					string character = prize.json;
-					if (prize.Type == GachaType.characterFragment)
+					if (prize.Type == GachaType.CHARACTER_FRAGMENT)
 					{
 						character = character.Replace("fragment_", string.Empty);
 						invokedCharacterIsFragment = true;

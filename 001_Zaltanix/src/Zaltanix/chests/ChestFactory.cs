@@ -1,0 +1,9 @@
+using zaltanix.corebase;
+using Zenject;
+
+namespace zaltanix.chests
+{
+	public class ChestFactory : Factory<ChestModel>
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace zaltanix.inapp
+{
+	// The sales offered to the player and their purchase.
+	public interface ISalesSystem
+	{
+	}
+}

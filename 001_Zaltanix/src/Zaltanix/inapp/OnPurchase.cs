@@ -1,0 +1,5 @@
+namespace zaltanix.inapp
+{
+	// Told how a purchase ended.
+	public delegate void OnPurchase(PURCHASE_RESULT result);
+}

@@ -1,0 +1,7 @@
+namespace zaltanix.ranking
+{
+	// A ranking of players.
+	public interface IRankingController
+	{
+	}
+}

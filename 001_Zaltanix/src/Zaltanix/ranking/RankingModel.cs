@@ -1,0 +1,7 @@
+namespace zaltanix.ranking
+{
+	// A player's place in a ranking.
+	public class RankingModel
+	{
+	}
+}
