@@ -14,7 +14,7 @@ public class Animate : MonoBehaviour
 	{
 		StopTween();
 		startPosition = transform.localPosition;
-		tween = transform.DOLocalMove(startPosition + offset, duration).SetEase(Ease.InOutSine).SetLoops(-1, LoopType.Yoyo);
+		tween = transform.DOLocalMove(startPosition + offset, duration).SetEase(Ease.InOutQuad).SetLoops(-1, LoopType.Yoyo);
 	}
 
 	public void StopTween()

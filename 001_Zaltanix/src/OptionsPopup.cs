@@ -67,7 +67,7 @@ public class OptionsPopup : BaseMenuUI
 
         socialButtonImage.sprite = socialGplus;
         string socialNetworkName = "Google plus";
-        if (Language.CurrentLanguage () == LanguageCode.JAPANESE) {
+        if (Language.CurrentLanguage () == LanguageCode.Japanese) {
             socialNetworkName = "Google アカウント";
         }
 

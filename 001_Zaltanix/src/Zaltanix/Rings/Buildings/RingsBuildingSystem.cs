@@ -146,7 +146,7 @@ namespace Zaltanix.Rings.Buildings
 					{
 						_analyticsProvider.SendEvent(new ErrorEvent(
 							"BuildKongregateError",
-							ErrorEvent.ESeverity.Error, 
+							ErrorEvent.ESeverity.ERROR, 
 							"Error trying to send kongregate analytics with building " + templateId));
 					}
 				}
@@ -211,7 +211,7 @@ namespace Zaltanix.Rings.Buildings
 			}, (CallBase callObject) => 
 			{
 				this._analyticsProvider.SendEvent(new ErrorEvent("BUILDING_COLLECT_FAILED", 
-					ErrorEvent.ESeverity.Critical, "Failed to collect resources from building " + id 
+					ErrorEvent.ESeverity.CRITICAL, "Failed to collect resources from building " + id 
 					+ "(" + dynamicModel.templateId + ") with error code " + callObject.errorCode));
 				
 				SendSyncErrorEvent ();

@@ -5,6 +5,6 @@ namespace Zaltanix.Rings.Sales
 	// The sizes a sale's item is shown in (SaleItemData.Size).
 	public static class SaleItemSize
 	{
-		public static readonly SizeType BIG = EnumBaseType.Parse<SizeType>("BIG");
+		public static readonly SizeType BIG = SizeType.BIG;
 	}
 }

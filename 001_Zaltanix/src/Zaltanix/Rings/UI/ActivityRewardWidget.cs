@@ -326,7 +326,7 @@ namespace Zaltanix.Rings.UI
         {
             string taskName = "Activity Reward";
             var lastLanguage = LanguageWrapper.CurrentLanguage();
-            LanguageWrapper.SwitchLanguage(LanguageCode.ENGLISH_US);
+            LanguageWrapper.SwitchLanguage(LanguageCode.EN);
             string taskDescription = LanguageWrapper.Get(quest.Template.description + "_DESCRIPTION", LanguageSheetType.QUESTS);
             LanguageWrapper.SwitchLanguage(lastLanguage);
 

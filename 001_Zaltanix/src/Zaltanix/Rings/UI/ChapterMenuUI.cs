@@ -16,7 +16,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
 using Zaltanix.ExtensionMethods;
-using static ConfigResources;
+using static Zaltanix.Rings.UI.ConfigResources;
 using static ConfigGeneral;
 
 namespace Zaltanix.Rings.UI

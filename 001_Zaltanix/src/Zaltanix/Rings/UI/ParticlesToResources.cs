@@ -33,7 +33,7 @@ namespace Zaltanix.Rings.UI
 			{
 				GameObject particle = Instantiate(particlePrefab, _position + UnityEngine.Random.insideUnitSphere * 0.5f, Quaternion.identity, transform);
 				particle.SetActive(true);
-				particle.transform.DOMove(target.target.position, flightTime).SetDelay(i * delayBetween).SetEase(Ease.InQuad)
+				particle.transform.DOMove(target.target.position, flightTime).SetDelay(i * delayBetween).SetEase(Ease.InExpo)
 					.OnComplete(() => Destroy(particle));
 			}
 		}

@@ -365,7 +365,7 @@ namespace Zaltanix.Rings.UI
 		{
 			string questGroupId = currentTabId;
 			LanguageCode lang = LanguageWrapper.CurrentLanguage ();
-			LanguageWrapper.SwitchLanguage (LanguageCode.ENGLISH_US);
+			LanguageWrapper.SwitchLanguage (LanguageCode.English);
 			string questDescription = LanguageWrapper.Get (quest.Template.description + "_DESCRIPTION", LanguageSheetType.QUESTS);
 			LanguageWrapper.SwitchLanguage (lang);
 
