@@ -21,7 +21,7 @@ namespace Zaltanix.Rings.UI
     {
         [Inject] protected IAnalyticsProvider analyticsProvider;
         [Inject] public UserController _userController { get; private set; }
-        [Inject] protected Kernel kernel;
+        [Inject] protected zaltanix.kernel.Kernel kernel;
 
 		public bool shouldHideChat;
 

@@ -63,7 +63,7 @@ namespace Zaltanix.Rings.UI
 		private RingsGameStaticModel                 _gameStaticModel;
 		private IWarehouse<RingsCharacterModel>      _characterWarehouse;
 		private IJsonSystem                          _jsonSystem;
-		private Kernel                               _kernel;
+		private zaltanix.kernel.Kernel                               _kernel;
 		private bool                                 isBoss  = false;
 		private string                               chapterId, currentExternalZone;
 		private BattleLevelConfig _battleLevelConfig;
@@ -229,7 +229,7 @@ namespace Zaltanix.Rings.UI
 			_gameStaticModel        = (RingsGameStaticModel)ProjectContext.Instance.Container.Resolve<IGameStaticModel>();
 			_characterWarehouse     = ProjectContext.Instance.Container.Resolve<IWarehouse<RingsCharacterModel>>();
 			_jsonSystem             = ProjectContext.Instance.Container.Resolve<IJsonSystem>();
-			_kernel                 = ProjectContext.Instance.Container.Resolve<Kernel>();
+			_kernel                 = ProjectContext.Instance.Container.Resolve<zaltanix.kernel.Kernel>();
 			_battleLevelConfig      = ProjectContext.Instance.Container.Resolve<BattleLevelConfig>();
 			_battleLevelConfig.isAR = false;
 			_battleLevelConfig.chapterId                 = chapterId;

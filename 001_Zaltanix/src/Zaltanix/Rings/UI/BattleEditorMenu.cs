@@ -42,7 +42,7 @@ namespace Zaltanix.Rings.UI {
         private RingsGameStaticModel _gameStaticModel;
         private IWarehouse<RingsCharacterModel> _characterWarehouse;
         private IJsonSystem _jsonSystem;
-        private Kernel _kernel;
+        private zaltanix.kernel.Kernel _kernel;
 
         private const int FIRST_SCENE_INDEX = 3;
         private const string KEY_SAVED_EDITOR_BATTLE_LEVEL = "savedEditorBattleLevel";
@@ -53,7 +53,7 @@ namespace Zaltanix.Rings.UI {
         private List<string> _zoneOptions;
         private List<string> _zoneLevelOptions;
         private List<string> _difficultOptions;
-        private Kernel kernel;
+        private zaltanix.kernel.Kernel kernel;
 
         private string currentExternalZone;
         private bool externalZoneLoaded;
@@ -110,7 +110,7 @@ namespace Zaltanix.Rings.UI {
             _gameStaticModel = (RingsGameStaticModel)ProjectContext.Instance.Container.Resolve<IGameStaticModel>();
             _characterWarehouse = ProjectContext.Instance.Container.Resolve<IWarehouse<RingsCharacterModel>>();
             _jsonSystem = ProjectContext.Instance.Container.Resolve<IJsonSystem>();
-            _kernel = ProjectContext.Instance.Container.Resolve<Kernel>();
+            _kernel = ProjectContext.Instance.Container.Resolve<zaltanix.kernel.Kernel>();
 
             _battleLevelConfig = ProjectContext.Instance.Container.Resolve<BattleLevelConfig>();
             _battleLevelConfig.levelAreaId = "BATTLE_EDITOR_AREA";
@@ -249,7 +249,7 @@ namespace Zaltanix.Rings.UI {
         public void DoEnter() {
             SetPlayerCharacters();
             var projectContext = ProjectContext.Instance.Container;
-            kernel = projectContext.Resolve<Kernel>();
+            kernel = projectContext.Resolve<zaltanix.kernel.Kernel>();
             var sceneModel = kernel.settings.GetSceneById(_battleLevelStaticModel.sceneId);
             kernel.EnterScene(sceneModel, null);
 
@@ -359,11 +359,11 @@ namespace Zaltanix.Rings.UI {
 		public void GoGameScene ()
 		{
 			DiContainer projectContext;
-			Kernel kernelcustom;
+			zaltanix.kernel.Kernel kernelcustom;
 			SceneModel sceneModel;
 			
 			projectContext = ProjectContext.Instance.Container;
-			kernelcustom = projectContext.Resolve<Kernel>();
+			kernelcustom = projectContext.Resolve<zaltanix.kernel.Kernel>();
 			sceneModel = kernelcustom.settings.GetSceneById(SCENE_GAME_ID);
 			kernelcustom.EnterScene(sceneModel, null);
 		}

@@ -99,7 +99,7 @@ namespace Zaltanix.Rings.UI
 		public static string 							forceMenu_zoneKey = string.Empty;
 		public ActivityRewardWidget						activityRewardWidget;
 
-		[Inject] private Kernel _kernel;
+		[Inject] private zaltanix.kernel.Kernel _kernel;
 		public Button GPlayButton;
 		[Inject] IAuthenticationSystem authSystem;
 

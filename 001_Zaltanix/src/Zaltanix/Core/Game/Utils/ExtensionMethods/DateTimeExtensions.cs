@@ -14,5 +14,10 @@ namespace Zaltanix.Core.Game.Utils.ExtensionMethods
 		{
 			return DateTimeOffset.FromUnixTimeSeconds(timestamp).UtcDateTime;
 		}
+
+		public static DateTime ToDate(this int timestamp)
+		{
+			return timestamp.ToDateTime();
+		}
 	}
 }
