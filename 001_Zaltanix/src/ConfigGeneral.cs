@@ -1,6 +1,4 @@
-using Zaltanix.Rings.Base;
-
-public static class ConfigGeneral
+public static partial class ConfigGeneral
 {
 	// Width / height of the start camera, set at boot by TaskSetAspectRatio.
 	public static float aspectRatio = 16f / 9f;
@@ -16,24 +14,6 @@ public static class ConfigGeneral
 
 	private const int TIPS = 10;
 	private const int SHOP_TIPS = 5;
-
-	// A campaign level, from its key "<chapter>_<difficulty>_<number>" (e.g. CHAPTER1_EASY_3).
-	public class LevelInfo
-	{
-		public string chapterKey;
-		public RingsGameStaticModel.DIFFICULT_TYPE difficult;
-		public int level;
-	}
-
-	public static LevelInfo GetLevelInfo(string _levelKey)
-	{
-		string[] parts = _levelKey.Split('_');
-		int level;
-		RingsGameStaticModel.DIFFICULT_TYPE difficult;
-		if (parts.Length != 3 || !int.TryParse(parts[2], out level) || !System.Enum.TryParse(parts[1], out difficult))
-			return null;
-		return new LevelInfo { chapterKey = parts[0], difficult = difficult, level = level };
-	}
 
 	// The key part of the texts of an error code's popup (ME_ERRORCODE_<key>_TITLE / _MSG): the code's name in
 	// capitals (CharacterNoResources -> CHARACTERNORESOURCES); empty, for the generic popup, when no code has it.

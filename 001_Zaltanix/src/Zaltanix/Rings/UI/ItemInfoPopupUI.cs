@@ -415,7 +415,7 @@ namespace Zaltanix.Rings.UI
                     Color.white,
                     craftingWidgetData.resourceID,
                     craftingWidgetData.spriteIcon,
-                    craftingWidgetData.spriteRareIcon);
+                    craftingWidgetData.spriteRareIcon, null);
 
             mainItem.Initialize(resourceData);
             mainItem.BlockWidget();
