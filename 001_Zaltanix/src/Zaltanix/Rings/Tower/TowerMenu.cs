@@ -11,6 +11,7 @@ using Zenject;
 using zaltanix.taskmanager;
 using Zaltanix.Rings.RingsCharacter;
 using Zaltanix.Core.Game.Utils.ExtensionMethods;
+using Zaltanix.Core.Game.Base.Model.Progress;
 using Zaltanix.Rings.Tower.UI;
 using zaltanix.coreserver.controllers;
 using Zaltanix.Rings.Config;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using static zaltanix.RingsAPI.BaseUserOperations;
 using UnityEngine;
 using Zenject;
 using zaltanix;
