@@ -83,9 +83,9 @@ namespace Host
         /// Fills the serialized reference fields of a game component, as its prefab would: a field whose type is on
         /// the same object, or is a shared object, links to it (a widget's own uiElement sits on its object); other
         /// components, GameObjects and transforms get a child object named after the field (wired in turn); assets
-        /// get a blank placeholder; empty lists and arrays of components get ListElements children. Fields already set by
-        /// Set or Add are kept. Inside a prefab,
-        /// shared (scene) objects are not linked.
+        /// get a blank placeholder; empty lists and arrays of components, GameObjects or the game's [Serializable]
+        /// records get ListElements elements (children named after the field and index). Fields already set by Set or
+        /// Add are kept. Inside a prefab, shared (scene) objects are not linked.
         /// </summary>
         public static T Wire<T>(T component, int depth = 0) where T : Component
         {
@@ -126,8 +126,12 @@ namespace Host
             if (elementType != null)
             {
                 bool objects = elementType == typeof(GameObject) || (typeof(Component).IsAssignableFrom(elementType) && !elementType.IsAbstract);
+                // [Serializable] classes and structs of the game (a button with its function, a tab with its images)
+                bool records = !objects && elementType.Assembly != typeof(MonoBehaviour).Assembly && !elementType.IsPrimitive && !elementType.IsEnum
+                    && elementType != typeof(string) && elementType.GetCustomAttribute<SerializableAttribute>() != null && !elementType.IsAbstract;
                 var items = new List<object>();
-                for (int i = 0; objects && depth < 4 && i < listCount; i++) items.Add(Element(owner, elementType, name + i, depth));
+                for (int i = 0; (objects || records) && depth < 4 && i < listCount; i++)
+                    items.Add(objects ? Element(owner, elementType, name + i, depth) : Record(owner, elementType, name + i, depth));
                 var collection = ft.IsArray ? (System.Collections.IList)Array.CreateInstance(elementType, items.Count) : (System.Collections.IList)Activator.CreateInstance(ft);
                 for (int i = 0; i < items.Count; i++)
                     if (ft.IsArray) collection[i] = items[i]; else collection.Add(items[i]);
@@ -163,6 +167,15 @@ namespace Host
             var c = child.AddComponent(elementType);
             Wire(c, elementType, child, depth + 1);
             return c;
+        }
+
+        static object Record(GameObject owner, Type type, string name, int depth)
+        {
+            object record = type.IsValueType ? Activator.CreateInstance(type) : Activator.CreateInstance(type, true);
+            var holder = Object(name, owner.transform);
+            if (owner.transform is RectTransform) holder.AddComponent<RectTransform>();
+            Wire(record, type, holder, depth + 1);
+            return record;
         }
 
         static Component SharedFor(Type ft)

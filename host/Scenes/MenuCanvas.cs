@@ -9,6 +9,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Zaltanix.Rings.Base;
 using Zaltanix.Rings.Config;
+using Zaltanix.Rings.RingsCharacter;
 using Zaltanix.Rings.Gacha;
 using Zaltanix.Rings.Tower;
 using Zaltanix.Rings.Tower.UI;
@@ -129,6 +130,7 @@ namespace Host
 
             SetUp((GameMenuUI)menus[typeof(GameMenuUI)], city);
             SetUp((MapMenuUI)menus[typeof(MapMenuUI)], data);
+            SetUp((CharactersMenuUI)menus[typeof(CharactersMenuUI)]);
             SetUpPrefabs(menus);
             setUp?.Invoke(menus);
 
@@ -137,6 +139,7 @@ namespace Host
             foreach (var menu in menus.Values)
                 Host.Build.Wire(menu);
             SetUpNestedPrefabs(canvas);
+            SetUpButtons(menus);
             foreach (var menu in menus.Values)
                 menu.gameObject.SetActive(false);
             return canvas;
@@ -200,6 +203,17 @@ namespace Host
             return Host.Build.Wire(widget);
         }
 
+        // The hero filters, one per element.
+        static void SetUp(CharactersMenuUI menu)
+        {
+            menu.filterButtons = new[] { ELEMENT_TYPE.NATURE, ELEMENT_TYPE.WATER, ELEMENT_TYPE.FIRE, ELEMENT_TYPE.LIGHT, ELEMENT_TYPE.DARKNESS }
+                .Select(e => new CharactersMenuUI.FilterButton
+                {
+                    type = e,
+                    button = Host.Build.Child<ActiveColorButtonWidget>(menu.transform, "Filter" + e, new[] { typeof(Button) }),
+                }).ToList();
+        }
+
         // The map: a card per chapter of the game data (and one more, "more levels soon"), per temple and per boss zone.
         static void SetUp(MapMenuUI menu, RingsGameStaticModel data)
         {
@@ -254,6 +268,136 @@ namespace Host
             Get<SkillsTestMenu>(menus).cellViewPrefab = Host.Build.Prefab<ProjectileTestWidget>("SkillTestWidget");
             Host.Build.Set(Get<ChatRoomSelection>(menus), "CharRoomWidgetPrefab", Host.Build.Prefab<ChatRoomWidget>("ChatRoomWidget", w => w.gameObject.AddComponent<Button>()).gameObject);
             Host.Build.Set(Get<ChatWidget>(menus), "miniMessageChatPrefab", Host.Build.Prefab<MiniMessageChat>("MiniMessageChat").gameObject);
+        }
+
+        // The buttons whose handlers the scene sets (the code adds no listener to them): named as in the game's
+        // handlers, on the object of the menu's field where it has one.
+        static void SetUpButtons(Dictionary<Type, Component> menus)
+        {
+            var game = Get<GameMenuUI>(menus);
+            OnClick(game, "SettingsButton", game.OpenSettingsMenu);
+            OnClick(game, "TowerButton", game.GoTower);
+            OnClick(game, "ActivityButton", game.GoActivity);
+            OnClick(game, "questButton", game.GoMissions);
+            OnClick(game, "inBoxButton", game.GoInbox);
+            OnClick(game, "kongregateZone", game.OnKongregateMenu);
+            OnClick(game, "GPlayButton", game.OpenGPlayBadges);
+
+            var selection = Get<BattleCharacterSelectionMenu>(menus);
+            OnClick(selection, "fightButton", selection.OnFightNormal);
+            OnClick(selection, "fightARButton", selection.OnFightAR);
+            for (int i = 0; i < 4; i++)
+            {
+                int index = i;
+                OnClick(selection, "RemoveCharacter" + i, () => selection.RemoveCharacterByIndex(index));
+            }
+
+            var end = Get<EndBattleMenu>(menus);
+            OnClick(end, "quitButton", end.OnQuitButtonClick);
+
+            var tower = Get<TowerMenu>(menus);
+            OnClick(tower, "BackButton", tower.GoMainMenu);
+            OnClick(tower, "FightButton", () => tower.OnGoFight());
+            OnClick(tower, "RulesButton", tower.OpenRulesPopup);
+            OnClick(tower, "RankButton", tower.OpenRankPopup);
+            var rank = Get<TowerRankPopup>(menus);
+            OnClick(rank, "CurrentRankingButton", rank.OnRefreshCurrentRanking);
+            OnClick(rank, "LastRankingButton", rank.OnRefreshLastRanking);
+
+            var arena = Get<ArenaMenuUI>(menus);
+            OnToggle(arena, "RivalsTab", arena.ShowRivals);
+            OnToggle(arena, "RankingTab", arena.ShowRanking);
+            OnToggle(arena, "DefenseTab", arena.OpenSetDefenseMenu);
+            OnClick(arena, "SeasonsButton", arena.ShowSeasonList);
+            OnClick(arena, "NewRivalsButton", arena.LoadNewRivals);
+
+            var explorer = Get<ExplorerMenuUI>(menus);
+            OnClick(explorer, "searchWidget", explorer.OnSearchButtonClick);
+            OnClick(explorer, "WatchVideoButton", explorer.OnWatchVideoClick);
+            OnClick(explorer, "InfoButton", explorer.OnInfoButtonClick);
+
+            var friends = Get<FriendsMenuUI>(menus);
+            OnClick(friends, "InviteTab", friends.OnInviteTabClicked);
+            OnClick(friends, "ManageTab", friends.OnManageTabClicked);
+            OnClick(friends, "deleteButton", friends.DeleteFriends);
+            OnClick(friends, "confirmDeleteButton", friends.ConfirmDeleteFriends);
+            OnClick(friends, "cancelDeleteButton", friends.CancelDeleteFriends);
+
+            var inbox = Get<InboxMenuUI>(menus);
+            OnClick(inbox, "claimButton", inbox.ClaimMessage);
+            OnClick(inbox, "acceptButton", inbox.AcceptMessage);
+            OnClick(inbox, "declineButton", inbox.DeclineMessage);
+
+            var inventory = Get<InventoryMenuUI>(menus);
+            for (int i = 0; i < 3; i++)
+            {
+                int index = i;
+                OnClick(inventory, "Tab" + i, () => inventory.OnTabClick(index));
+            }
+
+            var login = Get<LoginPopupUI>(menus);
+            OnClick(login, "AcceptButton", login.OnAcceptButton);
+            var mine = Get<MineMenuUI>(menus);
+            OnClick(mine, "improveButton", mine.ImproveBuilding);
+
+            var hero = Get<OneCharMenuUI>(menus);
+            OnClick(hero, "ElementButton", hero.OnElementClicked);
+            OnClick(hero, "RolButton", hero.OnRolClicked);
+            for (int i = 0; i < 6; i++)
+            {
+                int index = i;
+                OnClick(hero, "RingSlot" + i, () => hero.OnRingSlotClicked(index));
+            }
+
+            var options = Get<OptionsPopup>(menus);
+            OnClick(options, "SocialButton", options.ClickSocialButton);
+            OnClick(options, "MailButton", options.OpenMail);
+
+            var quests = Get<QuestMenuUI>(menus);
+            OnClick(quests, "DailyQuestsTab", quests.ClickDailyQuests);
+            OnClick(quests, "QuestsTab", quests.ClickDefaultQuests);
+
+            var rate = Get<RateMenuUI>(menus);
+            OnClick(rate, "NoButton", rate.OnNoButtonClick);
+            OnClick(rate, "EmailButton", rate.OnEmailButtonClick);
+            OnClick(rate, "YesButton", rate.OnYesButtonClick);
+
+            var rings = Get<RingsMenuUI>(menus);
+            OnClick(rings, "equiButton", rings.OnEquipButtonClicked);
+            OnClick(rings, "RemoveButton", rings.OnRemoveButtonClicked);
+            OnClick(rings, "sellButton", rings.OnSellButtonClicked);
+            OnClick(rings, "confirmSellButton", rings.OnSellOKClicked);
+            OnClick(rings, "cancelSellButton", rings.OnCancelSellClicked);
+            OnClick(rings, "ImproveButton", rings.OnImproveButtonClicked);
+            foreach (var tab in rings.GetComponentsInChildren<RectTransform>(true).Where(r => r.name.StartsWith("tabs") && r.parent == rings.transform).ToList())
+            {
+                int index = int.Parse(tab.name.Substring(4));
+                Host.Build.UIObject("TabImage", tab).AddComponent<Image>();
+                OnClick(rings, tab.name, () => rings.OnTabClick(index));
+            }
+
+            var summon = Get<SummonMenuUI>(menus);
+            OnClick(summon, "OfferButton", summon.OpenOffer);
+            OnClick(summon, "ShopButton", () => summon.OpenShop());
+
+            var editor = Get<BattleEditorMenu>(menus);
+            OnClick(editor, "EnterLevelButton", editor.OnEnterLevelButtonClick);
+            OnClick(editor, "GameSceneButton", editor.GoGameScene);
+        }
+
+        /// <summary>The Button on the menu's child of that name (made when the menu has none), with the handler as its listener.</summary>
+        static void OnClick(Component menu, string name, UnityEngine.Events.UnityAction handler)
+        {
+            var t = menu.transform.Find(name) ?? Host.Build.UIObject(name, menu.transform).transform;
+            var button = t.GetComponent<Button>() ?? t.gameObject.AddComponent<Button>();
+            button.onClick.AddListener(handler);
+        }
+
+        static void OnToggle(Component menu, string name, UnityEngine.Events.UnityAction<bool> handler)
+        {
+            var t = menu.transform.Find(name) ?? Host.Build.UIObject(name, menu.transform).transform;
+            var toggle = t.GetComponent<Toggle>() ?? t.gameObject.AddComponent<Toggle>();
+            toggle.onValueChanged.AddListener(handler);
         }
 
         // Prefab fields of the widgets that wiring created inside the menus.
