@@ -8,6 +8,12 @@ namespace zaltanix
 	{
 		public const int None = 0;
 
+		public const int ServerUnreachable = 1;
+		public const int InvalidSession = 2;
+		public const int InvalidRequest = 3;
+		public const int NotEnoughResources = 4;
+		public const int PurchaseNotPaid = 5;
+
 		public const int UsedOrInvalidNick = 101;
 		public const int UserAlreadyHasNick = 102;
 		public const int SocialNetworkLinkDoesNotExist = 103;
