@@ -1,4 +1,3 @@
-using Zaltanix.Rings.Tower.UI;
 using zaltanix.corebase;
 using zaltanix.corebase.user;
 using zaltanix.coreserver;
