@@ -68,6 +68,19 @@ namespace UnityEngine
         float aspectField = -1f;
 
         public float aspect { get { return aspectField > 0f ? aspectField : (float)Screen.width / Screen.height; } set { aspectField = value; } }
+        /// <summary>Projects a world point with this camera's transform, field of view (or orthographic size) and aspect: (0,0) bottom left, (1,1) top right, z the depth.</summary>
+        public Vector3 WorldToViewportPoint(Vector3 position)
+        {
+            var local = transform.InverseTransformPoint(position);
+            float halfHeight = orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * local.z;
+            if (Mathf.Abs(halfHeight) < 1e-6f) halfHeight = 1e-6f;
+            return new Vector3(0.5f + local.x / (2f * halfHeight * aspect), 0.5f + local.y / (2f * halfHeight), local.z);
+        }
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            var v = WorldToViewportPoint(position);
+            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
+        }
         public static Camera main
         {
             get

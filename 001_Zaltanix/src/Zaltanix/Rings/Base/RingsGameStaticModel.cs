@@ -140,7 +140,7 @@ namespace Zaltanix.Rings.Base
             return season;
         }
 		
-		public List<ArenaSeasonStaticModel> GetAllSeasonModel(bool _isDaily){
+		public List<ArenaSeasonStaticModel> GetAllSeasonModel(bool _isDaily = false){
             string sesasonWord = _isDaily ? "DAILY_" : "SEASON_";
             List<ArenaSeasonStaticModel> all = new List<ArenaSeasonStaticModel>();
             foreach (KeyValuePair<string, ArenaSeasonStaticModel> pair in arenaSeasonInfo)

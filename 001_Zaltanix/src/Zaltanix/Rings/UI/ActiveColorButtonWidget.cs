@@ -66,7 +66,7 @@ namespace Zaltanix.Rings.UI
         public string nameText;
 
         public ActiveColorButtonWidgetData(bool _isActive, Color _activeColor, Color _desactiveColor,
-            string _nameText, int _function, Sprite _spriteIcon, Action<int> _clickCallback, string _blockText = null,
+            string _nameText, int _function = 0, Sprite _spriteIcon = null, Action<int> _clickCallback = null, string _blockText = null,
             Action<string> _blockedCallback = null) :
             base(_nameText, _spriteIcon, _function, _clickCallback, _blockText, _blockedCallback)
         {

@@ -137,6 +137,14 @@ namespace Zaltanix.Rings.UI
         [Inject]
         IMessageBusGlobalSubscriber _messageBus;
 
+        protected override void BlockingMenu()
+        {
+        }
+
+        protected override void UnBlockingMenu()
+        {
+        }
+
         override public void Initialize()
         {
             base.Initialize();
