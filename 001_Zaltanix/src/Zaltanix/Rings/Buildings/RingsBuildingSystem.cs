@@ -5,6 +5,7 @@ using zaltanix.buildings;
 using zaltanix.buildings.records;
 using zaltanix.corebase;
 using zaltanix.coreserver;
+using zaltanix.coreserver.calls;
 using zaltanix.coreserver.calls.buildingservice;
 using Zaltanix.Rings.Calls.Building;
 using Zaltanix.Rings.Config;
