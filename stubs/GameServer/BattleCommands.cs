@@ -56,7 +56,7 @@ namespace Zaltanix.Server
             string levelId = r.Text("level");
             JObject level = Static("zoneLevels", levelId);
             List<string> team = r.List("characters");
-            if (level == null || team.Count == 0 || team.Count > 4 || team.Any(c => r.Player.Entry("characters", c) == null) || levelId.StartsWith("TOWER") != tower)
+            if (level == null || team.Count == 0 || team.Any(c => r.Player.Entry("characters", c) == null) || levelId.StartsWith("TOWER") != tower)
                 throw new Refused(InvalidRequest);
             if (tower)
             {

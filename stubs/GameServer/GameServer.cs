@@ -72,7 +72,7 @@ namespace Zaltanix.Server
             }
         }
 
-        /// <summary>Stops answering and forgets every player.</summary>
+        /// <summary>Stops answering and forgets every player (and that purchases were paid).</summary>
         public static void Stop()
         {
             HttpListener stopping;
@@ -83,6 +83,9 @@ namespace Zaltanix.Server
                 Players.Clear();
                 Sessions.Clear();
                 ChatHistory.Clear();
+                PaidTransactions.Clear();
+                PurchasesPaid = false;
+                nextPlayer = 0;
             }
             if (stopping == null) return;
             stopping.Close();
@@ -259,11 +262,11 @@ namespace Zaltanix.Server
                 return value;
             }
 
-            // The client's time of the operation, no later than the server's.
+            // The client's time of the operation (it follows the server's clock): within the last minutes, or now.
             public int Time()
             {
                 int time;
-                return int.TryParse(Optional("time") ?? Optional("Time"), out time) && time <= Now ? time : Now;
+                return int.TryParse(Optional("time") ?? Optional("Time"), out time) && time <= Now && time > Now - 300 ? time : Now;
             }
 
             public List<string> List(string name)
