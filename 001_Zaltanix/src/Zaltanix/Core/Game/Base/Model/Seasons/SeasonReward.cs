@@ -1,0 +1,6 @@
+namespace Zaltanix.Core.Game.Base.Model.Seasons
+{
+	public class SeasonReward : ISeasonReward
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using zaltanix.corebase;
+
+namespace Zaltanix.Core.Game.Base.Model.Seasons
+{
+	public class SeasonsWarehouse : DataWarehouse<ISeason>
+	{
+	}
+}

@@ -1,0 +1,10 @@
+namespace Zaltanix.ExtensionMethods
+{
+	public static class ObjectExtensions
+	{
+		public static bool IsNull<T>(this T value) where T : class
+		{
+			return value == null;
+		}
+	}
+}
