@@ -120,11 +120,24 @@ namespace Host
                 }
         }
 
+        /// <summary>The component a field of an abstract UI type gets (as the prefab's object would hold).</summary>
+        static readonly Dictionary<Type, Type> Concrete = new Dictionary<Type, Type>
+        {
+            { typeof(TMPro.TMP_Text), typeof(TMPro.TextMeshProUGUI) },
+            { typeof(UnityEngine.UI.Graphic), typeof(UnityEngine.UI.Image) },
+            { typeof(UnityEngine.UI.MaskableGraphic), typeof(UnityEngine.UI.Image) },
+            { typeof(UnityEngine.UI.Selectable), typeof(UnityEngine.UI.Button) },
+            { typeof(UnityEngine.UI.LayoutGroup), typeof(UnityEngine.UI.VerticalLayoutGroup) },
+            { typeof(UnityEngine.UI.HorizontalOrVerticalLayoutGroup), typeof(UnityEngine.UI.VerticalLayoutGroup) },
+        };
+
         static object ValueFor(GameObject owner, Type ft, string name, int depth, int listCount = 0)
         {
+            if (Concrete.TryGetValue(ft, out var concrete)) ft = concrete;
             var elementType = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
             if (elementType != null)
             {
+                if (Concrete.TryGetValue(elementType, out var concreteElement)) elementType = concreteElement;
                 bool objects = elementType == typeof(GameObject) || (typeof(Component).IsAssignableFrom(elementType) && !elementType.IsAbstract);
                 // [Serializable] classes and structs of the game (a button with its function, a tab with its images)
                 bool records = !objects && elementType.Assembly != typeof(MonoBehaviour).Assembly && !elementType.IsPrimitive && !elementType.IsEnum
@@ -137,7 +150,13 @@ namespace Host
                     if (ft.IsArray) collection[i] = items[i]; else collection.Add(items[i]);
                 return collection;
             }
-            if (ft == typeof(GameObject)) return name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 ? null : Object(name, owner.transform);
+            if (ft == typeof(GameObject))
+            {
+                if (name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0) return null;
+                var go = Object(name, owner.transform);
+                if (owner.transform is RectTransform) go.AddComponent<RectTransform>();
+                return go;
+            }
             if (typeof(ScriptableObject).IsAssignableFrom(ft) && !ft.IsAbstract) return ScriptableObject.CreateInstance(ft);
             if (ft == typeof(Sprite) || ft == typeof(Texture) || ft == typeof(Texture2D) || ft == typeof(Material) || ft == typeof(AudioClip))
                 return Activator.CreateInstance(ft, true) is UnityEngine.Object asset ? Named(asset, name) : null;
@@ -153,6 +172,7 @@ namespace Host
             if (owner.transform is RectTransform || typeof(RectTransform).IsAssignableFrom(ft)) child.AddComponent<RectTransform>();
             if (typeof(Transform).IsAssignableFrom(ft)) return child.transform;
             var c = child.AddComponent(ft);
+            if (c is DoozyUI.UIElement element) element.elementName = name;
             Wire(c, ft, child, depth + 1);
             return c;
         }
@@ -165,6 +185,7 @@ namespace Host
             if (elementType == typeof(GameObject)) return child;
             if (typeof(Transform).IsAssignableFrom(elementType)) return child.transform;
             var c = child.AddComponent(elementType);
+            if (c is DoozyUI.UIElement element) element.elementName = name;
             Wire(c, elementType, child, depth + 1);
             return c;
         }

@@ -44,13 +44,14 @@ namespace Host
             Build.Add<DIResourcesProviderInstaller>(go, ("resourcesProvider", Build.Wire(Build.Object("ResourcesProvider", go.transform).AddComponent<ResourcesProvider>())));
             Build.Add<DIVideoAdInstaller>(go, ("IronSourceSettings", Build.Asset<IronSourceSettings>()),
                 ("videoAdSystem", Build.Wire(Build.Object("VideoAdSystem", go.transform).AddComponent<VideoAdSystem>())));
-            go.AddComponent<DIFriendSystemInstaller>();
+            // two installers are internal to the game's assembly (a scene links them all the same)
+            go.AddComponent(typeof(DIRingsItemInstaller).Assembly.GetType("Zaltanix.Assets.Game.Scripts.Installers.DIFriendSystemInstaller", true));
             go.AddComponent<DISeasonsInstaller>();
             go.AddComponent<DIInboxSystemInstaller>();
             go.AddComponent<DIChestInstaller>();
             go.AddComponent<DIRankingInstaller>();
             go.AddComponent<DIBossCallInvokeInstaller>();
-            go.AddComponent<DICharacterCallInvokeInstaller>();
+            go.AddComponent(typeof(DIRingsItemInstaller).Assembly.GetType("Zaltanix.Rings.Characters.DICharacterCallInvokeInstaller", true));
             go.AddComponent<DIBuildingsEventsDispatcher>();
 
             // the restart: on a sync error or a long pause the game stops what runs and starts over

@@ -65,7 +65,7 @@ namespace Host
 
                 // the UI prefab every scene carries; the battle has no island, so the main menu's city is an empty stand-in
                 var noCity = Host.Build.Object("City");
-                MenuCanvas.Build(noCity, data);
+                MenuCanvas.Build(noCity, data, battle: true);
                 var builder = BuilderStandIns();
 
                 var context = Host.Build.Object("SceneContext");
@@ -131,13 +131,13 @@ namespace Host
             var progress = Host.Build.UIObject("ProgressBar", t);
             var progressBar = progress.AddComponent<ProgressBar>();
             progressBar.characterIcons = Enumerable.Range(0, TurnIcons)
-                .Select(i => Host.Build.Child<ProgressBarIcon>(progress.transform, "TurnIcon" + i)).ToList();
+                .Select(i => Host.Build.Child<ProgressBarIcon>(progress.transform, "TurnIcon" + i, new[] { typeof(CanvasGroup) })).ToList();
             Host.Build.Wire(progressBar);
 
             var skills = Host.Build.UIObject("Skills", t).AddComponent<UIBattleSkills>();
             skills.buttons = Enumerable.Range(0, SkillButtons).Select(i =>
             {
-                var button = Host.Build.Child<SkillBattleButton>(skills.transform, "Skill" + i, new[] { typeof(Button) });
+                var button = Host.Build.Child<SkillBattleButton>(skills.transform, "Skill" + i, new[] { typeof(Button), typeof(Image) });
                 button.GetComponent<Button>().onClick.AddListener(button.OnButtonClick);
                 return button;
             }).ToList();
@@ -153,6 +153,7 @@ namespace Host
             var pauseMenu = pauseMenuObject.AddComponent<PauseBattleMenu>();
             var pause = Host.Build.Child<PauseButton>(t, "PauseButton", new[] { typeof(Button) }, ("pauseBattleMenu", pauseMenu));
             pause.GetComponent<Button>().onClick.AddListener(pause.OnButtonClick);
+            foreach (var icon in new[] { "pauseIcon", "playIcon" }) pause.transform.Find(icon).gameObject.AddComponent<Image>();
             Host.Build.Set(pauseMenu, "pauseButton", pause);
             Host.Build.Set(pauseMenu, "uiElement", pauseElement);
             var continueButton = Host.Build.UIObject("Continue", pauseMenuObject.transform).AddComponent<Button>();
@@ -183,6 +184,19 @@ namespace Host
         /// and the LightingData the battle applies.
         /// </summary>
         static void BuildTerrainScene(Scene scene)
+        {
+            Host.Build.BeginScene(MenuCanvas.ListElements);
+            try
+            {
+                BuildTerrain(scene);
+            }
+            finally
+            {
+                Host.Build.EndScene();
+            }
+        }
+
+        static void BuildTerrain(Scene scene)
         {
             var terrainObject = Host.Build.Object("BattleTerrain");
             var sections = Enumerable.Range(0, Sections).Select(i => Section(terrainObject.transform, i)).ToList();
@@ -240,7 +254,14 @@ namespace Host
             go.tag = "MainCamera";
             go.transform.localPosition = new Vector3(0f, 8f, -18f);
             var camera = go.AddComponent<Camera>();
-            Host.Build.Wire(go.AddComponent<BattleCamera>());
+            // the camera sways between two waypoints (BattleCamera.CreateTweens)
+            var waypoints = new[] { new Vector3(-1f, 8f, -18f), new Vector3(1f, 8.5f, -18f) }.Select((p, i) =>
+            {
+                var waypoint = Host.Build.Object("Waypoint" + i, section);
+                waypoint.transform.localPosition = p;
+                return waypoint;
+            }).ToArray();
+            Host.Build.Wire(Host.Build.Add<BattleCamera>(go, ("CameraWaypoints", waypoints), ("Duration", 6f), ("Resolution", 10)));
             go.SetActive(active);
             return camera;
         }

@@ -1,4 +1,5 @@
-// The menu canvas (the game's UI prefab, carried by Game_Rings, Battle_Rings and Tower_Rings): every menu and popup
+// The menu canvas (the game's UI prefab, carried by Game_Rings, Battle_Rings and Tower_Rings, with the UI's camera and
+// sounds): every menu and popup
 // on its own object with a DoozyUI UIElement named as TYPE_MENU says (MenuProvider finds them by that name), hidden
 // until the game shows them; the widgets the menus fill in place, and the prefabs they instantiate.
 using System;
@@ -98,7 +99,7 @@ namespace Host
             ("InboxMenuUI.messageWidgets", 0), ("InventoryMenuUI.essencesWidgets", 0), ("InventoryMenuUI.memoriesWidgets", 0),
             ("InventoryMenuUI.resourcesWidgets", 0), ("RingsMenuUI.ringsWidgets", 0), ("SummonMenuUI.charactersWidgets", 0),
             ("ActivityRewardWidget.rewardSteps", 0), ("CreateLevels.levelsHolder", 0), ("SkillsAnimationTestController.characters", 0),
-            ("TaskStartBattle.hideUIForAR", 0), ("InboxMenuUI.emptyChildrend", 0),
+            ("TaskStartBattle.hideUIForAR", 0), ("InboxMenuUI.emptyChildrend", 0), ("AudioCollection.clips", 0),
         };
 
         static MenuCanvas()
@@ -110,15 +111,18 @@ namespace Host
         /// Builds the canvas with every menu under it (hidden), linked to the scene's objects in Build.Shared and
         /// to the city object (GameMenuUI.city; an empty stand-in where the scene has no island).
         /// </summary>
-        public static GameObject Build(GameObject city, RingsGameStaticModel data, Action<Dictionary<Type, Component>> setUp = null)
+        public static GameObject Build(GameObject city, RingsGameStaticModel data, Action<Dictionary<Type, Component>> setUp = null, bool battle = false)
         {
-            // the camera the UI is drawn with (widgets look it up by name)
+            // the camera the UI is drawn with (widgets look it up by name), and the UI's sounds (AudioCollection._instance)
             Host.Build.Object("UI Camera").AddComponent<Camera>().enabled = false;
+            Host.Build.Wire(Host.Build.Object("AudioCollection").AddComponent<AudioCollection>());
             var canvas = Host.Build.UIObject("MenuCanvas", null);
             canvas.AddComponent<Canvas>();
             var menus = new Dictionary<Type, Component>();
             foreach (var (name, type) in Menus)
             {
+                // the end screen injects the battle's BattleManager: it is in the battle scene's canvas only
+                if (type == typeof(EndBattleMenu) && !battle) continue;
                 var go = Host.Build.UIObject(name, canvas.transform);
                 var element = go.AddComponent<UIElement>();
                 element.elementName = name;
@@ -135,10 +139,10 @@ namespace Host
             setUp?.Invoke(menus);
 
             // the tower's 3D objects are in Tower_Rings only (elsewhere the prefab's links to them are empty)
-            Host.Build.WireExcept(Get<TowerMenu>(menus), "createLevels", "dragHandler");
             foreach (var menu in menus.Values)
-                Host.Build.Wire(menu);
+                Host.Build.WireExcept(menu, menu is TowerMenu ? new[] { "createLevels", "dragHandler" } : menu is GameMenuUI ? new[] { "closeButton" } : new string[0]);
             SetUpNestedPrefabs(canvas);
+            SetUpNamedChildren(menus);
             SetUpButtons(menus);
             foreach (var menu in menus.Values)
                 menu.gameObject.SetActive(false);
@@ -147,7 +151,7 @@ namespace Host
 
         static T Get<T>(Dictionary<Type, Component> menus) where T : Component
         {
-            return (T)menus[typeof(T)];
+            return menus.TryGetValue(typeof(T), out var menu) ? (T)menu : null;
         }
 
         // The main menu: its city, the two groups of buttons (named as their functions, for the player's touches), the
@@ -230,7 +234,11 @@ namespace Host
         // The prefabs the menus instantiate (field: the component the code then takes from the copy).
         static void SetUpPrefabs(Dictionary<Type, Component> menus)
         {
-            var characterInfo = Host.Build.Prefab<CharacterInfoWidget>("CharacterInfoWidget", w => w.gameObject.AddComponent<Button>());
+            var characterInfo = Host.Build.Prefab<CharacterInfoWidget>("CharacterInfoWidget", w =>
+            {
+                w.gameObject.AddComponent<Button>();
+                w.gameObject.AddComponent<ObservableLongPointerDownTrigger>();
+            });
             var characterWidget = Host.Build.Prefab<CharacterWidget>("CharacterWidget", w => w.gameObject.AddComponent<Button>());
             var offerSmall = Host.Build.Prefab<OfferWidget>("OfferWidgetSmall");
             var offerBig = Host.Build.Prefab<OfferWidget>("OfferWidgetBig");
@@ -241,8 +249,11 @@ namespace Host
             Get<InfiniteCharacterListMenu>(menus).cellViewPrefab = Host.Build.Prefab<CharacterLineWidget>("CharacterLineWidget",
                 w => w.characterWidgetPrefab = characterWidget.gameObject);
             Get<BuildingSelectionMenu>(menus).buildingCardWidget = Host.Build.Prefab<BuildingCardWidget>("BuildingCardWidget").gameObject;
-            Host.Build.Set(Get<EndBattleMenu>(menus), "gachaViewPrefab", Host.Build.Prefab<RingsIconGachaView>("IconGachaView"));
-            Host.Build.Set(Get<EndBattleMenu>(menus), "gachaRingViewPrefab", ringIcon);
+            if (Get<EndBattleMenu>(menus) != null)
+            {
+                Host.Build.Set(Get<EndBattleMenu>(menus), "gachaViewPrefab", Host.Build.Prefab<RingsIconGachaView>("IconGachaView"));
+                Host.Build.Set(Get<EndBattleMenu>(menus), "gachaRingViewPrefab", ringIcon);
+            }
             Host.Build.Set(Get<FriendsMenuUI>(menus), "friendPrefab", Host.Build.Prefab<FriendWidget>("FriendWidget", w => Host.Build.UIElementOn(w.gameObject)));
             Host.Build.Set(Get<FriendsMenuUI>(menus), "suggestedFriendPrefab", Host.Build.Prefab<FriendWidget>("SuggestedFriendWidget", w => Host.Build.UIElementOn(w.gameObject)));
             Host.Build.Set(Get<SalesPopupB>(menus), "smallItemPrefab", offerSmall.gameObject);
@@ -262,12 +273,31 @@ namespace Host
             Host.Build.Set(Get<ChapterMenuUI>(menus), "mapPrefab", Host.Build.Prefab<LevelMapWidget>("LevelMapWidget").gameObject);
             Host.Build.Set(Get<ChapterMenuUI>(menus), "enemySlotWidget", SlotPrefab("EnemySlotWidget"));
             Host.Build.Set(Get<ChapterMenuUI>(menus), "characterRewardWidget", SlotPrefab("CharacterRewardWidget"));
-            Host.Build.Set(Get<ChapterMenuUI>(menus), "itemRewardWidget", SlotPrefab("ItemRewardWidget"));
+            Host.Build.Set(Get<ChapterMenuUI>(menus), "itemRewardWidget", Host.Build.Prefab<ButtonWidget>("ItemRewardWidget", w =>
+            {
+                w.gameObject.AddComponent<Button>();
+                var item = Host.Build.UIObject("RewardItemWidget", w.transform);
+                Host.Build.UIObject("ItemIconRarity", item.transform);
+                Host.Build.UIObject("Frame", item.transform).AddComponent<Image>();
+            }));
             Host.Build.Set(Get<QuestMenuUI>(menus), "missionWidgetPrefab", Host.Build.Prefab<MissionWidget>("MissionWidget", w => Host.Build.UIElementOn(w.gameObject)));
             Get<ProjectilesTestMenu>(menus).cellViewPrefab = Host.Build.Prefab<ProjectileTestWidget>("ProjectileTestWidget");
             Get<SkillsTestMenu>(menus).cellViewPrefab = Host.Build.Prefab<ProjectileTestWidget>("SkillTestWidget");
             Host.Build.Set(Get<ChatRoomSelection>(menus), "CharRoomWidgetPrefab", Host.Build.Prefab<ChatRoomWidget>("ChatRoomWidget", w => w.gameObject.AddComponent<Button>()).gameObject);
             Host.Build.Set(Get<ChatWidget>(menus), "miniMessageChatPrefab", Host.Build.Prefab<MiniMessageChat>("MiniMessageChat").gameObject);
+        }
+
+        // Children the code finds by name.
+        static void SetUpNamedChildren(Dictionary<Type, Component> menus)
+        {
+            var chapter = Get<ChapterMenuUI>(menus);
+            // the first page of level buttons is in the scene; the menu adds a copy of the prefab for each further page
+            var grid = chapter.transform.Find("scrollGrid");
+            grid.gameObject.AddComponent<GridLayoutGroup>();
+            chapter.levelMapList.Add(Host.Build.Child<LevelMapWidget>(grid, "LevelMap0"));
+            var progress = Host.Build.UIObject("CurrentProgressImage", chapter.transform.Find("progressNormal"));
+            progress.AddComponent<Image>();
+            Host.Build.UIObject("CurrentProgressValueText", progress.transform).AddComponent<TMPro.TextMeshProUGUI>();
         }
 
         // The buttons whose handlers the scene sets (the code adds no listener to them): named as in the game's
@@ -293,7 +323,7 @@ namespace Host
             }
 
             var end = Get<EndBattleMenu>(menus);
-            OnClick(end, "quitButton", end.OnQuitButtonClick);
+            if (end != null) OnClick(end, "quitButton", end.OnQuitButtonClick);
 
             var tower = Get<TowerMenu>(menus);
             OnClick(tower, "BackButton", tower.GoMainMenu);
@@ -369,10 +399,12 @@ namespace Host
             OnClick(rings, "confirmSellButton", rings.OnSellOKClicked);
             OnClick(rings, "cancelSellButton", rings.OnCancelSellClicked);
             OnClick(rings, "ImproveButton", rings.OnImproveButtonClicked);
-            foreach (var tab in rings.GetComponentsInChildren<RectTransform>(true).Where(r => r.name.StartsWith("tabs") && r.parent == rings.transform).ToList())
+            foreach (var tab in rings.GetComponentsInChildren<RectTransform>(true).Where(r => r.parent == rings.transform && System.Text.RegularExpressions.Regex.IsMatch(r.name, "^tabs[0-9]+$")).ToList())
             {
                 int index = int.Parse(tab.name.Substring(4));
-                Host.Build.UIObject("TabImage", tab).AddComponent<Image>();
+                var image = Host.Build.UIObject("TabImage", tab);
+                image.AddComponent<Image>();
+                Host.Build.UIObject("RingsNameText", image.transform).AddComponent<TMPro.TextMeshProUGUI>();
                 OnClick(rings, tab.name, () => rings.OnTabClick(index));
             }
 
@@ -400,9 +432,15 @@ namespace Host
             toggle.onValueChanged.AddListener(handler);
         }
 
-        // Prefab fields of the widgets that wiring created inside the menus.
+        // Prefab fields of the widgets that wiring created inside the menus, and their long-press triggers.
         static void SetUpNestedPrefabs(GameObject canvas)
         {
+            foreach (var widget in canvas.GetComponentsInChildren<CharacterInfoWidget>(true))
+            {
+                var button = (Button)typeof(CharacterInfoWidget).GetField("button", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(widget);
+                if (button != null && button.GetComponent<ObservableLongPointerDownTrigger>() == null)
+                    button.gameObject.AddComponent<ObservableLongPointerDownTrigger>();
+            }
             GameObject characterWidget = null;
             foreach (var widget in canvas.GetComponentsInChildren<AllCharactersWidget>(true))
                 widget.characterWidgetPrefab = characterWidget ?? (characterWidget =

@@ -89,12 +89,14 @@ namespace Host
             go.AddComponent<BoxCollider>();
             go.AddComponent<Animator>();
             go.AddComponent<AnimationObjects>();
-            go.AddComponent<BehaviorTree>();
-            Host.Build.Wire(Host.Build.Add<Button3D>(go, ("owner", go)));
+            // the AI enables the tree when a battle starts (RingsBattleAIController.CreateBehaviorTree)
+            go.AddComponent<BehaviorTree>().enabled = false;
+            go.AddComponent<Button3D>();
             var handler = go.AddComponent<AnimationEventHandler>();
-            var characterView = go.AddComponent<RingsBattleCharacterView>();
+            var characterView = go.GetComponent<RingsBattleCharacterView>() ?? go.AddComponent<RingsBattleCharacterView>();
             Host.Build.Object("Character_Shadow", go.transform);
-            Host.Build.Wire(characterView);
+            // its health bar comes from the battle canvas when the battle shows it
+            Host.Build.WireExcept(characterView, "healthBar");
             Host.Build.Wire(handler);
             Host.Build.Wire(go.GetComponent<AnimationObjects>());
             return go;
