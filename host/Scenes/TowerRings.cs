@@ -43,6 +43,8 @@ namespace Host
                 MenuCanvas.Build(Host.Build.Object("City"), data, menus =>
                 {
                     Host.Build.Set(menus[typeof(TowerMenu)], "world", world);
+                    Host.Build.Set(menus[typeof(TowerMenu)], "createLevels", levels);
+                    Host.Build.Set(menus[typeof(TowerMenu)], "dragHandler", drag);
                     Host.Build.Set(menus[typeof(TowerTutorial)], "world", world);
                     Host.Build.Set(menus[typeof(TowerTutorial)], "config", config);
                 });
