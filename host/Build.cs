@@ -113,6 +113,15 @@ namespace Host
                     var current = f.GetValue(target);
                     if (current is System.Collections.IList list && list.Count == 0 && !setByBuilder.Contains((target, f.Name)))
                         current = null;
+                    if (IsRecord(f.FieldType) && f.FieldType.IsValueType && depth < 4)
+                    {
+                        // a struct record: its references are wired in place
+                        var holder = Object(f.Name, owner.transform);
+                        if (owner.transform is RectTransform) holder.AddComponent<RectTransform>();
+                        Wire(current, f.FieldType, holder, depth + 1);
+                        f.SetValue(target, current);
+                        continue;
+                    }
                     if (current is UnityEngine.Object uo ? uo != null : current != null) continue;
                     int count = ListElementsOf.TryGetValue(f.DeclaringType.Name + "." + f.Name, out var n) ? n : ListElements;
                     var value = ValueFor(owner, f.FieldType, f.Name, depth, count);
@@ -140,8 +149,7 @@ namespace Host
                 if (Concrete.TryGetValue(elementType, out var concreteElement)) elementType = concreteElement;
                 bool objects = elementType == typeof(GameObject) || (typeof(Component).IsAssignableFrom(elementType) && !elementType.IsAbstract);
                 // [Serializable] classes and structs of the game (a button with its function, a tab with its images)
-                bool records = !objects && elementType.Assembly != typeof(MonoBehaviour).Assembly && !elementType.IsPrimitive && !elementType.IsEnum
-                    && elementType != typeof(string) && elementType.GetCustomAttribute<SerializableAttribute>() != null && !elementType.IsAbstract;
+                bool records = !objects && IsRecord(elementType);
                 var items = new List<object>();
                 for (int i = 0; (objects || records) && depth < 4 && i < listCount; i++)
                     items.Add(objects ? Element(owner, elementType, name + i, depth) : Record(owner, elementType, name + i, depth));
@@ -150,6 +158,7 @@ namespace Host
                     if (ft.IsArray) collection[i] = items[i]; else collection.Add(items[i]);
                 return collection;
             }
+            if (IsRecord(ft)) return depth < 4 ? Record(owner, ft, name, depth) : null;
             if (ft == typeof(GameObject))
             {
                 if (name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0) return null;
@@ -188,6 +197,14 @@ namespace Host
             if (c is DoozyUI.UIElement element) element.elementName = name;
             Wire(c, elementType, child, depth + 1);
             return c;
+        }
+
+        /// <summary>A [Serializable] class or struct of the game (not an engine object): the inspector shows and fills its fields.</summary>
+        static bool IsRecord(Type t)
+        {
+            return !typeof(UnityEngine.Object).IsAssignableFrom(t) && t.Assembly != typeof(MonoBehaviour).Assembly && t.Assembly != typeof(object).Assembly
+                && !t.IsPrimitive && !t.IsEnum && !t.IsAbstract && !t.IsInterface && !typeof(Delegate).IsAssignableFrom(t)
+                && t.GetCustomAttribute<SerializableAttribute>() != null;
         }
 
         static object Record(GameObject owner, Type type, string name, int depth)

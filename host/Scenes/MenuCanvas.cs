@@ -135,6 +135,7 @@ namespace Host
             SetUp((GameMenuUI)menus[typeof(GameMenuUI)], city);
             SetUp((MapMenuUI)menus[typeof(MapMenuUI)], data);
             SetUp((CharactersMenuUI)menus[typeof(CharactersMenuUI)]);
+            SetUp((OptionsPopup)menus[typeof(OptionsPopup)]);
             SetUpPrefabs(menus);
             setUp?.Invoke(menus);
 
@@ -216,6 +217,19 @@ namespace Host
                     type = e,
                     button = Host.Build.Child<ActiveColorButtonWidget>(menu.transform, "Filter" + e, new[] { typeof(Button) }),
                 }).ToList();
+        }
+
+        // The sound and music switches: each toggle with the controller that keeps its PlayerPrefs key (read at boot by TaskEnterGame).
+        static void SetUp(OptionsPopup menu)
+        {
+            foreach (var (toggleField, controllerField, key) in new[] { ("soundToggle", "sound", "muteSound"), ("musicToggle", "music", "muteMusic") })
+            {
+                var go = Host.Build.UIObject(toggleField, menu.transform);
+                var toggle = go.AddComponent<Toggle>();
+                toggle.isOn = true;  // as the controller starts without a saved value
+                Host.Build.Set(menu, toggleField, toggle);
+                Host.Build.Set(menu, controllerField, Host.Build.Add<OptionsButtonController>(go, ("key", key)));
+            }
         }
 
         // The map: a card per chapter of the game data (and one more, "more levels soon"), per temple and per boss zone.
@@ -380,7 +394,7 @@ namespace Host
             }
 
             var options = Get<OptionsPopup>(menus);
-            OnClick(options, "SocialButton", options.ClickSocialButton);
+            OnClick(options, "socialButton", options.ClickSocialButton);
             OnClick(options, "MailButton", options.OpenMail);
 
             var quests = Get<QuestMenuUI>(menus);
