@@ -41,10 +41,13 @@ namespace Host
             throw new FileNotFoundException("Zaltanix.sln not found above " + Directory.GetCurrentDirectory());
         }
 
-        /// <summary>Registers the project data and scenes with the engine, then creates the ProjectContext, which wakes the Kernel.</summary>
+        /// <summary>Starts the game server's stand-in on this machine, registers the project data and scenes with the engine, then creates the ProjectContext, which wakes the Kernel.</summary>
         public static ProjectContext Start(string repoRoot)
         {
             EngineLoop.ResourcesFolder = Path.Combine(repoRoot, "001_Zaltanix", "Resources");
+            Zaltanix.Server.GameServer.Start(zaltanix.coreserver.CoreServerSettings.ServerPort(), Path.Combine(EngineLoop.ResourcesFolder, "Data"));
+            EngineLoop.onReset -= Zaltanix.Server.GameServer.Stop;
+            EngineLoop.onReset += Zaltanix.Server.GameServer.Stop;
             EngineLoop.RegisterResource("ProjectContext", BuildProjectContext);
             EngineLoop.RegisterScene("Start_Rings", StartRings.Build);
             EngineLoop.RegisterScene("Game_Rings", GameRings.Build);

@@ -38,6 +38,7 @@ namespace Host
                 if (wait > 0) Thread.Sleep(wait);
                 clock.Restart();
             }
+            Zaltanix.Server.GameServer.Stop();
             return 0;
         }
     }

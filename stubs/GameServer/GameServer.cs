@@ -62,9 +62,10 @@ namespace Zaltanix.Server
                     data.Merge(JObject.Parse(File.ReadAllText(file)));
                 newPlayer = JObject.Parse(File.ReadAllText(Path.Combine(dataFolder, "NewPlayer.json")));
                 if (Commands.Count == 0) Register();
-                listener = new HttpListener();
-                listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-                listener.Start();
+                var starting = new HttpListener();
+                starting.Prefixes.Add("http://127.0.0.1:" + port + "/");
+                starting.Start();
+                listener = starting;
                 Port = port;
                 thread = new Thread(Listen) { IsBackground = true, Name = "GameServer" };
                 thread.Start(listener);

@@ -18,6 +18,10 @@ namespace Zaltanix.Tests
         {
             EngineLoop.Reset();
             PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "zaltanix-tests-" + Guid.NewGuid().ToString("N"), "prefs.json");
+            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            Environment.SetEnvironmentVariable("ZALTANIX_SERVER_PORT", ((System.Net.IPEndPoint)probe.LocalEndpoint).Port.ToString());
+            probe.Stop();
             logged = (text, type) => Log.Add(text);
             Debug.logged += logged;
         }
