@@ -3,7 +3,8 @@ using UnityEngine;
 
 namespace zaltanix.localpushnotification
 {
-	// Schedules the device's local push notifications; here it keeps them in a list and logs each one.
+	// Stands in for the device's local push notifications: there is no device here, so it keeps what is scheduled in a
+	// list and logs each one.
 	public class LocalPushNotificationApi : MonoBehaviour
 	{
 		public class ScheduledNotification
