@@ -1,6 +1,8 @@
-// What a ZenjectBinding component does in a scene or prefab: binds an object of the scene to a contract of its
-// context (used where no installer of the game binds an object the code injects, e.g. RestartManager).
+// What a ZenjectBinding component does in a scene or prefab: binds an object of the scene (or a new object of the
+// named concrete type) to contracts of its context, where no installer of the game binds what the code injects
+// (RestartManager, IAREngine, the in-app systems).
 using System;
+using System.Linq;
 using UnityEngine;
 using Zenject;
 
@@ -9,12 +11,22 @@ namespace Host
     public class BindInstance : MonoInstaller
     {
         public Component instance;
-        /// <summary>The contract's assembly-qualified type name (kept as text so that prefab copies keep it).</summary>
-        public string contract;
+        /// <summary>
+        /// The contracts' (separated by ';') and the concrete type's assembly-qualified names (kept as text so that
+        /// prefab copies keep them).
+        /// </summary>
+        public string contract, concrete;
 
         public override void InstallBindings()
         {
-            Container.Bind(Type.GetType(contract, true)).FromInstance(instance);
+            var contracts = contract.Split(';').Select(name => Type.GetType(name, true)).ToArray();
+            if (instance != null) Container.Bind(contracts).FromInstance(instance);
+            else Container.Bind(contracts).To(Type.GetType(concrete, true)).AsSingle();
+        }
+
+        public static string Names(params Type[] types)
+        {
+            return string.Join(";", types.Select(t => t.AssemblyQualifiedName));
         }
     }
 }

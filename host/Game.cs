@@ -82,8 +82,8 @@ namespace Host
             return go;
         }
 
-        // The scene builders and project-wide installers that use the game's core (host/Scenes/, host/ProjectInstallers.cs)
-        // join through these when their types are in the build (host.csproj lists the files still left out).
+        // The game's scene builders and project-wide installers (host/Scenes/GameRings.cs, host/ProjectInstallers.cs) join
+        // through these; host.csproj keeps them out of the build until the boot they make can reach the main menu.
         static partial void RegisterGameScenes(ref bool registered);
         static partial void AddGameInstallers(GameObject go);
 

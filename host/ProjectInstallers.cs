@@ -4,6 +4,7 @@
 // DICharacterInstaller, DISalesInstaller, DIQuestsSystemInstaller and DISkillCallsInstaller are left out).
 using UnityEngine;
 using zaltanix.buildings;
+using zaltanix.inapp;
 using zaltanix.input;
 using zaltanix.kernel;
 using zaltanix.taskmanager;
@@ -32,13 +33,31 @@ namespace Host
     {
         static partial void AddGameInstallers(GameObject go)
         {
+            // the framework's own: the model's services (JSON, the player's resources) and the game server's client
+            go.AddComponent<zaltanix.corebase.DICoreBaseInstaller>();
+            go.AddComponent<zaltanix.coreserver.DICoreServerInstaller>();
+            // a device without AR (no installer binds the engine the battle and the team selection ask)
+            Build.Add<BindInstance>(go, ("contract", BindInstance.Names(typeof(zaltanix.ar.IAREngine))),
+                ("concrete", typeof(zaltanix.ar.NoAREngine).AssemblyQualifiedName));
+
             go.AddComponent<DIRingsGameStaticModelInstaller>();
             go.AddComponent<DIRingsServerCallsInstaller>();
             go.AddComponent<DIRingsItemInstaller>();
             go.AddComponent<DIRingsBuildingInstaller>();
-            Build.Add<DIRingsSalesInstaller>(go, ("_ringsInAppSystem", Build.Wire(Build.Object("RingsInAppSystem", go.transform).AddComponent<RingsInAppSystem>())));
+            // the purchases: the game's in-app system over the device store (no store here: it answers that a purchase failed)
+            var inApp = Build.Wire(Build.Object("RingsInAppSystem", go.transform).AddComponent<RingsInAppSystem>());
+            Build.Add<DIRingsSalesInstaller>(go, ("_ringsInAppSystem", inApp));
+            Build.Add<BindInstance>(go, ("instance", inApp), ("contract", BindInstance.Names(typeof(InAppSystem), typeof(IInAppSystem))));
+            Build.Add<BindInstance>(go, ("instance", Build.Wire(Build.Object("NativeInAppSystem", go.transform).AddComponent<NativeInAppSystemAppStore>())),
+                ("contract", BindInstance.Names(typeof(INativeInAppSystem))));
+            Build.Add<BindInstance>(go, ("contract", BindInstance.Names(typeof(IInGameSystem), typeof(Zenject.IInitializable))),
+                ("concrete", typeof(InGameSystem).AssemblyQualifiedName));
+            Build.Add<BindInstance>(go, ("contract", BindInstance.Names(typeof(InAppSettings))), ("concrete", typeof(InAppSettings).AssemblyQualifiedName));
             Build.Add<DIRingsQuestSystemInstaller>(go, ("statisticsSettings", Build.Asset<StatisticsSettings>()));
             Build.Add<DIChatControllerInstaller>(go, ("privateChatController", Build.Wire(Build.Object("PrivateChatController", go.transform).AddComponent<PrivateChatController>())));
+            // the region chat's controller is the same Photon chat controller (one single instance)
+            Build.Add<BindInstance>(go, ("contract", BindInstance.Names(typeof(zaltanix.core.game.chat.ChatController))),
+                ("concrete", typeof(zaltanix.chat.PhotonChatController).AssemblyQualifiedName));
             Build.Add<DIKongregateInstaller>(go, ("kongregateController", Build.Wire(Build.Object("KongregateController", go.transform).AddComponent<KongregateRingsController>())));
             Build.Add<DIInputControllerInstaller>(go, ("inputController", Build.Wire(Build.Object("InputController", go.transform).AddComponent<InputController>())));
             Build.Add<DIResourcesProviderInstaller>(go, ("resourcesProvider", Build.Wire(Build.Object("ResourcesProvider", go.transform).AddComponent<ResourcesProvider>())));
@@ -64,7 +83,7 @@ namespace Host
                 restartTasks.AddComponent<TaskStopCallbacks>(),
             };
             var manager = Build.Add<RingsRestartManager>(restart, ("restartTasks", list));
-            Build.Add<BindInstance>(go, ("instance", manager), ("contract", typeof(RestartManager).AssemblyQualifiedName));
+            Build.Add<BindInstance>(go, ("instance", manager), ("contract", BindInstance.Names(typeof(RestartManager))));
         }
     }
 }

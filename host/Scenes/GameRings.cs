@@ -7,6 +7,7 @@ using HutongGames.PlayMaker;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using zaltanix.corebase;
+using zaltanix.game;
 using zaltanix.taskmanager;
 using zaltanix.ui;
 using Zaltanix.Controllers.Tutorial;
@@ -15,6 +16,7 @@ using Zaltanix.Rings.Base.Bosses;
 using Zaltanix.Rings.Base.Sales;
 using Zaltanix.Rings.Camera;
 using Zaltanix.Rings.Config;
+using Zaltanix.Rings.Gameplay;
 using Zaltanix.Rings.Island;
 using Zaltanix.Rings.UI;
 using Zaltanix.Rings.Utils;
@@ -25,6 +27,7 @@ namespace Host
 {
     public static partial class Game
     {
+        /// <summary>The game's scenes (Start_Rings is registered first, as build index 0) and the resources they load.</summary>
         static partial void RegisterGameScenes(ref bool registered)
         {
             EngineLoop.RegisterScene("Game_Rings", GameRings.Build);
@@ -44,6 +47,20 @@ namespace Host
                 var container = ProjectContext.HasInstance ? ProjectContext.Instance.Container : null;
                 return container != null && container.HasBinding<IGameStaticModel>() ? container.Resolve<IGameStaticModel>() as RingsGameStaticModel : null;
             }
+        }
+    }
+
+    public static partial class StartRings
+    {
+        /// <summary>The boot tasks that bring the player's data: the region of the chat, the login, the warehouses and
+        /// leveling from the player's data, and Kongregate's session (its event reads that data).</summary>
+        static partial void AddGameBootTasks(GameObject tasks, List<Task> boot)
+        {
+            boot.Add(tasks.AddComponent<TaskInitRegionChat>());
+            boot.Add(tasks.AddComponent<zaltanix.coreserver.TaskLogin>());
+            boot.Add(tasks.AddComponent<Zaltanix.Rings.Base.Warehouses.TaskInitWarehousesRings>());
+            boot.Add(tasks.AddComponent<TaskInitPlayerLeveling>());
+            boot.Add(tasks.AddComponent<TaskInitKongregate>());
         }
     }
 
@@ -115,11 +132,12 @@ namespace Host
                 var easyTouch = Host.Build.Object("EasyTouch");
                 easyTouch.SetActive(false);
 
-                // the tutorial: its state machine is started by TutorialController.Enable
+                // the tutorial (its progress is "tutorial_RingsTutorial", as the analytics read it): its state machine is
+                // started by TutorialController.Enable
                 var tutorialObject = Host.Build.Object("Tutorial");
                 var fsm = tutorialObject.AddComponent<PlayMakerFSM>();
                 fsm.enabled = false;
-                var tutorial = Host.Build.Share(Host.Build.Add<TutorialController>(tutorialObject, ("fsm", fsm), ("tutorialId", "main")));
+                var tutorial = Host.Build.Share(Host.Build.Add<TutorialController>(tutorialObject, ("fsm", fsm), ("tutorialId", "RingsTutorial")));
 
                 MenuCanvas.Build(city, data);
                 Host.Build.Wire(tutorial);

@@ -1,4 +1,5 @@
 // Start_Rings, the boot scene: its camera and the boot tasks, run by the Kernel in this order.
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using zaltanix.game;
@@ -12,7 +13,7 @@ using Zenject;
 
 namespace Host
 {
-    public static class StartRings
+    public static partial class StartRings
     {
         public static void Build(Scene scene)
         {
@@ -29,7 +30,7 @@ namespace Host
 
             var tasks = Host.Build.Object("Tasks");
             var list = tasks.AddComponent<TaskList>();
-            list.tasks = new Task[]
+            var boot = new List<Task>
             {
                 Host.Build.Add<TaskSetAspectRatio>(tasks, ("cameraStart", camera)),
                 tasks.AddComponent<TaskInitControllers>(),
@@ -37,9 +38,14 @@ namespace Host
                     ("pooledPrefabModels", new GameObjectPool.PooledPrefabModel[0]),
                     ("pooledPrefabNameModels", new TaskLoadObjectsPool.PooledPrefabNameModel[0]),
                     ("pooledPrefabTypes", new TaskLoadObjectsPool.PooledPrefabNameModel[0])),
-                tasks.AddComponent<TaskWaitStartRingsReady>(),
-                Host.Build.Add<TaskEnterGame>(tasks, ("splashScreen", splash)),
             };
+            AddGameBootTasks(tasks, boot);
+            boot.Add(tasks.AddComponent<TaskWaitStartRingsReady>());
+            boot.Add(Host.Build.Add<TaskEnterGame>(tasks, ("splashScreen", splash)));
+            list.tasks = boot.ToArray();
         }
+
+        // The boot tasks that load the player's data, with the game's scenes (host/Scenes/GameRings.cs).
+        static partial void AddGameBootTasks(GameObject tasks, List<Task> boot);
     }
 }
