@@ -181,8 +181,13 @@ namespace Host
             if (owner.transform is RectTransform || typeof(RectTransform).IsAssignableFrom(ft)) child.AddComponent<RectTransform>();
             if (typeof(Transform).IsAssignableFrom(ft)) return child.transform;
             var c = child.AddComponent(ft);
-            if (c is DoozyUI.UIElement element) element.elementName = name;
             Wire(c, ft, child, depth + 1);
+            if (c is DoozyUI.UIElement element)
+            {
+                // a panel, bubble or banner of its own: named after the field, hidden until the code shows it
+                element.elementName = name;
+                child.SetActive(false);
+            }
             return c;
         }
 

@@ -55,6 +55,9 @@ namespace Host
             Build.Add<BindInstance>(go, ("contract", BindInstance.Names(typeof(InAppSettings))), ("concrete", typeof(InAppSettings).AssemblyQualifiedName));
             Build.Add<DIRingsQuestSystemInstaller>(go, ("statisticsSettings", Build.Asset<StatisticsSettings>()));
             Build.Add<DIChatControllerInstaller>(go, ("privateChatController", Build.Wire(Build.Object("PrivateChatController", go.transform).AddComponent<PrivateChatController>())));
+            // the summons' system the end screen asks for
+            Build.Add<BindInstance>(go, ("contract", BindInstance.Names(typeof(zaltanix.gacha.GachaSpinSystem))),
+                ("concrete", typeof(zaltanix.gacha.GachaSpinSystem).AssemblyQualifiedName));
             // the region chat's controller is the same Photon chat controller (one single instance)
             Build.Add<BindInstance>(go, ("contract", BindInstance.Names(typeof(zaltanix.core.game.chat.ChatController))),
                 ("concrete", typeof(zaltanix.chat.PhotonChatController).AssemblyQualifiedName));

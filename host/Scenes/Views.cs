@@ -64,6 +64,7 @@ namespace Host
             {
                 var bubble = Host.Build.Object("ResourceBubble", go.transform);
                 Host.Build.Wire(Host.Build.Add<MineViewController>(go, ("resourceUIElement", Host.Build.UIElementOn(bubble))));
+                bubble.SetActive(false);  // shown when the mine has resources to collect
             }
             if (id == "INVOCATION")
             {
