@@ -52,8 +52,11 @@ namespace Host
 
     public static partial class StartRings
     {
-        /// <summary>The boot tasks that bring the player's data: the region of the chat, the login, the warehouses and
-        /// leveling from the player's data, and Kongregate's session (its event reads that data).</summary>
+        /// <summary>
+        /// The boot tasks that bring the player's data: the region of the chat, the login, the warehouses and leveling
+        /// from the player's data, Kongregate's session (its event reads that data), and the chat's connection (once a
+        /// game: TaskChat completes when the channels are subscribed, and its ChatReconnect object then stays).
+        /// </summary>
         static partial void AddGameBootTasks(GameObject tasks, List<Task> boot)
         {
             boot.Add(tasks.AddComponent<TaskInitRegionChat>());
@@ -61,6 +64,7 @@ namespace Host
             boot.Add(tasks.AddComponent<Zaltanix.Rings.Base.Warehouses.TaskInitWarehousesRings>());
             boot.Add(tasks.AddComponent<TaskInitPlayerLeveling>());
             boot.Add(tasks.AddComponent<TaskInitKongregate>());
+            boot.Add(Host.Build.Add<TaskChat>(tasks, ("chatReconnect", Host.Build.Object("ChatReconnect").AddComponent<ChatReconnect>())));
         }
     }
 
