@@ -175,7 +175,7 @@ public class VisualSkillProcessor
             skillResult.resultTargets.Count > 0 &&
             !isReceiver)
         {
-            for (var i = 0; i < auxTargets.Count; i++)
+            for (var i = 0; i < skillResult.resultTargets.Count; i++)
             {
                 var target = skillResult.resultTargets[i];
 
@@ -203,6 +203,7 @@ public class VisualSkillProcessor
         for (var i = 0; i < this.skillResult.resultTargets.Count; i++)
         {
             var tr = this.skillResult.resultTargets[i];
+            Debug.Log("#Turn# " + skillResult.fromCharacter.view.name + " " + skillResult.skillName + " -> " + tr.target.view.name + ": " + tr.effectType + " " + tr.amount + " " + tr.resultType + " " + tr.criticalType);
 
             if (tr.target.IsDead() && tr.effectType != Buff.EffectType.REVIVE)
             {

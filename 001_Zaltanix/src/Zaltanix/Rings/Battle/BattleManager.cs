@@ -289,14 +289,14 @@ namespace Zaltanix.Rings.Battle
                     var designEvent = new DesignEvent("PLAY:ARENA:" + result, null);
                     analyticsProvider.SendEvent(designEvent);
 
-                    arenaSystem.EndBattle(config, enemiesKilled, config.rivaId, result, UIBattleController._instance.ShowFinishBattleMenu, null);
+                    arenaSystem.EndBattle(config, enemiesKilled, config.rivaId, result, UIBattleController._instance.ShowFinishBattleMenu, () => UIBattleController._instance.ShowFinishBattleMenu(result, new Dictionary<string, DynamicCharacterPreBattleInfo>(), null));
                 }
                 else
                 {
                     var designEvent = new DesignEvent("PLAY:CAMPAIGNRESULT:" + config.levelName + ":" + result.ToString(), null);
                     analyticsProvider.SendEvent(designEvent);
 
-                    battleCallSystem.EndBattle(config, enemiesKilled, config.levelName, result, UIBattleController._instance.ShowFinishBattleMenu, null);
+                    battleCallSystem.EndBattle(config, enemiesKilled, config.levelName, result, UIBattleController._instance.ShowFinishBattleMenu, () => UIBattleController._instance.ShowFinishBattleMenu(result, new Dictionary<string, DynamicCharacterPreBattleInfo>(), null));
                 }
             }
 		}

@@ -219,14 +219,14 @@ namespace Zaltanix.Rings.Gameplay
 					battleCallSystem.TowerStartBattle (battleConfig, () => 
 					{ 
 						OnStartBattleCallFinish(); 
-					}, null);
+					}, OnStartBattleCallFinish);
 				}
 				else
 				{
 					battleCallSystem.StartBattle (battleConfig, () => 
 					{ 
 						OnStartBattleCallFinish(); 
-					}, null);
+					}, OnStartBattleCallFinish);
 				}
 
 			}

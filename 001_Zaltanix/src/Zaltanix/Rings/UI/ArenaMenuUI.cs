@@ -281,7 +281,7 @@ namespace Zaltanix.Rings.UI
 
         private void OnPrepareBattle(string rivalId, RingsGameDynamicModel gameModel)
         {
-            battleMenu.Setup("ARENA", "Arena", rivalId, gameModel);
+            battleMenu.Setup("ARENA", "Arena", rivalId, gameModel, campaing: false);
             GoNextMenu(battleMenu, false, true);
         }
 
