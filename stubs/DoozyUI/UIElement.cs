@@ -1,6 +1,6 @@
 // Stand-in for DoozyUI (a Unity UI management asset): UIElement shows and hides a named panel (Show activates it, Hide
 // deactivates it when disableWhenHidden) and raises its in/out animation start and finish events, which the use* flags
-// gate (there are no animations, so start and finish come at once); UIButton plays its on-click punch; UIManager
+// gate (there are no animations, so start and finish come at once, the in ones on the frame after Show); UIButton plays its on-click punch; UIManager
 // finds elements by name among the loaded objects, active or not. Written for this project.
 using System;
 using System.Collections.Generic;
@@ -30,6 +30,19 @@ namespace DoozyUI
         {
             visible = true;
             if (!gameObject.activeSelf) gameObject.SetActive(true);
+            // the in-animations start on the next frame: their events come after what the caller sets up meanwhile
+            if (gameObject.activeInHierarchy) StartCoroutine(InAnimations());
+            else InAnimationEvents();
+        }
+
+        System.Collections.IEnumerator InAnimations()
+        {
+            yield return null;
+            if (visible) InAnimationEvents();
+        }
+
+        void InAnimationEvents()
+        {
             if (useInAnimationsStartEvents) onInAnimationsStart.Invoke();
             if (useInAnimationsFinishEvents) onInAnimationsFinish.Invoke();
         }
