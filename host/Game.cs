@@ -41,10 +41,13 @@ namespace Host
             throw new FileNotFoundException("Zaltanix.sln not found above " + Directory.GetCurrentDirectory());
         }
 
-        /// <summary>Registers the project data and scenes with the engine, then creates the ProjectContext, which wakes the Kernel.</summary>
+        /// <summary>Starts the game server's stand-in on this machine, registers the project data and scenes with the engine, then creates the ProjectContext, which wakes the Kernel.</summary>
         public static ProjectContext Start(string repoRoot)
         {
             EngineLoop.ResourcesFolder = Path.Combine(repoRoot, "001_Zaltanix", "Resources");
+            Zaltanix.Server.GameServer.Start(zaltanix.coreserver.CoreServerSettings.ServerPort(), Path.Combine(EngineLoop.ResourcesFolder, "Data"));
+            EngineLoop.onReset -= Zaltanix.Server.GameServer.Stop;
+            EngineLoop.onReset += Zaltanix.Server.GameServer.Stop;
             EngineLoop.RegisterResource("ProjectContext", BuildProjectContext);
             EngineLoop.RegisterScene("Start_Rings", StartRings.Build);
             var scenesRegistered = false;
@@ -79,8 +82,8 @@ namespace Host
             return go;
         }
 
-        // The scene builders and project-wide installers that use the game's core (host/Scenes/, host/ProjectInstallers.cs)
-        // join through these when their types are in the build (host.csproj lists the files still left out).
+        // The game's scene builders and project-wide installers (host/Scenes/GameRings.cs, host/ProjectInstallers.cs) join
+        // through these; host.csproj keeps them out of the build until the boot they make can reach the main menu.
         static partial void RegisterGameScenes(ref bool registered);
         static partial void AddGameInstallers(GameObject go);
 
