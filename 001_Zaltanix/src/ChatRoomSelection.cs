@@ -60,7 +60,7 @@ public class ChatRoomSelection : BasePopupUI
                 var key = string.Format("{0} {1:00}", language.translationKey, i + 1);
                 newChatRoomWidget.Setup(bus, label, key, OnClickHandler);
 
-                if (label == currentChannel)
+                if (key == currentChannel)
                 {
                     newChatRoomWidget.SetupAsSelected();
                 }
