@@ -18,7 +18,7 @@ namespace Zaltanix.Kongregate.Analytics.Collectors
             var step = 0;
             int.TryParse(list[2].ToString(), out step);
             var isFinal = false;
-            bool.TryParse(list[0].ToString(), out isFinal);
+            bool.TryParse(list[3].ToString(), out isFinal);
             var fields = new TutorialStepEnds();
             props = fields.GetProps();
             SetProp(TutorialStepEndsFields.tutorial_type, tutorialType);

@@ -256,6 +256,7 @@ namespace Zaltanix.Rings.Tutorial.Actions
         {
             Finish();
             DoFinishTutorial();
+            if (_finishCallback != null) _finishCallback();
         }
 
         public void DoFinishTutorial()

@@ -1,0 +1,103 @@
+// The tutorial's state machine (job 27), built from game data: Resources/Data/Tutorial/<tutorialId>.json lists the
+// states, each with the first commit's tutorial actions (Zaltanix.Rings.Tutorial.Actions, by class name) and their
+// field values, and the events that lead to other states. This is what the PlayMakerFSM component of the Tutorial
+// prefab would hold; TutorialController runs it.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using HutongGames.PlayMaker;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Zaltanix.Controllers.Tutorial;
+using Zaltanix.Rings.Tutorial.Actions;
+using Zaltanix.Rings.UI;
+using Zaltanix.Rings.UI.Tutorial;
+
+namespace Host
+{
+    public static class Tutorial
+    {
+        /// <summary>Fills the tutorial's PlayMakerFSM from its data file. Called by the Game_Rings builder once the menus exist.</summary>
+        public static void Build(TutorialController tutorial)
+        {
+            var file = Resources.Load<TextAsset>("Data/Tutorial/" + tutorial.tutorialId);
+            if (file == null) throw new ArgumentException("no tutorial data Data/Tutorial/" + tutorial.tutorialId);
+            var data = JObject.Parse(file.text);
+            tutorial.fsm.Fsm = new Fsm
+            {
+                Name = tutorial.tutorialId,
+                StartState = (string)data["startState"],
+                States = data["states"].Select(State).ToArray(),
+            };
+
+            // what the tutorial's popups hold in their prefab: the intro's text is animated char by char, and the intro
+            // is on in the scene (TaskInitTutorial hides it); the dialog plays its voice from its own audio source
+            var intro = (IntroPopup)Host.Build.Shared[typeof(IntroPopup)];
+            var introText = (Component)typeof(IntroPopup).GetField("text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(intro);
+            if (introText.GetComponent<CharByCharTextAnimation>() == null) introText.gameObject.AddComponent<CharByCharTextAnimation>();
+            intro.gameObject.SetActive(true);
+            var dialog = Host.Build.Shared[typeof(TutorialPopupController)];
+            if (dialog.GetComponent<AudioSource>() == null) dialog.gameObject.AddComponent<AudioSource>();
+            // the summon menus tell when they have opened (their element's "in" animation calls them)
+            var summon = (SummonMenuUI)Host.Build.Shared[typeof(SummonMenuUI)];
+            summon.uiElement.useInAnimationsFinishEvents = true;
+            summon.uiElement.onInAnimationsFinish.AddListener(summon.OnMenuOpened);
+            var summonBoss = (SummonBossMenuUI)Host.Build.Shared[typeof(SummonBossMenuUI)];
+            summonBoss.uiElement.useInAnimationsFinishEvents = true;
+            summonBoss.uiElement.onInAnimationsFinish.AddListener(summonBoss.OnMenuOpened);
+        }
+
+        static FsmState State(JToken data)
+        {
+            return new FsmState((string)data["name"])
+            {
+                Actions = (data["actions"] ?? new JArray()).Select(a => Action((JObject)a)).ToArray(),
+                Transitions = ((JObject)data["transitions"] ?? new JObject()).Properties().Select(p => new FsmTransition(p.Name, (string)p.Value)).ToArray(),
+            };
+        }
+
+        static FsmStateAction Action(JObject data)
+        {
+            string name = (string)data["action"];
+            var type = typeof(ShowDialog).Assembly.GetType(typeof(ShowDialog).Namespace + "." + name, true);
+            var action = (FsmStateAction)Activator.CreateInstance(type);
+            foreach (var p in data.Properties().Where(p => p.Name != "action"))
+            {
+                var field = type.GetField(p.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (field == null) throw new ArgumentException(name + " has no field " + p.Name);
+                field.SetValue(action, Value(field.FieldType, p.Value));
+            }
+            return action;
+        }
+
+        // A field's value from the data: the Fsm variables from plain values, vectors from arrays, scene objects by name.
+        static object Value(Type type, JToken value)
+        {
+            if (type == typeof(FsmString)) return new FsmString { Value = (string)value };
+            if (type == typeof(FsmInt)) return new FsmInt { Value = (int)value };
+            if (type == typeof(FsmBool)) return new FsmBool { Value = (bool)value };
+            if (type == typeof(FsmFloat)) return new FsmFloat { Value = (float)value };
+            if (type == typeof(FsmVector2)) return new FsmVector2 { Value = new Vector2((float)value[0], (float)value[1]) };
+            if (type == typeof(FsmVector3)) return new FsmVector3 { Value = new Vector3((float)value[0], (float)value[1], (float)value[2]) };
+            if (type == typeof(FsmGameObject)) return new FsmGameObject { Value = SceneObject((string)value) };
+            if (type == typeof(GameObject)) return SceneObject((string)value);
+            if (typeof(Component).IsAssignableFrom(type)) return SceneObject((string)value).GetComponent(type);
+            if (type.IsArray)
+            {
+                var items = value.Select(v => Value(type.GetElementType(), v)).ToList();
+                var array = Array.CreateInstance(type.GetElementType(), items.Count);
+                for (int i = 0; i < items.Count; i++) array.SetValue(items[i], i);
+                return array;
+            }
+            return value.ToObject(type);
+        }
+
+        static GameObject SceneObject(string name)
+        {
+            var found = Resources.FindObjectsOfTypeAll<Transform>().FirstOrDefault(t => t.name == name);
+            if (found == null) throw new ArgumentException("the tutorial names an object the scene lacks: " + name);
+            return found.gameObject;
+        }
+    }
+}
