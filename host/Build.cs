@@ -74,6 +74,8 @@ namespace Host
             ListElements = 0;
         }
         static int prefabDepth;
+        /// <summary>How deep wiring goes into the children it makes (widgets in lists in widgets in menus).</summary>
+        const int MaxDepth = 7;
         // prefabs are assets: made once (until the engine is reset) and shared by every scene that uses them
         static readonly Dictionary<(Type, string), Component> prefabs = new Dictionary<(Type, string), Component>();
 
@@ -113,7 +115,7 @@ namespace Host
                     var current = f.GetValue(target);
                     if (current is System.Collections.IList list && list.Count == 0 && !setByBuilder.Contains((target, f.Name)))
                         current = null;
-                    if (IsRecord(f.FieldType) && f.FieldType.IsValueType && depth < 4)
+                    if (IsRecord(f.FieldType) && f.FieldType.IsValueType && depth < MaxDepth)
                     {
                         // a struct record: its references are wired in place
                         var holder = Object(f.Name, owner.transform);
@@ -151,14 +153,14 @@ namespace Host
                 // [Serializable] classes and structs of the game (a button with its function, a tab with its images)
                 bool records = !objects && IsRecord(elementType);
                 var items = new List<object>();
-                for (int i = 0; (objects || records) && depth < 4 && i < listCount; i++)
+                for (int i = 0; (objects || records) && depth < MaxDepth && i < listCount; i++)
                     items.Add(objects ? Element(owner, elementType, name + i, depth) : Record(owner, elementType, name + i, depth));
                 var collection = ft.IsArray ? (System.Collections.IList)Array.CreateInstance(elementType, items.Count) : (System.Collections.IList)Activator.CreateInstance(ft);
                 for (int i = 0; i < items.Count; i++)
                     if (ft.IsArray) collection[i] = items[i]; else collection.Add(items[i]);
                 return collection;
             }
-            if (IsRecord(ft)) return depth < 4 ? Record(owner, ft, name, depth) : null;
+            if (IsRecord(ft)) return depth < MaxDepth ? Record(owner, ft, name, depth) : null;
             if (ft == typeof(GameObject))
             {
                 if (name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0) return null;
@@ -176,7 +178,7 @@ namespace Host
             if (same != null && !(same is Transform)) return same;
             var shared = SharedFor(ft);
             if (shared != null) return shared;
-            if (depth >= 4) return null;
+            if (depth >= MaxDepth) return null;
             var child = Object(name, owner.transform);
             if (owner.transform is RectTransform || typeof(RectTransform).IsAssignableFrom(ft)) child.AddComponent<RectTransform>();
             if (typeof(Transform).IsAssignableFrom(ft)) return child.transform;
@@ -283,6 +285,12 @@ namespace Host
             var element = go.GetComponent<DoozyUI.UIElement>() ?? go.AddComponent<DoozyUI.UIElement>();
             if (string.IsNullOrEmpty(element.elementName)) element.elementName = go.name;
             return element;
+        }
+
+        /// <summary>The component of that type on the object (added when it has none, as RequireComponent may have).</summary>
+        public static T Ensure<T>(GameObject go) where T : Component
+        {
+            return go.GetComponent<T>() ?? go.AddComponent<T>();
         }
 
         /// <summary>A UI object (with a RectTransform) under the parent.</summary>

@@ -65,14 +65,14 @@ namespace Host
 
                 // the UI prefab every scene carries; the battle has no island, so the main menu's city is an empty stand-in
                 var noCity = Host.Build.Object("City");
+                BuilderStandIns();
                 MenuCanvas.Build(noCity, data, battle: true);
-                var builder = BuilderStandIns();
 
                 var context = Host.Build.Object("SceneContext");
                 var sceneContext = context.AddComponent<SceneContext>();
                 sceneContext.Installers.Add(context.AddComponent<Zaltanix.Messaging.DIMessageBusInstaller>());
                 sceneContext.Installers.Add(Host.Build.Add<DIBattleInstaller>(context, ("battleManager", battleManager), ("uiBattleController", uiBattleController)));
-                sceneContext.Installers.Add(builder);
+                sceneContext.Installers.Add(BuilderInstaller());
 
                 var tasks = Host.Build.Object("Tasks");
                 tasks.AddComponent<TaskList>().tasks = new Task[]
@@ -103,19 +103,25 @@ namespace Host
 
         /// <summary>
         /// The objects DIBuilderInstaller binds, for the menus of the UI prefab that inject them (GameMenuUI, the map):
-        /// a building manager with no island.
+        /// a building manager with no island, shared before the menus are wired. The installer (which also binds the
+        /// construction menu) is made after them, by BuilderInstaller.
         /// </summary>
-        public static DIBuilderInstaller BuilderStandIns()
+        public static void BuilderStandIns()
         {
             var managers = Host.Build.Object("BuildingsManager");
-            var buttons = managers.AddComponent<BuildingsButtonsWarehouse>();
-            var manager = Host.Build.Add<BuildingConstructorManager>(managers, ("placeholders", new List<BuildingPlaceholder>()),
-                ("bossIslandManager", Host.Build.Object("BossIsland", managers.transform).AddComponent<BossIslandManager>()));
-            var particles = Host.Build.Object("ParticlesToResources").AddComponent<ParticlesToResources>();
-            var context = Host.Build.Object("BuilderContext");
-            return Host.Build.Add<DIBuilderInstaller>(context, ("buildingsButtonsWarehouse", buttons), ("buildingManager", manager),
-                ("buildingConstruction", (BuildingConstruictionMenuUI)Host.Build.Shared[typeof(BuildingConstruictionMenuUI)]),
-                ("particlesToResources", particles));
+            Host.Build.Share(managers.AddComponent<BuildingsButtonsWarehouse>());
+            Host.Build.Share(Host.Build.Add<BuildingConstructorManager>(managers, ("placeholders", new List<BuildingPlaceholder>()),
+                ("bossIslandManager", Host.Build.Object("BossIsland", managers.transform).AddComponent<BossIslandManager>())));
+            Host.Build.Share(Host.Build.Object("ParticlesToResources").AddComponent<ParticlesToResources>());
+        }
+
+        public static DIBuilderInstaller BuilderInstaller()
+        {
+            return Host.Build.Add<DIBuilderInstaller>(Host.Build.Object("BuilderContext"),
+                ("buildingsButtonsWarehouse", Host.Build.Shared[typeof(BuildingsButtonsWarehouse)]),
+                ("buildingManager", Host.Build.Shared[typeof(BuildingConstructorManager)]),
+                ("buildingConstruction", Host.Build.Shared[typeof(BuildingConstruictionMenuUI)]),
+                ("particlesToResources", Host.Build.Shared[typeof(ParticlesToResources)]));
         }
 
         // The battle canvas: the widgets pool, the turn bar, the boss bar, the skill buttons, the wave banner, the skill

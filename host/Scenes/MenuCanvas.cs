@@ -99,7 +99,7 @@ namespace Host
             ("InboxMenuUI.messageWidgets", 0), ("InventoryMenuUI.essencesWidgets", 0), ("InventoryMenuUI.memoriesWidgets", 0),
             ("InventoryMenuUI.resourcesWidgets", 0), ("RingsMenuUI.ringsWidgets", 0), ("SummonMenuUI.charactersWidgets", 0),
             ("ActivityRewardWidget.rewardSteps", 0), ("CreateLevels.levelsHolder", 0), ("SkillsAnimationTestController.characters", 0),
-            ("TaskStartBattle.hideUIForAR", 0), ("InboxMenuUI.emptyChildrend", 0), ("AudioCollection.clips", 0),
+            ("TaskStartBattle.hideUIForAR", 0), ("AllStatsWidget.statWidgets", 12), ("InboxMenuUI.emptyChildrend", 0), ("AudioCollection.clips", 0),
         };
 
         static MenuCanvas()
@@ -108,7 +108,7 @@ namespace Host
         }
 
         /// <summary>
-        /// Builds the canvas with every menu under it (hidden), linked to the scene's objects in Build.Shared and
+        /// Builds the canvas with every menu under it (awake with the scene, then hidden), linked to the scene's objects in Build.Shared and
         /// to the city object (GameMenuUI.city; an empty stand-in where the scene has no island).
         /// </summary>
         public static GameObject Build(GameObject city, RingsGameStaticModel data, Action<Dictionary<Type, Component>> setUp = null, bool battle = false)
@@ -146,7 +146,7 @@ namespace Host
             SetUpNamedChildren(menus);
             SetUpButtons(menus);
             foreach (var menu in menus.Values)
-                menu.gameObject.SetActive(false);
+                menu.gameObject.AddComponent<StartHidden>();
             return canvas;
         }
 
@@ -250,10 +250,10 @@ namespace Host
         {
             var characterInfo = Host.Build.Prefab<CharacterInfoWidget>("CharacterInfoWidget", w =>
             {
-                w.gameObject.AddComponent<Button>();
+                Host.Build.Ensure<Button>(w.gameObject);
                 w.gameObject.AddComponent<ObservableLongPointerDownTrigger>();
             });
-            var characterWidget = Host.Build.Prefab<CharacterWidget>("CharacterWidget", w => w.gameObject.AddComponent<Button>());
+            var characterWidget = Host.Build.Prefab<CharacterWidget>("CharacterWidget", w => Host.Build.Ensure<Button>(w.gameObject));
             var offerSmall = Host.Build.Prefab<OfferWidget>("OfferWidgetSmall");
             var offerBig = Host.Build.Prefab<OfferWidget>("OfferWidgetBig");
             var ringIcon = Host.Build.Prefab<RingsRingIconGachaView>("RingIconGachaView");
@@ -289,7 +289,7 @@ namespace Host
             Host.Build.Set(Get<ChapterMenuUI>(menus), "characterRewardWidget", SlotPrefab("CharacterRewardWidget"));
             Host.Build.Set(Get<ChapterMenuUI>(menus), "itemRewardWidget", Host.Build.Prefab<ButtonWidget>("ItemRewardWidget", w =>
             {
-                w.gameObject.AddComponent<Button>();
+                Host.Build.Ensure<Button>(w.gameObject);
                 var item = Host.Build.UIObject("RewardItemWidget", w.transform);
                 Host.Build.UIObject("ItemIconRarity", item.transform);
                 Host.Build.UIObject("Frame", item.transform).AddComponent<Image>();
@@ -297,7 +297,8 @@ namespace Host
             Host.Build.Set(Get<QuestMenuUI>(menus), "missionWidgetPrefab", Host.Build.Prefab<MissionWidget>("MissionWidget", w => Host.Build.UIElementOn(w.gameObject)));
             Get<ProjectilesTestMenu>(menus).cellViewPrefab = Host.Build.Prefab<ProjectileTestWidget>("ProjectileTestWidget");
             Get<SkillsTestMenu>(menus).cellViewPrefab = Host.Build.Prefab<ProjectileTestWidget>("SkillTestWidget");
-            Host.Build.Set(Get<ChatRoomSelection>(menus), "CharRoomWidgetPrefab", Host.Build.Prefab<ChatRoomWidget>("ChatRoomWidget", w => w.gameObject.AddComponent<Button>()).gameObject);
+            Host.Build.Set(Get<ChatRoomSelection>(menus), "CharRoomWidgetPrefab", Host.Build.Prefab<ChatRoomWidget>("ChatRoomWidget",
+                w => Host.Build.UIObject("ChannelName", w.transform).AddComponent<TMPro.TextMeshProUGUI>()).gameObject);
             Host.Build.Set(Get<ChatWidget>(menus), "miniMessageChatPrefab", Host.Build.Prefab<MiniMessageChat>("MiniMessageChat").gameObject);
         }
 
@@ -458,7 +459,7 @@ namespace Host
             GameObject characterWidget = null;
             foreach (var widget in canvas.GetComponentsInChildren<AllCharactersWidget>(true))
                 widget.characterWidgetPrefab = characterWidget ?? (characterWidget =
-                    Host.Build.Prefab<CharacterWidget>("CharacterWidget", w => w.gameObject.AddComponent<Button>()).gameObject);
+                    Host.Build.Prefab<CharacterWidget>("CharacterWidget", w => Host.Build.Ensure<Button>(w.gameObject)).gameObject);
             // the battle editor's lists (a designer tool) are EnhancedScrollers of prefabs too
             foreach (var waves in canvas.GetComponentsInChildren<BattleWavesEditorWidget>(true))
                 waves.cellViewPrefab = Host.Build.Prefab<BattleWaveEditorWidget>("BattleWaveEditorWidget").gameObject;
@@ -468,7 +469,7 @@ namespace Host
 
         static ButtonWidget SlotPrefab(string name)
         {
-            return Host.Build.Prefab<ButtonWidget>(name, w => w.gameObject.AddComponent<Button>());
+            return Host.Build.Prefab<ButtonWidget>(name, w => Host.Build.Ensure<Button>(w.gameObject));
         }
     }
 }

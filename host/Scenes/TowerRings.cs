@@ -40,6 +40,7 @@ namespace Host
                 var drag = Host.Build.Share(Host.Build.Add<DragHandler>(cameraObject, ("cameraMain", camera), ("config", config),
                     ("createLevels", levels)));
 
+                BattleRings.BuilderStandIns();
                 MenuCanvas.Build(Host.Build.Object("City"), data, menus =>
                 {
                     Host.Build.Set(menus[typeof(TowerMenu)], "world", world);
@@ -52,7 +53,7 @@ namespace Host
                 var context = Host.Build.Object("SceneContext");
                 var sceneContext = context.AddComponent<SceneContext>();
                 sceneContext.Installers.Add(context.AddComponent<Zaltanix.Messaging.DIMessageBusInstaller>());
-                sceneContext.Installers.Add(BattleRings.BuilderStandIns());
+                sceneContext.Installers.Add(BattleRings.BuilderInstaller());
 
                 // the team for a floor is chosen on the selection zone, as on the island
                 var tasks = Host.Build.Object("Tasks");
