@@ -136,6 +136,12 @@ namespace Host
             SetUp((MapMenuUI)menus[typeof(MapMenuUI)], data);
             SetUp((CharactersMenuUI)menus[typeof(CharactersMenuUI)]);
             SetUp((OptionsPopup)menus[typeof(OptionsPopup)]);
+            // the shop's resources bar, and the level-up's rewards (whatever resources the reward has)
+            Get<ShopMenuUI>(menus).allResourcesWidget = Resources(Get<ShopMenuUI>(menus).transform, "allResourcesWidget",
+                RESOURCE_TYPE.ENERGY, RESOURCE_TYPE.GOLD, RESOURCE_TYPE.GEMS, RESOURCE_TYPE.ARENA_TICKETS, RESOURCE_TYPE.TECH);
+            var levelUp = Get<LevelUpPopupUI>(menus);
+            levelUp.allResources = Host.Build.Child<AllResourcesWidget>(levelUp.transform, "allResources", ("ignoreNames", true));
+            levelUp.allResourcesNextLevel = Host.Build.Child<AllResourcesWidget>(levelUp.transform, "allResourcesNextLevel", ("ignoreNames", true));
             SetUpPrefabs(menus);
             setUp?.Invoke(menus);
 
