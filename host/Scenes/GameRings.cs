@@ -1,6 +1,7 @@
 // Game_Rings, the island and its menus (scene id 1): the camera rig, the city with its building placeholders, boss
 // island, island populator and the explorer's boat, the building manager and its installer, the tutorial, the menu
-// canvas, and the tasks the Kernel runs on entering it. Also registers the game's scenes (see Game.cs).
+// canvas, and the tasks the Kernel runs on entering it. Also registers the game's scenes (see Game.cs) and adds to
+// Start_Rings the boot tasks that load the player's data.
 using System.Collections.Generic;
 using System.Linq;
 using HutongGames.PlayMaker;
