@@ -150,7 +150,15 @@ namespace Zenject
             {
                 if (b.method != null) value = b.method(this);
                 else if (b.fromResolve) value = Resolve(b.concrete);
-                else value = Instantiate(b.concrete);
+                else value = Instantiate(b.concrete, new object[0], created =>
+                {
+                    // a singleton is known before its fields are injected, so two of them may inject each other, as in Zenject
+                    if (!b.single && !b.cached) return;
+                    if (b.single) singletons[b.concrete] = created;
+                    b.cachedValue = created;
+                    b.hasCached = true;
+                    resolving.Remove(b);
+                });
             }
             finally { resolving.Remove(b); }
             if (b.single && b.method == null && !b.fromResolve) singletons[b.concrete] = value;
@@ -172,13 +180,16 @@ namespace Zenject
         public T Instantiate<T>() { return (T)Instantiate(typeof(T), new object[0]); }
         public T Instantiate<T>(IEnumerable<object> extraArgs) { return (T)Instantiate(typeof(T), extraArgs); }
         public object Instantiate(Type type) { return Instantiate(type, new object[0]); }
-        public object Instantiate(Type type, IEnumerable<object> extraArgs)
+        public object Instantiate(Type type, IEnumerable<object> extraArgs) { return Instantiate(type, extraArgs, null); }
+
+        object Instantiate(Type type, IEnumerable<object> extraArgs, Action<object> onCreated)
         {
             var args = extraArgs.ToList();
             if (typeof(Component).IsAssignableFrom(type))
             {
                 var go = new GameObject(type.Name);
                 var c = go.AddComponent(type);
+                onCreated?.Invoke(c);
                 Inject(c, args);
                 return c;
             }
@@ -191,6 +202,7 @@ namespace Zenject
             object instance;
             try { instance = ctor.Invoke(values); }
             catch (TargetInvocationException e) { throw new ZenjectException("Error while constructing '" + type.FullName + "': " + e.InnerException); }
+            onCreated?.Invoke(instance);
             Inject(instance, args);
             return instance;
         }

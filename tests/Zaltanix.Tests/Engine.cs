@@ -27,10 +27,23 @@ namespace Zaltanix.Tests
         }
 
         /// <summary>Boots the game as the host does and runs frames until the condition holds.</summary>
-        protected void Boot(Func<bool> until, int maxFrames = 600)
+        protected void Boot(Func<bool> until)
         {
             Host.Game.Start(Host.Game.RepoRoot());
-            Assert.True(EngineLoop.RunUntil(until, maxFrames), "not reached; log:\n" + string.Join("\n", Log));
+            RunUntil(until);
+        }
+
+        /// <summary>Runs frames of 50 ms until the condition holds (the game server answers in real time, so each frame also
+        /// lets a millisecond pass), failing after 30 s.</summary>
+        protected void RunUntil(Func<bool> condition)
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!condition() && clock.Elapsed.TotalSeconds < 30)
+            {
+                EngineLoop.RunFrame(0.05f);
+                System.Threading.Thread.Sleep(1);
+            }
+            Assert.True(condition(), "not reached; log:\n" + string.Join("\n", Log));
         }
 
         public void Dispose()

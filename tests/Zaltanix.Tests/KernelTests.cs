@@ -13,20 +13,14 @@ namespace Zaltanix.Tests
         [Fact]
         public void BootRunsStartRingsTasksInOrderThenEntersTheGameScene()
         {
-            Boot(() => Log.Contains("Kernel: scene Game_Rings ready"), 100);
+            Boot(() => Log.Contains("Kernel: scene Game_Rings ready"));
 
-            var tasks = Log.Where(l => l.StartsWith("Task ") || l.StartsWith("Kernel: entering")).ToList();
-            Assert.Equal(new[]
-            {
-                "Kernel: entering scene Start_Rings",
-                "Task started: TaskSetAspectRatio", "Task completed: TaskSetAspectRatio",
-                "Task started: TaskInitControllers", "Task completed: TaskInitControllers",
-                "Task started: TaskLoadObjectsPool", "Task completed: TaskLoadObjectsPool",
-                "Task started: TaskWaitStartRingsReady", "Task completed: TaskWaitStartRingsReady",
-                "Task started: TaskEnterGame",
-                "Kernel: entering scene Game_Rings",
-                "Task completed: TaskEnterGame",
-            }, tasks);
+            var boot = Log.TakeWhile(l => l != "Kernel: entering scene Game_Rings").Where(l => l.StartsWith("Task ") || l.StartsWith("Kernel: entering")).ToList();
+            var expected = new[] { "TaskSetAspectRatio", "TaskInitControllers", "TaskLoadObjectsPool", "TaskInitRegionChat", "TaskLogin",
+                "TaskInitWarehousesRings", "TaskInitPlayerLeveling", "TaskInitKongregate", "TaskChat", "TaskWaitStartRingsReady" }
+                .SelectMany(t => new[] { "Task started: " + t, "Task completed: " + t });
+            Assert.Equal(new[] { "Kernel: entering scene Start_Rings" }.Concat(expected).Concat(new[] { "Task started: TaskEnterGame" }), boot);
+            Assert.Contains("Logged in to the game server as u1 (Player1001)", Log);
             Assert.Equal("Game_Rings", SceneManager.GetActiveScene().name);
             Assert.Equal("Game_Rings", ProjectContext.Instance.Container.Resolve<zaltanix.kernel.Kernel>().currentScene.sceneName);
             Assert.Equal(16f / 9f, ConfigGeneral.aspectRatio, 3);
@@ -35,7 +29,8 @@ namespace Zaltanix.Tests
         [Fact]
         public void InstallerBindingIsInjectedIntoTaskThatThenDoesNotRunAgain()
         {
-            Boot(() => Log.Contains("Task completed: TaskInitControllers"));
+            Host.Game.Start(Host.Game.RepoRoot());
+            EngineLoop.RunUntil(() => Log.Contains("Task completed: TaskInitControllers"), 10);
             var list = Object.FindObjectOfType<TaskList>();
             var task = list.GetComponent<zaltanix.game.TaskInitControllers>();
             var pooled = ProjectContext.Instance.Container.Resolve<Zaltanix.Frameworks.MVC.PooledByTypeController>();

@@ -30,13 +30,13 @@ namespace Zaltanix.Tests
 
             System.Func<int> entered = () => Log.FindAll(l => l == "Kernel: scene Game_Rings ready").Count;
             kernel.EnterScene(kernel.settings.GetSceneByName("Game_Rings"));
-            Assert.True(EngineLoop.RunUntil(() => entered() == 2, 50));
+            RunUntil(() => entered() == 2);
             Assert.Equal(new[] { "from scene", "Game_Rings" }, project);
             Assert.Equal(new[] { "from scene" }, scene);
 
             projectBus.UnSubscribe<LoadingEndEvent>(onProject);
             kernel.EnterScene(kernel.settings.GetSceneByName("Game_Rings"));
-            Assert.True(EngineLoop.RunUntil(() => entered() == 3, 50));
+            RunUntil(() => entered() == 3);
             Assert.Equal(new[] { "from scene", "Game_Rings" }, project);
         }
     }
