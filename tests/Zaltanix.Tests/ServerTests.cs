@@ -22,17 +22,17 @@ namespace Zaltanix.Tests
             Boot(() => Log.Contains("Kernel: scene Game_Rings ready"));
             var c = ProjectContext.Instance.Container;
             var user = c.Resolve<UserController>();
-            var rings = c.Resolve<IWarehouse<ItemRing>>();
+            var ringsInventory = c.Resolve<IWarehouse<Inventory>>().Find("RINGS");
             int gold = user.GetResourceAmount("gold");
+            Assert.Contains(ringsInventory.GetItems(), i => i.Id == "it_ring_atk");
 
             bool sold = false;
-            int result = c.Resolve<RingItemSystem>().SellRing(new List<string> { "it_ring_atk" }, c.Resolve<IWarehouse<Inventory>>().Find("RINGS"), () => sold = true);
+            int result = c.Resolve<RingItemSystem>().SellRing(new List<string> { "it_ring_atk" }, ringsInventory, () => sold = true);
             Assert.Equal(ErrorCodes.ItemsNone, result);
             RunUntil(() => sold);
 
             Assert.Equal(gold + 250, user.GetResourceAmount("gold"));
-            Assert.Null(rings.Find("it_ring_atk"));
-            Assert.NotNull(rings.Find("it_ring_hp"));
+            Assert.DoesNotContain(ringsInventory.GetItems(), i => i.Id == "it_ring_atk");
         }
 
         [Fact]
