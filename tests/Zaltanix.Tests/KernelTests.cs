@@ -21,6 +21,7 @@ namespace Zaltanix.Tests
                 .SelectMany(t => new[] { "Task started: " + t, "Task completed: " + t });
             Assert.Equal(new[] { "Kernel: entering scene Start_Rings" }.Concat(expected).Concat(new[] { "Task started: TaskEnterGame" }), boot);
             Assert.Contains("Logged in to the game server as u1 (Player1001)", Log);
+            Assert.True(Zaltanix.Rings.UI.MenuProvider.GetMenu<Zaltanix.Rings.UI.GameMenuUI>(Zaltanix.Rings.UI.TYPE_MENU.GameMenuUI).uiElement.isVisible);
             Assert.Equal("Game_Rings", SceneManager.GetActiveScene().name);
             Assert.Equal("Game_Rings", ProjectContext.Instance.Container.Resolve<zaltanix.kernel.Kernel>().currentScene.sceneName);
             Assert.Equal(16f / 9f, ConfigGeneral.aspectRatio, 3);
