@@ -9,7 +9,10 @@ using System.Reflection;
 using HutongGames.PlayMaker;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
+using Zenject;
+using Object = UnityEngine.Object;
 using Zaltanix.Controllers.Tutorial;
+using Zaltanix.Rings.Config;
 using Zaltanix.Rings.Tutorial.Actions;
 using Zaltanix.Rings.UI;
 using Zaltanix.Rings.UI.Tutorial;
@@ -21,22 +24,16 @@ namespace Host
         /// <summary>Fills the tutorial's PlayMakerFSM from its data file. Called by the Game_Rings builder once the menus exist.</summary>
         public static void Build(TutorialController tutorial)
         {
-            var file = Resources.Load<TextAsset>("Data/Tutorial/" + tutorial.tutorialId);
-            if (file == null) throw new ArgumentException("no tutorial data Data/Tutorial/" + tutorial.tutorialId);
-            var data = JObject.Parse(file.text);
-            tutorial.fsm.Fsm = new Fsm
-            {
-                Name = tutorial.tutorialId,
-                StartState = (string)data["startState"],
-                States = data["states"].Select(State).ToArray(),
-            };
+            tutorial.fsm.Fsm = Machine(tutorial.tutorialId);
 
             // what the tutorial's popups hold in their prefab: the intro's text is animated char by char, and the intro
-            // is on in the scene (TaskInitTutorial hides it); the dialog plays its voice from its own audio source
+            // is shown in the scene from its start (TaskInitTutorial hides it when the tutorial runs); the dialog plays
+            // its voice from its own audio source
             var intro = (IntroPopup)Host.Build.Shared[typeof(IntroPopup)];
             var introText = (Component)typeof(IntroPopup).GetField("text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(intro);
             if (introText.GetComponent<CharByCharTextAnimation>() == null) introText.gameObject.AddComponent<CharByCharTextAnimation>();
-            intro.gameObject.SetActive(true);
+            if (!ProjectContext.Instance.Container.Resolve<RingsGameConfig>().TutorialDisabled)
+                Object.DestroyImmediate(intro.GetComponent<StartHidden>());
             var dialog = Host.Build.Shared[typeof(TutorialPopupController)];
             if (dialog.GetComponent<AudioSource>() == null) dialog.gameObject.AddComponent<AudioSource>();
             // the summon menus tell when they have opened (their element's "in" animation calls them)
@@ -46,6 +43,20 @@ namespace Host
             var summonBoss = (SummonBossMenuUI)Host.Build.Shared[typeof(SummonBossMenuUI)];
             summonBoss.uiElement.useInAnimationsFinishEvents = true;
             summonBoss.uiElement.onInAnimationsFinish.AddListener(summonBoss.OnMenuOpened);
+        }
+
+        /// <summary>The state machine of the tutorial of that id, from Resources/Data/Tutorial/&lt;id&gt;.json.</summary>
+        public static Fsm Machine(string tutorialId)
+        {
+            var file = Resources.Load<TextAsset>("Data/Tutorial/" + tutorialId);
+            if (file == null) throw new ArgumentException("no tutorial data Data/Tutorial/" + tutorialId);
+            var data = JObject.Parse(file.text);
+            return new Fsm
+            {
+                Name = tutorialId,
+                StartState = (string)data["startState"],
+                States = data["states"].Select(State).ToArray(),
+            };
         }
 
         static FsmState State(JToken data)
