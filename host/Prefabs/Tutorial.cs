@@ -21,7 +21,10 @@ namespace Host
 {
     public static class Tutorial
     {
-        /// <summary>Fills the tutorial's PlayMakerFSM from its data file. Called by the Game_Rings builder once the menus exist.</summary>
+        /// <summary>
+        /// Fills the tutorial's PlayMakerFSM from its data file and sets up its popups. Called by the Game_Rings builder
+        /// once the menus exist and the tutorial's fields are wired.
+        /// </summary>
         public static void Build(TutorialController tutorial)
         {
             tutorial.fsm.Fsm = Machine(tutorial.tutorialId);
@@ -29,18 +32,18 @@ namespace Host
             // what the tutorial's popups hold in their prefab: the intro's text is animated char by char, and the intro
             // is shown in the scene from its start (TaskInitTutorial hides it when the tutorial runs); the dialog plays
             // its voice from its own audio source
-            var intro = (IntroPopup)Host.Build.Shared[typeof(IntroPopup)];
+            var intro = tutorial.tutorialMenu;
             var introText = (Component)typeof(IntroPopup).GetField("text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(intro);
             if (introText.GetComponent<CharByCharTextAnimation>() == null) introText.gameObject.AddComponent<CharByCharTextAnimation>();
             if (!ProjectContext.Instance.Container.Resolve<RingsGameConfig>().TutorialDisabled)
                 Object.DestroyImmediate(intro.GetComponent<StartHidden>());
-            var dialog = Host.Build.Shared[typeof(TutorialPopupController)];
+            var dialog = MenuProvider.GetMenu<TutorialPopupController>(TYPE_MENU.TutorialPopup);
             if (dialog.GetComponent<AudioSource>() == null) dialog.gameObject.AddComponent<AudioSource>();
             // the summon menus tell when they have opened (their element's "in" animation calls them)
-            var summon = (SummonMenuUI)Host.Build.Shared[typeof(SummonMenuUI)];
+            var summon = MenuProvider.GetMenu<SummonMenuUI>(TYPE_MENU.SummonMenuUI);
             summon.uiElement.useInAnimationsFinishEvents = true;
             summon.uiElement.onInAnimationsFinish.AddListener(summon.OnMenuOpened);
-            var summonBoss = (SummonBossMenuUI)Host.Build.Shared[typeof(SummonBossMenuUI)];
+            var summonBoss = MenuProvider.GetMenu<SummonBossMenuUI>(TYPE_MENU.SummonBossMenuUI);
             summonBoss.uiElement.useInAnimationsFinishEvents = true;
             summonBoss.uiElement.onInAnimationsFinish.AddListener(summonBoss.OnMenuOpened);
         }

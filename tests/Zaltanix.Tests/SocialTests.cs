@@ -1,0 +1,162 @@
+using System.Linq;
+using HutongGames.PlayMaker;
+using Kongregate;
+using Newtonsoft.Json;
+using UnityEngine;
+using Xunit;
+using zaltanix.chat;
+using zaltanix.corebase.user;
+using zaltanix.coreserver.controllers;
+using Zaltanix.Controllers.Tutorial;
+using Zaltanix.Messaging;
+using Zaltanix.Rings.Battle;
+using Zaltanix.Rings.Config;
+using Zaltanix.Rings.Tutorial.Actions;
+using Zaltanix.Rings.UI;
+using Zenject;
+
+namespace Zaltanix.Tests
+{
+    // Chat, tutorial, analytics and sign-in (jobs 2, 24, 27, 28) through the game's own code, booted as the host does.
+    public class SocialTests : EngineTest
+    {
+        void BootToMainMenu()
+        {
+            Boot(() => Log.Contains("Kernel: scene Game_Rings ready"));
+        }
+
+        [Fact]
+        public void ChatMessageSentInTheRoomReachesAnotherSubscriberAndTheRoomsHistory()
+        {
+            BootToMainMenu();
+            var c = ProjectContext.Instance.Container;
+            var room = ChatChannelsController.currentChannel;
+            // another player's chat, connected by its own nick
+            var friendContainer = new DiContainer(c);
+            var friendModel = new UserModel();
+            friendModel.nick.Value = "Friend";
+            friendContainer.Bind<UserModel>().WithId("localplayer").FromInstance(friendModel);
+            friendContainer.Bind<UserController>().AsSingle();
+            var friend = friendContainer.Instantiate<PhotonChatController>();
+            friend.Connect();
+            RunUntil(() => { friend.getChatClient().Service(); return friend.ExistQueue(room) && friend.getChatClient().PublicChannels.ContainsKey(room); });
+
+            MenuProvider.GetMenu<ChatMenuUI>(TYPE_MENU.ChatMenuUI).OnSubmit("Hello island");
+            RunUntil(() => { friend.getChatClient().Service(); return friend.GetQueue(room).messageList.Count > 0; });
+
+            var received = (MessageChatData)ChatConfiguration.GetData(friend.GetQueue(room).messageList[0]);
+            Assert.Equal("Hello island", received.Message);
+            Assert.Equal(c.Resolve<UserController>().GetNick(), received.UINick);
+            var history = c.Resolve<zaltanix.coreserver.calls.CallFactory>().Create<Zaltanix.Rings.Chat.RingsCallGetHistory>();
+            history.channel = room;
+            bool answered = false;
+            history.Call(call => answered = true, null);
+            RunUntil(() => answered);
+            Assert.Equal(friend.GetQueue(room).messageList, history.chat_history);
+        }
+
+        [Fact]
+        public void NewPlayerIsLedThroughTheTutorialStepsAndItsProgressIsSaved()
+        {
+            BootToMainMenu();
+            var c = ProjectContext.Instance.Container;
+            c.Resolve<RingsGameConfig>().TutorialDisabled = false;
+            var tutorial = TutorialController.instance;
+            Host.Tutorial.Build(tutorial);
+            tutorial.tutorialMenu.gameObject.SetActive(true);
+            EngineLoop.RunFrame(0.05f);
+            Object.FindObjectOfType<Zaltanix.Tasks.TaskInitTutorial>().Run(null);
+
+            Assert.Equal("Welcome", tutorial.fsm.Fsm.ActiveStateName);
+            Assert.True(tutorial.tutorialMenu.uiElement.isVisible);
+            Assert.True(Host.Player.Press("PLAY"));
+            Assert.Equal("Welcome", tutorial.fsm.Fsm.ActiveStateName);
+            Host.Player.Press("IntroPopup");
+            Assert.Equal("Welcome2", tutorial.fsm.Fsm.ActiveStateName);
+            Host.Player.Press("IntroPopup");
+            Assert.Equal("Mine", tutorial.fsm.Fsm.ActiveStateName);
+            RunUntil(() => tutorial.GetProgress() == 10);
+            Assert.Contains(KongregateAPI.GetAPI().Analytics.Events, e => e.Name == "tutorial_step_ends" && (int)e.Fields["step_number"] == 10);
+        }
+
+        [Fact]
+        public void TutorialWaitForABuildFinishesOnlyOnItsOwnBuilding()
+        {
+            var bus = new MessageBus();
+            var go = new GameObject("Tutorial");
+            var tutorial = go.AddComponent<TutorialController>();
+            tutorial.bus = bus;
+            tutorial.fsm = go.AddComponent<PlayMakerFSM>();
+            tutorial.fsm.Fsm = new Fsm
+            {
+                States = new[]
+                {
+                    new FsmState("Build") { Actions = new FsmStateAction[] { new WaitBuild { buildingName = "INVOCATION" } }, Transitions = new[] { new FsmTransition("OnBuildDone", "Summon") } },
+                    new FsmState("Summon") { Transitions = new[] { new FsmTransition("OnBuildDone", "Build") } },
+                },
+            };
+            tutorial.fsm.Fsm.Start();
+
+            bus.Notify(new FinishCronstruction("GOLD_MINE"));
+            Assert.Equal("Build", tutorial.fsm.Fsm.ActiveStateName);
+            bus.Notify(new FinishCronstruction("INVOCATION"));
+            Assert.Equal("Summon", tutorial.fsm.Fsm.ActiveStateName);
+            // the wait has let go of the bus: a second circle built does not send the machine back
+            bus.Notify(new FinishCronstruction("INVOCATION"));
+            Assert.Equal("Summon", tutorial.fsm.Fsm.ActiveStateName);
+        }
+
+        [Fact]
+        public void FinishedBattleSendsPlayEndsFilledFromTheBattleAndItsLoot()
+        {
+            BootToMainMenu();
+            foreach (var name in new[] { "PLAY", "Chapter1", "playButton", "CharacterInfoWidgetHERO_FIRE_WARRIOR", "fightButton" })
+            {
+                RunUntil(() => Host.Player.Find(name)?.GetComponent<UnityEngine.UI.Button>()?.interactable == true);
+                Host.Player.Press(name);
+            }
+            RunUntil(() => Log.Contains("Task completed: TaskStartBattle"));
+            var config = Object.FindObjectOfType<BattleManager>().GetBattleConfig();
+            var user = ProjectContext.Instance.Container.Resolve<UserController>();
+            int gold = user.GetResourceAmount("gold");
+
+            Object.FindObjectOfType<BattleManager>().FinishBattle(ConfigGameplay.BATTLE_RESULT.VICTORY);
+            var events = KongregateAPI.GetAPI().Analytics.Events;
+            RunUntil(() => events.Any(e => e.Name == "play_ends"));
+
+            var playEnds = events.Last(e => e.Name == "play_ends");
+            var playStarts = events.Last(e => e.Name == "play_starts");
+            Assert.Equal(playStarts.Fields["play_id"], playEnds.Fields["play_id"]);
+            Assert.Equal("CHAPTER1_EASY_1", playEnds.Fields["map_name"]);
+            Assert.Equal(config.Energy, playEnds.Fields["pve_energy_used"]);
+            Assert.Equal(false, playEnds.Fields["is_pvp"]);
+            Assert.Equal(JsonConvert.SerializeObject(new[] { "HERO_FIRE_WARRIOR" }), playEnds.Fields["player_loadout"]);
+            Assert.Equal(user.GetResourceAmount("gold") - gold, playEnds.Fields["soft_currency_change"]);
+            Assert.Equal(user.GetNick(), playEnds.CommonProps["game_username"]);
+        }
+
+        [Fact]
+        public void NickChangeReachesTheServerAndAnEmptyNickShowsTheGamesMessage()
+        {
+            BootToMainMenu();
+            var c = ProjectContext.Instance.Container;
+            var popup = MenuProvider.GetMenu<LoginPopupUI>(TYPE_MENU.LoginPopupUI);
+            bool accepted = false;
+            popup.Setup(() => accepted = true);
+            MenuProvider.GoNextMenu(popup);
+
+            Host.Player.Fill("inputField", "");
+            Host.Player.Press("AcceptButton");
+            Assert.Contains("errorLabel: Write a nick.", Host.Player.Screen());
+            Host.Player.Fill("inputField", "Zaltar");
+            Host.Player.Press("AcceptButton");
+            RunUntil(() => accepted);
+
+            // the server keeps it: a new login brings it back
+            bool loggedIn = false;
+            c.Resolve<ICallUserController>().Login(() => loggedIn = true, null, null);
+            RunUntil(() => loggedIn);
+            Assert.Equal("Zaltar#1000", c.Resolve<UserController>().GetNick());
+        }
+    }
+}
