@@ -31,13 +31,7 @@ namespace Zaltanix.Tests
             BootToMainMenu();
             var c = ProjectContext.Instance.Container;
             var room = ChatChannelsController.currentChannel;
-            // another player's chat, connected by its own nick
-            var friendContainer = new DiContainer(c);
-            var friendModel = new UserModel();
-            friendModel.nick.Value = "Friend";
-            friendContainer.Bind<UserModel>().WithId("localplayer").FromInstance(friendModel);
-            friendContainer.Bind<UserController>().AsSingle();
-            var friend = friendContainer.Instantiate<PhotonChatController>();
+            var friend = FriendsChat(c, "Friend");
             friend.Connect();
             RunUntil(() => { friend.getChatClient().Service(); return friend.ExistQueue(room) && friend.getChatClient().PublicChannels.ContainsKey(room); });
 
@@ -53,6 +47,40 @@ namespace Zaltanix.Tests
             history.Call(call => answered = true, null);
             RunUntil(() => answered);
             Assert.Equal(friend.GetQueue(room).messageList, history.chat_history);
+        }
+
+        [Fact]
+        public void BossSummonSignalGoesPrivatelyToTheFriendAndAFriendsSignalRefreshesTheBosses()
+        {
+            BootToMainMenu();
+            var c = ProjectContext.Instance.Container;
+            var friend = FriendsChat(c, "Friend");
+            friend.Connect();
+            object signal = null;
+            friend.OnPrivateMessageReceived += (sender, message) => signal = sender + ":" + message;
+            RunUntil(() => { friend.getChatClient().Service(); return friend.IsChatConnected(); });
+
+            var signals = c.Resolve<zaltanix.rings.chat.PrivateChatController>();
+            signals.SendRefreshBosses("Friend");
+            RunUntil(() => { friend.getChatClient().Service(); return signal != null; });
+            Assert.Equal(c.Resolve<UserController>().GetNick() + ":REFRESH_BOSSES", signal);
+
+            bool refreshed = false;
+            var onRefreshed = signals.OnRefreshBossesSuccess;
+            signals.OnRefreshBossesSuccess = () => { refreshed = true; onRefreshed?.Invoke(); };
+            friend.getChatClient().SendPrivateMessage(c.Resolve<UserController>().GetNick(), "REFRESH_BOSSES");
+            RunUntil(() => refreshed);
+        }
+
+        // Another player's chat, with its own nick.
+        static PhotonChatController FriendsChat(DiContainer c, string nick)
+        {
+            var friendContainer = new DiContainer(c);
+            var friendModel = new UserModel();
+            friendModel.nick.Value = nick;
+            friendContainer.Bind<UserModel>().WithId("localplayer").FromInstance(friendModel);
+            friendContainer.Bind<UserController>().AsSingle();
+            return friendContainer.Instantiate<PhotonChatController>();
         }
 
         [Fact]
