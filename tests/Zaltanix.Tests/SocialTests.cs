@@ -164,6 +164,18 @@ namespace Zaltanix.Tests
         }
 
         [Fact]
+        public void PlayersLevelUpSendsItsEventWithTheNewLevel()
+        {
+            BootToMainMenu();
+            var main = ProjectContext.Instance.Container.ResolveId<zaltanix.corebase.IGameDynamicModel>("localplayer").GetMainCharacter();
+            main.level = main.level + 1;
+
+            var levelUp = KongregateAPI.GetAPI().Analytics.Events.Single(e => e.Name == "player_level_ups");
+            Assert.Equal(main.level + 1, levelUp.Fields["new_level"]);
+            Assert.Equal(main.level, levelUp.CommonProps["player_level"]);
+        }
+
+        [Fact]
         public void NickChangeReachesTheServerAndAnEmptyNickShowsTheGamesMessage()
         {
             BootToMainMenu();
