@@ -50,6 +50,27 @@ namespace Zaltanix.Tests
         }
 
         [Fact]
+        public void SummonBelowRarityFourIsNotPostedWhileAnEvolutionIsPostedToTheRoom()
+        {
+            BootToMainMenu();
+            var scene = Object.FindObjectOfType<SceneContext>().Container;
+            var handler = new GameObject("SpecialEventsHandler").AddComponent<SpecialEventsHandler>();
+            scene.Inject(handler);
+            EngineLoop.RunFrame(0.05f);
+            var bus = scene.Resolve<IMessageBus>();
+            var queue = ProjectContext.Instance.Container.Resolve<IChatController>().GetQueue(ChatChannelsController.currentChannel);
+
+            bus.Notify(new OnInvocationEvent("HERO_FIRE_WARRIOR"));
+            bus.Notify(new OnEvolutionEvent("HERO_FIRE_WARRIOR"));
+            RunUntil(() => queue.messageList.Count > 0);
+            for (int i = 0; i < 10; i++) EngineLoop.RunFrame(0.05f);
+
+            var post = (ViewCharacterChatData)ChatConfiguration.GetData(queue.messageList.Single());
+            Assert.Equal("HERO_FIRE_WARRIOR", post.CharacterTemplateId);
+            Assert.Equal(3, post.Rarity);
+        }
+
+        [Fact]
         public void BossSummonSignalGoesPrivatelyToTheFriendAndAFriendsSignalRefreshesTheBosses()
         {
             BootToMainMenu();
