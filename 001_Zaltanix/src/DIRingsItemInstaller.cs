@@ -12,7 +12,7 @@ public class DIRingsItemInstaller : MonoInstaller
         Container.Bind<ItemDynamicModel>().To<RingsItemDynamicModel>();
         Container.Bind<Item>().To<RingsItem>();
         Container.Bind<RingsItemSystem>().AsSingle();
-        Container.Bind<ItemSystem>().AsSingle();
+        Container.Bind<ItemSystem>().To<RingsItemSystem>().AsSingle();
 
         Container.Bind<Inventory>().To<RingsInventory>();
 

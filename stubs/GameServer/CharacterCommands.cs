@@ -21,7 +21,7 @@ namespace Zaltanix.Server
         {
             string template = r.Text("id");
             JObject character = Static("characters", template);
-            if (character == null) throw new Refused(InvalidRequest);
+            if (character == null || r.Player.Entry("characters", template) != null) throw new Refused(InvalidRequest);
             foreach (string item in character["evolution_items"].Select(i => (string)i).Where(i => i != "none"))
                 r.Player.SpendItem(item, (int)character["fragments_to_invoke"], ItemsNoQuantity, ItemsNoQuantity);
             for (int i = 0; i < character["invocation_resources"].Count(); i++)

@@ -23,7 +23,7 @@ namespace Zaltanix.Server
         public const int ItemsCraftingInsufficientItems = 305, ItemsCraftingNotEnoughResources = 306;
         public const int SkillsNotUpgradable = 401, SkillsSourceItemNotFound = 402, SkillResourceNoQuantity = 403;
         public const int BuildingsInvalidOperation = 501, BuildingsNotEnoughResources = 502, BuildingsNotFinished = 503;
-        public const int FriendsMaxFriendsReached = 601, FriendsTodayMaxFriendsReached = 602;
+        public const int FriendsMaxFriendsReached = 1501, FriendsTodayMaxFriendsReached = 1507;
 
         // The store's purchases are not paid here: a test may set this to have them paid.
         public static bool PurchasesPaid;

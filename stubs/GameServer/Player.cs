@@ -150,15 +150,24 @@ namespace Zaltanix.Server
 
             // ---- characters ----
 
+            // A character is kept under its template's id (the game looks characters up by it), with its slots'
+            // inventory (its slot items, not improved) first and its rings' inventory.
             public JObject NewCharacter(string template)
             {
-                string id = NewId("c");
+                string id = template;
                 var inventories = new JArray();
-                foreach (string kind in new[] { "RINGS", "SLOTS" })
+                foreach (string kind in new[] { "SLOTS", "RINGS" })
                 {
                     string inventory = id + "_" + kind;
                     Part("inventories")[inventory] = new JObject { ["id"] = inventory, ["templateId"] = kind == "RINGS" ? "EQUIPED_RINGS" : "SLOTS", ["slots"] = new JArray() };
                     inventories.Add(inventory);
+                }
+                JArray slotItems = (JArray)Static("characters", template)["slot_items"] ?? new JArray();
+                for (int position = 0; position < slotItems.Count; position++)
+                {
+                    var item = new JObject { ["id"] = NewId("it"), ["templateId"] = slotItems[position], ["quantity"] = 1, ["level"] = 0, ["position"] = position };
+                    Part("items")[(string)item["id"]] = item;
+                    ((JArray)Part("inventories")[id + "_SLOTS"]["slots"]).Add(new JObject { ["position"] = position, ["item"] = item["id"] });
                 }
                 var skills = new JArray(Static("characters", template)["skills"].Select(s => new JObject { ["id"] = s, ["level"] = 0, ["tier"] = "TIER_1" }));
                 var character = new JObject
@@ -218,7 +227,7 @@ namespace Zaltanix.Server
                 }
                 else if (Static("characters", what) != null)
                 {
-                    if (Part("characters").Properties().Any(c => (string)c.Value["templateId"] == what))
+                    if (Part("characters")[what] != null || Part("characters").Properties().Any(c => (string)c.Value["templateId"] == what))
                     {
                         amount = Math.Max(1, (int)Static("characters", what)["fragments_to_invoke"] / 3);
                         return Give("fragment_" + what, amount, highlight);

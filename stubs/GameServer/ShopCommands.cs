@@ -109,8 +109,8 @@ namespace Zaltanix.Server
             };
         }
 
-        // Each rune spun gives a hero of the rune's rewards in the spin's rarity range (fragments of it when the
-        // player has it already).
+        // Each rune spun gives a hero of the spin's rewards (runesRewards, by the spin's id) in its rarity range
+        // (fragments of it when the player has it already).
         static JObject Spin(Request r)
         {
             string id = r.Text("spin");
@@ -120,7 +120,7 @@ namespace Zaltanix.Server
             int count = (int)spin.Value["amount"];
             r.Player.Spend(rune, count, NotEnoughResources);
             var range = ((string)spin.Value["rarity_range"] ?? "0-99").Split('-').Select(int.Parse).ToArray();
-            var heroes = Static("runesRewards", rune)?["characters"].Select(c => (string)c).ToList() ?? new List<string>();
+            var heroes = Static("runesRewards", spin.Name)?["characters"].Select(c => (string)c).ToList() ?? new List<string>();
             var inRange = heroes.Where(h => (int)Static("characters", h)["rarity"] >= range[0] && (int)Static("characters", h)["rarity"] <= range[range.Length - 1]).ToList();
             if (inRange.Count > 0) heroes = inRange;
             if (heroes.Count == 0) throw new Refused(InvalidRequest);

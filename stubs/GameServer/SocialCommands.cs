@@ -110,6 +110,8 @@ namespace Zaltanix.Server
                     prizes.Add(r.Player.Give((string)template["reward_resource"][i], (int)template["reward_amount"][i]));
                 if (r.Player.MainCharacter != null) r.Player.AddExperience(r.Player.MainCharacter, (int?)template["xp"] ?? 0);
                 quest["is_claimed"] = true;
+                // a claimed quest leaves its group (the menus show a group's quests still to do or claim)
+                group["quests"] = new JArray(group["quests"].Where(q => (string)q != r.Text("quest")));
                 return new JObject { ["prizes"] = prizes };
             };
             Commands["Quests/Refresh"] = RefreshQuests;
@@ -197,25 +199,35 @@ namespace Zaltanix.Server
             return other;
         }
 
-        // A quest group whose time (its manager parameter, in hours) has run out starts again.
+        // A quest group whose time (its manager parameter, in hours) has run out starts again with every quest of its
+        // template, not done.
         static JObject RefreshQuests(Request r)
         {
             foreach (JObject group in r.Player.Part("questGroups").Properties().Select(p => (JObject)p.Value))
             {
                 int hours;
-                if (!int.TryParse((string)Static("questGroups", (string)group["id"])?["manager_parameter"], out hours) || r.Now < (int)group["started_time"] + hours * 3600)
+                JObject groupTemplate = Static("questGroups", (string)group["id"]);
+                if (!int.TryParse((string)groupTemplate?["manager_parameter"], out hours) || r.Now < (int)group["started_time"] + hours * 3600)
                     continue;
                 group["started_time"] = r.Now;
-                foreach (string id in group["quests"].Select(q => (string)q))
+                var quests = new JArray();
+                foreach (string templateId in groupTemplate["quests"].Select(q => (string)q))
                 {
-                    JObject quest = r.Player.Entry("quests", id);
-                    JObject template = Static("quests", (string)quest?["template_id"]);
+                    JObject template = Static("quests", templateId);
+                    JObject quest = r.Player.Part("quests").Properties().Select(p => (JObject)p.Value).FirstOrDefault(q => (string)q["template_id"] == templateId);
                     if (template == null) continue;
+                    if (quest == null)
+                    {
+                        string id = r.Player.NewId("q");
+                        r.Player.Part("quests")[id] = quest = new JObject { ["id"] = id, ["template_id"] = templateId };
+                    }
                     quest["progress"] = new JArray(template["goal_value"].Select(g => 0));
                     quest["visual_progress"] = new JArray(template["goal_value"].Select(g => "0/" + g));
                     quest["is_completed"] = false;
                     quest["is_claimed"] = false;
+                    quests.Add(quest["id"]);
                 }
+                group["quests"] = quests;
             }
             return null;
         }

@@ -42,7 +42,7 @@ namespace zaltanix
 		public const int BuildingsNotEnoughResources = 502;
 		public const int BuildingsNotFinished = 503;
 
-		public const int FriendsMaxFriendsReached = 601;
-		public const int FriendsTodayMaxFriendsReached = 602;
+		public const int FriendsMaxFriendsReached = 1501;
+		public const int FriendsTodayMaxFriendsReached = 1507;
 	}
 }

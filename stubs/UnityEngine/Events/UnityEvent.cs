@@ -1,7 +1,9 @@
 // Stand-in for UnityEngine.Events (Unity engine): UnityAction delegates and UnityEvents that keep their listeners and
-// call them in order on Invoke. Written for this project.
+// call them in order on Invoke, after the persistent calls a scene or prefab sets (a method of an object, kept when the
+// object is copied and not removed by RemoveAllListeners). Written for this project.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -13,7 +15,33 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEventBase
     {
+        [SerializeField] List<PersistentCall> persistentCalls = new List<PersistentCall>();
+
         public abstract int GetListenerCount();
+        public int GetPersistentEventCount() { return persistentCalls.Count; }
+
+        internal void AddPersistentCall(Object target, string methodName)
+        {
+            persistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
+        }
+
+        // Each persistent call's method, with the event's arguments when it takes them (a dynamic call).
+        protected void InvokePersistent(params object[] args)
+        {
+            foreach (var call in persistentCalls.ToArray())
+            {
+                if (call.target == null) continue;
+                var method = call.target.GetType().GetMethod(call.methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                method.Invoke(call.target, method.GetParameters().Length == 0 ? null : args);
+            }
+        }
+
+        [Serializable]
+        class PersistentCall
+        {
+            public Object target;
+            public string methodName;
+        }
     }
 
     [Serializable]
@@ -24,7 +52,7 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction call) { listeners.Remove(call); }
         public void RemoveAllListeners() { listeners.Clear(); }
         public override int GetListenerCount() { return listeners.Count; }
-        public void Invoke() { foreach (var l in listeners.ToArray()) l(); }
+        public void Invoke() { InvokePersistent(); foreach (var l in listeners.ToArray()) l(); }
     }
 
     [Serializable]
@@ -35,7 +63,7 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
         public void RemoveAllListeners() { listeners.Clear(); }
         public override int GetListenerCount() { return listeners.Count; }
-        public void Invoke(T0 arg0) { foreach (var l in listeners.ToArray()) l(arg0); }
+        public void Invoke(T0 arg0) { InvokePersistent(arg0); foreach (var l in listeners.ToArray()) l(arg0); }
     }
 
     [Serializable]
@@ -46,6 +74,24 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction<T0, T1> call) { listeners.Remove(call); }
         public void RemoveAllListeners() { listeners.Clear(); }
         public override int GetListenerCount() { return listeners.Count; }
-        public void Invoke(T0 arg0, T1 arg1) { foreach (var l in listeners.ToArray()) l(arg0, arg1); }
+        public void Invoke(T0 arg0, T1 arg1) { InvokePersistent(arg0, arg1); foreach (var l in listeners.ToArray()) l(arg0, arg1); }
+    }
+}
+
+namespace UnityEditor.Events
+{
+    using UnityEngine.Events;
+
+    // Unity's editor tool that adds an inspector (persistent) call to an event: what a scene or prefab file holds.
+    public static class UnityEventTools
+    {
+        public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call) { Add(unityEvent, call); }
+        public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call) { Add(unityEvent, call); }
+
+        static void Add(UnityEventBase unityEvent, Delegate call)
+        {
+            if (!(call.Target is UnityEngine.Object target)) throw new ArgumentException("A persistent call's target must be a Unity object");
+            unityEvent.AddPersistentCall(target, call.Method.Name);
+        }
     }
 }

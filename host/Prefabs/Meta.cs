@@ -1,0 +1,46 @@
+// What the game's prefabs and scene hold for the meta menus (missions, ...) beyond what wiring makes: called by
+// MenuCanvas.Build with its menus, after the prefabs are made.
+using System;
+using System.Collections.Generic;
+using UnityEditor.Events;
+using UnityEngine;
+using Zaltanix.Rings.UI;
+
+namespace Host
+{
+    public static class Meta
+    {
+        public static void SetUp(Dictionary<Type, Component> menus)
+        {
+            // the hero page's stats: one widget for each of the character's stats (crit and crit damage last)
+            Build.ListElementsOf["AllStatsWidget.statWidgets"] = 8;
+            // the hero page shows one of its areas at a time: the stats, an item's info, the crafting or a skill's info
+            var hero = (OneCharMenuUI)menus[typeof(OneCharMenuUI)];
+            Build.Wire(hero);
+            var transition = hero.craftingWidget.transitionController;
+            transition.menus = new List<OneCharTransitionController.MenuWithStatus>
+            {
+                Area(hero.allStatsWidget, OneCharTransitionController.ONECHAR_MENU_STATUS.STATS),
+                Area(transition.craftAreaItemInfo, OneCharTransitionController.ONECHAR_MENU_STATUS.ITEM_INFO),
+                Area(Build.Wire(Build.UIObject("craftAreaCrafting", transition.transform).AddComponent<CraftAreaCraftingWidget>()), OneCharTransitionController.ONECHAR_MENU_STATUS.CRAFTING),
+                Area(transition.craftAreaSkillInfo, OneCharTransitionController.ONECHAR_MENU_STATUS.SKILLS),
+            };
+
+            // a mission's container fades with its canvas group (MissionWidget.Initialize)
+            var mission = Build.Prefab<MissionWidget>("MissionWidget");
+            if (mission.container.GetComponent<CanvasGroup>() == null) mission.container.gameObject.AddComponent<CanvasGroup>();
+            Click(mission.collectButton.button, mission.OnCollectClick);
+        }
+
+        static OneCharTransitionController.MenuWithStatus Area(BaseWidget widget, OneCharTransitionController.ONECHAR_MENU_STATUS status)
+        {
+            return new OneCharTransitionController.MenuWithStatus { widget = widget, status = status };
+        }
+
+        // The button's inspector call (a copy of the prefab calls its own copy of the target), once.
+        static void Click(UnityEngine.UI.Button button, UnityEngine.Events.UnityAction call)
+        {
+            if (button.onClick.GetPersistentEventCount() == 0) UnityEventTools.AddPersistentListener(button.onClick, call);
+        }
+    }
+}
