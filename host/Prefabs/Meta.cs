@@ -18,6 +18,9 @@ namespace Host
             var hero = (OneCharMenuUI)menus[typeof(OneCharMenuUI)];
             Build.Wire(hero);
             var transition = hero.craftingWidget.transitionController;
+            // (their parts lie deeper than wiring goes from the menu)
+            transition.craftAreaItemInfo.oneButtonGO = transition.craftAreaItemInfo.twoButtonsGO = null;
+            WireAll(transition);
             transition.menus = new List<OneCharTransitionController.MenuWithStatus>
             {
                 Area(hero.allStatsWidget, OneCharTransitionController.ONECHAR_MENU_STATUS.STATS),
@@ -30,6 +33,13 @@ namespace Host
             var mission = Build.Prefab<MissionWidget>("MissionWidget");
             if (mission.container.GetComponent<CanvasGroup>() == null) mission.container.gameObject.AddComponent<CanvasGroup>();
             Click(mission.collectButton.button, mission.OnCollectClick);
+        }
+
+        // Wires every game component under the object (each as deep as wiring goes from it).
+        static void WireAll(Component root)
+        {
+            foreach (var c in root.GetComponentsInChildren<MonoBehaviour>(true))
+                if (c.GetType().Assembly == typeof(OneCharMenuUI).Assembly) Build.Wire(c);
         }
 
         static OneCharTransitionController.MenuWithStatus Area(BaseWidget widget, OneCharTransitionController.ONECHAR_MENU_STATUS status)
