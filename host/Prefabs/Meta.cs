@@ -20,6 +20,7 @@ namespace Host
             var transition = hero.craftingWidget.transitionController;
             // (their parts lie deeper than wiring goes from the menu)
             transition.craftAreaItemInfo.oneButtonGO = transition.craftAreaItemInfo.twoButtonsGO = null;
+            transition.craftAreaSkillInfo.levelList = null;
             WireAll(transition);
             transition.menus = new List<OneCharTransitionController.MenuWithStatus>
             {
