@@ -30,10 +30,37 @@ namespace Host
                 Area(transition.craftAreaSkillInfo, OneCharTransitionController.ONECHAR_MENU_STATUS.SKILLS),
             };
 
+            // the inventory's first line of essences (the fusion crystals) is its template's own
+            var inventory = (InventoryMenuUI)menus[typeof(InventoryMenuUI)];
+            Build.Wire(inventory);
+            var essences = Get<InventoryEssencesWidget>(inventory, "essencesWidget");
+            Build.Set(inventory, "essencesWidgets", new List<InventoryEssencesWidget> { essences });
+            // an essence's or memory's icon opens its info (the rows copied from these templates call their own copies)
+            IconClicks(essences, "essences", essences.OnIconClick);
+            var memories = Get<InventoryMemoriesWidget>(inventory, "memoriesWidget");
+            IconClicks(memories, "memories", memories.OnIconClick);
+
             // a mission's container fades with its canvas group (MissionWidget.Initialize)
             var mission = Build.Prefab<MissionWidget>("MissionWidget");
             if (mission.container.GetComponent<CanvasGroup>() == null) mission.container.gameObject.AddComponent<CanvasGroup>();
             Click(mission.collectButton.button, mission.OnCollectClick);
+        }
+
+        static void IconClicks(Component widget, string listField, UnityEngine.Events.UnityAction<int> onIconClick)
+        {
+            int index = 0;
+            foreach (var row in Get<System.Collections.IList>(widget, listField))
+            {
+                var icon = (Component)row.GetType().GetField("resourceIcon").GetValue(row);
+                var button = icon.GetComponent<UnityEngine.UI.Button>() ?? icon.gameObject.AddComponent<UnityEngine.UI.Button>();
+                if (button.onClick.GetPersistentEventCount() == 0) UnityEventTools.AddIntPersistentListener(button.onClick, onIconClick, index);
+                index++;
+            }
+        }
+
+        static T Get<T>(object target, string field)
+        {
+            return (T)target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(target);
         }
 
         // Wires every game component under the object (each as deep as wiring goes from it).

@@ -20,19 +20,20 @@ namespace UnityEngine.Events
         public abstract int GetListenerCount();
         public int GetPersistentEventCount() { return persistentCalls.Count; }
 
-        internal void AddPersistentCall(Object target, string methodName)
+        internal void AddPersistentCall(Object target, string methodName, int? intArgument = null)
         {
-            persistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
+            persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, hasInt = intArgument.HasValue, intArgument = intArgument ?? 0 });
         }
 
-        // Each persistent call's method, with the event's arguments when it takes them (a dynamic call).
+        // Each persistent call's method, with its own argument when it has one, or else the event's arguments when it
+        // takes them (a dynamic call).
         protected void InvokePersistent(params object[] args)
         {
             foreach (var call in persistentCalls.ToArray())
             {
                 if (call.target == null) continue;
                 var method = call.target.GetType().GetMethod(call.methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                method.Invoke(call.target, method.GetParameters().Length == 0 ? null : args);
+                method.Invoke(call.target, method.GetParameters().Length == 0 ? null : call.hasInt ? new object[] { call.intArgument } : args);
             }
         }
 
@@ -41,6 +42,8 @@ namespace UnityEngine.Events
         {
             public Object target;
             public string methodName;
+            public bool hasInt;
+            public int intArgument;
         }
     }
 
@@ -86,12 +89,13 @@ namespace UnityEditor.Events
     public static class UnityEventTools
     {
         public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call) { Add(unityEvent, call); }
-        public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call) { Add(unityEvent, call); }
+        public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call) { Add(unityEvent, call, null); }
+        public static void AddIntPersistentListener(UnityEventBase unityEvent, UnityAction<int> call, int argument) { Add(unityEvent, call, argument); }
 
-        static void Add(UnityEventBase unityEvent, Delegate call)
+        static void Add(UnityEventBase unityEvent, Delegate call, int? argument = null)
         {
             if (!(call.Target is UnityEngine.Object target)) throw new ArgumentException("A persistent call's target must be a Unity object");
-            unityEvent.AddPersistentCall(target, call.Method.Name);
+            unityEvent.AddPersistentCall(target, call.Method.Name, argument);
         }
     }
 }
