@@ -10,10 +10,20 @@ namespace Host
 {
     public static class Meta
     {
+        /// <summary>The video ads' providers on the VideoAdSystem's object (the ProjectContext prefab's): the ad service's stand-in.</summary>
+        public static void VideoAds(zaltanix.video.VideoAdSystem system)
+        {
+            var provider = system.GetComponent<zaltanix.video.IronSourceVideoAdProvider>() ?? system.gameObject.AddComponent<zaltanix.video.IronSourceVideoAdProvider>();
+            system.adProviders = new zaltanix.video.VideoAdProvider[] { provider };
+        }
+
         public static void SetUp(Dictionary<Type, Component> menus)
         {
             // the hero page's stats: one widget for each of the character's stats (crit and crit damage last)
             Build.ListElementsOf["AllStatsWidget.statWidgets"] = 8;
+            // the rings menu: a tab for each stat a ring improves, three equipped slots
+            foreach (var field in new[] { "tabs", "tabsLabels", "tabsShine", "upgradeButtons" }) Build.ListElementsOf["RingsMenuUI." + field] = 8;
+            Build.ListElementsOf["RingsMenuUI.ringSlots"] = 3;
             // the hero page shows one of its areas at a time: the stats, an item's info, the crafting or a skill's info
             var hero = (OneCharMenuUI)menus[typeof(OneCharMenuUI)];
             Build.Wire(hero);
@@ -39,6 +49,22 @@ namespace Host
             IconClicks(essences, "essences", essences.OnIconClick);
             var memories = Get<InventoryMemoriesWidget>(inventory, "memoriesWidget");
             IconClicks(memories, "memories", memories.OnIconClick);
+
+            // the message popup's buttons are button widgets (it writes their labels)
+            var popup = (MultiPopupUI)menus[typeof(MultiPopupUI)];
+            Build.Wire(popup);
+            foreach (var button in new[] { popup.acceptConfirmationButton, popup.cancelConfirmationButton, popup.acceptResourcesButton, popup.cancelResourcesButton, popup.acceptAlertButton })
+                if (button.GetComponent<ButtonWidget>() == null) Build.Wire(button.gameObject.AddComponent<ButtonWidget>());
+            // (each pair of buttons in its group, which the popup shows by its kind)
+            popup.acceptConfirmationButton.transform.SetParent(popup.buttonsConfirmation.transform, false);
+            popup.cancelConfirmationButton.transform.SetParent(popup.buttonsConfirmation.transform, false);
+            popup.acceptResourcesButton.transform.SetParent(popup.buttonsResources.transform, false);
+            popup.cancelResourcesButton.transform.SetParent(popup.buttonsResources.transform, false);
+            popup.acceptAlertButton.transform.SetParent(popup.buttonsAlert.transform, false);
+
+            // the tutorial's popup (the explorer's unlocking too) types its text with a sound
+            var tutorialPopup = menus[typeof(Zaltanix.Rings.UI.Tutorial.TutorialPopupController)];
+            if (tutorialPopup.GetComponent<AudioSource>() == null) tutorialPopup.gameObject.AddComponent<AudioSource>();
 
             // a mission's container fades with its canvas group (MissionWidget.Initialize)
             var mission = Build.Prefab<MissionWidget>("MissionWidget");
