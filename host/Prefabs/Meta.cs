@@ -24,6 +24,16 @@ namespace Host
             // the rings menu: a tab for each stat a ring improves, three equipped slots
             foreach (var field in new[] { "tabs", "tabsLabels", "tabsShine", "upgradeButtons" }) Build.ListElementsOf["RingsMenuUI." + field] = 8;
             Build.ListElementsOf["RingsMenuUI.ringSlots"] = 3;
+            // the ring's level sits on a badge shown with it
+            var rings = (RingsMenuUI)menus[typeof(RingsMenuUI)];
+            Build.Wire(rings);
+            var level = Get<TMPro.TextMeshProUGUI>(rings, "slotRingLevel");
+            if (level.transform.parent == rings.transform) level.transform.SetParent(Build.UIObject("slotRingLevelBadge", rings.transform).transform, false);
+
+            // a ring of the list is selected by touching it
+            var ringWidget = Build.Prefab<RingCompleteWidget>("RingCompleteWidget");
+            Click(ringWidget.GetComponent<UnityEngine.UI.Button>() ?? ringWidget.gameObject.AddComponent<UnityEngine.UI.Button>(), ringWidget.OnRingClick);
+
             // the hero page shows one of its areas at a time: the stats, an item's info, the crafting or a skill's info
             var hero = (OneCharMenuUI)menus[typeof(OneCharMenuUI)];
             Build.Wire(hero);
@@ -61,6 +71,8 @@ namespace Host
             popup.acceptResourcesButton.transform.SetParent(popup.buttonsResources.transform, false);
             popup.cancelResourcesButton.transform.SetParent(popup.buttonsResources.transform, false);
             popup.acceptAlertButton.transform.SetParent(popup.buttonsAlert.transform, false);
+            popup.resourceWidget.transform.SetParent(popup.buttonsResources.transform, false);
+            popup.resourceWidgetResult.transform.SetParent(popup.buttonsResources.transform, false);
 
             // the tutorial's popup (the explorer's unlocking too) types its text with a sound
             var tutorialPopup = menus[typeof(Zaltanix.Rings.UI.Tutorial.TutorialPopupController)];
