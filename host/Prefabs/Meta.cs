@@ -2,6 +2,7 @@
 // MenuCanvas.Build with its menus, after the prefabs are made.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEditor.Events;
 using UnityEngine;
 using Zaltanix.Rings.UI;
@@ -24,6 +25,8 @@ namespace Host
             // the rings menu: a tab for each stat a ring improves, three equipped slots
             foreach (var field in new[] { "tabs", "tabsLabels", "tabsShine", "upgradeButtons" }) Build.ListElementsOf["RingsMenuUI." + field] = 8;
             Build.ListElementsOf["RingsMenuUI.ringSlots"] = 3;
+            // the summon menu: a rune widget for each spin of the game data
+            Build.ListElementsOf["SummonMenuUI.summonWidgets"] = Game.StaticData != null ? Game.StaticData.GachaSpins.Count() : 3;
             // the ring's level sits on a badge shown with it
             var rings = (RingsMenuUI)menus[typeof(RingsMenuUI)];
             Build.Wire(rings);
@@ -33,6 +36,28 @@ namespace Host
             // a ring of the list is selected by touching it
             var ringWidget = Build.Prefab<RingCompleteWidget>("RingCompleteWidget");
             Click(ringWidget.GetComponent<UnityEngine.UI.Button>() ?? ringWidget.gameObject.AddComponent<UnityEngine.UI.Button>(), ringWidget.OnRingClick);
+
+            // the island's construction: the main menu's build button opens the buildings to choose from (no code opens
+            // it: the scene's button does), and each building's card is chosen by touching it
+            var game = (GameMenuUI)menus[typeof(GameMenuUI)];
+            var selection = (BuildingSelectionMenu)menus[typeof(BuildingSelectionMenu)];
+            var build = Build.UIObject("BuildButton", game.transform).AddComponent<UnityEngine.UI.Button>();
+            build.onClick.AddListener(() => game.GoNextMenu(selection));
+            var card = Build.Prefab<BuildingCardWidget>("BuildingCardWidget");
+            Click(card.GetComponent<UnityEngine.UI.Button>() ?? card.gameObject.AddComponent<UnityEngine.UI.Button>(), card.ButtonClick);
+
+            // the summon: the rune chosen is used by the summon button
+            var summon = (SummonMenuUI)menus[typeof(SummonMenuUI)];
+            // (its bars are panels of their own, which it shows and hides)
+            foreach (var bar in new[] { "bottomBar", "leftBar", "offer" })
+            {
+                var element = Build.UIObject(bar, summon.transform).AddComponent<DoozyUI.UIElement>();
+                element.elementName = bar;
+                Build.Set(summon, bar, element);
+            }
+            Build.Wire(summon);
+            var useRune = Get<GameObject>(summon, "useRuneButton");
+            Click(useRune.GetComponent<UnityEngine.UI.Button>() ?? useRune.AddComponent<UnityEngine.UI.Button>(), summon.DoUseRune);
 
             // the hero page shows one of its areas at a time: the stats, an item's info, the crafting or a skill's info
             var hero = (OneCharMenuUI)menus[typeof(OneCharMenuUI)];
