@@ -43,16 +43,27 @@ namespace Host
             if (pending == null) return;
             var line = pending;
             pending = null;
-            if (!Run(line) && Time.unscaledTime - pendingSince < FindSeconds) pending = line;
+            if (!TryRun(line) && Time.unscaledTime - pendingSince < FindSeconds) pending = line;
             else if (pending == null && Time.unscaledTime - pendingSince >= FindSeconds) Console.WriteLine("Not on the screen: " + line);
         }
 
         public void Execute(string line)
         {
-            if (!Run(line))
+            if (!TryRun(line))
             {
                 pending = line;
                 pendingSince = Time.unscaledTime;
+            }
+        }
+
+        /// <summary>Runs the line; an exception thrown by what it touched is logged and the game goes on, as in Unity.</summary>
+        bool TryRun(string line)
+        {
+            try { return Run(line); }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+                return true;
             }
         }
 
@@ -143,41 +154,64 @@ namespace Host
             return true;
         }
 
-        /// <summary>What the screen shows: each visible menu (UIElement) or canvas, with its texts and buttons.</summary>
+        /// <summary>
+        /// What the screen shows: each visible menu or popup (a shown UIElement) or canvas as a section, the elements inside
+        /// it indented under it, with their texts, buttons (with their labels), toggles and input fields. Hidden elements,
+        /// inactive objects, disabled texts and transparent canvas groups show nothing.
+        /// </summary>
         public static string Screen()
         {
             var sb = new StringBuilder("---- screen ----\n");
             foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null && t.gameObject.activeInHierarchy))
-                Describe(root, null, sb);
+                Describe(root, -1, sb, new HashSet<Component>());
             sb.Append("----------------\n");
             return sb.ToString();
         }
 
-        static void Describe(Transform t, string section, StringBuilder sb)
+        static void Describe(Transform t, int depth, StringBuilder sb, HashSet<Component> labels)
         {
             if (!t.gameObject.activeInHierarchy) return;
+            var group = t.GetComponent<CanvasGroup>();
+            if (group != null && group.alpha <= 0f) return;
             var element = t.GetComponent<UIElement>();
-            if (element != null && element.isVisible)
+            if (element != null && !element.isVisible) return;
+            if (element != null || (depth < 0 && t.GetComponent<Canvas>() != null))
             {
-                section = element.elementName;
-                sb.Append("[" + section + "]\n");
+                depth++;
+                sb.Append(new string(' ', depth * 2) + "[" + (element != null ? element.elementName : t.name) + "]\n");
             }
-            else if (section == null && t.GetComponent<Canvas>() != null)
+            if (depth >= 0)
             {
-                section = t.name;
-                sb.Append("[" + section + "]\n");
-            }
-            if (section != null)
-            {
-                var text = t.GetComponent<Text>()?.text ?? t.GetComponent<TMP_Text>()?.text;
-                if (!string.IsNullOrEmpty(text)) sb.Append("  " + t.name + ": " + text.Replace("\n", " ") + "\n");
+                var indent = new string(' ', depth * 2 + 2);
+                var text = Text(t);
+                if (text != null && !labels.Contains(text)) sb.Append(indent + t.name + ": " + TextOf(text) + "\n");
                 var button = t.GetComponent<Selectable>();
                 if (button is Button || button is Toggle)
-                    sb.Append("  (" + (button is Toggle tg ? (tg.isOn ? "x" : " ") + "toggle" : "button") + ") " + t.name + (button.interactable ? "" : " [locked]") + "\n");
+                {
+                    // the button's own labels (texts under it, not under another button) print with it
+                    var own = t.GetComponentsInChildren<Transform>().Where(c => c != t && c.GetComponentInParent<Selectable>() == button)
+                        .Select(Text).Where(c => c != null && !string.IsNullOrEmpty(TextOf(c))).ToList();
+                    labels.UnionWith(own);
+                    sb.Append(indent + "(" + (button is Toggle tg ? (tg.isOn ? "x" : " ") + "toggle" : "button") + ") " + t.name
+                        + string.Concat(own.Select(c => " \"" + TextOf(c) + "\"")) + (button.interactable ? "" : " [locked]") + "\n");
+                }
                 if (t.GetComponent<TMP_InputField>() != null || t.GetComponent<InputField>() != null)
-                    sb.Append("  (input) " + t.name + "\n");
+                    sb.Append(indent + "(input) " + t.name + "\n");
             }
-            foreach (Transform child in t) Describe(child, section, sb);
+            foreach (Transform child in t) Describe(child, depth, sb, labels);
+        }
+
+        /// <summary>The enabled text component on the object with a text to show, or null.</summary>
+        static Component Text(Transform t)
+        {
+            Component text = t.GetComponent<Text>();
+            if (text == null) text = t.GetComponent<TMP_Text>();
+            return text != null && ((Behaviour)text).enabled && !string.IsNullOrEmpty(TextOf(text)) ? text : null;
+        }
+
+        static string TextOf(Component text)
+        {
+            return ((text as Text)?.text ?? (text as TMP_Text)?.text ?? "").Replace("\n", " ");
         }
     }
 }

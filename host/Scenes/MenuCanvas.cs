@@ -136,6 +136,7 @@ namespace Host
             SetUp((MapMenuUI)menus[typeof(MapMenuUI)], data);
             SetUp((CharactersMenuUI)menus[typeof(CharactersMenuUI)]);
             SetUp((OptionsPopup)menus[typeof(OptionsPopup)]);
+            SetUp((MultiPopupUI)menus[typeof(MultiPopupUI)]);
             // the shop's resources bar, and the level-up's rewards (whatever resources the reward has)
             Get<ShopMenuUI>(menus).allResourcesWidget = Resources(Get<ShopMenuUI>(menus).transform, "allResourcesWidget",
                 RESOURCE_TYPE.ENERGY, RESOURCE_TYPE.GOLD, RESOURCE_TYPE.GEMS, RESOURCE_TYPE.ARENA_TICKETS, RESOURCE_TYPE.TECH);
@@ -223,6 +224,29 @@ namespace Host
                     type = e,
                     button = Host.Build.Child<ActiveColorButtonWidget>(menu.transform, "Filter" + e, new[] { typeof(Button) }),
                 }).ToList();
+        }
+
+        // The popup's three rows of buttons (resources: the cost and the result with accept and cancel; confirmation;
+        // alert), which it shows one at a time; the buttons' labels are ButtonWidgets' labels.
+        static void SetUp(MultiPopupUI popup)
+        {
+            var t = popup.transform;
+            popup.buttonsResources = Host.Build.UIObject("buttonsResources", t);
+            popup.resourceWidget = Host.Build.Child<ResourceWidget>(popup.buttonsResources.transform, "resourceWidget");
+            popup.resourceWidgetResult = Host.Build.Child<ResourceWidget>(popup.buttonsResources.transform, "resourceWidgetResult");
+            popup.acceptResourcesButton = LabelledButton(popup.buttonsResources.transform, "acceptResourcesButton");
+            popup.cancelResourcesButton = LabelledButton(popup.buttonsResources.transform, "cancelResourcesButton");
+            popup.buttonsConfirmation = Host.Build.UIObject("buttonsConfirmation", t);
+            popup.acceptConfirmationButton = LabelledButton(popup.buttonsConfirmation.transform, "acceptConfirmationButton");
+            popup.cancelConfirmationButton = LabelledButton(popup.buttonsConfirmation.transform, "cancelConfirmationButton");
+            popup.buttonsAlert = Host.Build.UIObject("buttonsAlert", t);
+            popup.acceptAlertButton = LabelledButton(popup.buttonsAlert.transform, "acceptAlertButton");
+        }
+
+        /// <summary>A Button with a ButtonWidget (its label) on the same object.</summary>
+        static Button LabelledButton(Transform parent, string name)
+        {
+            return Host.Build.Child<ButtonWidget>(parent, name, new[] { typeof(Button) }).GetComponent<Button>();
         }
 
         // The sound and music switches: each toggle with the controller that keeps its PlayerPrefs key (read at boot by TaskEnterGame).
