@@ -164,6 +164,10 @@ namespace Host
             var sb = new StringBuilder("---- screen ----\n");
             foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null && t.gameObject.activeInHierarchy))
                 Describe(root, -1, sb, new HashSet<Component>());
+            // the island's buildings, when the island is shown (a tap on one opens its menu)
+            var buildings = UnityEngine.Object.FindObjectsOfType<Zaltanix.Rings.UI.BuildingPlaceholder>().Select(p => p.GetBuildingGO())
+                .Where(b => b != null && b.activeInHierarchy).ToList();
+            if (buildings.Count > 0) sb.Append("[island]\n" + string.Concat(buildings.Select(b => "  (building) " + b.name + "\n")));
             sb.Append("----------------\n");
             return sb.ToString();
         }

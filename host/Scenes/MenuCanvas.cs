@@ -100,6 +100,7 @@ namespace Host
             ("InventoryMenuUI.resourcesWidgets", 0), ("RingsMenuUI.ringsWidgets", 0), ("SummonMenuUI.charactersWidgets", 0),
             ("ActivityRewardWidget.rewardSteps", 0), ("CreateLevels.levelsHolder", 0), ("SkillsAnimationTestController.characters", 0),
             ("TaskStartBattle.hideUIForAR", 0), ("AllStatsWidget.statWidgets", 12), ("InboxMenuUI.emptyChildrend", 0), ("AudioCollection.clips", 0),
+            ("ShopMenuUI.shopSections", 0),
         };
 
         static MenuCanvas()
@@ -137,6 +138,8 @@ namespace Host
             SetUp((CharactersMenuUI)menus[typeof(CharactersMenuUI)]);
             SetUp((OptionsPopup)menus[typeof(OptionsPopup)]);
             SetUp((MultiPopupUI)menus[typeof(MultiPopupUI)]);
+            SetUp((ArenaMenuUI)menus[typeof(ArenaMenuUI)]);
+            SetUp((ShopMenuUI)menus[typeof(ShopMenuUI)], data);
             // the shop's resources bar, and the level-up's rewards (whatever resources the reward has)
             Get<ShopMenuUI>(menus).allResourcesWidget = Resources(Get<ShopMenuUI>(menus).transform, "allResourcesWidget",
                 RESOURCE_TYPE.ENERGY, RESOURCE_TYPE.GOLD, RESOURCE_TYPE.GEMS, RESOURCE_TYPE.ARENA_TICKETS, RESOURCE_TYPE.TECH);
@@ -247,6 +250,50 @@ namespace Host
         static Button LabelledButton(Transform parent, string name)
         {
             return Host.Build.Child<ButtonWidget>(parent, name, new[] { typeof(Button) }).GetComponent<Button>();
+        }
+
+        // The arena's three pages (rivals, ranking, seasons), each in its scroll, which the menu shows one at a time: a
+        // row for each of the MAX_RIVALS (10) rivals and ranked players.
+        static void SetUp(ArenaMenuUI menu)
+        {
+            const int rows = 10;
+            var rivals = Scroll(menu, "rivalsScroll");
+            Host.Build.Set(menu, "playerEntries", Enumerable.Range(0, rows).Select(i => Host.Build.Child<PlayerArenaEntry>(rivals, "Rival" + i)).ToArray());
+            var ranking = Scroll(menu, "rankingScroll");
+            Host.Build.Set(menu, "rankingEntries", Enumerable.Range(0, rows).Select(i => Host.Build.Child<RankingEntry>(ranking, "Rank" + i)).ToArray());
+            menu.seasonArea = Host.Build.Child<SeasonAreaWidget>(Scroll(menu, "seasonScroll"), "seasonArea");
+            Host.Build.UIElementOn(menu.seasonArea.gameObject);
+        }
+
+        /// <summary>A scroll view of the menu (the field of that name), returning its content.</summary>
+        static RectTransform Scroll(Component menu, string field)
+        {
+            var scroll = Host.Build.UIObject(field, menu.transform);
+            var rect = scroll.AddComponent<ScrollRect>();
+            rect.content = (RectTransform)Host.Build.UIObject("content", scroll.transform).transform;
+            Host.Build.Set(menu, field, scroll);
+            return rect.content;
+        }
+
+        // The shop's tabs, in the order of ShopMenuUI.TabBarItems: the store's packs (OFFERS), then a tab for each merchant
+        // of the game data named as a tab (GEMS, RESOURCES: the gold merchant, RUNES, PRESTIGE), each showing its section.
+        static void SetUp(ShopMenuUI menu, RingsGameStaticModel data)
+        {
+            var merchants = data != null ? data.MerchantsIds.ToList() : new List<string>();
+            var bar = Host.Build.UIObject("tabBar", menu.transform);
+            var group = Host.Build.UIObject("tabGroup", bar.transform).AddComponent<TabGroup>();
+            var tabs = new List<RingsTab>();
+            foreach (ShopMenuUI.TabBarItems item in Enum.GetValues(typeof(ShopMenuUI.TabBarItems)))
+            {
+                var merchant = item == ShopMenuUI.TabBarItems.RESOURCES ? "GOLD" : item.ToString();
+                bool store = item == ShopMenuUI.TabBarItems.OFFERS;
+                if (!store && !merchants.Contains(merchant)) continue;
+                tabs.Add(Host.Build.Child<RingsTab>(group.transform, item + "Tab", new[] { typeof(Button) }, ("shopMenu", menu),
+                    ("section", store ? ShopSectionWidgetData.SHOP_SECTION.INAPPS : ShopSectionWidgetData.SHOP_SECTION.MERCHANTS),
+                    ("merchantID", store ? "" : merchant), ("bigSize", Vector3.one), ("smallSize", Vector3.one * 0.9f), ("transitionTime", 0.2f)));
+            }
+            Host.Build.Set(group, "tabs", tabs);
+            menu.tabBar = Host.Build.Wire(Host.Build.Add<TabBar>(bar, ("tabGroup", group)));
         }
 
         // The sound and music switches: each toggle with the controller that keeps its PlayerPrefs key (read at boot by TaskEnterGame).
