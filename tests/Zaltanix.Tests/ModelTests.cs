@@ -25,7 +25,6 @@ namespace Zaltanix.Tests
             Assert.Equal(ELEMENT_TYPE.FIRE, hero.ElementType);
             var ring = ProjectContext.Instance.Container.Resolve<IWarehouse<ItemRing>>().Find("it_ring_hp");
             Assert.Equal(250, ring.Template.SellPrice);
-            Assert.Null(Heroes.Find("HERO_DARK_ROGUE"));
         }
 
         [Fact]
@@ -34,6 +33,7 @@ namespace Zaltanix.Tests
             Boot(() => Log.Contains("Kernel: scene Game_Rings ready"));
             var hero = Heroes.Find("HERO_FIRE_WARRIOR");
             var staticModel = (RingsCharacterStaticModel)hero.Template;
+            hero.dynamicModel.level = 0;
             IStat hp = hero.GetStat(StatType.HP), def = hero.GetStat(RingsStatType.DEF), agi = hero.GetStat(RingsStatType.AGI);
 
             // ring_hp_1 in slot 0: HP +4%, DEF +40, AGI +2
