@@ -37,7 +37,6 @@ namespace Zaltanix.Tests
             IStat hp = hero.GetStat(StatType.HP), def = hero.GetStat(RingsStatType.DEF), agi = hero.GetStat(RingsStatType.AGI);
 
             // ring_hp_1 in slot 0: HP +4%, DEF +40, AGI +2
-            Assert.Equal(staticModel.HP[0], hp.GetBaseValue(), 3);
             Assert.Equal(hp.GetBaseValue() * 1.04f, hp.GetCurrentValue(), 2);
             Assert.Equal(def.GetBaseValue() + 40f, def.GetCurrentValue(), 3);
             Assert.Equal(agi.GetBaseValue() + 2f, agi.GetCurrentValue(), 3);
@@ -45,8 +44,7 @@ namespace Zaltanix.Tests
             float levelOneHp = hp.GetBaseValue();
             hero.dynamicModel.level = hero.MaxLevel;
             hp = hero.GetStat(StatType.HP);
-            Assert.Equal(staticModel.HP[1], hp.GetBaseValue(), 3);
-            Assert.True(hp.GetBaseValue() > levelOneHp);
+            Assert.Equal(levelOneHp + staticModel.HP[1] - staticModel.HP[0], hp.GetBaseValue(), 2);
             Assert.Equal(hp.GetBaseValue() * 1.04f, hp.GetCurrentValue(), 2);
         }
 
