@@ -148,6 +148,7 @@ namespace Host
             levelUp.allResourcesNextLevel = Host.Build.Child<AllResourcesWidget>(levelUp.transform, "allResourcesNextLevel", ("ignoreNames", true));
             SetUpPrefabs(menus);
             setUp?.Invoke(menus);
+            Meta.SetUp(menus);
 
             // the tower's 3D objects are in Tower_Rings only (elsewhere the prefab's links to them are empty)
             foreach (var menu in menus.Values)
