@@ -1,0 +1,147 @@
+// What the game's prefabs and scene hold for the meta menus (missions, ...) beyond what wiring makes: called by
+// MenuCanvas.Build with its menus, after the prefabs are made.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEditor.Events;
+using UnityEngine;
+using Zaltanix.Rings.UI;
+
+namespace Host
+{
+    public static class Meta
+    {
+        /// <summary>The video ads' providers on the VideoAdSystem's object (the ProjectContext prefab's): the ad service's stand-in.</summary>
+        public static void VideoAds(zaltanix.video.VideoAdSystem system)
+        {
+            var provider = system.GetComponent<zaltanix.video.IronSourceVideoAdProvider>() ?? system.gameObject.AddComponent<zaltanix.video.IronSourceVideoAdProvider>();
+            system.adProviders = new zaltanix.video.VideoAdProvider[] { provider };
+        }
+
+        public static void SetUp(Dictionary<Type, Component> menus)
+        {
+            // the hero page's stats: one widget for each of the character's stats (crit and crit damage last)
+            Build.ListElementsOf["AllStatsWidget.statWidgets"] = 8;
+            // the rings menu: a tab for each stat a ring improves, three equipped slots
+            foreach (var field in new[] { "tabs", "tabsLabels", "tabsShine", "upgradeButtons" }) Build.ListElementsOf["RingsMenuUI." + field] = 8;
+            Build.ListElementsOf["RingsMenuUI.ringSlots"] = 3;
+            // the summon menu: a rune widget for each spin of the game data
+            Build.ListElementsOf["SummonMenuUI.summonWidgets"] = Game.StaticData != null ? Game.StaticData.GachaSpins.Count() : 3;
+            // the ring's level sits on a badge shown with it
+            var rings = (RingsMenuUI)menus[typeof(RingsMenuUI)];
+            Build.Wire(rings);
+            var level = Get<TMPro.TextMeshProUGUI>(rings, "slotRingLevel");
+            if (level.transform.parent == rings.transform) level.transform.SetParent(Build.UIObject("slotRingLevelBadge", rings.transform).transform, false);
+
+            // a ring of the list is selected by touching it
+            var ringWidget = Build.Prefab<RingCompleteWidget>("RingCompleteWidget");
+            Click(ringWidget.GetComponent<UnityEngine.UI.Button>() ?? ringWidget.gameObject.AddComponent<UnityEngine.UI.Button>(), ringWidget.OnRingClick);
+
+            // the island's construction: the main menu's build button opens the buildings to choose from (no code opens
+            // it: the scene's button does), and each building's card is chosen by touching it
+            var game = (GameMenuUI)menus[typeof(GameMenuUI)];
+            var selection = (BuildingSelectionMenu)menus[typeof(BuildingSelectionMenu)];
+            var build = Build.UIObject("BuildButton", game.transform).AddComponent<UnityEngine.UI.Button>();
+            build.onClick.AddListener(() => game.GoNextMenu(selection));
+            var card = Build.Prefab<BuildingCardWidget>("BuildingCardWidget");
+            Click(card.GetComponent<UnityEngine.UI.Button>() ?? card.gameObject.AddComponent<UnityEngine.UI.Button>(), card.ButtonClick);
+
+            // the summon: the rune chosen is used by the summon button
+            var summon = (SummonMenuUI)menus[typeof(SummonMenuUI)];
+            // (its bars are panels of their own, which it shows and hides)
+            foreach (var bar in new[] { "bottomBar", "leftBar", "offer" })
+            {
+                var element = Build.UIObject(bar, summon.transform).AddComponent<DoozyUI.UIElement>();
+                element.elementName = bar;
+                Build.Set(summon, bar, element);
+            }
+            Build.Wire(summon);
+            var useRune = Get<GameObject>(summon, "useRuneButton");
+            Click(useRune.GetComponent<UnityEngine.UI.Button>() ?? useRune.AddComponent<UnityEngine.UI.Button>(), summon.DoUseRune);
+
+            // the hero page shows one of its areas at a time: the stats, an item's info, the crafting or a skill's info
+            var hero = (OneCharMenuUI)menus[typeof(OneCharMenuUI)];
+            Build.Wire(hero);
+            var transition = hero.craftingWidget.transitionController;
+            // (their parts lie deeper than wiring goes from the menu)
+            transition.craftAreaItemInfo.oneButtonGO = transition.craftAreaItemInfo.twoButtonsGO = null;
+            transition.craftAreaSkillInfo.levelList = null;
+            WireAll(transition);
+            transition.menus = new List<OneCharTransitionController.MenuWithStatus>
+            {
+                Area(hero.allStatsWidget, OneCharTransitionController.ONECHAR_MENU_STATUS.STATS),
+                Area(transition.craftAreaItemInfo, OneCharTransitionController.ONECHAR_MENU_STATUS.ITEM_INFO),
+                Area(Build.Wire(Build.UIObject("craftAreaCrafting", transition.transform).AddComponent<CraftAreaCraftingWidget>()), OneCharTransitionController.ONECHAR_MENU_STATUS.CRAFTING),
+                Area(transition.craftAreaSkillInfo, OneCharTransitionController.ONECHAR_MENU_STATUS.SKILLS),
+            };
+
+            // the inventory's first line of essences (the fusion crystals) is its template's own
+            var inventory = (InventoryMenuUI)menus[typeof(InventoryMenuUI)];
+            Build.Wire(inventory);
+            var essences = Get<InventoryEssencesWidget>(inventory, "essencesWidget");
+            Build.Set(inventory, "essencesWidgets", new List<InventoryEssencesWidget> { essences });
+            // an essence's or memory's icon opens its info (the rows copied from these templates call their own copies)
+            IconClicks(essences, "essences", essences.OnIconClick);
+            var memories = Get<InventoryMemoriesWidget>(inventory, "memoriesWidget");
+            IconClicks(memories, "memories", memories.OnIconClick);
+
+            // the message popup's buttons are button widgets (it writes their labels)
+            var popup = (MultiPopupUI)menus[typeof(MultiPopupUI)];
+            Build.Wire(popup);
+            foreach (var button in new[] { popup.acceptConfirmationButton, popup.cancelConfirmationButton, popup.acceptResourcesButton, popup.cancelResourcesButton, popup.acceptAlertButton })
+                if (button.GetComponent<ButtonWidget>() == null) Build.Wire(button.gameObject.AddComponent<ButtonWidget>());
+            // (each pair of buttons in its group, which the popup shows by its kind)
+            popup.acceptConfirmationButton.transform.SetParent(popup.buttonsConfirmation.transform, false);
+            popup.cancelConfirmationButton.transform.SetParent(popup.buttonsConfirmation.transform, false);
+            popup.acceptResourcesButton.transform.SetParent(popup.buttonsResources.transform, false);
+            popup.cancelResourcesButton.transform.SetParent(popup.buttonsResources.transform, false);
+            popup.acceptAlertButton.transform.SetParent(popup.buttonsAlert.transform, false);
+            popup.resourceWidget.transform.SetParent(popup.buttonsResources.transform, false);
+            popup.resourceWidgetResult.transform.SetParent(popup.buttonsResources.transform, false);
+
+            // the tutorial's popup (the explorer's unlocking too) types its text with a sound
+            var tutorialPopup = menus[typeof(Zaltanix.Rings.UI.Tutorial.TutorialPopupController)];
+            if (tutorialPopup.GetComponent<AudioSource>() == null) tutorialPopup.gameObject.AddComponent<AudioSource>();
+
+            // a mission's container fades with its canvas group (MissionWidget.Initialize)
+            var mission = Build.Prefab<MissionWidget>("MissionWidget");
+            if (mission.container.GetComponent<CanvasGroup>() == null) mission.container.gameObject.AddComponent<CanvasGroup>();
+            Click(mission.collectButton.button, mission.OnCollectClick);
+        }
+
+        static void IconClicks(Component widget, string listField, UnityEngine.Events.UnityAction<int> onIconClick)
+        {
+            int index = 0;
+            foreach (var row in Get<System.Collections.IList>(widget, listField))
+            {
+                var icon = (Component)row.GetType().GetField("resourceIcon").GetValue(row);
+                var button = icon.GetComponent<UnityEngine.UI.Button>() ?? icon.gameObject.AddComponent<UnityEngine.UI.Button>();
+                if (button.onClick.GetPersistentEventCount() == 0) UnityEventTools.AddIntPersistentListener(button.onClick, onIconClick, index);
+                index++;
+            }
+        }
+
+        static T Get<T>(object target, string field)
+        {
+            return (T)target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(target);
+        }
+
+        // Wires every game component under the object (each as deep as wiring goes from it).
+        static void WireAll(Component root)
+        {
+            foreach (var c in root.GetComponentsInChildren<MonoBehaviour>(true))
+                if (c.GetType().Assembly == typeof(OneCharMenuUI).Assembly) Build.Wire(c);
+        }
+
+        static OneCharTransitionController.MenuWithStatus Area(BaseWidget widget, OneCharTransitionController.ONECHAR_MENU_STATUS status)
+        {
+            return new OneCharTransitionController.MenuWithStatus { widget = widget, status = status };
+        }
+
+        // The button's inspector call (a copy of the prefab calls its own copy of the target), once.
+        static void Click(UnityEngine.UI.Button button, UnityEngine.Events.UnityAction call)
+        {
+            if (button.onClick.GetPersistentEventCount() == 0) UnityEventTools.AddPersistentListener(button.onClick, call);
+        }
+    }
+}
