@@ -126,6 +126,15 @@ namespace Zaltanix.Tests
             Assert.Equal("Mine", tutorial.fsm.Fsm.ActiveStateName);
             RunUntil(() => tutorial.GetProgress() == 10);
             Assert.Contains(KongregateAPI.GetAPI().Analytics.Events, e => e.Name == "tutorial_step_ends" && (int)e.Fields["step_number"] == 10);
+
+            // a player who finished it goes straight to the main menu
+            tutorial.SetProgress(TutorialController.COMPLETED_PROGRESS_LEVEL);
+            RunUntil(() => tutorial.IsTutorialCompleted());
+            MenuProvider.GetMenu<GameMenuUI>(TYPE_MENU.GameMenuUI).uiElement.Hide(true);
+            Object.FindObjectOfType<Zaltanix.Tasks.TaskInitTutorial>().Run(null);
+            Assert.False(tutorial.IsRunning);
+            Assert.False(tutorial.tutorialMenu.uiElement.isVisible);
+            Assert.Same(MenuProvider.GetMenu<GameMenuUI>(TYPE_MENU.GameMenuUI), MenuProvider.currentMenu);
         }
 
         [Fact]
