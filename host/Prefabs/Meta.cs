@@ -11,6 +11,13 @@ namespace Host
 {
     public static class Meta
     {
+        static readonly (ShopSectionWidgetData.SHOP_SECTION section, string merchant)[] ShopTabs =
+        {
+            (ShopSectionWidgetData.SHOP_SECTION.INAPPS, ""), (ShopSectionWidgetData.SHOP_SECTION.INAPPS, ""),
+            (ShopSectionWidgetData.SHOP_SECTION.INGAMES, ""), (ShopSectionWidgetData.SHOP_SECTION.MERCHANTS, "GOLD"),
+            (ShopSectionWidgetData.SHOP_SECTION.MERCHANTS, "GEMS"),
+        };
+
         /// <summary>The video ads' providers on the VideoAdSystem's object (the ProjectContext prefab's): the ad service's stand-in.</summary>
         public static void VideoAds(zaltanix.video.VideoAdSystem system)
         {
@@ -25,6 +32,9 @@ namespace Host
             // the rings menu: a tab for each stat a ring improves, three equipped slots
             foreach (var field in new[] { "tabs", "tabsLabels", "tabsShine", "upgradeButtons" }) Build.ListElementsOf["RingsMenuUI." + field] = 8;
             Build.ListElementsOf["RingsMenuUI.ringSlots"] = 3;
+            // the shop's tabs: offers and gems (the store's packs), resources (bought with gems), and the gold and gems merchants
+            Build.ListElementsOf["TabGroup.tabs"] = ShopTabs.Length;
+            Build.ListElementsOf["ShopMenuUI.shopSections"] = 0;
             // the summon menu: a rune widget for each spin of the game data
             Build.ListElementsOf["SummonMenuUI.summonWidgets"] = Game.StaticData != null ? Game.StaticData.GachaSpins.Count() : 3;
             // the ring's level sits on a badge shown with it
@@ -58,6 +68,16 @@ namespace Host
             Build.Wire(summon);
             var useRune = Get<GameObject>(summon, "useRuneButton");
             Click(useRune.GetComponent<UnityEngine.UI.Button>() ?? useRune.AddComponent<UnityEngine.UI.Button>(), summon.DoUseRune);
+
+            var shop = (ShopMenuUI)menus[typeof(ShopMenuUI)];
+            Build.Wire(shop);
+            var tabs = Get<List<RingsTab>>(Get<TabGroup>(shop.tabBar, "tabGroup"), "tabs");
+            for (int i = 0; i < tabs.Count; i++)
+            {
+                tabs[i].section = ShopTabs[i].section;
+                Build.Set(tabs[i], "merchantID", ShopTabs[i].merchant);
+                Build.Set(tabs[i], "shopMenu", shop);
+            }
 
             // the hero page shows one of its areas at a time: the stats, an item's info, the crafting or a skill's info
             var hero = (OneCharMenuUI)menus[typeof(OneCharMenuUI)];

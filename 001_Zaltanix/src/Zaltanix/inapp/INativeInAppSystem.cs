@@ -3,7 +3,8 @@ using CodeStage.AntiCheat.ObscuredTypes;
 
 namespace zaltanix.inapp
 {
-	// The device's store: its products, a purchase and the proof of the last one (receipt and signature).
+	// The device's store: started once (its settings and products), its products, a purchase and the proof of the last
+	// one (receipt and signature).
 	public interface INativeInAppSystem
 	{
 		Dictionary<string, NativeInApp> nativeInApps { get; }
@@ -15,6 +16,7 @@ namespace zaltanix.inapp
 		string storePurchaseError { get; }
 		ObscuredBool isTestAccount { get; }
 
+		void Initialize();
 		void Purchase(string sku, OnPurchase newPurchaseCallback);
 		void FinishTransactions();
 		void EnableAutoConfirm();

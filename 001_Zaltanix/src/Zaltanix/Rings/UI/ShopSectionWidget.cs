@@ -13,7 +13,8 @@ using zaltanix.inapp;
 
 namespace Zaltanix.Rings.UI
 {
-	// One section of the shop: a button for each pack of the store (bought through the in-app system) or for each
+	// One section of the shop: a button for each pack of the store (bought through the in-app system), for each pack
+	// paid with the game's resources (bought through the resources provider, which asks the player first) or for each
 	// item of a merchant not bought yet (bought from the server with the merchant's resource).
 	public class ShopSectionWidget : BaseWidget
 	{
@@ -22,6 +23,7 @@ namespace Zaltanix.Rings.UI
 		[Inject] private UserController userController;
 		[Inject] private IInAppSystem inAppSystem;
 		[Inject] private CallFactory callFactory;
+		[Inject] private Zaltanix.Rings.Resource.ResourcesProvider resourcesProvider;
 
 		public ButtonWidget entryPrefab;
 		public RectTransform content;
@@ -62,6 +64,15 @@ namespace Zaltanix.Rings.UI
 						InAppStaticModel inApp = ringsStaticModel.GetInApp(inAppId);
 						string text = inApp.amount1 + " " + inApp.GetResourceType(0) + " - $" + inApp.pseudoprice;
 						AddEntry(ConfigResources.GetIconShopBackground(inApp.id, data.section), text, inApp.id, BuyInApp);
+					}
+					break;
+				case ShopSectionWidgetData.SHOP_SECTION.INGAMES:
+					titleLabel.text = LanguageWrapper.Get("ME_SHOP_INGAMES", LanguageSheetType.MESSAGES);
+					foreach (string inGameId in ringsStaticModel.InGames)
+					{
+						InGameStaticModel inGame = ringsStaticModel.GetInGame(inGameId);
+						string text = inGame.amount_result + " " + inGame.result_resource + " - " + inGame.amount + " " + inGame.resource;
+						AddEntry(ConfigResources.GetIconShopBackground(inGame.id, data.section), text, inGame.id, BuyInGame);
 					}
 					break;
 				case ShopSectionWidgetData.SHOP_SECTION.MERCHANTS:
@@ -123,6 +134,12 @@ namespace Zaltanix.Rings.UI
 						LanguageWrapper.Get("ME_ERROR_PURCHASE_MSG", LanguageSheetType.MESSAGES));
 				}
 			});
+		}
+
+		private void BuyInGame(string _inGameId)
+		{
+			AudioCollection._instance?.Play("ui_click");
+			resourcesProvider.PurchaseIngame(ringsStaticModel.GetInGame(_inGameId));
 		}
 
 		private void BuyMerchantItem(string _itemId)

@@ -3,13 +3,15 @@ using Zaltanix.Rings.Base.Merchant;
 
 namespace Zaltanix.Rings.UI
 {
-	// What one section of the shop shows: the store's packs, or the items of one merchant.
+	// What one section of the shop shows: the store's packs, the packs bought with the game's own resources, or the
+	// items of one merchant.
 	public class ShopSectionWidgetData : BaseWidgetData
 	{
 		public enum SHOP_SECTION
 		{
 			NONE,
 			INAPPS,
+			INGAMES,
 			MERCHANTS
 		}
 
