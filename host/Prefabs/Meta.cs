@@ -79,6 +79,13 @@ namespace Host
                 Build.Set(tabs[i], "shopMenu", shop);
             }
 
+            // the sales' buy buttons
+            foreach (var sale in new Component[] { menus[typeof(SalesPopupA)], menus[typeof(SalesPopupB)] })
+            {
+                Build.Wire((MonoBehaviour)sale);
+                foreach (var buy in sale.GetComponentsInChildren<BuySaleButtonController>(true)) Build.Ensure<UnityEngine.UI.Button>(buy.gameObject);
+            }
+
             // the hero page shows one of its areas at a time: the stats, an item's info, the crafting or a skill's info
             var hero = (OneCharMenuUI)menus[typeof(OneCharMenuUI)];
             Build.Wire(hero);
