@@ -40,8 +40,7 @@ namespace Host
             // the ring's level sits on a badge shown with it
             var rings = (RingsMenuUI)menus[typeof(RingsMenuUI)];
             Build.Wire(rings);
-            var level = Get<TMPro.TextMeshProUGUI>(rings, "slotRingLevel");
-            if (level.transform.parent == rings.transform) level.transform.SetParent(Build.UIObject("slotRingLevelBadge", rings.transform).transform, false);
+            Badge(rings, "slotRingLevel", null);
 
             // a ring of the list is selected by touching it
             var ringWidget = Build.Prefab<RingCompleteWidget>("RingCompleteWidget");
@@ -85,6 +84,16 @@ namespace Host
                 Build.Wire((MonoBehaviour)sale);
                 foreach (var buy in sale.GetComponentsInChildren<BuySaleButtonController>(true)) Build.Ensure<UnityEngine.UI.Button>(buy.gameObject);
             }
+
+            // counters shown on a badge of their own (the code shows and hides the badge): the main menu's quests and
+            // inbox counters on their buttons, the missions' tab counters
+            Build.Wire(game);
+            Badge(game, "collectQuestsAmount", Get<GameObject>(game, "questButton").transform);
+            Badge(game, "newInboxAmount", Get<GameObject>(game, "inBoxButton").transform);
+            var quests = (QuestMenuUI)menus[typeof(QuestMenuUI)];
+            Build.Wire(quests);
+            Badge(quests, "dailyCountQuests", null);
+            Badge(quests, "defaultCountQuests", null);
 
             // the hero page shows one of its areas at a time: the stats, an item's info, the crafting or a skill's info
             var hero = (OneCharMenuUI)menus[typeof(OneCharMenuUI)];
@@ -146,6 +155,13 @@ namespace Host
                 if (button.onClick.GetPersistentEventCount() == 0) UnityEventTools.AddIntPersistentListener(button.onClick, onIconClick, index);
                 index++;
             }
+        }
+
+        // A text the code shows by its parent: under the given object, or a badge of its own in the menu.
+        static void Badge(Component menu, string field, Transform parent)
+        {
+            var text = Get<Component>(menu, field).transform;
+            if (text.parent == menu.transform) text.SetParent(parent ?? Build.UIObject(field + "Badge", menu.transform).transform, false);
         }
 
         static T Get<T>(object target, string field)
