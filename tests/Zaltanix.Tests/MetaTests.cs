@@ -1,0 +1,339 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+using zaltanix;
+using zaltanix.buildings;
+using zaltanix.corebase;
+using zaltanix.corebase.user;
+using zaltanix.coreserver;
+using zaltanix.coreserver.calls;
+using zaltanix.coreserver.calls.gachas;
+using zaltanix.inapp;
+using zaltanix.taskmanager;
+using zaltanix.video;
+using Zaltanix.Core.Game.Base.Model.Quests;
+using Zaltanix.Core.Game.Base.Systems;
+using Zaltanix.Core.Game.Base.Warehouses;
+using Zaltanix.Kernel;
+using Zaltanix.Rings.Base;
+using Zaltanix.Rings.Buildings;
+using Zaltanix.Rings.Calls.Merchant;
+using Zaltanix.Rings.Characters;
+using Zaltanix.Rings.Items;
+using Zaltanix.Rings.RingItemSystems;
+using Zaltanix.Rings.RingsCharacter;
+using Zaltanix.Rings.Systems.ExplorerSystem;
+using Zenject;
+
+namespace Zaltanix.Tests
+{
+    // The meta jobs (island, summons, heroes, items and rings, shop, merchant, explorer, quests, inbox and friends)
+    // through the game's own systems against the game server's stand-in, from the new player's data.
+    public class MetaTests : EngineTest
+    {
+        DiContainer C { get { return ProjectContext.Instance.Container; } }
+        UserController User { get { return C.Resolve<UserController>(); } }
+        RingsGameDynamicModel Player { get { return (RingsGameDynamicModel)C.ResolveId<IGameDynamicModel>("localplayer"); } }
+        Inventory Inventory(string id) { return C.Resolve<IWarehouse<Inventory>>().Find(id); }
+
+        readonly List<int> syncErrors = new List<int>();
+
+        void BootGame()
+        {
+            Boot(() => Log.Contains("Kernel: scene Game_Rings ready"));
+            C.Resolve<IMessageBusGlobalSubscriber>().Subscribe<SyncErrorEvent>(e => syncErrors.Add(((SyncErrorEvent)e).ErrorCode));
+        }
+
+        // A boot task of the game, run as its scene would.
+        void RunTask<T>() where T : Task
+        {
+            var task = new GameObject(typeof(T).Name).AddComponent<T>();
+            C.Inject(task);
+            bool done = false;
+            task.Run(() => done = true);
+            RunUntil(() => done);
+        }
+
+        [Fact]
+        public void IslandBuildingIsConstructedAndTheMineUpgradedUntilItsCostIsMissing()
+        {
+            BootGame();
+            var buildings = C.Resolve<RingsBuildingSystem>();
+            string created = null;
+            buildings.Create("INVOCATION", 14, id => created = id);
+            RunUntil(() => created != null);
+            Assert.True(Player.HasBuilding("INVOCATION"));
+
+            int tech = User.GetResourceAmount("tech");
+            bool upgraded = false;
+            Assert.Equal(0, buildings.Build("b_gold_mine", 0, true, () => upgraded = true));
+            RunUntil(() => upgraded);
+            Assert.Equal(tech - 800, User.GetResourceAmount("tech"));
+            Assert.Equal(1, Player.GetBuilding("b_gold_mine").level);
+            // the next level costs 2500 tech: refused before asking the server
+            Assert.NotEqual(0, buildings.Build("b_gold_mine", 1));
+            Assert.Equal(1, Player.GetBuilding("b_gold_mine").level);
+            Assert.Empty(syncErrors);
+        }
+
+        [Fact]
+        public void SummonSpendsTheSpinsRunesAndGivesAHeroOrItsFragmentsAndTheDailyQuestIsClaimed()
+        {
+            BootGame();
+            int runes = User.GetResourceAmount("premium_runes"), gems = User.GetResourceAmount("gems");
+            var spin = C.Resolve<CallFactory>().Create<CallSpinLaunch>();
+            spin.spin = "PREMIUM_RUNE";
+            bool spun = false;
+            spin.Call(call => spun = true);
+            RunUntil(() => spun);
+            Assert.Equal(runes - 1, User.GetResourceAmount("premium_runes"));
+            var prize = Assert.Single(spin.prizes);
+            string hero = prize.json.Replace("fragment_", "");
+            Assert.Contains(hero, new[] { "HERO_LIGHT_KNIGHT", "HERO_DARK_ROGUE", "HERO_WATER_MAGE" });
+            Assert.True(prize.Type == GachaType.CHARACTER ? C.Resolve<IWarehouse<RingsCharacterModel>>().Find(hero) != null
+                : Inventory("FRAGMENTS").GetitemByTemplate(prize.json).Quantity > 0);
+
+            // the summon completed the daily quest: its claim gives the reward and the quest leaves the group
+            var group = C.Resolve<IWarehouse<QuestGroup>>().Find("DAILY_QUESTS");
+            var quest = C.Resolve<IWarehouse<Quest>>().Find("q_summon");
+            Assert.True(quest.IsCompleted);
+            bool claimed = false;
+            C.Resolve<QuestsSystem>().Claim(group, quest, call => claimed = true, call => { });
+            RunUntil(() => claimed);
+            Assert.Equal(gems + 20, User.GetResourceAmount("gems"));
+            Assert.DoesNotContain("q_summon", Player.questGroups["DAILY_QUESTS"].quests);
+
+            // the basic rune's three runes spent, a fourth spin is refused with the server's code
+            var refused = new List<int>();
+            for (int i = 0; i < 4; i++)
+            {
+                var basic = C.Resolve<CallFactory>().Create<CallSpinLaunch>();
+                basic.spin = "BASIC_RUNE";
+                bool answered = false;
+                basic.Call(call => answered = true, call => { refused.Add(call.errorCode); answered = true; });
+                RunUntil(() => answered);
+            }
+            Assert.Equal(new[] { ErrorCodes.NotEnoughResources }, refused);
+        }
+
+        [Fact]
+        public void HeroEvolvesAtItsLastLevelWithItsFragmentsAndAnotherIsRecruitedFromFragments()
+        {
+            BootGame();
+            var characters = C.Resolve<CharacterSystem>();
+            Assert.Equal(ErrorCodes.ItemsNoQuantity, characters.CanEvolveCharacter("HERO_FIRE_WARRIOR"));
+
+            int gold = User.GetResourceAmount("gold");
+            bool? evolved = null;
+            Assert.Equal(ErrorCodes.CharacterNone, characters.Evolve("HERO_LIGHT_KNIGHT", ok => evolved = ok));
+            RunUntil(() => evolved != null);
+            Assert.True(evolved);
+            var knight = C.Resolve<IWarehouse<RingsCharacterModel>>().Find("HERO_LIGHT_KNIGHT");
+            Assert.Equal("HERO_LIGHT_KNIGHT_4", knight.TemplateId);
+            Assert.Equal(gold - 4000, User.GetResourceAmount("gold"));
+            Assert.Equal(0, Inventory("FRAGMENTS").GetitemByTemplate("fragment_HERO_LIGHT_KNIGHT").Quantity);
+
+            bool? recruited = null;
+            Assert.Equal(ErrorCodes.CharacterNone, characters.Invoke("HERO_DARK_ROGUE", ok => recruited = ok));
+            RunUntil(() => recruited != null);
+            Assert.True(recruited);
+            Assert.NotNull(C.Resolve<IWarehouse<RingsCharacterModel>>().Find("HERO_DARK_ROGUE"));
+            Assert.Equal(ErrorCodes.ItemsNoQuantity, characters.CanInvoke("HERO_DARK_ROGUE"));
+            Assert.Empty(syncErrors);
+        }
+
+        [Fact]
+        public void EssencesAreCraftedOnceAndTenTimesAndASlotItemIsImprovedWithThem()
+        {
+            BootGame();
+            var items = C.Resolve<RingsItemSystem>();
+            var crafting = Inventory("CRAFTING");
+            int energy = User.GetResourceAmount("energy");
+            int crafts = 0;
+            Assert.Equal(ErrorCodes.ItemsNone, items.CraftItem("IRON_ESSENCE_RARE", crafting, ok => crafts++));
+            Assert.Equal(ErrorCodes.ItemsNone, items.CraftItem("IRON_ESSENCE_RARE", crafting, ok => crafts++, 10));
+            RunUntil(() => crafts == 2);
+            Assert.Equal(11, crafting.GetitemByTemplate("IRON_ESSENCE_RARE").Quantity);
+            Assert.Equal(34, crafting.GetitemByTemplate("IRON_ESSENCE_NORMAL").Quantity);
+            Assert.Equal(energy - 4, User.GetResourceAmount("energy"));
+            // an essence without materials cannot be crafted
+            Assert.Equal(ErrorCodes.ItemsInvalidOperation, items.CraftItem("IRON_ESSENCE_NORMAL", crafting));
+
+            bool improved = false;
+            Assert.Equal(ErrorCodes.ItemsNone, items.ImproveItemWithKongregate("it_HERO_FIRE_WARRIOR_slot0", crafting, ok => improved = ok));
+            RunUntil(() => improved);
+            Assert.Equal(1, C.Resolve<IWarehouse<Item>>().Find("it_HERO_FIRE_WARRIOR_slot0").Level);
+            Assert.Equal(31, crafting.GetitemByTemplate("IRON_ESSENCE_NORMAL").Quantity);
+            Assert.Empty(syncErrors);
+        }
+
+        [Fact]
+        public void RingIsEquippedOnTheHeroAndImprovedForGold()
+        {
+            BootGame();
+            Assert.Equal(ErrorCodes.ItemsNone, C.Resolve<ItemSystem>().Move("RINGS", 0, "HERO_LIGHT_KNIGHT_RINGS", 0));
+            Assert.Equal("it_ring_atk", Inventory("HERO_LIGHT_KNIGHT_RINGS").GetItemBySlotPosition(0).Id);
+            Assert.Empty(Inventory("RINGS").GetItems());
+
+            int gold = User.GetResourceAmount("gold");
+            bool? answered = null;
+            C.Resolve<RingItemSystem>().ImproveRing("it_ring_atk", null, ok => answered = ok);
+            RunUntil(() => answered != null);
+            Assert.Equal(gold - 500, User.GetResourceAmount("gold"));
+            Assert.Equal(answered == true ? 1 : 0, C.Resolve<IWarehouse<ItemRing>>().Find("it_ring_atk").Level);
+            Assert.Empty(syncErrors);
+        }
+
+        [Fact]
+        public void StorePurchaseEndsUnpaidWhileGemsBuyInGamePacksAndMerchantItems()
+        {
+            BootGame();
+            RunTask<TaskInitInApps>();
+            var data = (RingsGameStaticModel)C.Resolve<IGameStaticModel>();
+            PURCHASE_RESULT? store = null;
+            C.Resolve<IInAppSystem>().Purchase(data.GetInApp("GEMS_SMALL"), "test", result => store = result);
+            RunUntil(() => store != null);
+            Assert.Equal(PURCHASE_RESULT.ERROR, store);
+            Assert.Contains("#InApp# No store on this device: the purchase ends ERROR", Log);
+
+            int gems = User.GetResourceAmount("gems"), gold = User.GetResourceAmount("gold");
+            PURCHASE_RESULT? inGame = null;
+            C.Resolve<IInGameSystem>().Purchase(data.GetInGame("GOLD_FOR_GEMS"), "test", result => inGame = result);
+            RunUntil(() => inGame != null);
+            Assert.Equal(PURCHASE_RESULT.SUCCESS, inGame);
+            Assert.Equal(gems - 50, User.GetResourceAmount("gems"));
+            Assert.Equal(gold + 5000, User.GetResourceAmount("gold"));
+
+            var buy = C.Resolve<CallFactory>().Create<CallRingsMerchantBuy>();
+            buy.MerchantId = "GOLD";
+            buy.ItemId = "IRON_ESSENCES";
+            bool bought = false;
+            buy.Call(call => bought = true);
+            RunUntil(() => bought);
+            Assert.Equal(gold + 4000, User.GetResourceAmount("gold"));
+            Assert.Equal(45, Inventory("CRAFTING").GetitemByTemplate("IRON_ESSENCE_NORMAL").Quantity);
+            Assert.Contains("IRON_ESSENCES", Player.merchant_shops["GOLD"].purchased_items);
+            // an item once a refresh: bought again, it is refused
+            var again = C.Resolve<CallFactory>().Create<CallRingsMerchantBuy>();
+            again.MerchantId = "GOLD";
+            again.ItemId = "IRON_ESSENCES";
+            int refused = 0;
+            again.Call(call => { }, call => refused = call.errorCode);
+            RunUntil(() => refused != 0);
+            Assert.Equal(ErrorCodes.InvalidRequest, refused);
+        }
+
+        [Fact]
+        public void ExplorerIsSentForGoldAndAWatchedVideoBringsItsLoot()
+        {
+            BootGame();
+            Host.Meta.VideoAds(C.Resolve<VideoAdSystem>());
+            RunTask<TaskInitVideoAds>();
+            var explorer = C.Resolve<ExplorerSystem>();
+            int gold = User.GetResourceAmount("gold");
+            bool sent = false;
+            explorer.SendExplorer(() => sent = true, error => { });
+            RunUntil(() => sent);
+            Assert.Equal(gold - 100, User.GetResourceAmount("gold"));
+            Assert.True(Player.Explorer.SendToExploreEndTime > 0);
+
+            int tech = User.GetResourceAmount("tech");
+            bool found = false;
+            C.Resolve<VideoAdSystem>().ShowVideo("EXPLORER", watched => { if (watched) explorer.WatchVideo(() => found = true, error => { }); });
+            RunUntil(() => found);
+            Assert.InRange(User.GetResourceAmount("tech") - tech, 100, 300);
+            Assert.Equal(1, Player.Explorer.WatchedVideos);
+
+            // sent already: a second send is refused by the server
+            int refused = 0;
+            explorer.SendExplorer(() => { }, error => refused = error);
+            RunUntil(() => refused != 0);
+            Assert.Equal(ErrorCodes.InvalidRequest, refused);
+        }
+
+        [Fact]
+        public void FriendInvitedAcceptsAndTheirGiftIsClaimedFromTheInboxWhileOursGoesOnceADay()
+        {
+            BootGame();
+            var other = Login();
+            string ourNick = C.ResolveId<UserModel>("localplayer").nick.Value;
+            var friends = C.Resolve<FriendsSystem>();
+            int refused = 0;
+            friends.InviteFriend("Nobody#0000", () => { }, error => refused = error);
+            RunUntil(() => refused != 0);
+            Assert.Equal(ErrorCodes.InvalidRequest, refused);
+            bool invited = false;
+            friends.InviteFriend((string)other["player"]["nick"], () => invited = true, error => { });
+            RunUntil(() => invited);
+
+            // the other player accepts the request from their inbox and sends a gift
+            var request = Post("InBox/Refresh", other)["dynamicData"]["inbox"]["messages"].Cast<JProperty>().Single();
+            Post("Friends/Accept", other, ("nick", ourNick), ("message_id", request.Name));
+            Post("Friends/SendGift", other, ("nick", ourNick));
+
+            int gold = User.GetResourceAmount("gold");
+            bool refreshed = false;
+            var inbox = C.Resolve<CoreInBoxSystem>();
+            inbox.Refresh(call => refreshed = true);
+            RunUntil(() => refreshed);
+            string gift = inbox.GetSortedMessagesIds().Single();
+            bool claimed = false;
+            inbox.Claim(gift, call => claimed = true, call => { });
+            RunUntil(() => claimed);
+            Assert.Equal(gold + 500, User.GetResourceAmount("gold"));
+            Assert.Equal(0, inbox.GetMessageCount());
+
+            bool gifted = false;
+            friends.SendGift((string)other["player"]["nick"], () => gifted = true, error => { });
+            RunUntil(() => gifted);
+            refused = 0;
+            friends.SendGift((string)other["player"]["nick"], () => { }, error => refused = error);
+            RunUntil(() => refused != 0);
+            Assert.Equal(ErrorCodes.InvalidRequest, refused);
+        }
+
+        [Fact]
+        public void TooManyFriendRequestsInADayAreRefusedWithTheCodeTheFriendsMenuReads()
+        {
+            BootGame();
+            var friends = C.Resolve<FriendsSystem>();
+            int failures = 0, last = 0;
+            for (int i = 0; i < 11; i++)
+            {
+                string nick = (string)Login()["player"]["nick"];
+                bool answered = false;
+                friends.InviteFriend(nick, () => answered = true, error => { failures++; last = error; answered = true; });
+                RunUntil(() => answered);
+            }
+            Assert.Equal(1, failures);
+            Assert.Equal(ErrorCodes.FriendsTodayMaxFriendsReached, last);
+            Assert.Equal(1507, last);
+        }
+
+        // Another player of the same game server (a client of its own), logged in as new.
+        JObject Login()
+        {
+            return Post("User/Login", null);
+        }
+
+        JObject Post(string command, JObject player, params (string name, string value)[] parameters)
+        {
+            var body = new JObject();
+            if (player != null) body["session"] = player["session"];
+            foreach (var (name, value) in parameters) body[name] = value;
+            using (var http = new HttpClient())
+            {
+                var url = "http://127.0.0.1:" + CoreServerSettings.ServerPort() + "/" + command;
+                var answer = JObject.Parse(http.PostAsync(url, new StringContent(body.ToString(), Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result);
+                Assert.Equal(0, (int)answer["errorCode"]);
+                if (player != null) answer["session"] = player["session"];
+                return answer;
+            }
+        }
+    }
+}
