@@ -35,6 +35,8 @@ namespace Host
             // the shop's tabs: offers and gems (the store's packs), resources (bought with gems), and the gold and gems merchants
             Build.ListElementsOf["TabGroup.tabs"] = ShopTabs.Length;
             Build.ListElementsOf["ShopMenuUI.shopSections"] = 0;
+            // the friends menu makes a widget for each friend and suggested player
+            Build.ListElementsOf["FriendsMenuUI.friendsList"] = Build.ListElementsOf["FriendsMenuUI.suggestedFriendsList"] = 0;
             // the summon menu: a rune widget for each spin of the game data
             Build.ListElementsOf["SummonMenuUI.summonWidgets"] = Game.StaticData != null ? Game.StaticData.GachaSpins.Count() : 3;
             // the ring's level sits on a badge shown with it
@@ -95,6 +97,10 @@ namespace Host
             Badge(quests, "dailyCountQuests", null);
             Badge(quests, "defaultCountQuests", null);
 
+            // the friends menu's invite button sends the nick written
+            var friendsMenu = (FriendsMenuUI)menus[typeof(FriendsMenuUI)];
+            Build.UIObject("AddFriendButton", friendsMenu.transform).AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => friendsMenu.AddFriend());
+
             // the hero page shows one of its areas at a time: the stats, an item's info, the crafting or a skill's info
             var hero = (OneCharMenuUI)menus[typeof(OneCharMenuUI)];
             Build.Wire(hero);
@@ -137,7 +143,7 @@ namespace Host
 
             // the tutorial's popup (the explorer's unlocking too) types its text with a sound
             var tutorialPopup = menus[typeof(Zaltanix.Rings.UI.Tutorial.TutorialPopupController)];
-            if (tutorialPopup.GetComponent<AudioSource>() == null) tutorialPopup.gameObject.AddComponent<AudioSource>();
+            Build.Set(tutorialPopup, "audioSource", Build.Ensure<AudioSource>(tutorialPopup.gameObject));
 
             // a mission's container fades with its canvas group (MissionWidget.Initialize)
             var mission = Build.Prefab<MissionWidget>("MissionWidget");
