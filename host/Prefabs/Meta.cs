@@ -37,6 +37,9 @@ namespace Host
             Build.ListElementsOf["ShopMenuUI.shopSections"] = 0;
             // the friends menu makes a widget for each friend and suggested player
             Build.ListElementsOf["FriendsMenuUI.friendsList"] = Build.ListElementsOf["FriendsMenuUI.suggestedFriendsList"] = 0;
+            // the daily streak's five days, the activity bar's four steps
+            Build.ListElementsOf["DailyStreakPopupUI.dailyWidgets"] = 5;
+            Build.ListElementsOf["ActivityRewardWidget.staticData"] = 4;
             // the summon menu: a rune widget for each spin of the game data
             Build.ListElementsOf["SummonMenuUI.summonWidgets"] = Game.StaticData != null ? Game.StaticData.GachaSpins.Count() : 3;
             // the ring's level sits on a badge shown with it
@@ -100,6 +103,15 @@ namespace Host
             // the friends menu's invite button sends the nick written
             var friendsMenu = (FriendsMenuUI)menus[typeof(FriendsMenuUI)];
             Build.UIObject("AddFriendButton", friendsMenu.transform).AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => friendsMenu.AddFriend());
+
+            // the activity bar's steps are the activity quests; the daily streak opens from its button (no code opens it:
+            // the scene's button does)
+            var activity = menus[typeof(ActivityRewardMenuUI)];
+            Build.Wire((MonoBehaviour)activity);
+            foreach (var bar in new Component[] { game, activity }.SelectMany(m => m.GetComponentsInChildren<ActivityRewardWidget>(true)))
+                for (int i = 0; i < bar.staticData.Count; i++)
+                    bar.staticData[i].idQuestTemplate = "Q_ACTIVITY_" + (i + 1);
+            Build.UIObject("DailyStreakButton", game.transform).AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => MenuProvider.EnableDailyStreakPopup());
 
             // the hero page shows one of its areas at a time: the stats, an item's info, the crafting or a skill's info
             var hero = (OneCharMenuUI)menus[typeof(OneCharMenuUI)];
