@@ -25,6 +25,13 @@ namespace Host
             system.adProviders = new zaltanix.video.VideoAdProvider[] { provider };
         }
 
+        /// <summary>The local push notifications the game schedules when it leaves (the ProjectContext prefab's): energy full and free rune.</summary>
+        public static void Notifications(GameObject projectContext)
+        {
+            Build.Ensure<Zaltanix.Rings.Kernel.NotificationEnergy>(projectContext);
+            Build.Ensure<Zaltanix.Rings.Kernel.NotificationFreeRune>(projectContext);
+        }
+
         public static void SetUp(Dictionary<Type, Component> menus)
         {
             // the hero page's stats: one widget for each of the character's stats (crit and crit damage last)
