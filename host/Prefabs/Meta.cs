@@ -11,11 +11,25 @@ namespace Host
 {
     public static class Meta
     {
+        static readonly (ShopSectionWidgetData.SHOP_SECTION section, string merchant)[] ShopTabs =
+        {
+            (ShopSectionWidgetData.SHOP_SECTION.INAPPS, ""), (ShopSectionWidgetData.SHOP_SECTION.INAPPS, ""),
+            (ShopSectionWidgetData.SHOP_SECTION.INGAMES, ""), (ShopSectionWidgetData.SHOP_SECTION.MERCHANTS, "GOLD"),
+            (ShopSectionWidgetData.SHOP_SECTION.MERCHANTS, "GEMS"),
+        };
+
         /// <summary>The video ads' providers on the VideoAdSystem's object (the ProjectContext prefab's): the ad service's stand-in.</summary>
         public static void VideoAds(zaltanix.video.VideoAdSystem system)
         {
             var provider = system.GetComponent<zaltanix.video.IronSourceVideoAdProvider>() ?? system.gameObject.AddComponent<zaltanix.video.IronSourceVideoAdProvider>();
             system.adProviders = new zaltanix.video.VideoAdProvider[] { provider };
+        }
+
+        /// <summary>The local push notifications the game schedules when it leaves (the ProjectContext prefab's): energy full and free rune.</summary>
+        public static void Notifications(GameObject projectContext)
+        {
+            Build.Ensure<Zaltanix.Rings.Kernel.NotificationEnergy>(projectContext);
+            Build.Ensure<Zaltanix.Rings.Kernel.NotificationFreeRune>(projectContext);
         }
 
         public static void SetUp(Dictionary<Type, Component> menus)
@@ -25,13 +39,20 @@ namespace Host
             // the rings menu: a tab for each stat a ring improves, three equipped slots
             foreach (var field in new[] { "tabs", "tabsLabels", "tabsShine", "upgradeButtons" }) Build.ListElementsOf["RingsMenuUI." + field] = 8;
             Build.ListElementsOf["RingsMenuUI.ringSlots"] = 3;
+            // the shop's tabs: offers and gems (the store's packs), resources (bought with gems), and the gold and gems merchants
+            Build.ListElementsOf["TabGroup.tabs"] = ShopTabs.Length;
+            Build.ListElementsOf["ShopMenuUI.shopSections"] = 0;
+            // the friends menu makes a widget for each friend and suggested player
+            Build.ListElementsOf["FriendsMenuUI.friendsList"] = Build.ListElementsOf["FriendsMenuUI.suggestedFriendsList"] = 0;
+            // the daily streak's five days, the activity bar's four steps
+            Build.ListElementsOf["DailyStreakPopupUI.dailyWidgets"] = 5;
+            Build.ListElementsOf["ActivityRewardWidget.staticData"] = 4;
             // the summon menu: a rune widget for each spin of the game data
             Build.ListElementsOf["SummonMenuUI.summonWidgets"] = Game.StaticData != null ? Game.StaticData.GachaSpins.Count() : 3;
             // the ring's level sits on a badge shown with it
             var rings = (RingsMenuUI)menus[typeof(RingsMenuUI)];
             Build.Wire(rings);
-            var level = Get<TMPro.TextMeshProUGUI>(rings, "slotRingLevel");
-            if (level.transform.parent == rings.transform) level.transform.SetParent(Build.UIObject("slotRingLevelBadge", rings.transform).transform, false);
+            Badge(rings, "slotRingLevel", null);
 
             // a ring of the list is selected by touching it
             var ringWidget = Build.Prefab<RingCompleteWidget>("RingCompleteWidget");
@@ -58,6 +79,46 @@ namespace Host
             Build.Wire(summon);
             var useRune = Get<GameObject>(summon, "useRuneButton");
             Click(useRune.GetComponent<UnityEngine.UI.Button>() ?? useRune.AddComponent<UnityEngine.UI.Button>(), summon.DoUseRune);
+
+            var shop = (ShopMenuUI)menus[typeof(ShopMenuUI)];
+            Build.Wire(shop);
+            var tabs = Get<List<RingsTab>>(Get<TabGroup>(shop.tabBar, "tabGroup"), "tabs");
+            for (int i = 0; i < tabs.Count; i++)
+            {
+                tabs[i].section = ShopTabs[i].section;
+                Build.Set(tabs[i], "merchantID", ShopTabs[i].merchant);
+                Build.Set(tabs[i], "shopMenu", shop);
+            }
+
+            // the sales' buy buttons
+            foreach (var sale in new Component[] { menus[typeof(SalesPopupA)], menus[typeof(SalesPopupB)] })
+            {
+                Build.Wire((MonoBehaviour)sale);
+                foreach (var buy in sale.GetComponentsInChildren<BuySaleButtonController>(true)) Build.Ensure<UnityEngine.UI.Button>(buy.gameObject);
+            }
+
+            // counters shown on a badge of their own (the code shows and hides the badge): the main menu's quests and
+            // inbox counters on their buttons, the missions' tab counters
+            Build.Wire(game);
+            Badge(game, "collectQuestsAmount", Get<GameObject>(game, "questButton").transform);
+            Badge(game, "newInboxAmount", Get<GameObject>(game, "inBoxButton").transform);
+            var quests = (QuestMenuUI)menus[typeof(QuestMenuUI)];
+            Build.Wire(quests);
+            Badge(quests, "dailyCountQuests", null);
+            Badge(quests, "defaultCountQuests", null);
+
+            // the friends menu's invite button sends the nick written
+            var friendsMenu = (FriendsMenuUI)menus[typeof(FriendsMenuUI)];
+            Build.UIObject("AddFriendButton", friendsMenu.transform).AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => friendsMenu.AddFriend());
+
+            // the activity bar's steps are the activity quests; the daily streak opens from its button (no code opens it:
+            // the scene's button does)
+            var activity = menus[typeof(ActivityRewardMenuUI)];
+            Build.Wire((MonoBehaviour)activity);
+            foreach (var bar in new Component[] { game, activity }.SelectMany(m => m.GetComponentsInChildren<ActivityRewardWidget>(true)))
+                for (int i = 0; i < bar.staticData.Count; i++)
+                    bar.staticData[i].idQuestTemplate = "Q_ACTIVITY_" + (i + 1);
+            Build.UIObject("DailyStreakButton", game.transform).AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => MenuProvider.EnableDailyStreakPopup());
 
             // the hero page shows one of its areas at a time: the stats, an item's info, the crafting or a skill's info
             var hero = (OneCharMenuUI)menus[typeof(OneCharMenuUI)];
@@ -101,7 +162,7 @@ namespace Host
 
             // the tutorial's popup (the explorer's unlocking too) types its text with a sound
             var tutorialPopup = menus[typeof(Zaltanix.Rings.UI.Tutorial.TutorialPopupController)];
-            if (tutorialPopup.GetComponent<AudioSource>() == null) tutorialPopup.gameObject.AddComponent<AudioSource>();
+            Build.Set(tutorialPopup, "audioSource", Build.Ensure<AudioSource>(tutorialPopup.gameObject));
 
             // a mission's container fades with its canvas group (MissionWidget.Initialize)
             var mission = Build.Prefab<MissionWidget>("MissionWidget");
@@ -119,6 +180,13 @@ namespace Host
                 if (button.onClick.GetPersistentEventCount() == 0) UnityEventTools.AddIntPersistentListener(button.onClick, onIconClick, index);
                 index++;
             }
+        }
+
+        // A text the code shows by its parent: under the given object, or a badge of its own in the menu.
+        static void Badge(Component menu, string field, Transform parent)
+        {
+            var text = Get<Component>(menu, field).transform;
+            if (text.parent == menu.transform) text.SetParent(parent ?? Build.UIObject(field + "Badge", menu.transform).transform, false);
         }
 
         static T Get<T>(object target, string field)
