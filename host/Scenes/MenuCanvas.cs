@@ -149,6 +149,7 @@ namespace Host
             SetUpPrefabs(menus);
             setUp?.Invoke(menus);
             Meta.SetUp(menus);
+            BattleMenus.SetUp(menus);
 
             // the tower's 3D objects are in Tower_Rings only (elsewhere the prefab's links to them are empty)
             foreach (var menu in menus.Values)
