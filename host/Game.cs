@@ -53,6 +53,7 @@ namespace Host
             var scenesRegistered = false;
             RegisterGameScenes(ref scenesRegistered);
             if (!scenesRegistered) EngineLoop.RegisterScene("Game_Rings", EmptyScene);
+            CharacterViews.Register();
             return ProjectContext.Instance;
         }
 
