@@ -1,7 +1,8 @@
 // Stand-in for DoozyUI (a Unity UI management asset): UIElement shows and hides a named panel (Show activates it, Hide
 // deactivates it when disableWhenHidden) and raises its in/out animation start and finish events, which the use* flags
-// gate (there are no animations, so start and finish come at once, the in ones on the frame after Show); UIButton plays its on-click punch; UIManager
-// finds elements by name among the loaded objects, active or not. Written for this project.
+// gate (there are no animations, so start and finish come at once; with no listener yet, the in ones come on the
+// frame after Show); UIButton plays its on-click punch; UIManager finds elements by name among the loaded objects,
+// active or not. Written for this project.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -30,8 +31,9 @@ namespace DoozyUI
         {
             visible = true;
             if (!gameObject.activeSelf) gameObject.SetActive(true);
-            // the in-animations start on the next frame: their events come after what the caller sets up meanwhile
-            if (gameObject.activeInHierarchy) StartCoroutine(InAnimations());
+            // the in-animations start now, or on the next frame for an element nothing listens to yet (a menu that
+            // subscribes right after it is shown)
+            if (!useInAnimationsStartEvents && !useInAnimationsFinishEvents && gameObject.activeInHierarchy) StartCoroutine(InAnimations());
             else InAnimationEvents();
         }
 
