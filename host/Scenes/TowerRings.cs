@@ -1,13 +1,15 @@
 // Tower_Rings (scene id 2): the tower's 3D world with its camera (tag towerCamera), the floors laid out by
 // CreateLevels and dragged by DragHandler, the tower configuration, the menu canvas (TowerMenu, TowerTutorial, the
-// rank and rules popups), the team selection zone and TaskEnterTower, which opens the tower menu or, without enough
-// heroes, the tower tutorial.
+// rank and rules popups), the team selection zone, TaskInitTutorial (which starts the main menu, as on the island, for
+// the tower's menu to follow) and TaskEnterTower, which opens the tower menu or, without enough heroes, the tower tutorial.
+using HutongGames.PlayMaker;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using zaltanix.taskmanager;
 using Zaltanix.Rings.Base;
 using Zaltanix.Rings.Tower;
 using Zaltanix.Rings.UI;
+using Zaltanix.Tasks;
 using Zenject;
 
 namespace Host
@@ -41,7 +43,14 @@ namespace Host
                     ("createLevels", levels)));
 
                 BattleRings.BuilderStandIns();
-                MenuCanvas.Build(Host.Build.Object("City"), data, menus =>
+                var easyTouch = Host.Build.Object("EasyTouch");
+                easyTouch.SetActive(false);
+                var tutorialObject = Host.Build.Object("Tutorial");
+                var fsm = tutorialObject.AddComponent<PlayMakerFSM>();
+                fsm.enabled = false;
+                var tutorial = Host.Build.Share(Host.Build.Add<Zaltanix.Controllers.Tutorial.TutorialController>(tutorialObject, ("fsm", fsm), ("tutorialId", "RingsTutorial")));
+                var city = Host.Build.Object("City");
+                MenuCanvas.Build(city, data, menus =>
                 {
                     Host.Build.Set(menus[typeof(TowerMenu)], "world", world);
                     Host.Build.Set(menus[typeof(TowerMenu)], "createLevels", levels);
@@ -49,6 +58,7 @@ namespace Host
                     Host.Build.Set(menus[typeof(TowerTutorial)], "world", world);
                     Host.Build.Set(menus[typeof(TowerTutorial)], "config", config);
                 });
+                Host.Build.Wire(tutorial);
 
                 var context = Host.Build.Object("SceneContext");
                 var sceneContext = context.AddComponent<SceneContext>();
@@ -61,6 +71,8 @@ namespace Host
                 {
                     Host.Build.Add<TaskLoadArenaCharacterSelectionZone>(tasks, ("sceneName", GameRings.ArenaSelectionZoneScene),
                         ("defenseMenu", Host.Build.Shared[typeof(SetDefenseMenu)]), ("battleMenu", Host.Build.Shared[typeof(BattleCharacterSelectionMenu)])),
+                    Host.Build.Add<TaskInitTutorial>(tasks, ("tutorial", tutorial), ("easyTouch", easyTouch), ("city", city),
+                        ("intro", Host.Build.Shared[typeof(IntroPopup)])),
                     Host.Build.Add<TaskEnterTower>(tasks, ("config", config)),
                 };
             }
