@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.EventSystems (Unity engine): the event system that knows the selected object (and tells the
-// old and new one when it changes), the pointer data passed to handlers, and the handler interfaces that the host's
-// touches call. Written for this project.
+// old and new one when it changes; an input module brings one with it), the pointer data passed to handlers, and the
+// handler interfaces that the host's touches call. Written for this project.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -41,6 +41,7 @@ namespace UnityEngine.EventSystems
         public virtual bool IsActive() { return isActiveAndEnabled; }
     }
 
+    [RequireComponent(typeof(EventSystem))]
     public class BaseInputModule : UIBehaviour { }
     public class StandaloneInputModule : BaseInputModule { }
 
