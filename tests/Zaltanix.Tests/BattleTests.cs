@@ -205,16 +205,8 @@ namespace Zaltanix.Tests
         {
             BootToMainMenu();
             // the chapter's last level, won, gives the dragon's rune
-            var config = new BattleConfig { levelName = "CHAPTER1_EASY_4", realCharacters = Team.ToList() };
-            var killed = new Dictionary<string, DynamicCharacterPreBattleInfo>();
-            foreach (var enemy in new[] { "ENEMY_SLIME", "ENEMY_SLIME", "ENEMY_MINIBAT", "ENEMY_SLIME", "ENEMY_MINIBAT", "ENEMY_GOLEM", "ENEMY_MINIBAT", "BOSS_DRAGON" })
-                killed.Add(enemy + killed.Count, new DynamicCharacterPreBattleInfo(enemy + killed.Count, enemy, 5, 0, 0));
-            var calls = C.Resolve<BattleCallsSystem>();
-            bool started = false, ended = false;
-            calls.StartBattle(config, () => started = true, null);
-            RunUntil(() => started);
-            calls.EndBattle(config, killed, config.levelName, ConfigGameplay.BATTLE_RESULT.VICTORY, (r, i, p) => ended = true, null);
-            RunUntil(() => ended);
+            WinLevelWithTheGamesCalls("CHAPTER1_EASY_4", "ENEMY_SLIME", "ENEMY_SLIME", "ENEMY_MINIBAT", "ENEMY_SLIME", "ENEMY_MINIBAT",
+                "ENEMY_GOLEM", "ENEMY_MINIBAT", "BOSS_DRAGON");
             Assert.Equal(1, C.Resolve<UserController>().GetResourceAmount("boss_runes_1"));
 
             bool invoked = false;
@@ -233,6 +225,44 @@ namespace Zaltanix.Tests
             Assert.Equal("BOSS_DRAGON", Enemies().Single().StaticID);
             PlayOnAutoToTheEnd();
             Assert.Contains(Log, l => l.StartsWith("#Turn# boss_dragon_enemy"));
+        }
+
+        // A level started and ended with its kills by the battle's own calls, as a battle makes them.
+        void WinLevelWithTheGamesCalls(string level, params string[] enemies)
+        {
+            var config = new BattleConfig { levelName = level, realCharacters = Team.ToList() };
+            var killed = new Dictionary<string, DynamicCharacterPreBattleInfo>();
+            foreach (var enemy in enemies)
+                killed.Add(enemy + killed.Count, new DynamicCharacterPreBattleInfo(enemy + killed.Count, enemy, 5, 0, 0));
+            var calls = C.Resolve<BattleCallsSystem>();
+            bool started = false, ended = false;
+            calls.StartBattle(config, () => started = true, null);
+            RunUntil(() => started);
+            calls.EndBattle(config, killed, level, ConfigGameplay.BATTLE_RESULT.VICTORY, (r, i, p) => ended = true, null);
+            RunUntil(() => ended);
+        }
+
+        [Fact]
+        public void ImprovedSkillOpensAndWonLevelsRaiseThePlayerWithTheLevelUpPopup()
+        {
+            BootToMainMenu();
+            var factory = C.Resolve<ModelFactory>();
+            var skill = ((RingsCharacterDynamicModel)Player.GetCharacter(Team[0])).GetSkillByID("SK_BURNING_BLADES");
+            Assert.True(WidgetHelpers.IsDynamicSkillBlocked(factory, skill));
+            bool improved = false;
+            Assert.Equal(0, C.Resolve<global::Rings.System.SkillSystems.SkillSystem>().ImproveSkill(skill.id, Team[0], factory, ok => improved = ok));
+            RunUntil(() => improved);
+            skill = ((RingsCharacterDynamicModel)Player.GetCharacter(Team[0])).GetSkillByID("SK_BURNING_BLADES");
+            Assert.Equal(1, skill.level);
+            Assert.False(WidgetHelpers.IsDynamicSkillBlocked(factory, skill));
+
+            // each won level gives the main character experience: the fifth one its next level
+            int level = Player.GetMainCharacter().level;
+            for (int i = 0; i < 5; i++)
+                WinLevelWithTheGamesCalls("CHAPTER1_EASY_1", "ENEMY_SLIME", "ENEMY_SLIME", "ENEMY_MINIBAT", "ENEMY_SLIME", "ENEMY_MINIBAT");
+            RunUntil(() => Visible(TYPE_MENU.LevelUpPopupUI));
+            Assert.Equal(level + 1, Player.GetMainCharacter().level);
+            Assert.Contains(Log, l => l.StartsWith("[Kongregate] event player_level_ups"));
         }
 
         [Fact]
