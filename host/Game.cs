@@ -54,6 +54,7 @@ namespace Host
             RegisterGameScenes(ref scenesRegistered);
             if (!scenesRegistered) EngineLoop.RegisterScene("Game_Rings", EmptyScene);
             CharacterViews.Register();
+            DesignerTools.Register();
             return ProjectContext.Instance;
         }
 

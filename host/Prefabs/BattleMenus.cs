@@ -35,6 +35,8 @@ namespace Host
                 return entry;
             }).ToArray());
             Build.ListElementsOf["ArenaMenuUI.rankingEntries"] = Rivals;
+
+            DesignerTools.EditorButton((GameMenuUI)menus[typeof(GameMenuUI)]);
         }
     }
 }

@@ -23,6 +23,9 @@ namespace Host
     {
         const float ProjectileSpeed = 20f, ParticleSeconds = 1f;
 
+        /// <summary>The views registered, in the order of the static data.</summary>
+        public static readonly List<string> Names = new List<string>();
+
         /// <summary>Registers every character view of the static data (by its name, and under Pool/CharViews/Resources/ as the battle pool loads it), and the projectiles and particles the views name.</summary>
         public static void Register()
         {
@@ -37,6 +40,7 @@ namespace Host
             foreach (var character in ((JObject)statics["characters"]).Properties().Select(p => (JObject)p.Value))
             {
                 string view = (string)character["view"];
+                if (!Names.Contains(view)) Names.Add(view);
                 var config = (JObject)views["default"].DeepClone();
                 if (views[view] is JObject own) config.Merge(own, new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Replace });
                 string set = (string)config["animations"];
