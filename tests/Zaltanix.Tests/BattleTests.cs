@@ -26,6 +26,12 @@ namespace Zaltanix.Tests
     {
         static readonly string[] Team = { "HERO_FIRE_WARRIOR", "HERO_NATURE_HEALER", "HERO_WATER_MAGE" };
 
+        public BattleTests()
+        {
+            // a fresh start of the game: a tutorial run by another test may have left the 3D buttons blocked
+            Button3D.disabledByTutorial = false;
+        }
+
         static DiContainer C { get { return ProjectContext.Instance.Container; } }
         static BattleManager Battle { get { return Object.FindObjectOfType<BattleManager>(); } }
         static RingsGameDynamicModel Player { get { return (RingsGameDynamicModel)C.ResolveId<IGameDynamicModel>("localplayer"); } }
@@ -263,6 +269,26 @@ namespace Zaltanix.Tests
             RunUntil(() => Visible(TYPE_MENU.LevelUpPopupUI));
             Assert.Equal(level + 1, Player.GetMainCharacter().level);
             Assert.Contains(Log, l => l.StartsWith("[Kongregate] event player_level_ups"));
+        }
+
+        [Fact]
+        public void DesignerToolsOpenTheBattleEditorAndPlayACharactersAnimationInTheSkillsTest()
+        {
+            BootToMainMenu();
+            Press("BattleEditorButton");
+            Assert.Contains("[BattleEditorMenu]", Host.Player.Screen());
+
+            // the skills test scene, as designers open it: the characters list, then the chosen one's animations
+            UnityEngine.SceneManagement.SceneManager.LoadScene(Host.DesignerTools.SkillsTestScene);
+            RunUntil(() => Object.FindObjectOfType<zaltanix.game.test.SkillsAnimationTestController>() != null);
+            Press("Chars");
+            Press("Character 1");
+            Press("Skills");
+            Assert.Contains("(button) 0 \"attack\"", Host.Player.Screen());
+            Press("SkillsTestMenu/Scroller/Container/0");
+            var warrior = GameObject.Find("hero_fire_warrior").GetComponent<Animator>();
+            Assert.True(warrior.GetCurrentAnimatorStateInfo(0).IsName("Attack"));
+            RunUntil(() => Log.Contains("#Animation# DoParticles 0"));
         }
 
         [Fact]
