@@ -107,14 +107,7 @@ namespace Zaltanix.Tests
         [Fact]
         public void NewPlayerIsLedThroughTheTutorialStepsAndItsProgressIsSaved()
         {
-            BootToMainMenu();
-            var c = ProjectContext.Instance.Container;
-            c.Resolve<RingsGameConfig>().TutorialDisabled = false;
-            var tutorial = TutorialController.instance;
-            Host.Tutorial.Build(tutorial);
-            tutorial.tutorialMenu.gameObject.SetActive(true);
-            EngineLoop.RunFrame(0.05f);
-            Object.FindObjectOfType<Zaltanix.Tasks.TaskInitTutorial>().Run(null);
+            var tutorial = StartTutorial(-1);
 
             Assert.Equal("Welcome", tutorial.fsm.Fsm.ActiveStateName);
             Assert.True(tutorial.tutorialMenu.uiElement.isVisible);
@@ -135,6 +128,36 @@ namespace Zaltanix.Tests
             Assert.False(tutorial.IsRunning);
             Assert.False(tutorial.tutorialMenu.uiElement.isVisible);
             Assert.Same(MenuProvider.GetMenu<GameMenuUI>(TYPE_MENU.GameMenuUI), MenuProvider.currentMenu);
+        }
+
+        [Fact]
+        public void TutorialResumesAtTheStepOfItsSavedProgressAndWaitsThereForTheNick()
+        {
+            var tutorial = StartTutorial(50);
+            Assert.Equal("Nick", tutorial.fsm.Fsm.ActiveStateName);
+            Assert.True(MenuProvider.GetMenu<GameMenuUI>(TYPE_MENU.GameMenuUI).uiElement.isVisible);
+
+            tutorial.bus.Notify(new OnChangeNick());
+            Assert.Equal("Arena", tutorial.fsm.Fsm.ActiveStateName);
+            RunUntil(() => tutorial.GetProgress() == 60);
+        }
+
+        // Boots with the tutorial on, its saved progress as given (-1: none), and runs TaskInitTutorial as Game_Rings does.
+        TutorialController StartTutorial(int progress)
+        {
+            BootToMainMenu();
+            ProjectContext.Instance.Container.Resolve<RingsGameConfig>().TutorialDisabled = false;
+            var tutorial = TutorialController.instance;
+            if (progress >= 0)
+            {
+                tutorial.SetProgress(progress);
+                RunUntil(() => tutorial.GetProgress() == progress);
+            }
+            Host.Tutorial.Build(tutorial);
+            tutorial.tutorialMenu.gameObject.SetActive(true);
+            EngineLoop.RunFrame(0.05f);
+            Object.FindObjectOfType<Zaltanix.Tasks.TaskInitTutorial>().Run(null);
+            return tutorial;
         }
 
         [Fact]
