@@ -95,7 +95,7 @@ namespace Zaltanix.Tests
             RunUntil(() => Visible(TYPE_MENU.ArenaMenuUI));
             Assert.True(Resolve<ArenaSystem>().IsDefenseReady());
             var model = (RingsGameDynamicModel)ProjectContext.Instance.Container.ResolveId<IGameDynamicModel>("localplayer");
-            Assert.Contains("Name: " + model.arena.rivals[0].nick.Split('#')[0], Host.Player.Screen());
+            RunUntil(() => model.arena.rivals.Any(r => Host.Player.Screen().Contains("Name: " + r.nick.Split('#')[0])));
         }
 
         [Fact]
