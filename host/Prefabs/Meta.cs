@@ -11,13 +11,6 @@ namespace Host
 {
     public static class Meta
     {
-        static readonly (ShopSectionWidgetData.SHOP_SECTION section, string merchant)[] ShopTabs =
-        {
-            (ShopSectionWidgetData.SHOP_SECTION.INAPPS, ""), (ShopSectionWidgetData.SHOP_SECTION.INAPPS, ""),
-            (ShopSectionWidgetData.SHOP_SECTION.INGAMES, ""), (ShopSectionWidgetData.SHOP_SECTION.MERCHANTS, "GOLD"),
-            (ShopSectionWidgetData.SHOP_SECTION.MERCHANTS, "GEMS"),
-        };
-
         /// <summary>The video ads' providers on the VideoAdSystem's object (the ProjectContext prefab's): the ad service's stand-in.</summary>
         public static void VideoAds(zaltanix.video.VideoAdSystem system)
         {
@@ -39,9 +32,6 @@ namespace Host
             // the rings menu: a tab for each stat a ring improves, three equipped slots
             foreach (var field in new[] { "tabs", "tabsLabels", "tabsShine", "upgradeButtons" }) Build.ListElementsOf["RingsMenuUI." + field] = 8;
             Build.ListElementsOf["RingsMenuUI.ringSlots"] = 3;
-            // the shop's tabs: offers and gems (the store's packs), resources (bought with gems), and the gold and gems merchants
-            Build.ListElementsOf["TabGroup.tabs"] = ShopTabs.Length;
-            Build.ListElementsOf["ShopMenuUI.shopSections"] = 0;
             // the friends menu makes a widget for each friend and suggested player
             Build.ListElementsOf["FriendsMenuUI.friendsList"] = Build.ListElementsOf["FriendsMenuUI.suggestedFriendsList"] = 0;
             // the daily streak's five days, the activity bar's four steps
@@ -79,16 +69,6 @@ namespace Host
             Build.Wire(summon);
             var useRune = Get<GameObject>(summon, "useRuneButton");
             Click(useRune.GetComponent<UnityEngine.UI.Button>() ?? useRune.AddComponent<UnityEngine.UI.Button>(), summon.DoUseRune);
-
-            var shop = (ShopMenuUI)menus[typeof(ShopMenuUI)];
-            Build.Wire(shop);
-            var tabs = Get<List<RingsTab>>(Get<TabGroup>(shop.tabBar, "tabGroup"), "tabs");
-            for (int i = 0; i < tabs.Count; i++)
-            {
-                tabs[i].section = ShopTabs[i].section;
-                Build.Set(tabs[i], "merchantID", ShopTabs[i].merchant);
-                Build.Set(tabs[i], "shopMenu", shop);
-            }
 
             // the sales' buy buttons
             foreach (var sale in new Component[] { menus[typeof(SalesPopupA)], menus[typeof(SalesPopupB)] })
