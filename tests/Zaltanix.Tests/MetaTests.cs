@@ -156,6 +156,7 @@ namespace Zaltanix.Tests
             int energy = User.GetResourceAmount("energy");
             int crafts = 0;
             Assert.Equal(ErrorCodes.ItemsNone, items.CraftItem("IRON_ESSENCE_RARE", crafting, ok => crafts++));
+            RunUntil(() => crafts == 1);
             Assert.Equal(ErrorCodes.ItemsNone, items.CraftItem("IRON_ESSENCE_RARE", crafting, ok => crafts++, 10));
             RunUntil(() => crafts == 2);
             Assert.Equal(11, crafting.GetitemByTemplate("IRON_ESSENCE_RARE").Quantity);
