@@ -64,8 +64,10 @@ namespace Host
             Build.Add<DIKongregateInstaller>(go, ("kongregateController", Build.Wire(Build.Object("KongregateController", go.transform).AddComponent<KongregateRingsController>())));
             Build.Add<DIInputControllerInstaller>(go, ("inputController", Build.Wire(Build.Object("InputController", go.transform).AddComponent<InputController>())));
             Build.Add<DIResourcesProviderInstaller>(go, ("resourcesProvider", Build.Wire(Build.Object("ResourcesProvider", go.transform).AddComponent<ResourcesProvider>())));
-            Build.Add<DIVideoAdInstaller>(go, ("IronSourceSettings", Build.Asset<IronSourceSettings>()),
-                ("videoAdSystem", Build.Wire(Build.Object("VideoAdSystem", go.transform).AddComponent<VideoAdSystem>())));
+            var videoAds = Build.Wire(Build.Object("VideoAdSystem", go.transform).AddComponent<VideoAdSystem>());
+            Meta.VideoAds(videoAds);
+            Meta.Notifications(go);
+            Build.Add<DIVideoAdInstaller>(go, ("IronSourceSettings", Build.Asset<IronSourceSettings>()), ("videoAdSystem", videoAds));
             // two installers are internal to the game's assembly (a scene links them all the same)
             go.AddComponent(typeof(DIRingsItemInstaller).Assembly.GetType("Zaltanix.Assets.Game.Scripts.Installers.DIFriendSystemInstaller", true));
             go.AddComponent<DISeasonsInstaller>();

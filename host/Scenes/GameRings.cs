@@ -63,6 +63,8 @@ namespace Host
             boot.Add(tasks.AddComponent<TaskInitRegionChat>());
             boot.Add(tasks.AddComponent<zaltanix.coreserver.TaskLogin>());
             boot.Add(tasks.AddComponent<Zaltanix.Rings.Base.Warehouses.TaskInitWarehousesRings>());
+            boot.Add(tasks.AddComponent<zaltanix.video.TaskInitVideoAds>());
+            boot.Add(tasks.AddComponent<zaltanix.inapp.TaskInitInApps>());
             boot.Add(tasks.AddComponent<TaskInitPlayerLeveling>());
             boot.Add(tasks.AddComponent<TaskInitKongregate>());
             boot.Add(Host.Build.Add<TaskChat>(tasks, ("chatReconnect", Host.Build.Object("ChatReconnect").AddComponent<ChatReconnect>())));

@@ -17,7 +17,7 @@ namespace Zaltanix.Tests
 
             var boot = Log.TakeWhile(l => l != "Kernel: entering scene Game_Rings").Where(l => l.StartsWith("Task ") || l.StartsWith("Kernel: entering")).ToList();
             var expected = new[] { "TaskSetAspectRatio", "TaskInitControllers", "TaskLoadObjectsPool", "TaskInitRegionChat", "TaskLogin",
-                "TaskInitWarehousesRings", "TaskInitPlayerLeveling", "TaskInitKongregate", "TaskChat", "TaskWaitStartRingsReady" }
+                "TaskInitWarehousesRings", "TaskInitVideoAds", "TaskInitInApps", "TaskInitPlayerLeveling", "TaskInitKongregate", "TaskChat", "TaskWaitStartRingsReady" }
                 .SelectMany(t => new[] { "Task started: " + t, "Task completed: " + t });
             Assert.Equal(new[] { "Kernel: entering scene Start_Rings" }.Concat(expected).Concat(new[] { "Task started: TaskEnterGame" }), boot);
             Assert.Contains("Logged in to the game server as u1 (Player1001)", Log);
