@@ -61,6 +61,7 @@ namespace Host
         static partial void AddGameBootTasks(GameObject tasks, List<Task> boot)
         {
             boot.Add(tasks.AddComponent<TaskInitRegionChat>());
+            boot.Add(tasks.AddComponent<zaltanix.game.TaskAuthenticate>());
             boot.Add(tasks.AddComponent<zaltanix.coreserver.TaskLogin>());
             boot.Add(tasks.AddComponent<Zaltanix.Rings.Base.Warehouses.TaskInitWarehousesRings>());
             boot.Add(tasks.AddComponent<zaltanix.video.TaskInitVideoAds>());
@@ -148,6 +149,8 @@ namespace Host
 
                 MenuCanvas.Build(city, data);
                 Host.Build.Wire(tutorial);
+                Host.Tutorial.Build(tutorial);
+                Host.Chat.Build();
 
                 var context = Host.Build.Object("SceneContext");
                 var sceneContext = context.AddComponent<SceneContext>();

@@ -16,7 +16,7 @@ namespace Zaltanix.Tests
             Boot(() => Log.Contains("Kernel: scene Game_Rings ready"));
 
             var boot = Log.TakeWhile(l => l != "Kernel: entering scene Game_Rings").Where(l => l.StartsWith("Task ") || l.StartsWith("Kernel: entering")).ToList();
-            var expected = new[] { "TaskSetAspectRatio", "TaskInitControllers", "TaskLoadObjectsPool", "TaskInitRegionChat", "TaskLogin",
+            var expected = new[] { "TaskSetAspectRatio", "TaskInitControllers", "TaskLoadObjectsPool", "TaskInitRegionChat", "TaskAuthenticate", "TaskLogin",
                 "TaskInitWarehousesRings", "TaskInitVideoAds", "TaskInitInApps", "TaskInitPlayerLeveling", "TaskInitKongregate", "TaskChat", "TaskWaitStartRingsReady" }
                 .SelectMany(t => new[] { "Task started: " + t, "Task completed: " + t });
             Assert.Equal(new[] { "Kernel: entering scene Start_Rings" }.Concat(expected).Concat(new[] { "Task started: TaskEnterGame" }), boot);
