@@ -175,8 +175,9 @@ namespace Zaltanix.Tests
             Press("CharacterInfoWidgetHERO_FIRE_WARRIOR");
             Press("okButton");
             RunUntil(() => Visible(TYPE_MENU.ArenaMenuUI));
+            RunUntil(() => Player.arena.rivals.Count > 0 && Host.Player.Screen().Contains("Name: " + Player.arena.rivals[0].nick.Split('#')[0]));
             var rival = Player.arena.rivals[0];
-            Press("playerEntries0/button");
+            Press("Rival0/button");
             ChooseTeamAndFight();
             Assert.Equal(rival.characters.Count, Enemies().Count);
             Assert.Equal(BattleType.ARENA, Battle.GetBattleConfig().battleType);
