@@ -335,6 +335,13 @@ namespace Zaltanix.Tests
             slime.ApplyDamage(warrior, slime, "", 100f, SkillResultIsCritical.NORMAL);
             Assert.Equal(hp - Expected(100f, ConfigGameplay.ELEMENT_WEAKER_DAMAGE), slime.GetStatValue(StatType.HP));
 
+            // a shield halves what gets through
+            slime.ApplyStatModifier(new StatModifierFactory().CreateAddModifier(RingsStatType.SHIELD, "shield", 1f, false, EStatValueType.BASIC_TYPE));
+            hp = slime.GetStatValue(StatType.HP);
+            slime.ApplyDamage(warrior, slime, "", 100f, SkillResultIsCritical.NORMAL);
+            Assert.Equal(hp - Expected(100f, ConfigGameplay.ELEMENT_WEAKER_DAMAGE * ConfigGameplay.SHIELD_DAMAGE), slime.GetStatValue(StatType.HP));
+            slime.ApplyStatModifier(new StatModifierFactory().CreateSubModifier(RingsStatType.SHIELD, "shield", 1f, false, EStatValueType.BASIC_TYPE));
+
             // the healer's basic skill, certain to be critical, resolved through its animation events
             healer.ApplyStatModifier(new StatModifierFactory().CreateAddModifier(RingsStatType.CRIT, "crit", 100f, false, EStatValueType.BASIC_TYPE));
             float power = 2f * healer.GetStatValue(RingsStatType.INTE) * (1f + healer.GetStatValue(RingsStatType.CRIT_DMG) / 100f);
