@@ -85,7 +85,8 @@ namespace Host
                     return true;
                 case "press":
                 case "tap":
-                    return Press(arg);
+                    // while a scene is being entered its loading screen covers it: the touch waits for it to be ready
+                    return scenesEntering <= 0 && Press(arg);
                 case "fill":
                     var split = arg.Split(new[] { ' ' }, 2);
                     return Fill(split[0], split.Length > 1 ? split[1] : "");
@@ -95,10 +96,13 @@ namespace Host
             }
         }
 
-        /// <summary>The active object with that name, or with that path ending (a/b/c), first in hierarchy order.</summary>
+        /// <summary>The active object with that name, or with that path ending (a/b/c), first in hierarchy order (NAME#N: the Nth).</summary>
         public static GameObject Find(string name)
         {
-            return Active().FirstOrDefault(g => g.name == name || Path(g).EndsWith("/" + name));
+            int hash = name.LastIndexOf('#'), n;
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n) && n > 0) name = name.Substring(0, hash);
+            else n = 1;
+            return Active().Where(g => g.name == name || Path(g).EndsWith("/" + name)).Skip(n - 1).FirstOrDefault();
         }
 
         static IEnumerable<GameObject> Active()
@@ -168,6 +172,9 @@ namespace Host
             var buildings = UnityEngine.Object.FindObjectsOfType<Zaltanix.Rings.UI.BuildingPlaceholder>().Select(p => p.GetBuildingGO())
                 .Where(b => b != null && b.activeInHierarchy).ToList();
             if (buildings.Count > 0) sb.Append("[island]\n" + string.Concat(buildings.Select(b => "  (building) " + b.name + "\n")));
+            // the battle's characters still standing (a touch on one is the target of the chosen skill)
+            var fighters = UnityEngine.Object.FindObjectsOfType<Zaltanix.Rings.RingsCharacter.RingsBattleCharacterView>().Where(v => v.gameObject.activeInHierarchy).ToList();
+            if (fighters.Count > 0 && UnityEngine.Object.FindObjectOfType<Zaltanix.Rings.Battle.BattleManager>() != null) sb.Append("[battle]\n" + string.Concat(fighters.Select(v => "  (character) " + v.name + "\n")));
             sb.Append("----------------\n");
             return sb.ToString();
         }

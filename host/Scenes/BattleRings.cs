@@ -111,7 +111,8 @@ namespace Host
             var managers = Host.Build.Object("BuildingsManager");
             Host.Build.Share(managers.AddComponent<BuildingsButtonsWarehouse>());
             Host.Build.Share(Host.Build.Add<BuildingConstructorManager>(managers, ("placeholders", new List<BuildingPlaceholder>()),
-                ("bossIslandManager", Host.Build.Object("BossIsland", managers.transform).AddComponent<BossIslandManager>())));
+                ("bossIslandManager", Host.Build.Add<BossIslandManager>(Host.Build.Object("BossIsland", managers.transform),
+                    ("bossPlaceHolders", new List<BossIslandManager.BossPlaceHolder>())))));
             Host.Build.Share(Host.Build.Object("ParticlesToResources").AddComponent<ParticlesToResources>());
         }
 
