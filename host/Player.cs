@@ -87,8 +87,10 @@ namespace Host
                 case "tap":
                     return Press(arg);
                 case "fill":
-                    var split = arg.Split(new[] { ' ' }, 2);
-                    return Fill(split[0], split.Length > 1 ? split[1] : "");
+                    // the name ends at the first space after which an object of that name is found (names may hold spaces)
+                    for (int i = arg.IndexOf(' '); i > 0; i = arg.IndexOf(' ', i + 1))
+                        if (Find(arg.Substring(0, i)) != null) return Fill(arg.Substring(0, i), arg.Substring(i + 1));
+                    return Fill(arg, "");
                 default:
                     Console.WriteLine("Unknown command: " + line + " (press NAME, fill NAME TEXT, wait SECONDS, screen, quit)");
                     return true;
@@ -148,9 +150,11 @@ namespace Host
             if (go == null) return false;
             var tmp = go.GetComponent<TMP_InputField>();
             var field = go.GetComponent<InputField>();
+            var dropdown = go.GetComponent<TMP_Dropdown>();
             if (tmp != null) { tmp.text = text; tmp.onEndEdit.Invoke(text); }
             else if (field != null) { field.text = text; field.onEndEdit.Invoke(text); }
-            else Console.WriteLine(name + " is not an input field");
+            else if (dropdown != null && dropdown.options.Any(o => o.text == text)) dropdown.value = dropdown.options.FindIndex(o => o.text == text);
+            else Console.WriteLine(name + " is not an input field" + (dropdown != null ? " (" + text + " is not an option of it)" : ""));
             return true;
         }
 
@@ -200,9 +204,17 @@ namespace Host
                         + string.Concat(own.Select(c => " \"" + TextOf(c) + "\"")) + (button.interactable ? "" : " [locked]") + "\n");
                 }
                 if (t.GetComponent<TMP_InputField>() != null || t.GetComponent<InputField>() != null)
-                    sb.Append(indent + "(input) " + t.name + "\n");
+                    sb.Append(indent + "(input) " + t.name + (string.IsNullOrEmpty(InputText(t)) ? "" : ": " + InputText(t)) + "\n");
+                var dropdown = t.GetComponent<TMP_Dropdown>();
+                if (dropdown != null && dropdown.options.Count > 0)
+                    sb.Append(indent + "(dropdown) " + t.name + ": " + string.Join(" | ", dropdown.options.Select((o, i) => i == dropdown.value ? "[" + o.text + "]" : o.text)) + "\n");
             }
             foreach (Transform child in t) Describe(child, depth, sb, labels);
+        }
+
+        static string InputText(Transform t)
+        {
+            return t.GetComponent<TMP_InputField>()?.text ?? t.GetComponent<InputField>()?.text;
         }
 
         /// <summary>The enabled text component on the object with a text to show, or null.</summary>

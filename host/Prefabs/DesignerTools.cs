@@ -33,6 +33,47 @@ namespace Host
             Build.UIObject("BattleEditorButton", menu.transform).AddComponent<Button>().onClick.AddListener(() => menu.battleEditorMenu.Initialize());
         }
 
+        /// <summary>
+        /// The battle editor's controls, as its prefab links them: the dropdowns (battle scene, zone, difficulty, zone level,
+        /// random team and enemies by class), the load, save and enter buttons, the waves list (add, remove, a wave's row
+        /// selects it, its terrain section) and the two enemy lists (the player's team and the selected wave's enemies, with
+        /// the boss toggle), whose rows edit an enemy's template and level.
+        /// </summary>
+        public static void EditorControls(BattleEditorMenu editor, System.Action<Component, string, UnityEngine.Events.UnityAction> onClick)
+        {
+            editor.levelSceneDropdown.onValueChanged.AddListener(editor.OnLevelSceneDropdownValueChanged);
+            editor.zoneDropdown.onValueChanged.AddListener(editor.OnZoneDropdownValueChanged);
+            editor.difficultDropdown.onValueChanged.AddListener(editor.OnDifficultDropdownValueChanged);
+            editor.zoneLevelDropdown.onValueChanged.AddListener(editor.OnZoneLevelDropdownValueChanged);
+            editor.teamClassDropdown.onValueChanged.AddListener(editor.OnTeamClassOptionChanged);
+            editor.enemyClassDropdown.onValueChanged.AddListener(editor.OnEnemyClassOptionChanged);
+            onClick(editor, "LoadLevelButton", editor.OnLoadDropDownLevelButtonClick);
+            onClick(editor, "LoadCampaignLevelButton", editor.OnLoadCampaignLevelButtonClick);
+            onClick(editor, "LoadCustomLevelButton", editor.OnLoadCustomLevelButtonClick);
+            onClick(editor, "SaveCustomLevelButton", editor.OnSaveCustomLevelButtonClick);
+            onClick(editor, "RandomTeamButton", editor.FindTeamList);
+            onClick(editor, "RandomEnemiesButton", editor.FindRandomEnemyList);
+            onClick(editor, "EnterButton", editor.OnEnterButtonClick);
+            onClick(editor, "EnterLevelButton", editor.OnEnterLevelButtonClick);
+            onClick(editor, "GameSceneButton", editor.GoGameScene);
+
+            var waves = editor.battleWavesWidget;
+            waves.cellViewPrefab = Build.Prefab<BattleWaveEditorWidget>("BattleWaveEditorWidget",
+                w => UnityEventTools.AddPersistentListener((w.button = Build.Ensure<Button>(w.gameObject)).onClick, w.OnButtonClick)).gameObject;
+            waves.terrainSectionInput.onEndEdit.AddListener(waves.OnTerrainSectionInputEndEdit);
+            onClick(waves, "AddWaveButton", waves.OnAddBattleWaveButtonClick);
+            onClick(waves, "RemoveWaveButton", waves.OnRemoveBattleWaveButtonClick);
+            var row = Build.Prefab<EnemyEditorWidget>("EnemyEditorWidget",
+                w => UnityEventTools.AddPersistentListener(Build.UIObject("RemoveButton", w.transform).AddComponent<Button>().onClick, w.OnRemoveButtonClick)).gameObject;
+            editor.enemiesWidget.shouldShowBossToggle = true;
+            foreach (var enemies in new[] { editor.playerCharactersWidget, editor.enemiesWidget })
+            {
+                enemies.cellViewPrefab = row;
+                onClick(enemies, "AddCharacterButton", enemies.OnAddBattleOnlyCharacterButtonClick);
+                onClick(enemies, "AddAccountCharacterButton", enemies.OnAddAccountCharacterButtonClick);
+            }
+        }
+
         static void BuildSkillsTest(Scene scene)
         {
             // the views as the scene holds them (no scene context injects them: their animation handlers get the project's

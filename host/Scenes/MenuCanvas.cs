@@ -506,9 +506,7 @@ namespace Host
             OnClick(summon, "OfferButton", summon.OpenOffer);
             OnClick(summon, "ShopButton", () => summon.OpenShop());
 
-            var editor = Get<BattleEditorMenu>(menus);
-            OnClick(editor, "EnterLevelButton", editor.OnEnterLevelButtonClick);
-            OnClick(editor, "GameSceneButton", editor.GoGameScene);
+            DesignerTools.EditorControls(Get<BattleEditorMenu>(menus), OnClick);
         }
 
         /// <summary>The Button on the menu's child of that name (made when the menu has none), with the handler as its listener.</summary>
@@ -539,11 +537,6 @@ namespace Host
             foreach (var widget in canvas.GetComponentsInChildren<AllCharactersWidget>(true))
                 widget.characterWidgetPrefab = characterWidget ?? (characterWidget =
                     Host.Build.Prefab<CharacterWidget>("CharacterWidget", w => Host.Build.Ensure<Button>(w.gameObject)).gameObject);
-            // the battle editor's lists (a designer tool) are EnhancedScrollers of prefabs too
-            foreach (var waves in canvas.GetComponentsInChildren<BattleWavesEditorWidget>(true))
-                waves.cellViewPrefab = Host.Build.Prefab<BattleWaveEditorWidget>("BattleWaveEditorWidget").gameObject;
-            foreach (var enemies in canvas.GetComponentsInChildren<EnemiesEditorWidget>(true))
-                enemies.cellViewPrefab = Host.Build.Prefab<EnemyEditorWidget>("EnemyEditorWidget").gameObject;
         }
 
         static ButtonWidget SlotPrefab(string name)

@@ -1,6 +1,6 @@
 // Stand-in for EnhancedUI.EnhancedScroller (a recycling list view for Unity UI, in the variant whose cell views are an
 // interface): ReloadData asks its delegate for the count, the sizes and a cell view per row, and lays every cell out
-// from the top under the scroll content (no recycling: every cell exists). Written for this project.
+// from the top under the scroll content (no recycling: every cell exists); a new Delegate is loaded on the next Update. Written for this project.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -28,10 +28,18 @@ namespace EnhancedUI.EnhancedScroller
         public enum ScrollbarVisibilityEnum { OnlyIfNeeded = 0, Always = 1, Never = 2 }
 
         public ScrollbarVisibilityEnum ScrollbarVisibility { get; set; }
-        public IEnhancedScrollerDelegate Delegate { get; set; }
+        // a new delegate's rows are loaded on the next Update, unless ReloadData comes first
+        public IEnhancedScrollerDelegate Delegate { get { return _delegate; } set { _delegate = value; reloadData = true; } }
 
+        IEnhancedScrollerDelegate _delegate;
+        bool reloadData;
         readonly List<IEnhancedScrollerCellView> cells = new List<IEnhancedScrollerCellView>();
         RectTransform container;
+
+        void Update()
+        {
+            if (reloadData) ReloadData();
+        }
 
         RectTransform Container
         {
@@ -64,6 +72,7 @@ namespace EnhancedUI.EnhancedScroller
 
         public void ReloadData(float scrollPositionFactor = 0f)
         {
+            reloadData = false;
             ClearAll();
             if (Delegate == null) return;
             var content = Container;

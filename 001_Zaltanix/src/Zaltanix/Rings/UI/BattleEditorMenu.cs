@@ -218,10 +218,12 @@ namespace Zaltanix.Rings.UI {
         }
         
         public void OnLoadDropDownLevelButtonClick(){
+            _battleLevelConfig.chapterId = currentZone;
+            var zoneLevel = currentZoneLevel;
             SetLevelAreaByZoneLevel(currentZoneLevel);
             _battleLevelStaticModel = savedEditorBattleLevelCampaign;
             Initialize();
-            _battleLevelConfig.levelAreaId = currentZoneLevel;
+            _battleLevelConfig.levelAreaId = zoneLevel;
         }
 
         public void OnLoadCustomLevelButtonClick(){
@@ -345,7 +347,6 @@ namespace Zaltanix.Rings.UI {
 
         public void OnZoneLevelDropdownValueChanged(int newOption) {
             currentZoneLevel = _zoneLevelOptions[newOption];
-            RefreshCampaignDropdowns();
         }
         
         public void OnDifficultDropdownValueChanged(int newOption) {

@@ -7,9 +7,11 @@ using TMPro;
 
 namespace Zaltanix.Rings.UI
 {
-	// A row of the battle editor's enemy list: edits one enemy of a wave (template, level, whether it is the boss).
+	// A row of the battle editor's enemy list: edits one enemy of a wave (template, level, whether it is the boss), or in
+	// the player's team the id of one of the player's characters (a row without template).
 	public class EnemyEditorWidget : MonoBehaviour, IEnhancedScrollerCellView
 	{
+		public TMP_InputField idInput;
 		public TMP_InputField templateIdInput;
 		public TMP_InputField levelInput;
 		public Toggle bossToggle;
@@ -30,6 +32,7 @@ namespace Zaltanix.Rings.UI
 
 		void Awake()
 		{
+			idInput.onEndEdit.AddListener(OnIdChanged);
 			templateIdInput.onEndEdit.AddListener(OnTemplateIdChanged);
 			levelInput.onEndEdit.AddListener(OnLevelChanged);
 			bossToggle.onValueChanged.AddListener(OnBossToggleChanged);
@@ -41,6 +44,7 @@ namespace Zaltanix.Rings.UI
 			{
 				return;
 			}
+			idInput.text = enemy.id;
 			templateIdInput.text = enemy.templateId;
 			levelInput.text = enemy.level.ToString();
 			bossToggle.isOn = battleWaveModel.bossIndex == dataIndex;
@@ -79,6 +83,11 @@ namespace Zaltanix.Rings.UI
 			{
 				onRemovedEnemy(enemy);
 			}
+		}
+
+		private void OnIdChanged(string _id)
+		{
+			enemy.id = _id;
 		}
 
 		private void OnTemplateIdChanged(string _templateId)
