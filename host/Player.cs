@@ -83,6 +83,10 @@ namespace Host
                 case "screen":
                     Console.Write(Screen());
                     return true;
+                case "scene":
+                    // a designers' scene (SkillsTest) opened by its name, as in the editor
+                    UnityEngine.SceneManagement.SceneManager.LoadScene(arg);
+                    return true;
                 case "press":
                 case "tap":
                     return Press(arg);
@@ -92,7 +96,7 @@ namespace Host
                         if (Find(arg.Substring(0, i)) != null) return Fill(arg.Substring(0, i), arg.Substring(i + 1));
                     return Fill(arg, "");
                 default:
-                    Console.WriteLine("Unknown command: " + line + " (press NAME, fill NAME TEXT, wait SECONDS, screen, quit)");
+                    Console.WriteLine("Unknown command: " + line + " (press NAME, fill NAME TEXT, wait SECONDS, screen, scene NAME, quit)");
                     return true;
             }
         }

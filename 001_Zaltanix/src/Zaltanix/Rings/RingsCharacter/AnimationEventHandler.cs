@@ -22,7 +22,7 @@ namespace Zaltanix.Rings.RingsCharacter
         RingsBattleCharacterController target;
         List<RingsBattleCharacterController> auxTargets;
         [Inject] VisualSkillProcessor visualSkillProcessor;
-        bool isTestScene { get { return false; } }
+        bool isTestScene { get { return battleManager == null; } }
 
         [Inject] private BattleManager battleManager;
         [Inject] public IAssetProvider _assetProvider { get; private set; }

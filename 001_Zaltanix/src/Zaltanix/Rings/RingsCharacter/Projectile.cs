@@ -1,6 +1,7 @@
 using System;
 using Projectile;
 using UnityEngine;
+using zaltanix.game.test;
 
 namespace Zaltanix.Rings.RingsCharacter
 {
@@ -81,7 +82,9 @@ namespace Zaltanix.Rings.RingsCharacter
 		{
 			if (target == null || target.view == null)
 			{
-				return transform.position;
+				// the skills test scene (no battle) aims at its target dummy
+				SkillsAnimationTestController test = SkillsAnimationTestController._instance;
+				return test != null && test.target != null ? test.target.transform.position : transform.position;
 			}
 
 			AnimationEventHandler animationEvent = target.view.animationEvent;
