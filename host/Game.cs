@@ -41,21 +41,28 @@ namespace Host
             throw new FileNotFoundException("Zaltanix.sln not found above " + Directory.GetCurrentDirectory());
         }
 
-        /// <summary>Starts the game server's stand-in on this machine, registers the project data and scenes with the engine, then creates the ProjectContext, which wakes the Kernel.</summary>
-        public static ProjectContext Start(string repoRoot)
+        /// <summary>
+        /// Starts the game server's stand-in on this machine, registers the project data and scenes with the engine, then
+        /// creates the ProjectContext, which wakes the Kernel; or, as the started program does, opens the logo scene,
+        /// whose end loads Start_Rings and so the ProjectContext.
+        /// </summary>
+        public static ProjectContext Start(string repoRoot, bool logos = false)
         {
             EngineLoop.ResourcesFolder = Path.Combine(repoRoot, "001_Zaltanix", "Resources");
             Zaltanix.Server.GameServer.Start(zaltanix.coreserver.CoreServerSettings.ServerPort(), Path.Combine(EngineLoop.ResourcesFolder, "Data"));
             EngineLoop.onReset -= Zaltanix.Server.GameServer.Stop;
             EngineLoop.onReset += Zaltanix.Server.GameServer.Stop;
             EngineLoop.RegisterResource("ProjectContext", BuildProjectContext);
+            EngineLoop.RegisterScene(Logos.SceneName, Logos.Build);
             EngineLoop.RegisterScene("Start_Rings", StartRings.Build);
             var scenesRegistered = false;
             RegisterGameScenes(ref scenesRegistered);
             if (!scenesRegistered) EngineLoop.RegisterScene("Game_Rings", EmptyScene);
             CharacterViews.Register();
             DesignerTools.Register();
-            return ProjectContext.Instance;
+            if (!logos) return ProjectContext.Instance;
+            UnityEngine.SceneManagement.SceneManager.LoadScene(Logos.SceneName);
+            return null;
         }
 
         static Object BuildProjectContext()

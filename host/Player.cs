@@ -34,8 +34,8 @@ namespace Host
         }
 
         public bool Idle { get { return pending == null && Time.unscaledTime >= waitUntil; } }
-        /// <summary>No scene is being entered (or it has taken past two minutes).</summary>
-        public bool Settled { get { return scenesEntering <= 0 && Time.frameCount > 2 || Time.unscaledTime > 120f; } }
+        /// <summary>The Kernel is up and no scene is being entered (or it has taken past two minutes).</summary>
+        public bool Settled { get { return ProjectContext.HasInstance && scenesEntering <= 0 && Time.frameCount > 2 || Time.unscaledTime > 120f; } }
 
         /// <summary>Retries a line whose object is not on the screen yet, for up to ten seconds.</summary>
         public void Frame()

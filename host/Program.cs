@@ -1,5 +1,5 @@
-// The start of the game outside Unity: registers the project data and scenes, creates the ProjectContext (whose
-// Kernel enters Start_Rings), then runs frames at about 30 a second. Lines typed on standard input stand for the
+// The start of the game outside Unity: registers the project data and scenes, opens the logo scene (which loads
+// Start_Rings, whose SceneContext creates the ProjectContext, whose Kernel enters Start_Rings), then runs frames at about 30 a second. Lines typed on standard input stand for the
 // player (see README); `quit` or the end of the input stops it (after the scene being entered is ready).
 using System;
 using System.Collections.Concurrent;
@@ -24,7 +24,7 @@ namespace Host
             }) { IsBackground = true };
             Console.CancelKeyPress += (s, e) => { e.Cancel = true; Application.Quit(); };
 
-            Game.Start(Game.RepoRoot());
+            Game.Start(Game.RepoRoot(), logos: true);
             reader.Start();
             var clock = Stopwatch.StartNew();
             var player = new Player();

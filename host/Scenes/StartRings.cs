@@ -26,6 +26,8 @@ namespace Host
             var canvas = Host.Build.Object("Canvas");
             canvas.AddComponent<RectTransform>();
             canvas.AddComponent<Canvas>();
+            // the debug game editor's menus (CG_DEBUG build)
+            Host.Build.Object("GameEditorRegister").AddComponent<GameEditorRegister>();
             var splash = Host.Build.Wire(Host.Build.Object("SplashScreen", canvas.transform).AddComponent<SplashScreen>());
 
             var tasks = Host.Build.Object("Tasks");
@@ -38,6 +40,7 @@ namespace Host
                     ("pooledPrefabModels", new GameObjectPool.PooledPrefabModel[0]),
                     ("pooledPrefabNameModels", new TaskLoadObjectsPool.PooledPrefabNameModel[0]),
                     ("pooledPrefabTypes", new TaskLoadObjectsPool.PooledPrefabNameModel[0])),
+                Host.Build.Add<TaskLoadLocalBundles>(tasks, ("splashScreen", splash)),
             };
             AddGameBootTasks(tasks, boot);
             boot.Add(tasks.AddComponent<TaskWaitStartRingsReady>());
