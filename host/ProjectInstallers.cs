@@ -77,6 +77,9 @@ namespace Host
             go.AddComponent<DIBossCallInvokeInstaller>();
             go.AddComponent(typeof(DIRingsItemInstaller).Assembly.GetType("Zaltanix.Rings.Characters.DICharacterCallInvokeInstaller", true));
             go.AddComponent<DIBuildingsEventsDispatcher>();
+            // the platform's achievements container (Android's here) and the player: bound, though nothing asks for them
+            go.AddComponent<zaltanix.game.Achievements.DiAchievementSystemInstallerExampe>();
+            go.AddComponent<zaltanix.game.DIPlayerInstaller>();
 
             // the restart: on a sync error or a long pause the game stops what runs and starts over
             var restart = Build.Object("RestartManager", go.transform);

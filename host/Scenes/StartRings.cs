@@ -41,6 +41,7 @@ namespace Host
                     ("pooledPrefabNameModels", new TaskLoadObjectsPool.PooledPrefabNameModel[0]),
                     ("pooledPrefabTypes", new TaskLoadObjectsPool.PooledPrefabNameModel[0])),
                 Host.Build.Add<TaskLoadLocalBundles>(tasks, ("splashScreen", splash)),
+                tasks.AddComponent<TaskEffectValidation>(),
             };
             AddGameBootTasks(tasks, boot);
             boot.Add(tasks.AddComponent<TaskWaitStartRingsReady>());
