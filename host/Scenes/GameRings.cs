@@ -146,6 +146,8 @@ namespace Host
                 var fsm = tutorialObject.AddComponent<PlayMakerFSM>();
                 fsm.enabled = false;
                 var tutorial = Host.Build.Share(Host.Build.Add<TutorialController>(tutorialObject, ("fsm", fsm), ("tutorialId", "RingsTutorial")));
+                // the condition the controller asks its object for (CanBeEnabled)
+                tutorialObject.AddComponent<Zaltanix.Rings.Tutorial.Conditions.BasicTutorialCondition>();
 
                 MenuCanvas.Build(city, data);
                 Host.Build.Wire(tutorial);

@@ -40,8 +40,6 @@ namespace Host
                     ("pooledPrefabModels", new GameObjectPool.PooledPrefabModel[0]),
                     ("pooledPrefabNameModels", new TaskLoadObjectsPool.PooledPrefabNameModel[0]),
                     ("pooledPrefabTypes", new TaskLoadObjectsPool.PooledPrefabNameModel[0])),
-                Host.Build.Add<TaskLoadLocalBundles>(tasks, ("splashScreen", splash)),
-                tasks.AddComponent<TaskEffectValidation>(),
             };
             AddGameBootTasks(tasks, boot);
             boot.Add(tasks.AddComponent<TaskWaitStartRingsReady>());
