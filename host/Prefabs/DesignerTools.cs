@@ -1,7 +1,9 @@
-// The designers' tools of the CG_DEBUG build: the battle editor, opened by the main menu's debug button, and the
-// skills test scene (SkillsTest, which designers open directly): every character view on its stand, the test UI whose
-// Chars and Skills buttons open the characters list (ProjectilesTestMenu) and the animations list (SkillsTestMenu); a
-// character of the list is shown, and an animation of the list plays on it with its events.
+// The designers' tools of the CG_DEBUG build: the battle editor, opened by the main menu's debug button, with its
+// controls (a campaign level loaded, its waves edited, saved and entered as a battle), and the skills test scene
+// (SkillsTest, which designers open directly, the host's `scene SkillsTest`): every character view on its stand, the
+// test UI whose Chars and Skills buttons open the characters list (ProjectilesTestMenu) and the animations list
+// (SkillsTestMenu); a character of the list is shown, and an animation of the list plays on it with its events, its
+// particles and its projectile (flying at the first view, the target dummy).
 using System.Linq;
 using DoozyUI;
 using EnhancedUI.EnhancedScroller;

@@ -31,6 +31,18 @@ namespace Zaltanix.Tests
         }
 
         [Fact]
+        public void TheStartedProgramShowsTheLogoThenItsEndBootsTheGame()
+        {
+            Host.Game.Start(Host.Game.RepoRoot(), logos: true);
+            EngineLoop.RunFrame(0.05f);
+            Assert.Contains("[LogosCanvas]", Host.Player.Screen());
+            Assert.False(ProjectContext.HasInstance);
+            RunUntil(() => Log.Contains("Kernel: scene Game_Rings ready"));
+            Assert.Null(GameObject.Find("LogosCanvas"));
+            Assert.Equal(1, Log.Count(l => l == "Kernel: entering scene Start_Rings"));
+        }
+
+        [Fact]
         public void TheBattleEditorSavesAnEditedWaveOfTheChosenLevelAndEntersItAsABattle()
         {
             BootToMainMenu();
