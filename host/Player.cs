@@ -84,7 +84,8 @@ namespace Host
                     Console.Write(Screen());
                     return true;
                 case "scene":
-                    // a designers' scene (SkillsTest) opened by its name, as in the editor
+                    // a designers' scene (SkillsTest) opened by its name, as in the editor, once the game has booted
+                    if (!Settled) return false;
                     UnityEngine.SceneManagement.SceneManager.LoadScene(arg);
                     return true;
                 case "press":
