@@ -1,7 +1,9 @@
-// The designers' tools of the CG_DEBUG build: the battle editor, opened by the main menu's debug button, and the
-// skills test scene (SkillsTest, which designers open directly): every character view on its stand, the test UI whose
-// Chars and Skills buttons open the characters list (ProjectilesTestMenu) and the animations list (SkillsTestMenu); a
-// character of the list is shown, and an animation of the list plays on it with its events.
+// The designers' tools of the CG_DEBUG build: the battle editor, opened by the main menu's debug button, with its
+// controls (a campaign level loaded, its waves edited, saved and entered as a battle), and the skills test scene
+// (SkillsTest, which designers open directly, the host's `scene SkillsTest`): every character view on its stand, the
+// test UI whose Chars and Skills buttons open the characters list (ProjectilesTestMenu) and the animations list
+// (SkillsTestMenu); a character of the list is shown, and an animation of the list plays on it with its events, its
+// particles and its projectile (flying at the first view, the target dummy).
 using System.Linq;
 using DoozyUI;
 using EnhancedUI.EnhancedScroller;
@@ -31,6 +33,47 @@ namespace Host
         public static void EditorButton(GameMenuUI menu)
         {
             Build.UIObject("BattleEditorButton", menu.transform).AddComponent<Button>().onClick.AddListener(() => menu.battleEditorMenu.Initialize());
+        }
+
+        /// <summary>
+        /// The battle editor's controls, as its prefab links them: the dropdowns (battle scene, zone, difficulty, zone level,
+        /// random team and enemies by class), the load, save and enter buttons, the waves list (add, remove, a wave's row
+        /// selects it, its terrain section) and the two enemy lists (the player's team and the selected wave's enemies, with
+        /// the boss toggle), whose rows edit an enemy's template and level.
+        /// </summary>
+        public static void EditorControls(BattleEditorMenu editor, System.Action<Component, string, UnityEngine.Events.UnityAction> onClick)
+        {
+            editor.levelSceneDropdown.onValueChanged.AddListener(editor.OnLevelSceneDropdownValueChanged);
+            editor.zoneDropdown.onValueChanged.AddListener(editor.OnZoneDropdownValueChanged);
+            editor.difficultDropdown.onValueChanged.AddListener(editor.OnDifficultDropdownValueChanged);
+            editor.zoneLevelDropdown.onValueChanged.AddListener(editor.OnZoneLevelDropdownValueChanged);
+            editor.teamClassDropdown.onValueChanged.AddListener(editor.OnTeamClassOptionChanged);
+            editor.enemyClassDropdown.onValueChanged.AddListener(editor.OnEnemyClassOptionChanged);
+            onClick(editor, "LoadLevelButton", editor.OnLoadDropDownLevelButtonClick);
+            onClick(editor, "LoadCampaignLevelButton", editor.OnLoadCampaignLevelButtonClick);
+            onClick(editor, "LoadCustomLevelButton", editor.OnLoadCustomLevelButtonClick);
+            onClick(editor, "SaveCustomLevelButton", editor.OnSaveCustomLevelButtonClick);
+            onClick(editor, "RandomTeamButton", editor.FindTeamList);
+            onClick(editor, "RandomEnemiesButton", editor.FindRandomEnemyList);
+            onClick(editor, "EnterButton", editor.OnEnterButtonClick);
+            onClick(editor, "EnterLevelButton", editor.OnEnterLevelButtonClick);
+            onClick(editor, "GameSceneButton", editor.GoGameScene);
+
+            var waves = editor.battleWavesWidget;
+            waves.cellViewPrefab = Build.Prefab<BattleWaveEditorWidget>("BattleWaveEditorWidget",
+                w => UnityEventTools.AddPersistentListener((w.button = Build.Ensure<Button>(w.gameObject)).onClick, w.OnButtonClick)).gameObject;
+            waves.terrainSectionInput.onEndEdit.AddListener(waves.OnTerrainSectionInputEndEdit);
+            onClick(waves, "AddWaveButton", waves.OnAddBattleWaveButtonClick);
+            onClick(waves, "RemoveWaveButton", waves.OnRemoveBattleWaveButtonClick);
+            var row = Build.Prefab<EnemyEditorWidget>("EnemyEditorWidget",
+                w => UnityEventTools.AddPersistentListener(Build.UIObject("RemoveButton", w.transform).AddComponent<Button>().onClick, w.OnRemoveButtonClick)).gameObject;
+            editor.enemiesWidget.shouldShowBossToggle = true;
+            foreach (var enemies in new[] { editor.playerCharactersWidget, editor.enemiesWidget })
+            {
+                enemies.cellViewPrefab = row;
+                onClick(enemies, "AddCharacterButton", enemies.OnAddBattleOnlyCharacterButtonClick);
+                onClick(enemies, "AddAccountCharacterButton", enemies.OnAddAccountCharacterButtonClick);
+            }
         }
 
         static void BuildSkillsTest(Scene scene)
