@@ -6,7 +6,6 @@ using zaltanix.corebase;
 using zaltanix.corebase.user;
 using Zaltanix.Rings.Base;
 using Zaltanix.Rings.Battle;
-using Zaltanix.Rings.Bosses;
 using Zaltanix.Rings.Calls.Battle;
 using Zaltanix.Rings.Gameplay.Buff;
 using Zaltanix.Rings.Gameplay.Effect;
@@ -47,6 +46,12 @@ namespace Zaltanix.Tests
             bool pressed = false;
             RunUntil(() => pressed || (pressed = Host.Player.Press(name)));
             EngineLoop.RunFrame(0.05f);
+        }
+
+        void Wait(float seconds)
+        {
+            int frames = 0;
+            RunUntil(() => ++frames > seconds / 0.05f);
         }
 
         void BootToMainMenu()
@@ -216,16 +221,22 @@ namespace Zaltanix.Tests
                 "ENEMY_GOLEM", "ENEMY_MINIBAT", "BOSS_DRAGON");
             Assert.Equal(1, C.Resolve<UserController>().GetResourceAmount("boss_runes_1"));
 
-            bool invoked = false;
-            C.Resolve<BossesSystem>().Invoke("BOSS_DRAGON", ok => invoked = ok);
-            RunUntil(() => invoked);
+            // the boss altar is built (the last card of the building menu), then its rune summons the dragon
+            Press("BuildButton");
+            Press("BuildingCardWidget(Clone)#8");
+            // once built and the camera back, the altar is touched
+            Wait(6f);
+            Press("INVOCATION_BOSS");
+            Press("summonWidgets0/button");
+            RunUntil(() => Player.GetBoss("BOSS_DRAGON") != null);
             Assert.Equal(0, C.Resolve<UserController>().GetResourceAmount("boss_runes_1"));
-            Assert.NotNull(Player.GetBoss("BOSS_DRAGON"));
 
-            // the summoned boss leads to its zone (what a touch on it on the boss island opens)
-            var chapter = MenuProvider.GetMenu<ChapterMenuUI>(TYPE_MENU.ChapterMenuUI);
-            chapter.Setup(((RingsGameStaticModel)C.Resolve<IGameStaticModel>()).GetBossInfo("BOSS_DRAGON").id_chapter);
-            MenuProvider.GoNextMenu(chapter);
+            // the summoned boss opens its zone from the map
+            Press("SummonBossMenuUI/closeButton");
+            Wait(2f);
+            Press("PLAY");
+            Press("Boss1");
+            RunUntil(() => Visible(TYPE_MENU.ChapterMenuUI));
             Press("playButton");
             ChooseTeamAndFight();
             Assert.True(Battle.GetBattleConfig().isBoss);
