@@ -1,5 +1,6 @@
 // What a DoozyUI element set to start hidden does in a scene: its object wakes with the scene (its components get
-// Awake, as the menus' widgets expect before the game first shows them), then hides until the game shows it.
+// Awake, as the menus' widgets expect before the game first shows them), then hides until the game shows it; with
+// afterStart, its components also get Start first (lists whose entries set themselves up once, in Start).
 using UnityEngine;
 
 namespace Host
@@ -7,9 +8,16 @@ namespace Host
     [DefaultExecutionOrder(32000)]
     public class StartHidden : MonoBehaviour
     {
+        public bool afterStart;
+
         void Awake()
         {
-            gameObject.SetActive(false);
+            if (!afterStart) gameObject.SetActive(false);
+        }
+
+        void Start()
+        {
+            if (afterStart) gameObject.SetActive(false);
         }
     }
 }

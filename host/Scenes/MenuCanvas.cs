@@ -100,7 +100,7 @@ namespace Host
             ("InventoryMenuUI.resourcesWidgets", 0), ("RingsMenuUI.ringsWidgets", 0), ("SummonMenuUI.charactersWidgets", 0),
             ("ActivityRewardWidget.rewardSteps", 0), ("CreateLevels.levelsHolder", 0), ("SkillsAnimationTestController.characters", 0),
             ("TaskStartBattle.hideUIForAR", 0), ("AllStatsWidget.statWidgets", 12), ("InboxMenuUI.emptyChildrend", 0), ("AudioCollection.clips", 0),
-            ("ShopMenuUI.shopSections", 0),
+            ("ShopMenuUI.shopSections", 0), ("ActivityRewardWidget.collectButtons", 1),
         };
 
         static MenuCanvas()
@@ -149,6 +149,7 @@ namespace Host
             SetUpPrefabs(menus);
             setUp?.Invoke(menus);
             Meta.SetUp(menus);
+            InfoPopups.SetUp(menus);
             BattleMenus.SetUp(menus);
 
             // the tower's 3D objects are in Tower_Rings only (elsewhere the prefab's links to them are empty)
@@ -158,7 +159,7 @@ namespace Host
             SetUpNamedChildren(menus);
             SetUpButtons(menus);
             foreach (var menu in menus.Values)
-                menu.gameObject.AddComponent<StartHidden>();
+                Host.Build.Ensure<StartHidden>(menu.gameObject);
             return canvas;
         }
 
@@ -467,7 +468,7 @@ namespace Host
             var hero = Get<OneCharMenuUI>(menus);
             OnClick(hero, "ElementButton", hero.OnElementClicked);
             OnClick(hero, "RolButton", hero.OnRolClicked);
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < 3; i++)
             {
                 int index = i;
                 OnClick(hero, "RingSlot" + i, () => hero.OnRingSlotClicked(index));

@@ -130,5 +130,46 @@ namespace Zaltanix.Tests
             Assert.Contains("messageLabel: You need more energy to play this level.", screen);
             Assert.False(Visible(TYPE_MENU.BattleCharacterSelectionMenuUI));
         }
+
+        RingsGameDynamicModel PlayerModel()
+        {
+            return (RingsGameDynamicModel)ProjectContext.Instance.Container.ResolveId<IGameDynamicModel>("localplayer");
+        }
+
+        void OpenFirstHero()
+        {
+            Press("HEROES");
+            RunUntil(() => Visible(TYPE_MENU.CharactersMenuUI));
+            Press("CharacterWidget(Clone)");
+            RunUntil(() => Visible(TYPE_MENU.OneCharMenuUI));
+        }
+
+        [Fact]
+        public void TheRolesPopupSelectsTheRoleOfTheHeroShown()
+        {
+            BootToMainMenu();
+            OpenFirstHero();
+            Press("RolButton");
+
+            Assert.True(Visible(TYPE_MENU.RolesPopup));
+            var selected = MenuProvider.GetMenu<RolesPopup>(TYPE_MENU.RolesPopup).GetComponentsInChildren<RolEntry>()
+                .Where(e => e.transform.Find("Background").gameObject.activeSelf).Select(e => e.RoleName);
+            Assert.Equal(new[] { PlayerModel().GetSortedCharacters()[0].ROL.ToString() }, selected);
+        }
+
+        [Fact]
+        public void ARingSlotBelowTheRingsLevelShowsTheGamesPopupInsteadOfTheRingsMenu()
+        {
+            BootToMainMenu();
+            PlayerModel().GetMainCharacter().level = 0;
+            OpenFirstHero();
+            Press("RingSlot0");
+
+            Assert.True(Visible(TYPE_MENU.MultiPopupUI));
+            var screen = Host.Player.Screen();
+            Assert.Contains("titleLabel: Ring slot locked", screen);
+            Assert.Contains("messageLabel: This slot opens at level 3.", screen);
+            Assert.False(Visible(TYPE_MENU.RingsMenuUI));
+        }
     }
 }

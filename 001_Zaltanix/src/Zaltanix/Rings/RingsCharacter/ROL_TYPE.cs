@@ -2,6 +2,10 @@ namespace Zaltanix.Rings.RingsCharacter
 {
 	public enum ROL_TYPE
 	{
-		NONE
+		NONE,
+		ROL_TANK,
+		ROL_DAMAGE,
+		ROL_HEALER,
+		ROL_SUPPORT
 	}
 }
