@@ -98,9 +98,8 @@ namespace Host
         /// <summary>The active object with that name, or with that path ending (a/b/c), first in hierarchy order; NAME#N is the Nth (from 1).</summary>
         public static GameObject Find(string name)
         {
-            int hash = name.LastIndexOf('#'), n = 1;
-            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n)) name = name.Substring(0, hash);
-            else n = 1;
+            int hash = name.LastIndexOf('#'), n;
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n)) name = name.Substring(0, hash); else n = 1;
             return Active().Where(g => g.name == name || Path(g).EndsWith("/" + name)).Skip(n - 1).FirstOrDefault();
         }
 
@@ -200,7 +199,7 @@ namespace Host
                         .Select(Text).Where(c => c != null && !string.IsNullOrEmpty(TextOf(c))).ToList();
                     // a button widget's label, and the widget's name for a button that is only its "button"
                     var widget = t.parent != null ? t.parent.GetComponent<Zaltanix.Rings.UI.BaseButtonWidget>() : null;
-                    if (widget != null && widget.button == button && widget.textLabel != null && Text(widget.textLabel.transform) != null) own.Add(widget.textLabel);
+                    if (widget != null && widget.button == button && widget.textLabel != null && Text(widget.textLabel.transform) != null && !own.Contains(widget.textLabel)) own.Add(widget.textLabel);
                     labels.UnionWith(own);
                     sb.Append(indent + "(" + (button is Toggle tg ? (tg.isOn ? "x" : " ") + "toggle" : "button") + ") " + (t.name == "button" && t.parent != null ? t.parent.name + "/" : "") + t.name
                         + string.Concat(own.Select(c => " \"" + TextOf(c) + "\"")) + (button.interactable ? "" : " [locked]") + "\n");

@@ -101,6 +101,7 @@ namespace Host
             ("ActivityRewardWidget.rewardSteps", 0), ("CreateLevels.levelsHolder", 0), ("SkillsAnimationTestController.characters", 0),
             ("TaskStartBattle.hideUIForAR", 0), ("AllStatsWidget.statWidgets", 12), ("InboxMenuUI.emptyChildrend", 0), ("AudioCollection.clips", 0),
             ("ShopMenuUI.shopSections", 0), ("ActivityRewardWidget.collectButtons", 1),
+            ("QuestMenuUI.togles", 2), ("InventoryEssencesWidget.essences", 6), ("InventoryMemoriesWidget.memories", 3),
         };
 
         static MenuCanvas()
@@ -149,7 +150,7 @@ namespace Host
             SetUpPrefabs(menus);
             setUp?.Invoke(menus);
             Meta.SetUp(menus);
-            InfoPopups.SetUp(menus);
+            MenuParts.SetUp(menus);
             BattleMenus.SetUp(menus);
 
             // the tower's 3D objects are in Tower_Rings only (elsewhere the prefab's links to them are empty)

@@ -1,6 +1,7 @@
-// What the game's prefabs hold for the hero page's info popups (roles and stats): their texts' keys, an entry for each
-// role and stat, the hero page's role icon (the title's) and its stat rows touched to explain a stat. Called by
-// MenuCanvas.Build after Meta.SetUp.
+// What the game's prefabs hold for some menus beyond what wiring makes: the hero page's info popups (roles and stats:
+// their texts' keys, an entry for each role and stat, the page's role icon and its stat rows touched to explain a
+// stat), the rings menu's tab labels on their tabs, the inventory's lists in the scroll views its tabs show, and the
+// shop's entry prefab. Called by MenuCanvas.Build after Meta.SetUp.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,7 +12,7 @@ using Zaltanix.Rings.UI;
 
 namespace Host
 {
-    public static class InfoPopups
+    public static class MenuParts
     {
         /// <summary>The hero page's stats in the order its rows show them (AllStatsWidget: the critical ones last).</summary>
         static readonly string[] Stats = { "HP", "ATK", "DEF", "INTE", "AGI", "MAG_DEF", "CRIT", "CRIT_DMG" };
@@ -54,6 +55,27 @@ namespace Host
                 icon.sprite.name = "stat_" + Stats[i];
                 Build.Ensure<Button>(rows[i].gameObject).onClick.AddListener(() => hero.OnStatClicked(icon));
             }
+
+            // the rings menu: each tab's label is on its tab
+            var rings = menus[typeof(RingsMenuUI)];
+            var tabs = Get<List<RectTransform>>(rings, "tabs");
+            var labels = Get<List<TMPro.TextMeshProUGUI>>(rings, "tabsLabels");
+            for (int i = 0; i < tabs.Count && i < labels.Count; i++) labels[i].transform.SetParent(tabs[i], false);
+
+            // the inventory: each list (whose rows the menu copies beside its first one) in the scroll view its tab shows
+            var inventory = menus[typeof(InventoryMenuUI)];
+            foreach (var (list, view) in new[] { ("resourceWidget", "mainResourcesScrollView"), ("essencesWidget", "essencesScrollView"), ("memoriesWidget", "memoriesScrollView") })
+                Get<Component>(inventory, list).transform.SetParent(Get<GameObject>(inventory, view).transform, false);
+
+            // the shop's section copies its entries from a prefab (a button with its label)
+            var section = Build.Wire((ShopMenuUI)menus[typeof(ShopMenuUI)]).shopSection;
+            section.entryPrefab.gameObject.SetActive(false);
+            section.entryPrefab = Build.Prefab<ButtonWidget>("ShopEntry", w => Build.Ensure<Button>(w.gameObject));
+        }
+
+        static T Get<T>(object target, string field)
+        {
+            return (T)target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(target);
         }
     }
 }
