@@ -277,22 +277,20 @@ namespace Host
             return rect.content;
         }
 
-        // The shop's tabs, in the order of ShopMenuUI.TabBarItems: the store's packs (OFFERS), then a tab for each merchant
-        // of the game data named as a tab (GEMS, RESOURCES: the gold merchant, RUNES, PRESTIGE), each showing its section.
+        // The shop's tabs, in the order of ShopMenuUI.TabBarItems (the code opens them by that index): the store's packs
+        // (OFFERS), the gems merchant, the in-game packs (RESOURCES), the gold merchant's runes (RUNES), the prestige merchant.
         static void SetUp(ShopMenuUI menu, RingsGameStaticModel data)
         {
-            var merchants = data != null ? data.MerchantsIds.ToList() : new List<string>();
             var bar = Host.Build.UIObject("tabBar", menu.transform);
             var group = Host.Build.UIObject("tabGroup", bar.transform).AddComponent<TabGroup>();
             var tabs = new List<RingsTab>();
             foreach (ShopMenuUI.TabBarItems item in Enum.GetValues(typeof(ShopMenuUI.TabBarItems)))
             {
-                var merchant = item == ShopMenuUI.TabBarItems.RESOURCES ? "GOLD" : item.ToString();
-                bool store = item == ShopMenuUI.TabBarItems.OFFERS;
-                if (!store && !merchants.Contains(merchant)) continue;
-                tabs.Add(Host.Build.Child<RingsTab>(group.transform, item + "Tab", new[] { typeof(Button) }, ("shopMenu", menu),
-                    ("section", store ? ShopSectionWidgetData.SHOP_SECTION.INAPPS : ShopSectionWidgetData.SHOP_SECTION.MERCHANTS),
-                    ("merchantID", store ? "" : merchant), ("bigSize", Vector3.one), ("smallSize", Vector3.one * 0.9f), ("transitionTime", 0.2f)));
+                var merchant = item == ShopMenuUI.TabBarItems.RUNES ? "GOLD" : item.ToString();
+                var section = item == ShopMenuUI.TabBarItems.OFFERS ? ShopSectionWidgetData.SHOP_SECTION.INAPPS
+                    : item == ShopMenuUI.TabBarItems.RESOURCES ? ShopSectionWidgetData.SHOP_SECTION.INGAMES : ShopSectionWidgetData.SHOP_SECTION.MERCHANTS;
+                tabs.Add(Host.Build.Child<RingsTab>(group.transform, item + "Tab", new[] { typeof(Button) }, ("shopMenu", menu), ("section", section),
+                    ("merchantID", section == ShopSectionWidgetData.SHOP_SECTION.MERCHANTS ? merchant : ""), ("bigSize", Vector3.one), ("smallSize", Vector3.one * 0.9f), ("transitionTime", 0.2f)));
             }
             Host.Build.Set(group, "tabs", tabs);
             menu.tabBar = Host.Build.Wire(Host.Build.Add<TabBar>(bar, ("tabGroup", group)));

@@ -70,6 +70,7 @@ namespace Zaltanix.Server
                 player.Dynamic["towerNextSeason"] = r.Now + TowerSeasonSeconds;
                 foreach (JObject group in player.Part("questGroups").Properties().Select(p => p.Value)) group["started_time"] = r.Now;
                 foreach (JObject building in player.Part("buildings").Properties().Select(p => p.Value)) building["lastProductionTime"] = r.Now;
+                foreach (JObject shop in player.Part("merchant_shops").Properties().Select(p => p.Value)) shop["last_refresh"] = r.Now;
                 Players[id] = player;
                 Log("new player " + id + " (" + player.Nick + ")");
             }

@@ -30,7 +30,7 @@ namespace Zaltanix.Rings.Kernel
             }
 
             int qty = _player.resources[resource].Value;
-            int totalMax = 60;
+            int totalMax = max;
 
             //Returns the secods neccesary to fill the orbs.
             float resourcesPerSecond = _staticModel.GetBuilding(building).resource_production[0] / (60f * 60);

@@ -31,7 +31,7 @@ namespace Zaltanix.Rings.Kernel
             PendingNotification _notification;
             if (_rm_dynamicModel.merchant_shops["GOLD"].purchased_items.Contains("BASIC_RUNE2"))
             {
-                int _localtime = -_serverTime.GetServerTimestamp();
+                int _localtime = _serverTime.GetServerTimestamp();
                 int rune_timeSinceUpdate = _localtime - _rm_dynamicModel.merchant_shops["GOLD"].last_refresh;
                 int rune_seconds = (_rm_staticModel.GetMerchant("GOLD").minutes_to_refresh * 60) - rune_timeSinceUpdate;
                 _notification = new PendingNotification(title, title, ticker, "PLAY_NOTIFICATION", System.DateTime.Now.AddSeconds(rune_seconds), -1, false);

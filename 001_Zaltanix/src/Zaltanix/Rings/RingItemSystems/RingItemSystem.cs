@@ -101,6 +101,7 @@ namespace Zaltanix.Rings.RingItemSystems
 				call.InventoryId = resourcesInventory.Id;
 				call.Call(
 					(CallBase callObject) => {
+					ringIds.ForEach(itemRingWarehouse.Unregister);
 
 					Dictionary<string,object> analyticsEvent = economyTransactionsCollector.CollectEconomy("Sell Rings", goldEarned+" gold", 0, goldEarned, economyTransactionsCollector.GetDigestList(resourcesDigest), "Sell Rings");
 					if(analyticsEvent != null){
