@@ -64,7 +64,7 @@ namespace Host
             go.SetActive(false);
             var settings = Build.Asset<KernelSettings>(("scenes", Scenes.ToArray()));
             var kernel = Build.Add<Kernel>(go, ("settings", settings));
-            go.AddComponent<AudioController>();
+            Build.Add<AudioController>(go, ("soundSource", go.AddComponent<AudioSource>()), ("musicSource", go.AddComponent<AudioSource>()));
             var notifications = go.AddComponent<LocalPushNotificationApi>();
             var pooled = go.AddComponent<PooledByTypeController>();
             go.AddComponent<DIMessageBusInstaller>();

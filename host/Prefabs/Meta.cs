@@ -144,6 +144,11 @@ namespace Host
             var tutorialPopup = menus[typeof(Zaltanix.Rings.UI.Tutorial.TutorialPopupController)];
             Build.Set(tutorialPopup, "audioSource", Build.Ensure<AudioSource>(tutorialPopup.gameObject));
 
+            // the toasts' queue runs on the canvas (the popup it shows is hidden between toasts)
+            var toast = (NotificationPopupUI)menus[typeof(NotificationPopupUI)];
+            Build.Wire(toast);
+            Get<NotificationPopupController>(toast, "notificationPopupController").transform.SetParent(toast.transform.parent, false);
+
             // a mission's container fades with its canvas group (MissionWidget.Initialize)
             var mission = Build.Prefab<MissionWidget>("MissionWidget");
             if (mission.container.GetComponent<CanvasGroup>() == null) mission.container.gameObject.AddComponent<CanvasGroup>();

@@ -21,13 +21,18 @@ using Zaltanix.Core.Game.Base.Systems;
 using Zaltanix.Core.Game.Base.Warehouses;
 using Zaltanix.Kernel;
 using Zaltanix.Rings.Base;
+using Zaltanix.Rings.Battle;
 using Zaltanix.Rings.Buildings;
+using Zaltanix.Rings.Calls.Battle;
+using Zaltanix.Rings.Calls.Explorer;
 using Zaltanix.Rings.Calls.Merchant;
 using Zaltanix.Rings.Characters;
 using Zaltanix.Rings.Items;
 using Zaltanix.Rings.RingItemSystems;
 using Zaltanix.Rings.RingsCharacter;
 using Zaltanix.Rings.Systems.ExplorerSystem;
+using Zaltanix.Rings.UI;
+using zaltanix.localpushnotification;
 using Zenject;
 
 namespace Zaltanix.Tests
@@ -57,6 +62,35 @@ namespace Zaltanix.Tests
             bool done = false;
             task.Run(() => done = true);
             RunUntil(() => done);
+        }
+
+        // The player's touch on what the screen shows (waiting for it to appear).
+        void Press(string name)
+        {
+            bool pressed = false;
+            RunUntil(() => pressed || (pressed = Host.Player.Press(name)));
+            EngineLoop.RunFrame(0.05f);
+        }
+
+        void Open(TYPE_MENU menu)
+        {
+            MenuProvider.GoNextMenu(MenuProvider.GetMenu<BaseMenuUI>(menu));
+            RunUntil(() => MenuProvider.GetMenu<BaseMenuUI>(menu).uiElement.isVisible);
+        }
+
+        // A level of the first chapter won with the battle's own calls, the kills of each wave sent.
+        void WinLevel(int level)
+        {
+            var kills = new List<string> { "ENEMY_SLIME", "ENEMY_SLIME", "ENEMY_MINIBAT", "ENEMY_SLIME", "ENEMY_MINIBAT" };
+            if (level == 3) kills.AddRange(new[] { "ENEMY_GOLEM", "ENEMY_MINIBAT" });
+            var config = new BattleConfig { levelName = "CHAPTER1_EASY_" + level, realCharacters = new List<string> { "HERO_FIRE_WARRIOR", "HERO_WATER_MAGE" } };
+            var killed = kills.Select((enemy, i) => new DynamicCharacterPreBattleInfo(enemy + i, enemy, 5, 0, 0)).ToDictionary(k => k.id);
+            var calls = C.Resolve<BattleCallsSystem>();
+            bool started = false, ended = false;
+            calls.StartBattle(config, () => started = true, null);
+            RunUntil(() => started);
+            calls.EndBattle(config, killed, config.levelName, ConfigGameplay.BATTLE_RESULT.VICTORY, (r, i, p) => ended = true, null);
+            RunUntil(() => ended);
         }
 
         [Fact]
@@ -314,6 +348,209 @@ namespace Zaltanix.Tests
             Assert.Equal(1, failures);
             Assert.Equal(ErrorCodes.FriendsTodayMaxFriendsReached, last);
             Assert.Equal(1507, last);
+        }
+
+        [Fact]
+        public void CompletedQuestShowsItsToastOnlyOnceTheChaptersThirdLevelIsWon()
+        {
+            BootGame();
+            // a summon completes the daily summon quest while the chapter is new: no toast
+            var spin = C.Resolve<CallFactory>().Create<CallSpinLaunch>();
+            spin.spin = "BASIC_RUNE";
+            bool spun = false;
+            spin.Call(call => spun = true);
+            RunUntil(() => spun);
+            Assert.True(C.Resolve<IWarehouse<Quest>>().Find("q_summon").IsCompleted);
+            // the third level won completes the daily quest of three victories: its toast shows
+            for (int level = 1; level <= 3; level++) WinLevel(level);
+            RunUntil(() => Host.Player.Screen().Contains("[NotificationPopupUI]"));
+            Assert.Contains("title: Quest completed\n    description: Win battles.", Host.Player.Screen());
+            RunUntil(() => !Host.Player.Screen().Contains("[NotificationPopupUI]"));
+            EngineLoop.RunUntil(() => false, 100);
+            Assert.DoesNotContain("[NotificationPopupUI]", Host.Player.Screen());
+            Assert.Empty(syncErrors);
+        }
+
+        [Fact]
+        public void LeavingTheGameSchedulesTheEnergyAndFreeRunePushesForWhenTheyAreDue()
+        {
+            BootGame();
+            WinLevel(1);
+            var buy = C.Resolve<CallFactory>().Create<CallRingsMerchantBuy>();
+            buy.MerchantId = "GOLD";
+            buy.ItemId = "BASIC_RUNE2";
+            bool bought = false;
+            buy.Call(call => bought = true);
+            RunUntil(() => bought);
+
+            Application.Quit();
+            var pushes = C.Resolve<LocalPushNotificationApi>().Scheduled;
+            // four energy spent come back at twelve an hour; the free rune with the gold merchant's refresh (four hours);
+            // the arena tickets are full: no push for them
+            Assert.InRange(pushes.Single(n => n.title == "Energy full").delaySeconds, 1190, 1200);
+            Assert.InRange(pushes.Single(n => n.title == "Free rune").delaySeconds, 14300, 14400);
+            Assert.DoesNotContain(pushes, n => n.title == "Arena tickets full");
+        }
+
+        [Fact]
+        public void MineTouchedCollectsWhatItMadeAndSchedulesItsFullPushAgain()
+        {
+            BootGame();
+            int gold = User.GetResourceAmount("gold");
+            // the gold mine makes one gold every six seconds: touched once it holds two
+            System.Threading.Thread.Sleep(12500);
+            var pushes = C.Resolve<LocalPushNotificationApi>().Scheduled;
+            RunUntil(() => pushes.Any(n => n.title == "Gold mine full"));
+            Press("GOLD_MINE");
+            RunUntil(() => User.GetResourceAmount("gold") > gold + 1);
+            Assert.Contains(Log, l => l.StartsWith("Analytics: resource COLLECTED ") && l.EndsWith(" gold (Collect:GOLD_MINE)"));
+            // emptied, the mine is full again after its storage's time (2000 gold at 600 an hour)
+            Assert.Equal(12000f, pushes.Single(n => n.title == "Gold mine full").delaySeconds);
+            Assert.Empty(syncErrors);
+        }
+
+        [Fact]
+        public void OptionsMuteSoundAndMusicAndTheSupportMailCarriesThePlayer()
+        {
+            BootGame();
+            Press("SettingsButton");
+            Press("soundToggle");
+            Press("musicToggle");
+            Assert.True(AudioController._instance.soundSource.mute);
+            Assert.True(AudioController._instance.musicSource.mute);
+            Assert.Equal(0, PlayerPrefs.GetInt("muteSound", 1));
+            Assert.Equal(0, PlayerPrefs.GetInt("muteMusic", 1));
+            Press("soundToggle");
+            Assert.False(AudioController._instance.soundSource.mute);
+            Press("MailButton");
+            Assert.Contains(Log, l => l.StartsWith("Application.OpenURL: mailto:support@") && l.Contains("User%20id%3A%20" + C.ResolveId<UserModel>("localplayer").Id));
+        }
+
+        [Fact]
+        public void RingSoldFromTheRingsMenuPaysItsPriceAndLeavesTheInventoryAndWarehouse()
+        {
+            BootGame();
+            int gold = User.GetResourceAmount("gold");
+            Open(TYPE_MENU.CharactersMenuUI);
+            Press("CharacterWidget(Clone)");
+            Press("RingSlot0");
+            Press("sellButton");
+            Press("RingCompleteWidget(Clone)");
+            Press("confirmSellButton");
+            Assert.Contains("messageLabel: Sell the selected rings for 250 gold?", Host.Player.Screen());
+            Press("acceptAlertButton");
+            RunUntil(() => User.GetResourceAmount("gold") == gold + 250);
+            Assert.Empty(Inventory("RINGS").GetItems());
+            Assert.Null(C.Resolve<IWarehouse<ItemRing>>().Find("it_ring_atk"));
+            Assert.Empty(syncErrors);
+        }
+
+        [Fact]
+        public void ShopTabsOpenByTheGamesIndexesAndTheResourcesTabSellsInGamePacks()
+        {
+            BootGame();
+            var shop = MenuProvider.GetMenu<ShopMenuUI>(TYPE_MENU.ShopMenuUI);
+            Open(TYPE_MENU.ShopMenuUI);
+            shop.GetTabBar().OpenTab((int)ShopMenuUI.TabBarItems.PRESTIGE);
+            Assert.Contains("titleLabel: Prestige merchant", Host.Player.Screen());
+            shop.GetTabBar().OpenTab((int)ShopMenuUI.TabBarItems.RUNES);
+            Assert.Contains("titleLabel: Gold merchant", Host.Player.Screen());
+
+            int gems = User.GetResourceAmount("gems"), gold = User.GetResourceAmount("gold");
+            Press("RESOURCESTab");
+            Press("GOLD_FOR_GEMS/button");
+            Press("acceptResourcesButton");
+            RunUntil(() => User.GetResourceAmount("gold") == gold + 5000);
+            Assert.Equal(gems - 50, User.GetResourceAmount("gems"));
+        }
+
+        [Fact]
+        public void SummonMenuOfferEndsUnpaidAtTheStoreAndGivesNothing()
+        {
+            BootGame();
+            RunTask<TaskInitInApps>();
+            int runes = User.GetResourceAmount("premium_runes");
+            Open(TYPE_MENU.SummonMenuUI);
+            Press("OfferButton");
+            Assert.Contains("title: Summoner pack", Host.Player.Screen());
+            Press("buyButton");
+            RunUntil(() => Log.Contains("Analytics: error ERROR SALE_ERROR_NATIVE_ERROR: Failed to purchase sale with error NATIVE_ERROR"));
+            Assert.Equal(runes, User.GetResourceAmount("premium_runes"));
+        }
+
+        [Fact]
+        public void ExplorerFastForwardedForGemsComesBackAndItsExperienceLevelsItUp()
+        {
+            BootGame();
+            var explorer = C.Resolve<ExplorerSystem>();
+            int refused = 0;
+            explorer.FastForward(() => { }, error => refused = error);
+            RunUntil(() => refused != 0);
+            Assert.Equal(ErrorCodes.InvalidRequest, refused);
+
+            int gems = User.GetResourceAmount("gems");
+            // the first level takes sixteen explorations' experience
+            for (int i = 0; i < 16; i++)
+            {
+                int step = 0;
+                explorer.SendExplorer(() => step++, null);
+                RunUntil(() => step == 1);
+                explorer.FastForward(() => step++, null);
+                RunUntil(() => step == 2);
+                explorer.EndExploration(() => step++, null);
+                RunUntil(() => step == 3);
+            }
+            Assert.Equal(gems - 16 * 10, User.GetResourceAmount("gems"));
+            var levelUp = C.Resolve<CallFactory>().Create<LevelUpCall>();
+            bool levelled = false;
+            levelUp.Call(call => levelled = true);
+            RunUntil(() => levelled);
+            Assert.Equal(2, Player.Explorer.Level);
+        }
+
+        [Fact]
+        public void ActivityChestsAreClaimedAfterTheFifthVictory()
+        {
+            BootGame();
+            for (int i = 0; i < 5; i++) WinLevel(1);
+            int gold = User.GetResourceAmount("gold");
+            Open(TYPE_MENU.ActivityRewardMenuUI);
+            Press("buyButton");
+            RunUntil(() => User.GetResourceAmount("gold") == gold + 1000);
+            Assert.True(C.Resolve<IWarehouse<Quest>>().Find("q_activity_1").IsClaimed);
+            Assert.Empty(syncErrors);
+        }
+
+        [Fact]
+        public void FriendRemovedLeavesBothListsAndAGiftDeletedFromTheInboxGivesNothing()
+        {
+            BootGame();
+            var other = Login();
+            string otherNick = (string)other["player"]["nick"], ourNick = C.ResolveId<UserModel>("localplayer").nick.Value;
+            var friends = C.Resolve<FriendsSystem>();
+            bool invited = false;
+            friends.InviteFriend(otherNick, () => invited = true, error => { });
+            RunUntil(() => invited);
+            var request = Post("InBox/Refresh", other)["dynamicData"]["inbox"]["messages"].Cast<JProperty>().Single();
+            Post("Friends/Accept", other, ("nick", ourNick), ("message_id", request.Name));
+            Post("Friends/SendGift", other, ("nick", ourNick));
+
+            var inbox = C.Resolve<CoreInBoxSystem>();
+            bool refreshed = false;
+            inbox.Refresh(call => refreshed = true);
+            RunUntil(() => refreshed);
+            int gold = User.GetResourceAmount("gold");
+            bool deleted = false;
+            inbox.Delete(inbox.GetSortedMessagesIds().Single(), call => deleted = true, call => { });
+            RunUntil(() => deleted);
+            Assert.Equal(0, inbox.GetMessageCount());
+            Assert.Equal(gold, User.GetResourceAmount("gold"));
+
+            bool removed = false;
+            friends.DeleteFriends(new[] { otherNick }, () => removed = true, error => { });
+            RunUntil(() => removed);
+            Assert.Empty(Player.friends.friends);
+            Assert.False(Post("Friends/Refresh", other)["dynamicData"]["friends"]["friends"].HasValues);
         }
 
         // Another player of the same game server (a client of its own), logged in as new.
