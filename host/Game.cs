@@ -45,7 +45,9 @@ namespace Host
         public static ProjectContext Start(string repoRoot)
         {
             EngineLoop.ResourcesFolder = Path.Combine(repoRoot, "001_Zaltanix", "Resources");
-            Zaltanix.Server.GameServer.Start(zaltanix.coreserver.CoreServerSettings.ServerPort(), Path.Combine(EngineLoop.ResourcesFolder, "Data"));
+            // a second host on the port of a running one plays against its server (another player of the same game)
+            try { Zaltanix.Server.GameServer.Start(zaltanix.coreserver.CoreServerSettings.ServerPort(), Path.Combine(EngineLoop.ResourcesFolder, "Data")); }
+            catch (System.Net.HttpListenerException) { Debug.Log("GameServer: port " + zaltanix.coreserver.CoreServerSettings.ServerPort() + " in use: playing against the server there"); }
             EngineLoop.onReset -= Zaltanix.Server.GameServer.Stop;
             EngineLoop.onReset += Zaltanix.Server.GameServer.Stop;
             EngineLoop.RegisterResource("ProjectContext", BuildProjectContext);

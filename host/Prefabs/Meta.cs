@@ -90,6 +90,10 @@ namespace Host
             // the friends menu's invite button sends the nick written
             var friendsMenu = (FriendsMenuUI)menus[typeof(FriendsMenuUI)];
             Build.UIObject("AddFriendButton", friendsMenu.transform).AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => friendsMenu.AddFriend());
+            // a friend's gift button sends the gift, its delete button marks it to be deleted
+            var friendWidget = Build.Prefab<FriendWidget>("FriendWidget");
+            Click(Get<Component>(friendWidget, "sendGiftButton").GetComponent<UnityEngine.UI.Button>(), friendWidget.OnSendGiftClicked);
+            Click(Build.Ensure<UnityEngine.UI.Button>(Get<GameObject>(friendWidget, "deleteButton")), friendWidget.OnDeleteSelected);
 
             // the activity bar's steps are the activity quests; the daily streak opens from its button (no code opens it:
             // the scene's button does)
@@ -153,6 +157,8 @@ namespace Host
             var mission = Build.Prefab<MissionWidget>("MissionWidget");
             if (mission.container.GetComponent<CanvasGroup>() == null) mission.container.gameObject.AddComponent<CanvasGroup>();
             Click(mission.collectButton.button, mission.OnCollectClick);
+            // (an inbox message's too, InboxItemWidget.Initialize)
+            Build.Ensure<CanvasGroup>(Build.Prefab<InboxItemWidget>("InboxItemWidget").container.gameObject);
         }
 
         static void IconClicks(Component widget, string listField, UnityEngine.Events.UnityAction<int> onIconClick)

@@ -171,9 +171,10 @@ namespace Zaltanix.Server
                 var entry = (JObject)p.User.DeepClone();
                 entry.Remove("resources");
                 entry["ranking_score"] = score(p);
+                if (entry["arena_defense"] is JObject defense) defense["elo"] = entry["elo"];
                 return entry;
             }));
-            return new JObject { ["position"] = ordered.IndexOf(player) + 1, ["total_elements"] = ordered.Count, ["ranking"] = entries };
+            return new JObject { ["position"] = ordered.IndexOf(player), ["total_elements"] = ordered.Count, ["ranking"] = entries };
         }
 
         // ---- arena ----
