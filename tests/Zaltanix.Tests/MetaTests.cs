@@ -553,6 +553,36 @@ namespace Zaltanix.Tests
             Assert.False(Post("Friends/Refresh", other)["dynamicData"]["friends"]["friends"].HasValues);
         }
 
+        [Fact]
+        public void RateMenuShowsBackOnTheMainMenuAfterAPremiumSummonOnceTheTutorialIsDone()
+        {
+            BootGame();
+            // the summoning building built opens its menu; during the tutorial the main menu never asks
+            Press("BuildButton");
+            Press("BuildingCardWidget(Clone)");
+            RunUntil(() => MenuProvider.GetMenu<BaseMenuUI>(TYPE_MENU.SummonMenuUI).uiElement.isVisible);
+            Press("summonWidgets1/button");
+            EngineLoop.RunUntil(() => false, 20);
+            Press("useRuneButton");
+            RunUntil(() => PlayerPrefs.GetInt("ALLOW_SHOW_RATE_MENU", 0) == 1);
+            // (as the main menu does each time it comes back)
+            var main = MenuProvider.GetMenu<GameMenuUI>(TYPE_MENU.GameMenuUI);
+            main.CheckChangeMenu();
+            Assert.False(MenuProvider.GetMenu<BaseMenuUI>(TYPE_MENU.RateMenuUI).uiElement.isVisible);
+
+            var tutorial = Zaltanix.Controllers.Tutorial.TutorialController.instance;
+            tutorial.SetProgress(Zaltanix.Controllers.Tutorial.TutorialController.COMPLETED_PROGRESS_LEVEL);
+            RunUntil(() => tutorial.IsTutorialCompleted());
+            // the day's activity chests come first, the next time the rate menu
+            main.CheckChangeMenu();
+            RunUntil(() => MenuProvider.GetMenu<BaseMenuUI>(TYPE_MENU.ActivityRewardMenuUI).uiElement.isVisible);
+            main.CheckChangeMenu();
+            RunUntil(() => MenuProvider.GetMenu<BaseMenuUI>(TYPE_MENU.RateMenuUI).uiElement.isVisible);
+            Press("YesButton");
+            Assert.Contains(Log, l => l.StartsWith("Application.OpenURL: ") && l.Contains(C.Resolve<GameSettings>().URL_GOOGLE_PLAY));
+            Assert.Equal(2, PlayerPrefs.GetInt("ALLOW_SHOW_RATE_MENU", 0));
+        }
+
         // Another player of the same game server (a client of its own), logged in as new.
         JObject Login()
         {
