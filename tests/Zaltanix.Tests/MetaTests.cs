@@ -94,7 +94,7 @@ namespace Zaltanix.Tests
         }
 
         [Fact]
-        public void IslandBuildingIsConstructedAndTheMineUpgradedUntilItsCostIsMissing()
+        public void IslandBuildingIsConstructedAndMovedAndTheMineUpgradedUntilItsCostIsMissing()
         {
             BootGame();
             var buildings = C.Resolve<RingsBuildingSystem>();
@@ -102,6 +102,11 @@ namespace Zaltanix.Tests
             buildings.Create("INVOCATION", 14, id => created = id);
             RunUntil(() => created != null);
             Assert.True(Player.HasBuilding("INVOCATION"));
+            // moved to another slot (the code's only mover, the placeholder's move button, is never set up)
+            string moved = null;
+            buildings.Move(created, 15, id => moved = id);
+            RunUntil(() => moved != null);
+            Assert.Equal(15, Player.GetBuilding(created).position);
 
             int tech = User.GetResourceAmount("tech");
             bool upgraded = false;
