@@ -70,8 +70,8 @@ namespace Host
             go.AddComponent<DIMessageBusInstaller>();
             Build.Add<DIRingsKernelInstaller>(go, ("settings", settings), ("kernel", kernel), ("notificationApi", notifications),
                 ("gameSettings", Build.Asset<GameSettings>()));
-            // the tutorial's state machine (PlayMaker, job 27) is not written yet: with it off, Game_Rings opens the main menu
-            Build.Add<RingsGameConfigInstaller>(go, ("ringsGameConfigInstaller", Build.Asset<RingsGameConfig>(("TutorialDisabled", true))));
+            // the designers' switch: the tutorial runs for a new player unless ZALTANIX_TUTORIAL=off
+            Build.Add<RingsGameConfigInstaller>(go, ("ringsGameConfigInstaller", Build.Asset<RingsGameConfig>(("TutorialDisabled", System.Environment.GetEnvironmentVariable("ZALTANIX_TUTORIAL") == "off"))));
             Build.Add<DIControllerInstaller>(go, ("pooledByTypeController", pooled));
             go.AddComponent<DIAssetProviderInstaller>();
             Build.Add<DIAnalyticsInstaller>(go, ("settings", Build.Asset<AnalyticsSettings>()));

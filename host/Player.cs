@@ -168,6 +168,9 @@ namespace Host
             var buildings = UnityEngine.Object.FindObjectsOfType<Zaltanix.Rings.UI.BuildingPlaceholder>().Select(p => p.GetBuildingGO())
                 .Where(b => b != null && b.activeInHierarchy).ToList();
             if (buildings.Count > 0) sb.Append("[island]\n" + string.Concat(buildings.Select(b => "  (building) " + b.name + "\n")));
+            // the battle's characters still standing (a touch on one is the target of the chosen skill)
+            var fighters = UnityEngine.Object.FindObjectsOfType<Zaltanix.Rings.RingsCharacter.RingsBattleCharacterView>().Where(v => v.gameObject.activeInHierarchy).ToList();
+            if (fighters.Count > 0 && UnityEngine.Object.FindObjectOfType<Zaltanix.Rings.Battle.BattleManager>() != null) sb.Append("[battle]\n" + string.Concat(fighters.Select(v => "  (character) " + v.name + "\n")));
             sb.Append("----------------\n");
             return sb.ToString();
         }

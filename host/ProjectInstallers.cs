@@ -61,7 +61,7 @@ namespace Host
             // the region chat's controller is the same Photon chat controller (one single instance)
             Build.Add<BindInstance>(go, ("contract", BindInstance.Names(typeof(zaltanix.core.game.chat.ChatController))),
                 ("concrete", typeof(zaltanix.chat.PhotonChatController).AssemblyQualifiedName));
-            Build.Add<DIKongregateInstaller>(go, ("kongregateController", Build.Wire(Build.Object("KongregateController", go.transform).AddComponent<KongregateRingsController>())));
+            Build.Add<DIKongregateInstaller>(go, ("kongregateController", Build.Wire(Build.Object("Kongregate", go.transform).AddComponent<KongregateRingsController>())));
             Build.Add<DIInputControllerInstaller>(go, ("inputController", Build.Wire(Build.Object("InputController", go.transform).AddComponent<InputController>())));
             Build.Add<DIResourcesProviderInstaller>(go, ("resourcesProvider", Build.Wire(Build.Object("ResourcesProvider", go.transform).AddComponent<ResourcesProvider>())));
             var videoAds = Build.Wire(Build.Object("VideoAdSystem", go.transform).AddComponent<VideoAdSystem>());

@@ -1,6 +1,6 @@
 // Stand-in for the Kongregate SDK (Kongregate's mobile API: analytics, user services, the Kongregate window): no
-// Kongregate service here; analytics events are kept in memory and logged, the user is a guest, the window is logged.
-// Written for this project.
+// Kongregate service here; analytics events are kept in memory and logged; the user is a guest until the Kongregate
+// window is opened, where a local user signs in and the login is sent to the game's listener object. Written for this project.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,6 +14,7 @@ public class KongregateAPI
     readonly AnalyticsServices analytics = new AnalyticsServices();
     readonly MobileServices mobile = new MobileServices();
     readonly UserServices services = new UserServices();
+    string listenerObject, listenerMethod;
 
     static KongregateAPI() { EngineLoop.onReset += () => api = null; }
 
@@ -36,7 +37,17 @@ public class KongregateAPI
 
     public void SetEventListener(string gameObjectName, string methodName)
     {
+        listenerObject = gameObjectName;
+        listenerMethod = methodName;
         Debug.Log("[Kongregate] events go to " + gameObjectName + "." + methodName);
+    }
+
+    // The SDK's events reach the listener as Unity's messages do: by the object's name.
+    internal void Send(string eventName)
+    {
+        var listener = listenerObject != null ? GameObject.Find(listenerObject) : null;
+        Debug.Log("[Kongregate] sends " + eventName + (listener != null ? " to " + listenerObject + "." + listenerMethod : ": no listener object " + listenerObject));
+        if (listener != null) listener.SendMessage(listenerMethod, eventName);
     }
 
     public void OnPause() { Debug.Log("[Kongregate] paused"); }
@@ -99,14 +110,32 @@ namespace Kongregate
     public class MobileServices
     {
         public void ButtonSetNativeRendering(bool value) { Debug.Log("[Kongregate] button native rendering " + value); }
-        public void OpenKongregateWindow() { Debug.Log("[Kongregate] window opened"); }
+        public void OpenKongregateWindow()
+        {
+            Debug.Log("[Kongregate] window opened");
+            var api = KongregateAPI.GetAPI();
+            if (!api.Services.IsGuest()) return;
+            api.Services.SignIn();
+            api.Send("KONG_API_EVENT_LOGIN_COMPLETE");
+        }
         public void CloseKongregateWindow() { Debug.Log("[Kongregate] window closed"); }
     }
 
     public class UserServices
     {
-        public long GetUserId() { return 0; }
-        public string GetUsername() { return "Guest"; }
-        public bool IsGuest() { return true; }
+        long userId;
+        string username = "Guest";
+
+        public long GetUserId() { return userId; }
+        public string GetUsername() { return username; }
+        public bool IsGuest() { return userId == 0; }
+
+        // Not a Kongregate SDK API: the player signs in through the Kongregate window, as a local user.
+        internal void SignIn()
+        {
+            userId = 1001;
+            username = "KongPlayer1001";
+            Debug.Log("[Kongregate] signed in as " + username + " (" + userId + ")");
+        }
     }
 }

@@ -26,10 +26,10 @@ namespace Zaltanix.Tests
             Debug.logged += logged;
         }
 
-        /// <summary>Boots the game as the host does and runs frames until the condition holds.</summary>
+        /// <summary>Boots the game as the host does, with the tutorial off (the game's RingsGameConfig), and runs frames until the condition holds.</summary>
         protected void Boot(Func<bool> until)
         {
-            Host.Game.Start(Host.Game.RepoRoot());
+            Host.Game.Start(Host.Game.RepoRoot()).Container.Resolve<Zaltanix.Rings.Config.RingsGameConfig>().TutorialDisabled = true;
             RunUntil(until);
         }
 
