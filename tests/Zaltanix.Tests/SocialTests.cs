@@ -229,6 +229,25 @@ namespace Zaltanix.Tests
         }
 
         [Fact]
+        public void SignInThroughTheKongregateWindowSendsTheKongDataToTheServer()
+        {
+            BootToMainMenu();
+            var c = ProjectContext.Instance.Container;
+            var user = c.Resolve<Zaltanix.Rings.Base.RingsUserModel>();
+            Assert.Equal("", user.kongId);
+            c.Resolve<KongregateRingsController>().Open();
+
+            // the server keeps it: a login brings it back
+            bool loggingIn = false;
+            RunUntil(() =>
+            {
+                if (!loggingIn && (loggingIn = true)) c.Resolve<ICallUserController>().Login(() => loggingIn = false, null, null);
+                return user.kongId == KongregateAPI.GetAPI().Services.GetUserId().ToString();
+            });
+            Assert.Equal(KongregateAPI.GetAPI().Services.GetUsername(), user.kongUserName);
+        }
+
+        [Fact]
         public void NickChangeReachesTheServerAndAnEmptyNickShowsTheGamesMessage()
         {
             BootToMainMenu();
