@@ -229,6 +229,25 @@ namespace Zaltanix.Tests
         }
 
         [Fact]
+        public void PurchaseAttemptFromTheShopSendsTheAttemptAndItsFailureUnderOneId()
+        {
+            BootToMainMenu();
+            Host.Player.Press("SHOP");
+            RunUntil(() => Host.Player.Press("GEMS_SMALL/button"));
+            var events = KongregateAPI.GetAPI().Analytics.Events;
+            RunUntil(() => events.Any(e => e.Name == "FinishPurchase"));
+
+            var attempt = events.Single(e => e.Name == "StartPurchase");
+            Assert.Equal("ShopSectionWidget", attempt.Fields["context_of_offer"]);
+            Assert.Equal("USD", attempt.Fields["local_currency_type"]);
+            Assert.Equal(0.99f, attempt.Fields["usd_cost"]);
+            var failure = events.Single(e => e.Name == "FinishPurchase");
+            Assert.Equal("FAIL", failure.Fields["result_code"]);
+            Assert.Equal(attempt.Fields["iap_id"], failure.Fields["iap_id"]);
+            Assert.NotEqual("", failure.Fields["iap_id"]);
+        }
+
+        [Fact]
         public void SignInThroughTheKongregateWindowSendsTheKongDataToTheServer()
         {
             BootToMainMenu();

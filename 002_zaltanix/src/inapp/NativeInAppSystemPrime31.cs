@@ -3,8 +3,9 @@ using UnityEngine;
 
 namespace zaltanix.inapp
 {
-	// The device store reached through the Prime31 plugins. There is no store on this host: the product data come
-	// back empty and a purchase gets the store's answer below, a failure unless a test sets another.
+	// The device store reached through the Prime31 plugins. There is no store on this host: the product data are the
+	// game's in-apps at the prices the game lists (in dollars), and a purchase gets the store's answer below, a failure
+	// unless a test sets another.
 	public abstract class NativeInAppSystemPrime31 : NativeInAppSystem
 	{
 		public PURCHASE_RESULT storeAnswer = PURCHASE_RESULT.ERROR;
@@ -12,7 +13,13 @@ namespace zaltanix.inapp
 		public override void RequestInAppsData()
 		{
 			base.RequestInAppsData();
-			Debug.Log("#InApp# No store on this device: no product data");
+			var data = (Zaltanix.Rings.Base.RingsGameStaticModel)Zenject.ProjectContext.Instance.Container.Resolve<zaltanix.corebase.IGameStaticModel>();
+			foreach (string id in data.InApps)
+			{
+				var inApp = data.GetInApp(id);
+				nativeInApps[inApp.Sku] = new NativeInApp(inApp.Sku, id, inApp.description, "$" + inApp.pseudoprice.ToString(System.Globalization.CultureInfo.InvariantCulture), "$", "USD", inApp.pseudoprice);
+			}
+			Debug.Log("#InApp# No store on this device: the game's " + nativeInApps.Count + " products at the game's prices");
 			OnInAppsDataReceived(nativeInApps);
 			areNativeInAppsLoaded = true;
 		}
