@@ -145,6 +145,7 @@ namespace Host
             {
                 go.SendMessage("OnMouseDown");
                 EasyTouch.RaiseTap(go, Vector2.zero);
+                Input.Tap(Vector2.zero);
             }
             return true;
         }

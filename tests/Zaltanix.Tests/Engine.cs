@@ -22,14 +22,15 @@ namespace Zaltanix.Tests
             probe.Start();
             Environment.SetEnvironmentVariable("ZALTANIX_SERVER_PORT", ((System.Net.IPEndPoint)probe.LocalEndpoint).Port.ToString());
             probe.Stop();
+            Environment.SetEnvironmentVariable("ZALTANIX_TUTORIAL", "off");
             logged = (text, type) => Log.Add(text);
             Debug.logged += logged;
         }
 
-        /// <summary>Boots the game as the host does, with the tutorial off (the game's RingsGameConfig), and runs frames until the condition holds.</summary>
+        /// <summary>Boots the game as the host does and runs frames until the condition holds.</summary>
         protected void Boot(Func<bool> until)
         {
-            Host.Game.Start(Host.Game.RepoRoot()).Container.Resolve<Zaltanix.Rings.Config.RingsGameConfig>().TutorialDisabled = true;
+            Host.Game.Start(Host.Game.RepoRoot());
             RunUntil(until);
         }
 
