@@ -49,7 +49,9 @@ namespace Host
         public static ProjectContext Start(string repoRoot, bool logos = false)
         {
             EngineLoop.ResourcesFolder = Path.Combine(repoRoot, "001_Zaltanix", "Resources");
-            Zaltanix.Server.GameServer.Start(zaltanix.coreserver.CoreServerSettings.ServerPort(), Path.Combine(EngineLoop.ResourcesFolder, "Data"));
+            // a second host on the port of a running one plays against its server (another player of the same game)
+            try { Zaltanix.Server.GameServer.Start(zaltanix.coreserver.CoreServerSettings.ServerPort(), Path.Combine(EngineLoop.ResourcesFolder, "Data")); }
+            catch (System.Net.HttpListenerException) { Debug.Log("GameServer: port " + zaltanix.coreserver.CoreServerSettings.ServerPort() + " in use: playing against the server there"); }
             EngineLoop.onReset -= Zaltanix.Server.GameServer.Stop;
             EngineLoop.onReset += Zaltanix.Server.GameServer.Stop;
             EngineLoop.RegisterResource("ProjectContext", BuildProjectContext);
@@ -71,14 +73,14 @@ namespace Host
             go.SetActive(false);
             var settings = Build.Asset<KernelSettings>(("scenes", Scenes.ToArray()));
             var kernel = Build.Add<Kernel>(go, ("settings", settings));
-            go.AddComponent<AudioController>();
+            Build.Add<AudioController>(go, ("soundSource", go.AddComponent<AudioSource>()), ("musicSource", go.AddComponent<AudioSource>()));
             var notifications = go.AddComponent<LocalPushNotificationApi>();
             var pooled = go.AddComponent<PooledByTypeController>();
             go.AddComponent<DIMessageBusInstaller>();
             Build.Add<DIRingsKernelInstaller>(go, ("settings", settings), ("kernel", kernel), ("notificationApi", notifications),
                 ("gameSettings", Build.Asset<GameSettings>()));
-            // the tutorial's state machine (PlayMaker, job 27) is not written yet: with it off, Game_Rings opens the main menu
-            Build.Add<RingsGameConfigInstaller>(go, ("ringsGameConfigInstaller", Build.Asset<RingsGameConfig>(("TutorialDisabled", true))));
+            // the designers' switch: the tutorial runs for a new player unless ZALTANIX_TUTORIAL=off
+            Build.Add<RingsGameConfigInstaller>(go, ("ringsGameConfigInstaller", Build.Asset<RingsGameConfig>(("TutorialDisabled", System.Environment.GetEnvironmentVariable("ZALTANIX_TUTORIAL") == "off"))));
             Build.Add<DIControllerInstaller>(go, ("pooledByTypeController", pooled));
             go.AddComponent<DIAssetProviderInstaller>();
             Build.Add<DIAnalyticsInstaller>(go, ("settings", Build.Asset<AnalyticsSettings>()));

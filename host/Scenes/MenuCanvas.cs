@@ -100,7 +100,8 @@ namespace Host
             ("InventoryMenuUI.resourcesWidgets", 0), ("RingsMenuUI.ringsWidgets", 0), ("SummonMenuUI.charactersWidgets", 0),
             ("ActivityRewardWidget.rewardSteps", 0), ("CreateLevels.levelsHolder", 0), ("SkillsAnimationTestController.characters", 0),
             ("TaskStartBattle.hideUIForAR", 0), ("AllStatsWidget.statWidgets", 12), ("InboxMenuUI.emptyChildrend", 0), ("AudioCollection.clips", 0),
-            ("ShopMenuUI.shopSections", 0),
+            ("ShopMenuUI.shopSections", 0), ("ActivityRewardWidget.collectButtons", 1),
+            ("QuestMenuUI.togles", 2), ("InventoryEssencesWidget.essences", 6), ("InventoryMemoriesWidget.memories", 3),
         };
 
         static MenuCanvas()
@@ -149,6 +150,7 @@ namespace Host
             SetUpPrefabs(menus);
             setUp?.Invoke(menus);
             Meta.SetUp(menus);
+            MenuParts.SetUp(menus);
             BattleMenus.SetUp(menus);
 
             // the tower's 3D objects are in Tower_Rings only (elsewhere the prefab's links to them are empty)
@@ -158,7 +160,7 @@ namespace Host
             SetUpNamedChildren(menus);
             SetUpButtons(menus);
             foreach (var menu in menus.Values)
-                menu.gameObject.AddComponent<StartHidden>();
+                Host.Build.Ensure<StartHidden>(menu.gameObject);
             return canvas;
         }
 
@@ -277,22 +279,20 @@ namespace Host
             return rect.content;
         }
 
-        // The shop's tabs, in the order of ShopMenuUI.TabBarItems: the store's packs (OFFERS), then a tab for each merchant
-        // of the game data named as a tab (GEMS, RESOURCES: the gold merchant, RUNES, PRESTIGE), each showing its section.
+        // The shop's tabs, in the order of ShopMenuUI.TabBarItems (the code opens them by that index): the store's packs
+        // (OFFERS), the gems merchant, the in-game packs (RESOURCES), the gold merchant's runes (RUNES), the prestige merchant.
         static void SetUp(ShopMenuUI menu, RingsGameStaticModel data)
         {
-            var merchants = data != null ? data.MerchantsIds.ToList() : new List<string>();
             var bar = Host.Build.UIObject("tabBar", menu.transform);
             var group = Host.Build.UIObject("tabGroup", bar.transform).AddComponent<TabGroup>();
             var tabs = new List<RingsTab>();
             foreach (ShopMenuUI.TabBarItems item in Enum.GetValues(typeof(ShopMenuUI.TabBarItems)))
             {
-                var merchant = item == ShopMenuUI.TabBarItems.RESOURCES ? "GOLD" : item.ToString();
-                bool store = item == ShopMenuUI.TabBarItems.OFFERS;
-                if (!store && !merchants.Contains(merchant)) continue;
-                tabs.Add(Host.Build.Child<RingsTab>(group.transform, item + "Tab", new[] { typeof(Button) }, ("shopMenu", menu),
-                    ("section", store ? ShopSectionWidgetData.SHOP_SECTION.INAPPS : ShopSectionWidgetData.SHOP_SECTION.MERCHANTS),
-                    ("merchantID", store ? "" : merchant), ("bigSize", Vector3.one), ("smallSize", Vector3.one * 0.9f), ("transitionTime", 0.2f)));
+                var merchant = item == ShopMenuUI.TabBarItems.RUNES ? "GOLD" : item.ToString();
+                var section = item == ShopMenuUI.TabBarItems.OFFERS ? ShopSectionWidgetData.SHOP_SECTION.INAPPS
+                    : item == ShopMenuUI.TabBarItems.RESOURCES ? ShopSectionWidgetData.SHOP_SECTION.INGAMES : ShopSectionWidgetData.SHOP_SECTION.MERCHANTS;
+                tabs.Add(Host.Build.Child<RingsTab>(group.transform, item + "Tab", new[] { typeof(Button) }, ("shopMenu", menu), ("section", section),
+                    ("merchantID", section == ShopSectionWidgetData.SHOP_SECTION.MERCHANTS ? merchant : ""), ("bigSize", Vector3.one), ("smallSize", Vector3.one * 0.9f), ("transitionTime", 0.2f)));
             }
             Host.Build.Set(group, "tabs", tabs);
             menu.tabBar = Host.Build.Wire(Host.Build.Add<TabBar>(bar, ("tabGroup", group)));
@@ -467,7 +467,7 @@ namespace Host
             var hero = Get<OneCharMenuUI>(menus);
             OnClick(hero, "ElementButton", hero.OnElementClicked);
             OnClick(hero, "RolButton", hero.OnRolClicked);
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < 3; i++)
             {
                 int index = i;
                 OnClick(hero, "RingSlot" + i, () => hero.OnRingSlotClicked(index));

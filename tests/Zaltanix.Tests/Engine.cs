@@ -22,6 +22,7 @@ namespace Zaltanix.Tests
             probe.Start();
             Environment.SetEnvironmentVariable("ZALTANIX_SERVER_PORT", ((System.Net.IPEndPoint)probe.LocalEndpoint).Port.ToString());
             probe.Stop();
+            Environment.SetEnvironmentVariable("ZALTANIX_TUTORIAL", "off");
             logged = (text, type) => Log.Add(text);
             Debug.logged += logged;
         }
