@@ -221,9 +221,11 @@ namespace Zaltanix.Tests
                 "ENEMY_GOLEM", "ENEMY_MINIBAT", "BOSS_DRAGON");
             Assert.Equal(1, C.Resolve<UserController>().GetResourceAmount("boss_runes_1"));
 
-            // the boss altar is built (the last card of the building menu), then its rune summons the dragon
+            // the boss altar is built from its card of the building menu, then its rune summons the dragon
             Press("BuildButton");
-            Press("BuildingCardWidget(Clone)#8");
+            RunUntil(() => Host.Player.Screen().Contains("\"INVOCATION_BOSS\""));
+            var cards = Host.Player.Screen().Split('\n').Where(l => l.Contains("(button) BuildingCardWidget(Clone)")).ToList();
+            Press("BuildingCardWidget(Clone)#" + (cards.FindIndex(l => l.Contains("\"INVOCATION_BOSS\"")) + 1));
             // once built and the camera back, the altar is touched
             Wait(6f);
             Press("INVOCATION_BOSS");
