@@ -67,10 +67,10 @@ namespace Host
             foreach (var (list, view) in new[] { ("resourceWidget", "mainResourcesScrollView"), ("essencesWidget", "essencesScrollView"), ("memoriesWidget", "memoriesScrollView") })
                 Get<Component>(inventory, list).transform.SetParent(Get<GameObject>(inventory, view).transform, false);
 
-            // the shop's section copies its entries from a prefab (a button with its label)
+            // the shop's section copies its entries from a prefab (a button widget: its button and label), not from the scene
             var section = Build.Wire((ShopMenuUI)menus[typeof(ShopMenuUI)]).shopSection;
             section.entryPrefab.gameObject.SetActive(false);
-            section.entryPrefab = Build.Prefab<ButtonWidget>("ShopEntry", w => Build.Ensure<Button>(w.gameObject));
+            section.entryPrefab = Build.Prefab<ButtonWidget>("ShopEntry");
         }
 
         static T Get<T>(object target, string field)
