@@ -233,7 +233,7 @@ namespace Zaltanix.Tests
         {
             BootToMainMenu();
             Host.Player.Press("SHOP");
-            RunUntil(() => Host.Player.Press("GEMS_SMALL/button"));
+            RunUntil(() => Host.Player.Press("GEMS_SMALL"));
             var events = KongregateAPI.GetAPI().Analytics.Events;
             RunUntil(() => events.Any(e => e.Name == "FinishPurchase"));
 
