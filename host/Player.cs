@@ -20,7 +20,7 @@ namespace Host
     {
         const float FindSeconds = 10f;
         float waitUntil;
-        int scenesEntering;
+        string sceneEntering;
         string pending;
         float pendingSince;
 
@@ -28,14 +28,16 @@ namespace Host
         {
             Debug.logged += (text, type) =>
             {
-                if (text.StartsWith("Kernel: entering scene")) scenesEntering++;
-                else if (text.StartsWith("Kernel: scene ") && text.EndsWith(" ready")) scenesEntering--;
+                if (text.StartsWith("Kernel: entering scene ")) sceneEntering = text.Substring("Kernel: entering scene ".Length);
+                else if (text == "Kernel: scene " + sceneEntering + " ready") sceneEntering = null;
             };
         }
 
         public bool Idle { get { return pending == null && Time.unscaledTime >= waitUntil; } }
         /// <summary>The Kernel is up and no scene is being entered (or it has taken past two minutes).</summary>
-        public bool Settled { get { return ProjectContext.HasInstance && scenesEntering <= 0 && Time.frameCount > 2 || Time.unscaledTime > 120f; } }
+        public bool Settled { get { return ProjectContext.HasInstance && !Entering && Time.frameCount > 2 || Time.unscaledTime > 120f; } }
+        // A scene is being entered, unless the tutorial leads the player there (its task waits for the tutorial's end).
+        bool Entering { get { return sceneEntering != null && !Zaltanix.Tasks.TaskInitTutorial.TutorialRunnig; } }
 
         /// <summary>Retries a line whose object is not on the screen yet, for up to ten seconds.</summary>
         public void Frame()
@@ -91,7 +93,7 @@ namespace Host
                 case "press":
                 case "tap":
                     // while a scene is being entered its loading screen covers it: the touch waits for it to be ready
-                    return scenesEntering <= 0 && Press(arg);
+                    return !Entering && Press(arg);
                 case "fill":
                     // the name ends at the first space after which an object of that name is found (names may hold spaces)
                     for (int i = arg.IndexOf(' '); i > 0; i = arg.IndexOf(' ', i + 1))
