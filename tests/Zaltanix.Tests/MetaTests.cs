@@ -463,7 +463,7 @@ namespace Zaltanix.Tests
 
             int gems = User.GetResourceAmount("gems"), gold = User.GetResourceAmount("gold");
             Press("RESOURCESTab");
-            Press("GOLD_FOR_GEMS");
+            Press("GOLD_FOR_GEMS/button");
             Press("acceptResourcesButton");
             RunUntil(() => User.GetResourceAmount("gold") == gold + 5000);
             Assert.Equal(gems - 50, User.GetResourceAmount("gems"));

@@ -233,7 +233,7 @@ namespace Zaltanix.Tests
         {
             BootToMainMenu();
             Host.Player.Press("SHOP");
-            RunUntil(() => Host.Player.Press("GEMS_SMALL"));
+            RunUntil(() => Host.Player.Press("GEMS_SMALL/button"));
             var events = KongregateAPI.GetAPI().Analytics.Events;
             RunUntil(() => events.Any(e => e.Name == "FinishPurchase"));
 
