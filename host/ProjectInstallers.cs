@@ -89,6 +89,7 @@ namespace Host
             {
                 restartTasks.AddComponent<TaskStopAllTutorials>(),
                 restartTasks.AddComponent<TaskStopCallbacks>(),
+                restartTasks.AddComponent<zaltanix.kernel.TaskRestartGame>(),
             };
             var manager = Build.Add<RingsRestartManager>(restart, ("restartTasks", list));
             Build.Add<BindInstance>(go, ("instance", manager), ("contract", BindInstance.Names(typeof(RestartManager))));

@@ -28,6 +28,21 @@ namespace Zaltanix.Tests
         }
 
         [Fact]
+        public void RestartAcceptedStartsTheGameOverWithANewProjectContextAndLogsInAgain()
+        {
+            Boot(() => Log.Contains("Kernel: scene Game_Rings ready"));
+            var first = ProjectContext.Instance;
+            first.Container.Resolve<RestartManager>().Restart();
+            Log.Clear();
+            Assert.True(Host.Player.Press("acceptAlertButton"));
+            RunUntil(() => Log.Contains("Kernel: scene Game_Rings ready"));
+            Assert.NotSame(first, ProjectContext.Instance);
+            Assert.Equal(new[] { "Task started: TaskRestartGame", "Task completed: TaskRestartGame", "Kernel: entering scene Start_Rings" },
+                Log.Where(l => l.StartsWith("Kernel: entering") || l.Contains("TaskRestartGame")).Take(3));
+            Assert.Contains("Logged in to the game server as u1 (Player1001)", Log);
+        }
+
+        [Fact]
         public void InstallerBindingIsInjectedIntoTaskThatThenDoesNotRunAgain()
         {
             Host.Game.Start(Host.Game.RepoRoot());
