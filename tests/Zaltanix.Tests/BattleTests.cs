@@ -118,7 +118,7 @@ namespace Zaltanix.Tests
             // the server counts the level won only when the kills of every wave were sent
             Assert.Equal(1, Player.GetProgressByTemplateId("CHAPTER1_EASY").currentLevel);
             // the end screen shows the level, the loot one icon after another, and the experience
-            RunUntil(() => Host.Player.Screen().Contains("nameText: GOLD_NAME"));
+            RunUntil(() => Host.Player.Screen().Contains("nameText: GOLD\n"));
             Assert.Contains("titelLabel: The Shore - ", Host.Player.Screen());
             Assert.True(Player.GetCharacter(Team[0]).xp > 0 || Player.GetCharacter(Team[0]).level > 0);
 
