@@ -33,21 +33,6 @@ namespace Zaltanix.Tests
 
         static DiContainer C { get { return ProjectContext.Instance.Container; } }
         static BattleManager Battle { get { return Object.FindObjectOfType<BattleManager>(); } }
-        static RingsGameDynamicModel Player { get { return (RingsGameDynamicModel)C.ResolveId<IGameDynamicModel>("localplayer"); } }
-
-        static bool Visible(TYPE_MENU menu)
-        {
-            var m = MenuProvider.GetMenu<BaseMenuUI>(menu);
-            return m != null && m.uiElement.isVisible;
-        }
-
-        void Press(string name)
-        {
-            bool pressed = false;
-            RunUntil(() => pressed || (pressed = Host.Player.Press(name)));
-            EngineLoop.RunFrame(0.05f);
-        }
-
         void Wait(float seconds)
         {
             int frames = 0;

@@ -4,6 +4,10 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using zaltanix.corebase;
+using Zaltanix.Rings.Base;
+using Zaltanix.Rings.UI;
+using Zenject;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -45,6 +49,25 @@ namespace Zaltanix.Tests
                 System.Threading.Thread.Sleep(1);
             }
             Assert.True(condition(), "not reached; log:\n" + string.Join("\n", Log));
+        }
+
+        /// <summary>The player's touch on what the screen shows, waiting for it to appear.</summary>
+        protected void Press(string name)
+        {
+            bool pressed = false;
+            RunUntil(() => pressed || (pressed = Host.Player.Press(name)));
+            EngineLoop.RunFrame(0.05f);
+        }
+
+        protected static bool Visible(TYPE_MENU menu)
+        {
+            var m = MenuProvider.GetMenu<BaseMenuUI>(menu);
+            return m != null && m.uiElement.isVisible;
+        }
+
+        protected static RingsGameDynamicModel Player
+        {
+            get { return (RingsGameDynamicModel)ProjectContext.Instance.Container.ResolveId<IGameDynamicModel>("localplayer"); }
         }
 
         public void Dispose()

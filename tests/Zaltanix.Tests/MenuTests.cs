@@ -18,18 +18,13 @@ namespace Zaltanix.Tests
             Boot(() => Visible(TYPE_MENU.GameMenuUI));
         }
 
-        static bool Visible(TYPE_MENU menu)
-        {
-            var m = MenuProvider.GetMenu<BaseMenuUI>(menu);
-            return m != null && m.uiElement.isVisible;
-        }
-
         static T Resolve<T>()
         {
             return ProjectContext.Instance.Container.Resolve<T>();
         }
 
-        void Press(string name)
+        // pressed at once: what the test presses is on the screen already
+        new void Press(string name)
         {
             Assert.True(Host.Player.Press(name), name + " is not on the screen:\n" + Host.Player.Screen());
             EngineLoop.RunFrame(0.05f);
@@ -131,11 +126,6 @@ namespace Zaltanix.Tests
             Assert.False(Visible(TYPE_MENU.BattleCharacterSelectionMenuUI));
         }
 
-        RingsGameDynamicModel PlayerModel()
-        {
-            return (RingsGameDynamicModel)ProjectContext.Instance.Container.ResolveId<IGameDynamicModel>("localplayer");
-        }
-
         void OpenFirstHero()
         {
             Press("HEROES");
@@ -154,14 +144,14 @@ namespace Zaltanix.Tests
             Assert.True(Visible(TYPE_MENU.RolesPopup));
             var selected = MenuProvider.GetMenu<RolesPopup>(TYPE_MENU.RolesPopup).GetComponentsInChildren<RolEntry>()
                 .Where(e => e.transform.Find("Background").gameObject.activeSelf).Select(e => e.RoleName);
-            Assert.Equal(new[] { PlayerModel().GetSortedCharacters()[0].ROL.ToString() }, selected);
+            Assert.Equal(new[] { Player.GetSortedCharacters()[0].ROL.ToString() }, selected);
         }
 
         [Fact]
         public void ARingSlotBelowTheRingsLevelShowsTheGamesPopupInsteadOfTheRingsMenu()
         {
             BootToMainMenu();
-            PlayerModel().GetMainCharacter().level = 0;
+            Player.GetMainCharacter().level = 0;
             OpenFirstHero();
             Press("RingSlot0");
 

@@ -43,7 +43,6 @@ namespace Zaltanix.Tests
     {
         DiContainer C { get { return ProjectContext.Instance.Container; } }
         UserController User { get { return C.Resolve<UserController>(); } }
-        RingsGameDynamicModel Player { get { return (RingsGameDynamicModel)C.ResolveId<IGameDynamicModel>("localplayer"); } }
         Inventory Inventory(string id) { return C.Resolve<IWarehouse<Inventory>>().Find(id); }
 
         readonly List<int> syncErrors = new List<int>();
@@ -62,14 +61,6 @@ namespace Zaltanix.Tests
             bool done = false;
             task.Run(() => done = true);
             RunUntil(() => done);
-        }
-
-        // The player's touch on what the screen shows (waiting for it to appear).
-        void Press(string name)
-        {
-            bool pressed = false;
-            RunUntil(() => pressed || (pressed = Host.Player.Press(name)));
-            EngineLoop.RunFrame(0.05f);
         }
 
         void Open(TYPE_MENU menu)

@@ -17,13 +17,6 @@ namespace Zaltanix.Tests
             Boot(() => MenuProvider.GetMenu<BaseMenuUI>(TYPE_MENU.GameMenuUI)?.uiElement.isVisible == true);
         }
 
-        void Press(string name)
-        {
-            bool done = false;
-            RunUntil(() => done || (done = Host.Player.Press(name)));
-            EngineLoop.RunFrame(0.05f);
-        }
-
         void Fill(string name, string text)
         {
             bool done = false;
