@@ -42,9 +42,9 @@ namespace Host
         }
 
         /// <summary>
-        /// Starts the game server's stand-in on this machine, registers the project data and scenes with the engine, then
-        /// creates the ProjectContext, which wakes the Kernel; or, as the started program does, opens the logo scene,
-        /// whose end loads Start_Rings and so the ProjectContext.
+        /// Starts the game server's and the chat service's stand-ins on this machine (or plays against those of a running
+        /// host), registers the project data and scenes with the engine, then creates the ProjectContext, which wakes the
+        /// Kernel; or, as the started program does, opens the logo scene, whose end loads Start_Rings and so the ProjectContext.
         /// </summary>
         public static ProjectContext Start(string repoRoot, bool logos = false)
         {
@@ -54,6 +54,11 @@ namespace Host
             catch (System.Net.HttpListenerException) { Debug.Log("GameServer: port " + zaltanix.coreserver.CoreServerSettings.ServerPort() + " in use: playing against the server there"); }
             EngineLoop.onReset -= Zaltanix.Server.GameServer.Stop;
             EngineLoop.onReset += Zaltanix.Server.GameServer.Stop;
+            // the chat service beside it (Photon's one service for every player): a second host chats through the first one's
+            int chatPort;
+            if (!int.TryParse(System.Environment.GetEnvironmentVariable("ZALTANIX_CHAT_PORT"), out chatPort)) chatPort = zaltanix.coreserver.CoreServerSettings.ServerPort() + 1;
+            try { ExitGames.Client.Photon.Chat.ChatServiceLink.Serve(chatPort); }
+            catch (System.Net.HttpListenerException) { ExitGames.Client.Photon.Chat.ChatServiceLink.Reach(chatPort); }
             EngineLoop.RegisterResource("ProjectContext", BuildProjectContext);
             EngineLoop.RegisterScene(Logos.SceneName, Logos.Build);
             EngineLoop.RegisterScene("Start_Rings", StartRings.Build);

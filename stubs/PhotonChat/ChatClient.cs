@@ -1,7 +1,8 @@
-// Stand-in for ExitGames.Client.Photon.Chat.ChatClient (Photon Chat): a client of the in-process chat service
-// (LocalChatService, no network). Its operations reach the service at once; what comes back (connection, channel
-// messages, private messages, friends' status) waits in a queue until the game calls Service(), as Photon does.
-// Written for this project.
+// Stand-in for ExitGames.Client.Photon.Chat.ChatClient (Photon Chat): a client of the chat service (LocalChatService),
+// in this process, or in the host serving it to a second host (ChatServiceLink, over HTTP on 127.0.0.1). Its
+// operations reach the service at once; what comes back (connection, channel messages, private messages, friends'
+// status) waits in a queue until the game calls Service(), as Photon does; Service() also fetches what the other
+// host's service delivered. Written for this project.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -13,6 +14,9 @@ namespace ExitGames.Client.Photon.Chat
     {
         readonly IChatClientListener listener;
         readonly ConcurrentQueue<Action> inbox = new ConcurrentQueue<Action>();
+        internal readonly string id = Guid.NewGuid().ToString("N");
+        // the address of the other host's service it connected to (ChatServiceLink), or null
+        internal string service;
 
         public readonly Dictionary<string, ChatChannel> PublicChannels = new Dictionary<string, ChatChannel>();
         public readonly Dictionary<string, ChatChannel> PrivateChannels = new Dictionary<string, ChatChannel>();
@@ -41,6 +45,7 @@ namespace ExitGames.Client.Photon.Chat
             PublicChannels.Clear();
             PrivateChannels.Clear();
             SetState(ChatState.ConnectingToFrontEnd);
+            service = ChatServiceLink.Reached;
             LocalChatService.Connect(this, appId, appVersion);
             return true;
         }
@@ -61,6 +66,7 @@ namespace ExitGames.Client.Photon.Chat
 
         public void Service()
         {
+            if (CanChat) ChatServiceLink.Send(this, null);
             Action callback;
             while (inbox.TryDequeue(out callback)) callback();
         }

@@ -1,5 +1,6 @@
 // Not a Photon API: the chat service that Photon runs in its cloud, kept in memory in this process for every
-// ChatClient (no network). It keeps the public channels with their subscribers and recent messages (history),
+// ChatClient of it, and for those of a second host through ChatServiceLink (a client of another host's service sends
+// each operation there instead). It keeps the public channels with their subscribers and recent messages (history),
 // delivers published messages to every subscriber (the sender too), private messages to the target user and back
 // to the sender, and each user's online status to the clients that have that user as a friend. EngineLoop.Reset
 // empties it. Written for this project.
@@ -62,6 +63,7 @@ namespace ExitGames.Client.Photon.Chat
 
         public static void Connect(ChatClient client, string appId, string appVersion)
         {
+            if (ChatServiceLink.Send(client, nameof(Connect), appId, appVersion)) return;
             lock (gate)
             {
                 clients[client] = new HashSet<string>();
@@ -77,6 +79,7 @@ namespace ExitGames.Client.Photon.Chat
 
         public static void Disconnect(ChatClient client)
         {
+            if (ChatServiceLink.Send(client, nameof(Disconnect))) return;
             lock (gate)
             {
                 if (!clients.Remove(client)) return;
@@ -92,6 +95,7 @@ namespace ExitGames.Client.Photon.Chat
 
         public static void Subscribe(ChatClient client, string[] names, int messagesFromHistory)
         {
+            if (ChatServiceLink.Send(client, nameof(Subscribe), names, messagesFromHistory)) return;
             lock (gate)
             {
                 if (!clients.ContainsKey(client)) return;
@@ -113,6 +117,7 @@ namespace ExitGames.Client.Photon.Chat
 
         public static void Unsubscribe(ChatClient client, string[] names)
         {
+            if (ChatServiceLink.Send(client, nameof(Unsubscribe), (object)names)) return;
             lock (gate)
             {
                 Channel channel;
@@ -124,6 +129,7 @@ namespace ExitGames.Client.Photon.Chat
 
         public static void Publish(ChatClient client, string channelName, object message)
         {
+            if (ChatServiceLink.Send(client, nameof(Publish), channelName, message)) return;
             lock (gate)
             {
                 Channel channel;
@@ -142,6 +148,7 @@ namespace ExitGames.Client.Photon.Chat
 
         public static void SendPrivate(ChatClient client, string target, object message)
         {
+            if (ChatServiceLink.Send(client, nameof(SendPrivate), target, message)) return;
             lock (gate)
             {
                 foreach (var recipient in ClientsOf(target))
@@ -152,6 +159,7 @@ namespace ExitGames.Client.Photon.Chat
 
         public static void SetStatus(ChatClient client, int status, bool gotMessage, object message)
         {
+            if (ChatServiceLink.Send(client, nameof(SetStatus), status, gotMessage, message)) return;
             lock (gate)
             {
                 Status current;
@@ -168,6 +176,7 @@ namespace ExitGames.Client.Photon.Chat
 
         public static void AddFriends(ChatClient client, string[] friends)
         {
+            if (ChatServiceLink.Send(client, nameof(AddFriends), (object)friends)) return;
             lock (gate)
             {
                 HashSet<string> list;
@@ -184,6 +193,7 @@ namespace ExitGames.Client.Photon.Chat
 
         public static void RemoveFriends(ChatClient client, string[] friends)
         {
+            if (ChatServiceLink.Send(client, nameof(RemoveFriends), (object)friends)) return;
             lock (gate)
             {
                 HashSet<string> list;

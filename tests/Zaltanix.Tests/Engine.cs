@@ -22,10 +22,12 @@ namespace Zaltanix.Tests
         {
             EngineLoop.Reset();
             PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "zaltanix-tests-" + Guid.NewGuid().ToString("N"), "prefs.json");
-            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            probe.Start();
-            Environment.SetEnvironmentVariable("ZALTANIX_SERVER_PORT", ((System.Net.IPEndPoint)probe.LocalEndpoint).Port.ToString());
-            probe.Stop();
+            // free ports for the game server and the chat service
+            var probes = new[] { new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0), new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0) };
+            foreach (var probe in probes) probe.Start();
+            Environment.SetEnvironmentVariable("ZALTANIX_SERVER_PORT", ((System.Net.IPEndPoint)probes[0].LocalEndpoint).Port.ToString());
+            Environment.SetEnvironmentVariable("ZALTANIX_CHAT_PORT", ((System.Net.IPEndPoint)probes[1].LocalEndpoint).Port.ToString());
+            foreach (var probe in probes) probe.Stop();
             Environment.SetEnvironmentVariable("ZALTANIX_TUTORIAL", "off");
             logged = (text, type) => Log.Add(text);
             Debug.logged += logged;

@@ -93,6 +93,33 @@ namespace Zaltanix.Tests
             RunUntil(() => refreshed);
         }
 
+        [Fact]
+        public void ChatOfASecondHostReachesTheFirstHostsServiceForRoomMessagesStatusAndSignals()
+        {
+            BootToMainMenu();
+            var c = ProjectContext.Instance.Container;
+            var room = ChatChannelsController.currentChannel;
+            // a player of a second host: its chat reaches this host's service over HTTP
+            ExitGames.Client.Photon.Chat.ChatServiceLink.Reach(int.Parse(System.Environment.GetEnvironmentVariable("ZALTANIX_CHAT_PORT")));
+            var friend = FriendsChat(c, "Friend");
+            friend.Connect();
+            RunUntil(() => { friend.getChatClient().Service(); return friend.getChatClient().PublicChannels.ContainsKey(room); });
+
+            MenuProvider.GetMenu<ChatMenuUI>(TYPE_MENU.ChatMenuUI).OnSubmit("Hello island");
+            RunUntil(() => { friend.getChatClient().Service(); return friend.GetQueue(room).messageList.Count > 0; });
+            Assert.Equal("Hello island", ((MessageChatData)ChatConfiguration.GetData(friend.GetQueue(room).messageList[0])).Message);
+
+            string nick = c.Resolve<UserController>().GetNick();
+            RunUntil(() => { friend.getChatClient().Service(); return friend.GetFriendStatus(nick) == PhotonChatController.statusChat.BUILDER; });
+
+            bool refreshed = false;
+            var signals = c.Resolve<zaltanix.rings.chat.PrivateChatController>();
+            var onRefreshed = signals.OnRefreshBossesSuccess;
+            signals.OnRefreshBossesSuccess = () => { refreshed = true; onRefreshed?.Invoke(); };
+            friend.getChatClient().SendPrivateMessage(nick, "REFRESH_BOSSES");
+            RunUntil(() => refreshed);
+        }
+
         // Another player's chat, with its own nick.
         static PhotonChatController FriendsChat(DiContainer c, string nick)
         {
@@ -267,7 +294,7 @@ namespace Zaltanix.Tests
         }
 
         [Fact]
-        public void NickChangeReachesTheServerAndAnEmptyNickShowsTheGamesMessage()
+        public void NickChangeReachesTheServerAndTheChatAndAnEmptyNickShowsTheGamesMessage()
         {
             BootToMainMenu();
             var c = ProjectContext.Instance.Container;
@@ -282,6 +309,9 @@ namespace Zaltanix.Tests
             Host.Player.Fill("inputField", "Zaltar");
             Host.Player.Press("AcceptButton");
             RunUntil(() => accepted);
+            // the chat connects again under the new nick (friends and their signals know the player by it)
+            var chat = c.Resolve<IChatController>();
+            RunUntil(() => chat.IsChatConnected() && chat.getChatClient().UserId == "Zaltar#1000");
 
             // the server keeps it: a new login brings it back
             bool loggedIn = false;

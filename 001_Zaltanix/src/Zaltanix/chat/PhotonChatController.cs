@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using UniRx;
 using ExitGames.Client.Photon;
 using ExitGames.Client.Photon.Chat;
 using UnityEngine;
@@ -25,6 +26,7 @@ namespace zaltanix.chat
 		}
 
 		[Inject] private UserController userController;
+		[Inject(Id = "localplayer")] private UserModel userModel;
 
 		private readonly ChatClient client;
 		private readonly ChatChannelsController channelController = new ChatChannelsController();
@@ -32,6 +34,7 @@ namespace zaltanix.chat
 		private readonly Dictionary<string, statusChat> friendsStatus = new Dictionary<string, statusChat>();
 		private int status = (int)statusChat.BUILDER;
 		private bool reconnectionAllowed;
+		private IDisposable nickChanges;
 
 		private Action<string, string> onMessage;
 		private Action onConnected;
@@ -67,7 +70,20 @@ namespace zaltanix.chat
 		public void Connect()
 		{
 			Debug.Log("#Chat# Connecting " + userController.GetNick() + " (region " + chatRegion + ")");
+			if (nickChanges == null)
+				nickChanges = userModel.nick.Subscribe(OnNickChanged);
 			client.Connect(ChatConfiguration.chatAppId, ChatConfiguration.photonChatProtocolVersion, new AuthenticationValues(userController.GetNick()));
+		}
+
+		// The chat knows the player by the nick it connected with: a nick chosen since (the friends menu, the tutorial)
+		// disconnects it, and ChatReconnect connects it again under the new one, as TaskChat does when they differ.
+		private void OnNickChanged(string nick)
+		{
+			if (client.CanChat && nick != client.UserId)
+			{
+				Debug.Log("#Chat# Nick changed to " + nick + ": reconnecting");
+				Disconnect();
+			}
 		}
 
 		public void Reconnect()
@@ -150,7 +166,12 @@ namespace zaltanix.chat
 		public statusChat GetFriendStatus(string nick)
 		{
 			statusChat friendStatus;
-			return friendsStatus.TryGetValue(nick, out friendStatus) ? friendStatus : statusChat.OFFLINE;
+			if (friendsStatus.TryGetValue(nick, out friendStatus))
+				return friendStatus;
+			// a friend made since the chat connected (TaskChat gives the friends then) is followed from now on: its
+			// status comes through OnStatusUpdate
+			client.AddFriends(new[] { nick });
+			return statusChat.OFFLINE;
 		}
 
 		public void SubscribeToMessage(Action<string, string> listener) { onMessage += listener; }
