@@ -172,11 +172,15 @@ namespace UnityEngine
                 foreach (var item in (IList)value) list.Add(CopyValue(item, map, depth + 1));
                 return list;
             }
-            if (type.IsValueType || !type.IsSerializable || typeof(Delegate).IsAssignableFrom(type)) return value;
-            if (map.TryGetValue(value, out var done)) return done;
-            object result;
-            try { result = Activator.CreateInstance(type, true); } catch (MissingMethodException) { return value; }
-            map[value] = result;
+            if (!type.IsSerializable || typeof(Delegate).IsAssignableFrom(type)) return value;
+            // a struct comes boxed as a copy already: its fields are copied in place (references to the clone's)
+            object result = value;
+            if (!type.IsValueType)
+            {
+                if (map.TryGetValue(value, out var done)) return done;
+                try { result = Activator.CreateInstance(type, true); } catch (MissingMethodException) { return value; }
+                map[value] = result;
+            }
             for (var t = type; t != null && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (!f.IsStatic && !f.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(result, CopyValue(f.GetValue(value), map, depth + 1));
