@@ -99,7 +99,7 @@ namespace Zaltanix.Server
             return null;
         }
 
-        // Crafting takes the template's crafting cost and materials once, and makes the quantity asked of the item.
+        // Crafting takes the template's crafting cost and materials times the quantity asked, and makes that quantity of the item.
         static JObject CraftItem(Request r)
         {
             string template = r.Text("staticItemId"), id = r.Text("dynamicItemId");
@@ -107,8 +107,8 @@ namespace Zaltanix.Server
             int quantity = r.Number("quantity");
             if (itemTemplate == null || quantity <= 0) throw new Refused(ItemsInvalidInstanceId);
             if (((string)itemTemplate["crafting_materials"][0]).ToLower().Contains("none")) throw new Refused(ItemsInvalidOperation);
-            r.Player.Spend((string)itemTemplate["crafting_currency"], (int)itemTemplate["crafting_cost"], ItemsCraftingNotEnoughResources);
-            SpendMaterials(r.Player, itemTemplate, true);
+            r.Player.Spend((string)itemTemplate["crafting_currency"], (int)itemTemplate["crafting_cost"] * quantity, ItemsCraftingNotEnoughResources);
+            SpendMaterials(r.Player, itemTemplate, true, quantity);
             JObject item = r.Player.Entry("items", id);
             if (item == null)
             {
@@ -129,18 +129,18 @@ namespace Zaltanix.Server
             JObject itemTemplate = Static("items", (string)item?["templateId"]);
             if (itemTemplate == null) throw new Refused(ItemsInvalidInstanceId);
             if (((string)itemTemplate["crafting_materials"][0]).ToLower().Contains("none")) throw new Refused(ItemsInvalidOperation);
-            SpendMaterials(r.Player, itemTemplate, false);
+            SpendMaterials(r.Player, itemTemplate, false, 1);
             item["level"] = (int)item["level"] + 1;
             return null;
         }
 
         // A material used up leaves its inventory slot when crafting, as the client does.
-        static void SpendMaterials(Player player, JObject itemTemplate, bool freeSlots)
+        static void SpendMaterials(Player player, JObject itemTemplate, bool freeSlots, int times)
         {
             for (int i = 0; i < itemTemplate["crafting_materials"].Count(); i++)
             {
                 string material = (string)itemTemplate["crafting_materials"][i];
-                player.SpendItem(material, (int)itemTemplate["crafting_amount"][i], ItemsSourceItemNotFound, ItemsCraftingInsufficientItems);
+                player.SpendItem(material, (int)itemTemplate["crafting_amount"][i] * times, ItemsSourceItemNotFound, ItemsCraftingInsufficientItems);
                 JObject kept = player.ItemOfTemplate(material);
                 if (freeSlots && (int)kept["quantity"] == 0)
                     foreach (JToken slot in player.Part("inventories").Properties().SelectMany(p => p.Value["slots"]).Where(s => (string)s["item"] == (string)kept["id"]).ToList())

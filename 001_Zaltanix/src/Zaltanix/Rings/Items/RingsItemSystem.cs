@@ -117,7 +117,7 @@ namespace Zaltanix.Rings.Items
             //check energy
             int ownedEnergy = userController.GetResourceAmount(item.GetCraftingCurrency());
             //check crafting cost in energy 
-            if (ownedEnergy < item.GetCraftingCost())
+            if (ownedEnergy < item.GetCraftingCost() * quantity)
             {
 				return zaltanix.ErrorCodes.ItemsCraftingNotEnoughResources;
             }
@@ -139,14 +139,14 @@ namespace Zaltanix.Rings.Items
                 {
                     return zaltanix.ErrorCodes.ItemsSourceItemNotFound;
                 }
-                if (resource.Quantity < craftingMaterialsAmount[i])
+                if (resource.Quantity < craftingMaterialsAmount[i] * quantity)
                 {
                     return zaltanix.ErrorCodes.ItemsCraftingInsufficientItems;
                 }
             }
 
             // substract energy
-            int craftingCost = item.GetCraftingCost();
+            int craftingCost = item.GetCraftingCost() * quantity;
             userController.AddResourceAmount(item.GetCraftingCurrency(), -craftingCost);
             int maxEnergy = userController.GetResourceAmount(item.GetCraftingCurrency());		
  
@@ -156,7 +156,7 @@ namespace Zaltanix.Rings.Items
             {
                 Item resource = resourcesInventory.GetitemByTemplate(
                     craftingMaterialsTemplates[i]);
-                int subamount = craftingMaterialsAmount[i];
+                int subamount = craftingMaterialsAmount[i] * quantity;
                 resource.Quantity -= subamount;
                 if (resource.Quantity == 0)
                 {
@@ -195,11 +195,11 @@ namespace Zaltanix.Rings.Items
                                 typeResource = "essence";
                                 
 
-                            EconomyTransactionsCollector.resourceDigest resourceDigest = economyTransactionsCollector.GetResourceDigest(typeResource, craftingMaterialsTemplates[i], craftingMaterialsAmount[i]);
+                            EconomyTransactionsCollector.resourceDigest resourceDigest = economyTransactionsCollector.GetResourceDigest(typeResource, craftingMaterialsTemplates[i], craftingMaterialsAmount[i] * quantity);
                             resourcesSpent.Add(resourceDigest); 
                         }
 
-                        resourcesSpent.Add(economyTransactionsCollector.GetResourceDigest(typeResource, item.TemplateId, 1));
+                        resourcesSpent.Add(economyTransactionsCollector.GetResourceDigest(typeResource, item.TemplateId, quantity));
 
                     Dictionary<string, object> itemCraftPurchaseCollector = economyTransactionsCollector.CollectEconomy("Craft " + typeResource,
                             "+1 level " + typeResource + " " + item.TemplateId, 
