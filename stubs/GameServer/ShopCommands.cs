@@ -73,8 +73,6 @@ namespace Zaltanix.Server
                 int end = (int?)explorer["sendToExploreEndTime"] ?? 0;
                 if (end == 0 || end > r.Now) throw new Refused(InvalidRequest);
                 Explore(r.Player, explorer);
-                explorer["sendToExploreStartTime"] = 0;
-                explorer["sendToExploreEndTime"] = 0;
                 return null;
             };
             Commands["Explorer/WatchVideo"] = r =>
@@ -181,7 +179,8 @@ namespace Zaltanix.Server
             return null;
         }
 
-        // The explorer finds an amount of each of its tier's loot, between its min and max, and gains experience.
+        // The explorer finds an amount of each of its tier's loot, between its min and max, and gains experience; an
+        // exploration (ended, or cut short by a video) is over.
         static void Explore(Player player, JObject explorer)
         {
             JObject tier = ExplorerTier(explorer);
@@ -190,6 +189,8 @@ namespace Zaltanix.Server
                 loot.Add(player.Give((string)tier["loot"][i], Dice.Next((int)tier["lootMin"][i], (int)tier["lootMax"][i] + 1)));
             explorer["loot"] = loot;
             explorer["experience"] = ((float?)explorer["experience"] ?? 0) + 1;
+            explorer["sendToExploreStartTime"] = 0;
+            explorer["sendToExploreEndTime"] = 0;
         }
     }
 }
