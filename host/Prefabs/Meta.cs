@@ -112,6 +112,12 @@ namespace Host
             transition.craftAreaItemInfo.oneButtonGO = transition.craftAreaItemInfo.twoButtonsGO = null;
             transition.craftAreaSkillInfo.levelList = null;
             WireAll(transition);
+            // a skill's materials show their icon and amount, no name (the code writes them the placeholder "NAME")
+            foreach (var item in transition.craftAreaSkillInfo.itemsList)
+            {
+                UnityEngine.Object.DestroyImmediate(item.textLabel.gameObject);
+                item.textLabel = null;
+            }
             transition.menus = new List<OneCharTransitionController.MenuWithStatus>
             {
                 Area(hero.allStatsWidget, OneCharTransitionController.ONECHAR_MENU_STATUS.STATS),

@@ -22,9 +22,10 @@ namespace Zaltanix.Core.Game.Base.Model.Inbox
 			[JsonProperty]
 			public string text;
 
+			// The text is a key of the MESSAGES sheet (a text that is no key shows as it is).
 			public string GetText()
 			{
-				return text;
+				return LanguageWrapper.Get(text, LanguageSheetType.MESSAGES);
 			}
 		}
 
