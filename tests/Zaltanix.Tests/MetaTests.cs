@@ -189,9 +189,16 @@ namespace Zaltanix.Tests
             RunUntil(() => crafts == 1);
             Assert.Equal(ErrorCodes.ItemsNone, items.CraftItem("IRON_ESSENCE_RARE", crafting, ok => crafts++, 10));
             RunUntil(() => crafts == 2);
+            // each craft takes its materials and energy: three normal essences and two energy for each rare one
             Assert.Equal(11, crafting.GetitemByTemplate("IRON_ESSENCE_RARE").Quantity);
-            Assert.Equal(34, crafting.GetitemByTemplate("IRON_ESSENCE_NORMAL").Quantity);
-            Assert.Equal(energy - 4, User.GetResourceAmount("energy"));
+            Assert.Equal(7, crafting.GetitemByTemplate("IRON_ESSENCE_NORMAL").Quantity);
+            Assert.Equal(energy - 22, User.GetResourceAmount("energy"));
+            // the inventory's rows of essences (copies of its first row) show each essence's own amount
+            Open(TYPE_MENU.InventoryMenuUI);
+            Press("Tab1");
+            var iron = MenuProvider.GetMenu<InventoryMenuUI>(TYPE_MENU.InventoryMenuUI).GetComponentsInChildren<InventoryEssencesWidget>()
+                .Select(row => row.GetComponentsInChildren<TMPro.TMP_Text>().Select(text => text.text).ToList()).Single(texts => texts.Contains("Iron essence"));
+            Assert.Contains("11", iron);
             // an essence without materials cannot be crafted
             Assert.Equal(ErrorCodes.ItemsInvalidOperation, items.CraftItem("IRON_ESSENCE_NORMAL", crafting));
 
@@ -199,7 +206,7 @@ namespace Zaltanix.Tests
             Assert.Equal(ErrorCodes.ItemsNone, items.ImproveItemWithKongregate("it_HERO_FIRE_WARRIOR_slot0", crafting, ok => improved = ok));
             RunUntil(() => improved);
             Assert.Equal(1, C.Resolve<IWarehouse<Item>>().Find("it_HERO_FIRE_WARRIOR_slot0").Level);
-            Assert.Equal(31, crafting.GetitemByTemplate("IRON_ESSENCE_NORMAL").Quantity);
+            Assert.Equal(4, crafting.GetitemByTemplate("IRON_ESSENCE_NORMAL").Quantity);
             Assert.Empty(syncErrors);
         }
 
@@ -280,11 +287,10 @@ namespace Zaltanix.Tests
             Assert.InRange(User.GetResourceAmount("tech") - tech, 100, 300);
             Assert.Equal(1, Player.Explorer.WatchedVideos);
 
-            // sent already: a second send is refused by the server
-            int refused = 0;
-            explorer.SendExplorer(() => { }, error => refused = error);
-            RunUntil(() => refused != 0);
-            Assert.Equal(ErrorCodes.InvalidRequest, refused);
+            // the video ended the exploration: the explorer is sent again
+            bool again = false;
+            explorer.SendExplorer(() => again = true, error => { });
+            RunUntil(() => again);
         }
 
         [Fact]
