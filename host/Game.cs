@@ -61,6 +61,7 @@ namespace Host
             RegisterGameScenes(ref scenesRegistered);
             if (!scenesRegistered) EngineLoop.RegisterScene("Game_Rings", EmptyScene);
             CharacterViews.Register();
+            Views.RegisterBossViews();
             DesignerTools.Register();
             if (!logos) return ProjectContext.Instance;
             UnityEngine.SceneManagement.SceneManager.LoadScene(Logos.SceneName);

@@ -54,6 +54,9 @@ namespace Host
             var selection = (BuildingSelectionMenu)menus[typeof(BuildingSelectionMenu)];
             var build = Build.UIObject("BuildButton", game.transform).AddComponent<UnityEngine.UI.Button>();
             build.onClick.AddListener(() => game.GoNextMenu(selection));
+            // and its cancel button stops choosing where the new building goes, before the camera reaches the place
+            var manager = (BuildingConstructorManager)Build.Shared[typeof(BuildingConstructorManager)];
+            Build.UIObject("CancelBuildButton", game.transform).AddComponent<UnityEngine.UI.Button>().onClick.AddListener(manager.OnPlaceholderCancelled);
             var card = Build.Prefab<BuildingCardWidget>("BuildingCardWidget");
             Click(card.GetComponent<UnityEngine.UI.Button>() ?? card.gameObject.AddComponent<UnityEngine.UI.Button>(), card.ButtonClick);
 

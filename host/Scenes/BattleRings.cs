@@ -146,6 +146,8 @@ namespace Host
             {
                 var button = Host.Build.Child<SkillBattleButton>(skills.transform, "Skill" + i, new[] { typeof(Button), typeof(Image) });
                 button.GetComponent<Button>().onClick.AddListener(button.OnButtonClick);
+                // hidden until ShowButtons shows the skills of the player's character on its turn
+                button.gameObject.SetActive(false);
                 return button;
             }).ToList();
 

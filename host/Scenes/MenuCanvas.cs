@@ -348,7 +348,12 @@ namespace Host
                 Host.Build.Set(Get<EndBattleMenu>(menus), "gachaRingViewPrefab", ringIcon);
             }
             Host.Build.Set(Get<FriendsMenuUI>(menus), "friendPrefab", Host.Build.Prefab<FriendWidget>("FriendWidget", w => Host.Build.UIElementOn(w.gameObject)));
-            Host.Build.Set(Get<FriendsMenuUI>(menus), "suggestedFriendPrefab", Host.Build.Prefab<FriendWidget>("SuggestedFriendWidget", w => Host.Build.UIElementOn(w.gameObject)));
+            Host.Build.Set(Get<FriendsMenuUI>(menus), "suggestedFriendPrefab", Host.Build.Prefab<FriendWidget>("SuggestedFriendWidget", w =>
+            {
+                Host.Build.UIElementOn(w.gameObject);
+                // its invite button sends the suggested player a friend request
+                UnityEditor.Events.UnityEventTools.AddPersistentListener(Host.Build.UIObject("inviteButton", w.transform).AddComponent<Button>().onClick, w.OnInviteClicked);
+            }));
             Host.Build.Set(Get<SalesPopupB>(menus), "smallItemPrefab", offerSmall.gameObject);
             Host.Build.Set(Get<SalesPopupA>(menus), "smallItemPrefab", offerSmall.gameObject);
             Host.Build.Set(Get<SalesPopupA>(menus), "bigItemPrefab", offerBig.gameObject);
@@ -406,6 +411,15 @@ namespace Host
             OnClick(game, "inBoxButton", game.GoInbox);
             OnClick(game, "kongregateZone", game.OnKongregateMenu);
             OnClick(game, "GPlayButton", game.OpenGPlayBadges);
+
+            var chapter = Get<ChapterMenuUI>(menus);
+            foreach (var (name, difficulty) in new[] { ("easyButton", RingsGameStaticModel.DIFFICULT_TYPE.EASY),
+                ("normalButton", RingsGameStaticModel.DIFFICULT_TYPE.MEDIUM), ("hardButton", RingsGameStaticModel.DIFFICULT_TYPE.HARD) })
+            {
+                var widget = chapter.transform.Find(name).GetComponent<DifficultyButtonWidget>();
+                Host.Build.Set(widget, "difficulty", difficulty);
+                OnClick(chapter, name, widget.OnButtonClick);
+            }
 
             var selection = Get<BattleCharacterSelectionMenu>(menus);
             OnClick(selection, "fightButton", selection.OnFightNormal);

@@ -35,14 +35,22 @@ namespace Host
                 EngineLoop.RegisterResource(view, () => CharacterView(view));
                 EngineLoop.RegisterResource("Pool/CharViews/Resources/" + view, () => CharacterView(view));
             }
-            foreach (var view in DataValues("view_name").Distinct())
-                EngineLoop.RegisterResource(view, () => BossView(view));
 
             EngineLoop.RegisterResource("TestUIWidget/" + nameof(TemporaryLabel), () => Widget<TemporaryLabel>());
             EngineLoop.RegisterResource("TestUIWidget/" + nameof(HealthBar), () => Widget<HealthBar>());
             EngineLoop.RegisterResource("TestUIWidget/" + nameof(BuffIcon), () => Widget<BuffIcon>());
             EngineLoop.RegisterResource("TestUIWidget/" + nameof(ArrowButtonWidget), () => Widget<ArrowButtonWidget>(typeof(UnityEngine.UI.Button)));
             EngineLoop.RegisterResource("TestVisualEffects/TestVisualEffect", () => Host.Build.Object("TestVisualEffect"));
+        }
+
+        /// <summary>
+        /// The bosses' island views, by the name the data gives them ("view_name"): registered after the character views
+        /// (CharacterViews.Register), whose boss of the same name they are built on.
+        /// </summary>
+        public static void RegisterBossViews()
+        {
+            foreach (var view in DataValues("view_name").Distinct())
+                EngineLoop.RegisterResource(view, () => BossView(view));
         }
 
         /// <summary>Every string value of the properties with that name in the static data files.</summary>
@@ -79,6 +87,20 @@ namespace Host
                     new ParticlesEvents.ParticlesEvent { time = 3f, typeEvent = ParticlesEvents.PARTICLES_EVENT_TYPE.STOP, particles = new List<ParticleSystem> { invocation } },
                 }));
             }
+            if (id == "INVOCATION_BOSS")
+            {
+                // the altar's orb, hidden until a summon: its animation rises it and, at its end, plays its particles
+                // (OrbInvocation.PlayParticle), after which the summon goes on to the boss island
+                var orb = Host.Build.Object("Orb", go.transform);
+                var particles = Host.Build.Object("OrbParticles", orb.transform).AddComponent<ParticleSystem>();
+                var clip = new AnimationClip { name = "Invocation", length = 2f };
+                clip.AddEvent(new AnimationEvent { time = 2f, functionName = nameof(OrbInvocation.PlayParticle) });
+                var animator = orb.AddComponent<Animator>();
+                animator.runtimeAnimatorController = new RuntimeAnimatorController { animationClips = new[] { clip } };
+                Host.Build.Add<BuildingAnimationHelper>(go, ("orbInvocation", Host.Build.Add<OrbInvocation>(orb, ("particle", particles))),
+                    ("animator", animator), ("trigger", "Invocation"), ("stopTrigger", "StopInvocation"));
+                orb.SetActive(false);
+            }
             return go;
         }
 
@@ -103,13 +125,15 @@ namespace Host
             return go;
         }
 
-        // A boss on the boss island: its view and 3D button, with the charge, appear and spawn particles.
+        // A boss on the boss island: its character view (the battle pool's of that name, where there is one, which the menus
+        // also load by that name) with its 3D button and the island's controller, with the charge, appear and spawn particles.
         static GameObject BossView(string view)
         {
-            var go = Host.Build.Object(view);
-            go.AddComponent<BoxCollider>();
-            go.AddComponent<Button3D>();
-            Host.Build.Wire(go.GetComponent<Button3D>());
+            var character = Resources.Load<GameObject>("Pool/CharViews/Resources/" + view);
+            var go = character != null ? Object.Instantiate(character) : Host.Build.Object(view);
+            go.name = view;
+            Host.Build.Ensure<BoxCollider>(go);
+            Host.Build.Wire(Host.Build.Ensure<Button3D>(go));
             Host.Build.Wire(Host.Build.Add<BossIslandController>(go, ("view", Host.Build.Object("View", go.transform))));
             return go;
         }

@@ -217,6 +217,9 @@ namespace Zaltanix.Tests
             Press("summonWidgets0/button");
             RunUntil(() => Player.GetBoss("BOSS_DRAGON") != null);
             Assert.Equal(0, C.Resolve<UserController>().GetResourceAmount("boss_runes_1"));
+            // the altar's animation, then the camera's flight to the boss appearing on its island, end with the menu back
+            RunUntil(() => Visible(TYPE_MENU.SummonBossMenuUI) && MenuProvider.GetMenu<SummonBossMenuUI>(TYPE_MENU.SummonBossMenuUI).closeButton.interactable);
+            Assert.DoesNotContain("ANIMHELPER NULL", Log);
 
             // the summoned boss opens its zone from the map
             Press("SummonBossMenuUI/closeButton");
