@@ -48,8 +48,7 @@ namespace Zaltanix.Server
                     if (other == null) friend.Remove();
                     else friend.Value = FriendOf(other, r.Now, (bool?)friend.Value["today_gifted"] == true && r.Player.GiftDay == r.Now / 86400);
                 }
-                var suggested = new JObject(Players.Values.Where(p => p != r.Player && friends[p.Nick] == null).Take(5).Select(p => new JProperty(p.Nick, FriendOf(p, r.Now))));
-                r.Player.Dynamic["suggested_friends"] = new JObject { ["friends"] = suggested };
+                Suggest(r.Player, r.Now);
                 return null;
             };
             Commands["Friends/SendGift"] = r =>
@@ -149,6 +148,14 @@ namespace Zaltanix.Server
             JObject inbox = player.Part("inbox");
             if (!(inbox["messages"] is JObject byId)) inbox["messages"] = byId = new JObject();
             return byId;
+        }
+
+        // Up to five other players, not friends yet, suggested to the player (with its data at login and on a refresh).
+        static void Suggest(Player player, int now)
+        {
+            JObject friends = Friends(player);
+            var suggested = new JObject(Players.Values.Where(p => p != player && friends[p.Nick] == null).Take(5).Select(p => new JProperty(p.Nick, FriendOf(p, now))));
+            player.Dynamic["suggested_friends"] = new JObject { ["friends"] = suggested };
         }
 
         static JObject FriendOf(Player player, int now, bool todayGifted = false)

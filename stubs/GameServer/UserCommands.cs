@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the player's account (login, nick, avatar, social link, Kongregate data) and
+// Stand-in for the game's server: the player's account (login, with the players suggested as friends; nick, avatar, social link, Kongregate data) and
 // progress. Written for this project.
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -80,6 +80,7 @@ namespace Zaltanix.Server
             string session = System.Guid.NewGuid().ToString("N");
             Sessions[session] = player;
             r.Player = player;
+            Suggest(player, r.Now);
             player.Sent = null;
             return new JObject { ["session"] = session };
         }
