@@ -22,7 +22,9 @@ namespace Host
                 while ((line = Console.ReadLine()) != null) lines.Add(line);
                 lines.CompleteAdding();
             }) { IsBackground = true };
-            Console.CancelKeyPress += (s, e) => { e.Cancel = true; Application.Quit(); };
+            // (Ctrl+C quits between two frames, as the quit destroys the scenes' objects)
+            bool interrupted = false;
+            Console.CancelKeyPress += (s, e) => { e.Cancel = true; interrupted = true; };
 
             Game.Start(Game.RepoRoot(), logos: true);
             reader.Start();
@@ -30,7 +32,8 @@ namespace Host
             var player = new Player();
             while (!EngineLoop.QuitRequested)
             {
-                if (player.Idle && lines.TryTake(out var line)) player.Execute(line);
+                if (interrupted) Application.Quit();
+                else if (player.Idle && lines.TryTake(out var line)) player.Execute(line);
                 else if (player.Idle && lines.IsCompleted && player.Settled) Application.Quit();
                 EngineLoop.RunFrame(FrameSeconds);
                 player.Frame();

@@ -129,7 +129,7 @@ namespace Host
                 Area(transition.craftAreaSkillInfo, OneCharTransitionController.ONECHAR_MENU_STATUS.SKILLS),
             };
 
-            // the inventory's first line of essences (the fusion crystals) is its template's own
+            // the inventory's first line of essences (the fusion crystals) and of memories are their templates' own
             var inventory = (InventoryMenuUI)menus[typeof(InventoryMenuUI)];
             Build.Wire(inventory);
             var essences = Get<InventoryEssencesWidget>(inventory, "essencesWidget");
@@ -137,6 +137,7 @@ namespace Host
             // an essence's or memory's icon opens its info (the rows copied from these templates call their own copies)
             IconClicks(essences, "essences", essences.OnIconClick);
             var memories = Get<InventoryMemoriesWidget>(inventory, "memoriesWidget");
+            Build.Set(inventory, "memoriesWidgets", new List<InventoryMemoriesWidget> { memories });
             IconClicks(memories, "memories", memories.OnIconClick);
 
             // the message popup's buttons are button widgets (it writes their labels)

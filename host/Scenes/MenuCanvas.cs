@@ -153,9 +153,10 @@ namespace Host
             MenuParts.SetUp(menus);
             BattleMenus.SetUp(menus);
 
-            // the tower's 3D objects are in Tower_Rings only (elsewhere the prefab's links to them are empty)
+            // the tower's 3D objects are in Tower_Rings only (elsewhere the prefab's links to them are empty); the main menu and
+            // the tutorial popup (closed by a touch of itself) have no close button
             foreach (var menu in menus.Values)
-                Host.Build.WireExcept(menu, menu is TowerMenu ? new[] { "createLevels", "dragHandler" } : menu is GameMenuUI ? new[] { "closeButton" } : new string[0]);
+                Host.Build.WireExcept(menu, menu is TowerMenu ? new[] { "createLevels", "dragHandler" } : menu is GameMenuUI || menu is TutorialPopupController ? new[] { "closeButton" } : new string[0]);
             SetUpNestedPrefabs(canvas);
             SetUpNamedChildren(menus);
             SetUpButtons(menus);
@@ -189,7 +190,8 @@ namespace Host
             // the boat sails in the city; the menu shows it by its children's names
             var boat = Host.Build.Object("Boat", city.transform);
             var position = Host.Build.Object("BoatPosition", boat.transform);
-            position.AddComponent<Animator>();
+            // (its arrival, which the explorer's first opening plays, is a blank clip)
+            position.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { animationClips = new[] { new AnimationClip { name = "BoatArrive" } } };
             Host.Build.Object("BoatShadow", position.transform);
             boat.SetActive(false);
             Host.Build.Set(menu, "boatPrefab", boat);

@@ -93,7 +93,16 @@ namespace Zaltanix.Server
             if (r.Player.Nick.Contains("#")) throw new Refused(UserAlreadyHasNick);
             int number = 1000;
             while (Players.Values.Any(p => p.Nick == nick + "#" + number)) number++;
+            string before = r.Player.Nick;
             r.Player.User["nick"] = nick + "#" + number;
+            // a friendship holds whatever the nick: the friends' lists carry the new one (the entry and its today_gifted)
+            foreach (JObject friends in Players.Values.Select(Friends))
+                if (friends[before] is JObject friend)
+                {
+                    friends.Remove(before);
+                    friend["nick"] = r.Player.Nick;
+                    friends[r.Player.Nick] = friend;
+                }
             return null;
         }
     }

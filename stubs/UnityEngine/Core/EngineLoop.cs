@@ -366,6 +366,8 @@ namespace UnityEngine
         {
             QuitRequested = true;
             foreach (var mb in behaviours.ToList()) Message(mb, "OnApplicationQuit", null);
+            // then Unity destroys what is loaded (OnDisable, OnDestroy)
+            foreach (var root in loadedScenes.Concat(new[] { DontDestroyScene }).SelectMany(s => s.roots).ToList()) DestroyNow(root);
             PlayerPrefs.Save();
         }
 
