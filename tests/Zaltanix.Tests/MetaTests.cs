@@ -385,8 +385,10 @@ namespace Zaltanix.Tests
             buy.Call(call => bought = true);
             RunUntil(() => bought);
 
+            // (the quit destroys the project context with the rest)
+            var pushApi = C.Resolve<LocalPushNotificationApi>();
             Application.Quit();
-            var pushes = C.Resolve<LocalPushNotificationApi>().Scheduled;
+            var pushes = pushApi.Scheduled;
             // four energy spent come back at twelve an hour; the free rune with the gold merchant's refresh (four hours);
             // the arena tickets are full: no push for them
             Assert.InRange(pushes.Single(n => n.title == "Energy full").delaySeconds, 1190, 1200);
