@@ -149,7 +149,10 @@ public class ChatWidget : Zaltanix.Rings.UI.BasePopupUI
     {
         Vector3 abajoPos = widgetInitialPosition - new Vector3(0, 100, 0);
         messageWidget.transform.DOLocalMove(abajoPos, 0);
-        messageWidget.SetMessage(queue.Dequeue());
+        if (queue.Count > 0)
+        {
+            messageWidget.SetMessage(queue.Dequeue());
+        }
 
         messageWidget.transform.DOLocalMove(widgetInitialPosition, animationTime).OnComplete(AllowRelauch);
     }
