@@ -65,7 +65,7 @@ public class KongregateRingsController : MonoBehaviour
         {
             var alastSessionStart = PlayerPrefs.GetInt("SessionStartsTime");
             var lastSessionStart = alastSessionStart.ToDateTime();
-            API.Analytics.AddEvent("session_ends", sessionEndsCollector.Collect((int)(DateTime.UtcNow - lastSessionStart).TotalSeconds, lastSessionEnd.ToString(), false));
+            API.Analytics.AddEvent("session_ends", sessionEndsCollector.Collect((int)(lastSessionEnd - lastSessionStart).TotalSeconds, lastSessionEnd.ToString(), false));
             API.Analytics.AddEvent("session_starts", sessionStartsCollector.Collect(false));
         }
         PlayerPrefs.SetInt("SessionStartsTime", currentTimestamp);
