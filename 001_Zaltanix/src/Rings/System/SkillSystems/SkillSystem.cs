@@ -65,6 +65,7 @@ namespace Rings.System.SkillSystems
 			List<EconomyTransactionsCollector.resourceDigest> resourcesDigest = new List<EconomyTransactionsCollector.resourceDigest>() ;
 
 			Dictionary<string, int> dictResult = new Dictionary<string, int>();
+			List<KeyValuePair<Item, int>> deducted = new List<KeyValuePair<Item, int>>();
 			foreach (string resource in moves.resources)
 			{
 				string itemID = resource;
@@ -77,16 +78,19 @@ namespace Rings.System.SkillSystems
                 Item dynResource = (Item)resourcesInventory.GetitemByTemplate(itemID);
 
 				if (dynResource == null){
+					RestoreResources(deducted);
 					return ErrorCodes.SkillsSourceItemNotFound;
 				}
 
 				int? amount = moves.GetAmountNeededForResource(resource);
 				if (amount == null || (amount != null && dynResource.Quantity < amount.GetValueOrDefault()))
 				{
+					RestoreResources(deducted);
 					return ErrorCodes.SkillResourceNoQuantity;
 				}
 
 				dynResource.Quantity -= amount.Value;
+				deducted.Add(new KeyValuePair<Item, int>(dynResource, amount.Value));
 
 				dictResult.Add(itemID, dynResource.Quantity);
 
@@ -167,6 +171,14 @@ namespace Rings.System.SkillSystems
 
 				return true;
 			}
+
+		private void RestoreResources(List<KeyValuePair<Item, int>> deducted)
+		{
+			foreach (KeyValuePair<Item, int> entry in deducted)
+			{
+				entry.Key.Quantity += entry.Value;
+			}
+		}
 
 		private void SendSyncErrorEvent(int errorCode)
 		      {
