@@ -70,7 +70,7 @@ public class TowerTutorial : BaseMenuUI
 	{
 		if (Input.touchCount > 0)
 		{
-			touched = true;
+			if (Input.GetTouch(0).phase == TouchPhase.Began) touched = running;
 			released = false;
 		}
 		if (touched && Input.touchCount == 0)
@@ -86,7 +86,7 @@ public class TowerTutorial : BaseMenuUI
 				released = false;
 				jumpText = true;
 			}
-			else if (Input.GetMouseButtonUp(0))
+			else if (Input.touchCount == 0 && Input.GetMouseButtonDown(0))
 			{
 				released = false;
 				jumpText = true;
