@@ -177,6 +177,7 @@ namespace Zaltanix.Kongregate.Analytics.Collectors
 
         public string GetAndroidID()
         {
+            try {
             AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 
             AndroidJavaObject currentActivity = up.GetStatic<AndroidJavaObject>("currentActivity");
@@ -188,6 +189,10 @@ namespace Zaltanix.Kongregate.Analytics.Collectors
             string android_id = secureSettings.CallStatic<string>("getString", contentResolver, "android_id");
 
             return android_id;
+            }
+            catch (Exception) {
+                return string.Empty;
+            }
         }
     }
 }
