@@ -24,7 +24,7 @@ namespace Zaltanix.Kongregate.Analytics.Collectors
             {
                 mode = "Tower";
             }
-            else if (bc.isTower)
+            else if (!bc.levelName.Contains("TEMPLE"))
             {
                 mode = bc.battleType.ToString();
             }
