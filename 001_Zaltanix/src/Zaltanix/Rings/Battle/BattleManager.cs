@@ -985,11 +985,11 @@ namespace Zaltanix.Rings.Battle
 
 			if (teamId == config.localPlayer.team.teamId)
 			{
-				characters = config.localPlayer.team.battleCharacters;
+				characters = new List<RingsBattleCharacterController>(config.localPlayer.team.battleCharacters);
 			}
 			else
 			{
-				characters = config.battleWaves[currentWaveIndex].enemyPlayer.team.battleCharacters;
+				characters = new List<RingsBattleCharacterController>(config.battleWaves[currentWaveIndex].enemyPlayer.team.battleCharacters);
 			}
 
 			foreach (RingsBattleCharacterController controller in activeCharacters.Values)
@@ -1011,7 +1011,8 @@ namespace Zaltanix.Rings.Battle
 		{
 			List<RingsBattleCharacterController> characters = new List<RingsBattleCharacterController>();
 			characters.AddRange(GetAliveCharactersForTeam(teamId, myTeam, true));
-			characters.AddRange(GetDeadCharactersForTeam(teamId, myTeam));
+			string deadTeamId = myTeam ? teamId : (teamId == config.localPlayer.team.teamId ? config.battleWaves[currentWaveIndex].enemyPlayer.team.teamId : config.localPlayer.team.teamId);
+			characters.AddRange(GetDeadCharactersForTeam(deadTeamId, true));
 
 			return characters;
 		}
