@@ -67,7 +67,7 @@ namespace Zaltanix.Rings.Battle
 			        previousDate = previousDate.AddDays(-1);
 		            if (GetAvailableDays().Contains(previousDate.DayOfWeek) == false)
 					{
-						return (int) (currentTime - previousDate).TotalSeconds;
+						return (int) (currentTime - previousDate.AddDays(1)).TotalSeconds;
 					}
 				}
 
