@@ -183,12 +183,15 @@ namespace Zaltanix.Rings.Camera
 		}
 		public void HidePortraitCamera()
 		{
-			if (animationRunning)
+			if (animationRunning) {
+				StopAllCoroutines ();
 				StartCoroutine ("DoCameraReturnAnimation");
+			}
 		}
 		public void ResetCamera()
 		{
 			if (animationRunning) {
+				StopAllCoroutines ();
 				transform.position = originPosition;
 				transform.rotation = originRotation;
 				this.mainCamera.fieldOfView = 30;
