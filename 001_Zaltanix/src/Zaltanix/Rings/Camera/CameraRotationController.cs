@@ -377,7 +377,7 @@ namespace Zaltanix.Rings.Camera
 
             lookRotationX = Quaternion.LookRotation(direction);
             var eulerX = lookRotationX.eulerAngles;
-            eulerX.x = Mathf.Clamp(eulerX.x, minRotationX, maxRotationX);
+            eulerX.x = Mathf.Clamp(Mathf.DeltaAngle(0, eulerX.x), minRotationX, maxRotationX);
             if (eulerX.x > -1)
             {
                 eulerX.x = -1;
@@ -435,7 +435,7 @@ namespace Zaltanix.Rings.Camera
 
                 lookRotationX = Quaternion.LookRotation(direction);
                 euler = lookRotationX.eulerAngles;
-                euler.x = Mathf.Clamp(euler.x, minRotationX, maxRotationX);
+                euler.x = Mathf.Clamp(Mathf.DeltaAngle(0, euler.x), minRotationX, maxRotationX);
                 if (euler.x > -1)
                 {
                     euler.x = -1;
