@@ -69,14 +69,14 @@ namespace Zaltanix.Rings.Camera
                         break;
                     case TYPE_SHOOT.DEFAULT_PARABOLIC:
                         step = speed * UnityEngine.Time.deltaTime;
-                        transform.Translate(transform.forward * speed * UnityEngine.Time.deltaTime);
+                        transform.Translate(transform.forward * speed * UnityEngine.Time.deltaTime, Space.World);
                         targetRotation = Quaternion.LookRotation(lookAt - transform.position);
                         transform.rotation = Quaternion.Slerp(transform.rotation, targetRotation, step);
                         break;
                     case TYPE_SHOOT.CURVE_PARABOLIC:
                         transform.LookAt(finalTargetLookAt);
                         paraboleIndex = CalculateIndexParabole();
-                        dir = (finalPos - transform.position).normalized;
+                        dir = transform.InverseTransformDirection((finalPos - transform.position).normalized);
 	                    float Xtranslation = parabole.x.Evaluate(paraboleIndex);
 		                float Ytranslation = parabole.y.Evaluate(paraboleIndex);
                         float Ztranslation = parabole.z.Evaluate(paraboleIndex);
