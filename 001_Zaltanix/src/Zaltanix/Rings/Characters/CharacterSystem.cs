@@ -100,7 +100,7 @@ namespace Zaltanix.Rings.Characters
             {
                 return false;
             }
-            var evolutionResources = character.EvolutionResources;
+            var evolutionResources = new List<string>(resourcesToCheck.resourcesSpent.Keys);
             for (int i = 0; i < evolutionResources.Count; i++)
             {
                 string resourceId = evolutionResources[i];
@@ -191,6 +191,7 @@ namespace Zaltanix.Rings.Characters
 
                 userModel.SpendResource(resourceId, resourceAmount);
                 dataToCheck.resourcesSpent.Add(resourceId, userModel.GetResourceAmount(resourceId));
+                dataToCheck.resourcesSpentAmount.Add(resourceId, resourceAmount);
             }
 
             var inventory = gameDynamicModel.inventoryWarehouse.Find("FRAGMENTS");
@@ -204,6 +205,7 @@ namespace Zaltanix.Rings.Characters
 
                 item.Quantity -= cantEvolveIt;
                 dataToCheck.itemsSpent.Add(item, item.Quantity);
+                dataToCheck.itemsSpentAmount.Add(item, cantEvolveIt);
             }
 
             return dataToCheck;
@@ -220,6 +222,8 @@ namespace Zaltanix.Rings.Characters
             internal string baseCharacterId;
             internal Dictionary<string, int> resourcesSpent = new Dictionary<string, int>();
             internal Dictionary<Item, int> itemsSpent = new Dictionary<Item, int>();
+            internal Dictionary<string, int> resourcesSpentAmount = new Dictionary<string, int>();
+            internal Dictionary<Item, int> itemsSpentAmount = new Dictionary<Item, int>();
         }
 
         public int CanInvoke(string id)
@@ -308,16 +312,16 @@ namespace Zaltanix.Rings.Characters
             int gemCount = 0;
             foreach (var resourcePair in resourcesToCheck.resourcesSpent)
             {
-                var resourceChange = economyTransactionsCollector.GetResourceDigest("resource", resourcePair.Key, -resourcesToCheck.resourcesSpent[resourcePair.Key]);
+                var resourceChange = economyTransactionsCollector.GetResourceDigest("resource", resourcePair.Key, -resourcesToCheck.resourcesSpentAmount[resourcePair.Key]);
                 digestList.Add(resourceChange);
                 if (resourcePair.Key == "gold")
                 {
-                    gemCount += resourcesToCheck.resourcesSpent[resourcePair.Key];
+                    gemCount += resourcesToCheck.resourcesSpentAmount[resourcePair.Key];
                 }
             }
             foreach (var item in resourcesToCheck.itemsSpent.Keys)
             {
-                var itemChange = economyTransactionsCollector.GetResourceDigest("items", item.TemplateId, - resourcesToCheck.itemsSpent[item]);
+                var itemChange = economyTransactionsCollector.GetResourceDigest("items", item.TemplateId, - resourcesToCheck.itemsSpentAmount[item]);
                 digestList.Add(itemChange);
             }
             var outgoingTransactionsParameters = economyTransactionsCollector.CollectEconomy(action + " Character", "Character " + action + "ed " + id, 0, -gemCount, economyTransactionsCollector.GetDigestList(digestList), action + " Character");
@@ -343,6 +347,7 @@ namespace Zaltanix.Rings.Characters
 
                 item.Quantity -= cantEvolveIt;
                 dataToCheck.itemsSpent.Add(item, item.Quantity);
+                dataToCheck.itemsSpentAmount.Add(item, cantEvolveIt);
             }
 
             string[] evolutionResources = characterTemplate.InvocationResources;
@@ -354,6 +359,7 @@ namespace Zaltanix.Rings.Characters
 
                 userModel.SpendResource(resourceId, resourceAmount);
                 dataToCheck.resourcesSpent.Add(resourceId, userModel.GetResourceAmount(resourceId));
+                dataToCheck.resourcesSpentAmount.Add(resourceId, resourceAmount);
             }
 
             return dataToCheck;
