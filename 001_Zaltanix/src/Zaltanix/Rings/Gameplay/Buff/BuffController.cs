@@ -286,7 +286,6 @@ namespace Zaltanix.Rings.Gameplay.Buff
 
                 case EffectType.DEFENSE_DEBUFF:
                     statModifier = statFactory.CreateSubMultModifier(RPG.RingsStatType.DEF, string.Empty, ConfigGameplay.BASE_STAT_MODIFIER);
-                    statModifier = statFactory.CreateSubMultModifier(RPG.RingsStatType.SHIELD, string.Empty, 1);
                     break;
 
                 case EffectType.MAGIC_DEFENSE_BUFF:
