@@ -59,7 +59,7 @@ namespace Zaltanix.Rings.Gameplay.Effect
 
         AttackAndDieParams GetCurrentParameters(RingsBattleCharacterController _target)
         {
-            float statToCheck = Mathf.Abs(percentStat);
+            float statToCheck = Mathf.Abs(percentStat) / 100f;
 
             float targetActualStatValue = _target.GetStatValue(stat);           // el valor actual del stat
             float targetMaxStatValue = _target.GetStatBaseValue(stat);          // el valor base del stat
