@@ -61,6 +61,7 @@ namespace Zaltanix.Rings.Gameplay.Effect
 
         void SetBuffConditionOwner(RingsBattleCharacterController effectOwner)
         {
+            SetMainParameters(noBuffParameters);
             switch (model.BuffCondition)
             {
                 case BUFF_CONDITION.DONT_HAVE_ANY:
