@@ -143,7 +143,7 @@ namespace Zaltanix.Rings.Gameplay.Effect
 
         public virtual float CalculateHitPowerToTarget(RingsBattleCharacterController attacker, RingsBattleCharacterController target)
         {
-            AttackAndDieParams parameters = GetCurrentParameters(target);
+            AttackAndDieParams parameters = GetCurrentParameters(attacker);
             ConfigGameplay.HitPower hitPowerData = ConfigGameplay.CalculateHitPower(attacker, target, parameters.stat, parameters.multiplier, parameters.baseStatValue);
 
             return hitPowerData.power;
