@@ -48,8 +48,9 @@ namespace Zaltanix.Rings.Gameplay.Effect
             Debug.Log("#Effect# <color=yellow>-------- " + effectOwner.ID + "  EXECUTES EFFECT CLEAN BUFFS</color>");
             this.battleManager = battleManager;
 
-            int index = Mathf.Clamp(level, 0, model.Probability.Length - 1);
-            float.TryParse(model.Parameters[0], out debuffNumberToClean);
+            int index = Mathf.Clamp(level, 0, model.Parameters.Length - 1);
+            float.TryParse(model.Parameters[index], out debuffNumberToClean);
+            probability = noBuffProb;
 
             if (model.BuffCondition != BUFF_CONDITION.NONE)
             {
