@@ -86,7 +86,7 @@ namespace Zaltanix.Rings.Gameplay.Effect
                 for (int i = 0; i < param.Length; i++)
                 {
                     EffectType buff = param[i].ToEnum<EffectType>(EffectType.DAMAGE);
-                    if (buff != EffectType.PROVOKED && buff != EffectType.POISON_DEBUFF && buff != EffectType.IGNITE_DEBUFF && model.EffectType != EffectType.HEALTH_BUFF)
+                    if (buff != EffectType.PROVOKED && buff != EffectType.POISON_DEBUFF && buff != EffectType.IGNITE_DEBUFF && buff != EffectType.HEALTH_BUFF)
                     {
                         buffs.Add(buff);
                     }
