@@ -21,6 +21,8 @@ namespace Zaltanix.Rings.Gameplay.Effect
         DirectStatParams noBuffParameters;
         DirectStatParams buffparameters;
         ConfigGameplay.STATVALUETYPE baseStatValue;
+        ConfigGameplay.STATVALUETYPE noBuffBaseStatValue;
+        ConfigGameplay.STATVALUETYPE buffBaseStatValue;
         float probability;
         bool haveBuffParameters;
 
@@ -71,16 +73,20 @@ namespace Zaltanix.Rings.Gameplay.Effect
                     haveConditionBuff = false;
                 }
 
+                noBuffBaseStatValue = baseStatValue;
                 noBuffParameters = new DirectStatParams(stat, multiplier, conditionBuff, haveConditionBuff);
                 SetMainParameters(noBuffParameters);
 
                 if (haveBuffParameters)
                 {
                     parsed = bparam[0];
+                    buffBaseStatValue = ConfigGameplay.STATVALUETYPE.CURRENT;
+                    EffectType buffConditionBuff = conditionBuff;
+                    bool buffHaveConditionBuff;
 
                     if (parsed.ToUpper().Contains("BASE"))
                     {
-                        baseStatValue = ConfigGameplay.STATVALUETYPE.BASE;
+                        buffBaseStatValue = ConfigGameplay.STATVALUETYPE.BASE;
                         parsed = parsed.Split('_')[1]; //BASE_ATTACK  or BASE_SPEED  or BASE_MANA
                     }
 
@@ -88,15 +94,15 @@ namespace Zaltanix.Rings.Gameplay.Effect
                     float.TryParse(bparam[1], out multiplier);
                     if (bparam.Length >= 4)
                     {
-                        conditionBuff = bparam[3].ToEnum<EffectType>(EffectType.DAMAGE);
-                        haveConditionBuff = true;
+                        buffConditionBuff = bparam[3].ToEnum<EffectType>(EffectType.DAMAGE);
+                        buffHaveConditionBuff = true;
                     }
                     else
                     {
-                        haveConditionBuff = false;
+                        buffHaveConditionBuff = false;
                     }
 
-                    buffparameters = new DirectStatParams(stat, multiplier, conditionBuff, haveConditionBuff);
+                    buffparameters = new DirectStatParams(stat, multiplier, buffConditionBuff, buffHaveConditionBuff);
                 }
             }
             catch (System.Exception e)
@@ -110,6 +116,7 @@ namespace Zaltanix.Rings.Gameplay.Effect
         protected void SetMainParameters(DirectStatParams newParams)
         {
             parameters = newParams;
+            baseStatValue = object.ReferenceEquals(newParams, buffparameters) ? buffBaseStatValue : noBuffBaseStatValue;
         }
 
         public override List<SkillResultTarget> Execute(BattleManager battleManager, RingsBattleCharacterController effectOwner, EffectTarget skillEffectTarget, RingsSkillModel skillModel = null)
@@ -170,6 +177,7 @@ namespace Zaltanix.Rings.Gameplay.Effect
 
         private void SetBuffConditionOwner(RingsBattleCharacterController effectOwner)
         {
+            SetMainParameters(noBuffParameters);
             switch (model.BuffCondition)
             {
                 case BUFF_CONDITION.DONT_HAVE_ANY:
