@@ -102,12 +102,11 @@ namespace Zaltanix.Rings.Gameplay.Effect
                 EffectType BuffEffectType = (giveToEnemy) ? EffectType.STAT_GIVE : EffectType.STAT_TAKE;
                 SkillResultTarget inst = new SkillResultTarget(BuffEffectType, target, tempGain, false, SkillResultPermanent.PERMANENT, model.Duration[Mathf.Clamp(level, 0, model.Duration.Length - 1)], 0, 0, 0, success, SkillResultIsCritical.REGULAR, SkillResultApplyMode.ONCE, null);
                 results.Add(inst);
-            }
 
-            SkillResultSuccess successS = GetRandomResultSuccess(probability);
-            EffectType BuffEffectTypeS = (!giveToEnemy) ? EffectType.STAT_GIVE : EffectType.STAT_TAKE;
-            SkillResultTarget instS = new SkillResultTarget(BuffEffectTypeS, effectOwner, tempGain, false, SkillResultPermanent.PERMANENT, model.Duration[Mathf.Clamp(level, 0, model.Duration.Length - 1)], 0, 0, 0, successS, SkillResultIsCritical.REGULAR, SkillResultApplyMode.ONCE, null);
-            results.Add(instS);
+                EffectType BuffEffectTypeS = (!giveToEnemy) ? EffectType.STAT_GIVE : EffectType.STAT_TAKE;
+                SkillResultTarget instS = new SkillResultTarget(BuffEffectTypeS, effectOwner, tempGain, false, SkillResultPermanent.PERMANENT, model.Duration[Mathf.Clamp(level, 0, model.Duration.Length - 1)], 0, 0, 0, success, SkillResultIsCritical.REGULAR, SkillResultApplyMode.ONCE, null);
+                results.Add(instS);
+            }
 
             EnqueueOnFinishSkillIfExists(effectOwner, model.SkillWhenFinish, skillEffectTarget, 100f);
 
