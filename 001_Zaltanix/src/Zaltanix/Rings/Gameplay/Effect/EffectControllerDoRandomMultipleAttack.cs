@@ -77,6 +77,9 @@ namespace Zaltanix.Rings.Gameplay.Effect {
 
             var targetCharacters = GetListOfTargets(skillEffectTarget, effectOwner.ID, battleManager, effectOwner.Owner.team.teamId);
             CleanDeadCharacters(ref targetCharacters);
+            if (targetCharacters.Count == 0) {
+                return results;
+            }
 
             var arrayTargetHit = new int[maxHits];//Target index chosen for each hit
 
