@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Zaltanix.Rings.Battle;
 using Zaltanix.Rings.RingsCharacter;
 using Zaltanix.Rings.Gameplay.Buff;
@@ -58,7 +59,7 @@ namespace Zaltanix.Rings.Gameplay.Effect {
                 SkillResultTarget trAux = new SkillResultTarget(EffectType.DIRECT_STAT_CHANGE, effectOwner, valueToSub, false, SkillResultPermanent.NOT_PERMANENT, model.Duration[Mathf.Clamp(level, 0, model.Duration.Length - 1)], 0, 0, 0, SkillResultSuccess.SUCCESS, SkillResultIsCritical.REGULAR, SkillResultApplyMode.ONCE, stat);
                 results.Add(trAux);
 
-                var valuePerTarget = valueToSub / countTargets;
+                var valuePerTarget = valueToSub / targetCharacters.Count(t => !t.ID.Equals(effectOwner.ID));
                 foreach (var target in targetCharacters) {
 
 
