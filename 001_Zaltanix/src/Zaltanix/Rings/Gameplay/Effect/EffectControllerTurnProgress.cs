@@ -39,7 +39,7 @@ namespace Zaltanix.Rings.Gameplay.Effect
 				float probability = model.Probability[index] * 100f;
 			
 				float multiplier;
-				Single.TryParse(model.Parameters[0], out multiplier);
+				Single.TryParse(rawParam, out multiplier);
 			
 				parameters = new AttackAndDieParams(probability,StatType.NONE,multiplier,string.Empty,ConfigGameplay.STATVALUETYPE.CURRENT,0,string.Empty);
 			
