@@ -308,8 +308,9 @@ namespace Zaltanix.Rings.Gameplay.Skill
 				{
 					EffectControllerAttackAndDie ctrlAa = ctrl as EffectControllerAttackAndDie;
 					if (ctrlAa != null) {
-						float hitPower = ctrlAa.CalculateHitPowerToTarget(targetChar, targetChar);
-						damage += ConfigGameplay.CalculateFinalDamage(hitPower, 0, targetChar.GetElementType(), targetChar);
+						RingsBattleCharacterController attackerChar = battleManager.GetActiveCharacterById(attackerId, true) ?? targetChar;
+						float hitPower = ctrlAa.CalculateHitPowerToTarget(attackerChar, targetChar);
+						damage += ConfigGameplay.CalculateFinalDamage(hitPower, 0, attackerChar.GetElementType(), targetChar);
 					}
 				}
 
