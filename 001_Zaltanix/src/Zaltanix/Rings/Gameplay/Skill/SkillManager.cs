@@ -201,12 +201,14 @@ namespace Zaltanix.Rings.Gameplay.Skill
         }
 
 
-        //Returns  the number of skills in the buffer after it has been cleared
+        //Returns  the number of skills that were in the buffer before it has been cleared
         public int RetrieveBufferedSkills()
 		{
 			if(bufferSkillQueue.Count == 0)
 					return 0;
 			
+			int retrievedCount = bufferSkillQueue.Count;
+
 			while(bufferSkillQueue.Count > 0)
 			{
 				mainSkillQueue.Enqueue(bufferSkillQueue.Dequeue());
@@ -214,7 +216,7 @@ namespace Zaltanix.Rings.Gameplay.Skill
 			
 			bufferSkillQueue.Clear();
 			
-			return bufferSkillQueue.Count;
+			return retrievedCount;
 		}
 					
 		public bool HasSkillsInQueue()
