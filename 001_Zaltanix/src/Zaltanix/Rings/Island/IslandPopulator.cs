@@ -133,6 +133,9 @@ namespace Zaltanix.Rings.Island
                         }
                     }
 
+                    if (plhCandidates.Count == 0)
+                        continue;
+
                     GameObject selectedPlh = plhCandidates[UnityEngine.Random.Range(0, plhCandidates.Count)];
                     PopulateGameObject(rCharacterModel, selectedPlh);
                 }
@@ -148,6 +151,9 @@ namespace Zaltanix.Rings.Island
                             }
                         }
                     }
+
+                    if (plhCandidates.Count == 0)
+                        continue;
 
                     GameObject selectedPlh = plhCandidates[UnityEngine.Random.Range(0, plhCandidates.Count)];
                     for(int j = 0; j < plhGroups.Count; j++)
