@@ -132,6 +132,7 @@ namespace Zaltanix.Rings.Items
                 return zaltanix.ErrorCodes.ItemsInvalidOperation;
             }
 
+            bool freesSlot = false;
             for (int i = 0; i < craftingMaterialsTemplates.Length; i++)
             {
                 Item resource = resourcesInventory.GetitemByTemplate(craftingMaterialsTemplates[i]);
@@ -143,6 +144,15 @@ namespace Zaltanix.Rings.Items
                 {
                     return zaltanix.ErrorCodes.ItemsCraftingInsufficientItems;
                 }
+                if (resource.Quantity == craftingMaterialsAmount[i] * quantity)
+                {
+                    freesSlot = true;
+                }
+            }
+
+            if (!freesSlot && !resourcesInventory.CanStoreItem(item))
+            {
+                return zaltanix.ErrorCodes.ItemsInvalidOperation;
             }
 
             // substract energy
