@@ -46,7 +46,7 @@ namespace Zaltanix.Rings.RPG.Skills
         {
             for (int i = 0; i < allSkills.Count; i++)
             {
-                if (allSkills[i].Cooldown == 0)
+                if (!allSkills[i].IsPassiveSkill && allSkills[i].Cooldown == 0)
                 {
                     return true;
                 }
@@ -59,7 +59,7 @@ namespace Zaltanix.Rings.RPG.Skills
             List<int> skillIndexList = new List<int>();
             for (int i = 0; i < allSkills.Count; i++)
 			{
-                if (allSkills[i].Cooldown == 0)
+                if (!allSkills[i].IsPassiveSkill && allSkills[i].Cooldown == 0)
                 {
                     skillIndexList.Add(i);
                 }
