@@ -413,7 +413,7 @@ namespace Zaltanix.Rings.RingsCharacter
 
         public void AddBuff(Buff buff, SkillResultTarget skillResultTarget, RingsBattleCharacterController from)
         {
-            if (this.HasStat(RingsStatType.INMUNE_TO_DEBUFF))
+            if (Buff.IsEffectADebuff(buff.EffectType) && this.HasStat(RingsStatType.INMUNE_TO_DEBUFF))
             {
                 if (GetStatValue(RingsStatType.INMUNE_TO_DEBUFF) != 0)
                 {
