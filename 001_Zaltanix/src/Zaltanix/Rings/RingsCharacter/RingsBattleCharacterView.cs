@@ -120,7 +120,7 @@ namespace Zaltanix.Rings.RingsCharacter
 
         public void Disable()
         {
-            if (healthBar != null && !owner.isBoss)
+            if (healthBar != null && !(owner.isBoss || owner.StaticId.Contains("BOSS")))
             {
                 BattleCanvas._instance.UnloadAndDestroy<HealthBar>(healthBar);
             }
