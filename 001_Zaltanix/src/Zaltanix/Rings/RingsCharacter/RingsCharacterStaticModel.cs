@@ -279,7 +279,7 @@ public class RingsCharacterStaticModelFake : Zaltanix.Rings.RingsCharacter.Rings
     private void SetupFields(System.Type type, string field, object value)
     {
 
-        System.Reflection.FieldInfo[] fieldS = type.GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static);
+        System.Reflection.FieldInfo[] fieldS = type.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static);
         foreach (System.Reflection.FieldInfo finfo in fieldS)
         {
             if (finfo.Name.ToLower().Contains(field))
