@@ -17,9 +17,9 @@ namespace Zaltanix.Rings.Sales
             Container.BindFactory<ISale, SaleFactory>().To<RingsSale>();
             
             Container.Bind<zaltanix.inapp.SalesSystem>().To<RingsSalesSystem>().AsSingle();
-            Container.Bind<zaltanix.inapp.ISalesSystem>().To<RingsSalesSystem>();
+            Container.Bind<zaltanix.inapp.ISalesSystem>().To<RingsSalesSystem>().AsSingle();
             Container.BindAllInterfacesAndSelf<RingsSalesWarehouse>().To<RingsSalesWarehouse>().AsSingle();
-            Container.Bind<RingsSalesSystem>();
+            Container.Bind<RingsSalesSystem>().AsSingle();
             Container.Bind<RingsInAppSystem>().FromInstance(_ringsInAppSystem).AsSingle();
             Container.BindAllInterfacesAndSelf<IncrementalSalesWarehouse>().To<IncrementalSalesWarehouse>().AsSingle();
             Container.BindFactory<IIncrementalSale, IncrementalSaleFactory>().To<IncrementalSale>();
