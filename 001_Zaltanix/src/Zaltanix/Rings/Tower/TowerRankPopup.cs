@@ -249,7 +249,7 @@ namespace Zaltanix.Rings.Tower
                 var data = seasonData[i];
                 if (data.percent != 0 && data.percent < percent)
                 {
-                    if ((float)position / model.tower_ranking.total_elements <= data.percent)
+                    if ((float)position * 100f / model.tower_ranking.total_elements <= data.percent)
                     {
                         percent = data.percent;
                         indexPercent = i;
