@@ -135,7 +135,7 @@ namespace Zaltanix.Rings.Tutorial.Actions
                 Button uiButton = obtainedGO.GetComponent<Button>();
                 if (uiButton != null)
                 {
-                    StartCoroutine(inputModule.WaitAndTimeout(delegate()
+                    inputModule.StartCoroutine(inputModule.WaitAndTimeout(delegate()
                         {
                             uiButton.onClick.Invoke();                     
                             Fsm.Event("OnTouchHandled");
