@@ -42,13 +42,13 @@ namespace Zaltanix.Rings.UI {
 				}
 			}
 
-			if (data.stats.ContainsKey (CRIT_LABEL)) {
+			if (data.stats.ContainsKey (CRIT_LABEL) && k < statWidgets.Count) {
 				StatWidgetData dataModel1 = StatWidgetHelper.GetData (data.assetProvider, CRIT_LABEL, data.stats [CRIT_LABEL], false);
 				statWidgets [k].Initialize (dataModel1);
 				k++;
 			}
 
-			if (data.stats.ContainsKey (CRIT_DMG_LABEL)) {
+			if (data.stats.ContainsKey (CRIT_DMG_LABEL) && k < statWidgets.Count) {
 				StatWidgetData dataModel2 = StatWidgetHelper.GetData (data.assetProvider, CRIT_DMG_LABEL, data.stats [CRIT_DMG_LABEL], false);
 				statWidgets [k].Initialize (dataModel2);
 				k++;
