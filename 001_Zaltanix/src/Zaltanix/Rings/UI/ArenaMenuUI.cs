@@ -298,6 +298,7 @@ namespace Zaltanix.Rings.UI
         {
             base.FreeResources();
             userController.UnSubscribeLocal(ticketsSubscription);
+            ticketsSubscription = null;
             reloadWidget.Dispose();
             seasonArenaWidget.FreeResources();
             ClearGrid();
