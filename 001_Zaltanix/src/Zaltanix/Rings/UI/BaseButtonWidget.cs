@@ -180,6 +180,7 @@ namespace Zaltanix.Rings.UI
             {
                 return;
             }
+            lastClick = DateTime.Now;
             var duration = uiButton != null && uiButton.onClickAnimationSettings.punchScaleEnabled ? uiButton.onClickAnimationSettings.punchScaleDuration : 0;
 
             LaunchFunction(duration, ExecuteClick);
