@@ -153,7 +153,7 @@ namespace Zaltanix.Rings.UI
 
         protected void UnSubscribeUIElementAnimations()
         {
-            if (!subscribedToUIElement)
+            if (subscribedToUIElement)
             {
                 if (inStart != null)
                 {
