@@ -704,7 +704,15 @@ namespace Zaltanix.Rings.UI
 			}
 			name = name + "_CHARACTERS_BUILD2";
 			string[] spawnChars = PlayerPrefsX.GetStringArray(name);
-			if (spawnChars.Length > 0)
+			int lastValid = -1;
+			for (int i = 0; i < spawnChars.Length; i++)
+			{
+				if (((RingsGameDynamicModel)this._gameDynamicModel).GetCharacter(spawnChars[i]) != null)
+				{
+					lastValid = i;
+				}
+			}
+			if (lastValid >= 0)
 			{
 				showingCharacters = true;
 			}
@@ -717,7 +725,7 @@ namespace Zaltanix.Rings.UI
 			{
 				if (((RingsGameDynamicModel)this._gameDynamicModel).GetCharacter(spawnChars[i]) != null)
 				{
-					StartCoroutine(WaitRandomTimeAndShow(spawnChars[i], (float) i / 7, i == spawnChars.Length - 1));
+					StartCoroutine(WaitRandomTimeAndShow(spawnChars[i], (float) i / 7, i == lastValid));
 				}
 			}
 		}
@@ -762,6 +770,7 @@ namespace Zaltanix.Rings.UI
 			AddDynamicCharacters();
 			if (this.fromArena)
 			{
+				this.enemies.Clear();
 				CreateEnemies();
 			}
 			AddEnemies();
