@@ -163,8 +163,8 @@ namespace Zaltanix.Rings.UI {
 
         private void Refresh() {
             levelSceneDropdown.value = _kernel.settings.GetSceneIndexById(_battleLevelStaticModel.sceneId) - FIRST_SCENE_INDEX;
-			currentDifficult = _difficultOptions [0];
-			currentZone = _zoneOptions [0];
+			currentDifficult = currentDifficult ?? _difficultOptions [0];
+			currentZone = currentZone ?? _zoneOptions [0];
 
             playerCharactersWidget.SetBattleWave(_playerCharactersStaticModel);
             playerCharactersWidget.Enable();
@@ -185,7 +185,7 @@ namespace Zaltanix.Rings.UI {
                 }
                 zoneLevelDropdown.ClearOptions();
                 zoneLevelDropdown.AddOptions(_zoneLevelOptions);
-				currentZoneLevel = _zoneLevelOptions [0];
+				currentZoneLevel = _zoneLevelOptions.FirstOrDefault();
             }
         }
 
@@ -434,8 +434,9 @@ namespace Zaltanix.Rings.UI {
 			}else{
 				filteredNamesList = allNamesList;
 			}
-			bool condition = false;
-			int maxCharactersLength = 4;
+			int eligibleCount = filteredNamesList.Where(n => !n.Contains("MAIN") && !n.Contains("TEST")).Distinct().Count();
+			int maxCharactersLength = allowedRepeated && eligibleCount > 0 ? 4 : Math.Min(4, eligibleCount);
+			bool condition = maxCharactersLength == 0;
 			int index = 0;
 			while(!condition)
 			{
