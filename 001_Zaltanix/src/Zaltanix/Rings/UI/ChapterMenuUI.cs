@@ -189,6 +189,8 @@ namespace Zaltanix.Rings.UI
             keepLastLevel = true;
             lastPlayedDifficulty = _levelInfo.difficult;
             zoneKey = _levelInfo.chapterKey.ToString();
+            isTemple = zoneKey.ToUpper().Contains("TEMPLE");
+            isBoss = zoneKey.ToUpper().Contains("BOSS");
             SetupAll();
         }
 
