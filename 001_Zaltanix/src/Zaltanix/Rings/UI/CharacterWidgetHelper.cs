@@ -192,7 +192,7 @@ namespace Zaltanix.Rings.UI
             , RingsCharacterModel _charModel, Action<string> _onClickCallback)
         {
             WidgetHelpers.assetProvider = _assetProvider;
-            string _idStatic = _charModel.Id;
+            string _idStatic = _charModel.TemplateId;
             string _iconCharPath = _charModel.View;
             int _maxLevel = _charModel.MaxLevel;
             int _characterLevel = _charModel.Level+1;
