@@ -141,7 +141,7 @@ namespace Zaltanix.Rings.UI
 
             while (currentTime < duration+0.1f)
             {
-                currentExperience = Mathf.Lerp(startExperience, this.finalExperience, currentTime / duration);
+                currentExperience = Mathf.Lerp(startExperience, this.finalExperience, duration > 0 ? currentTime / duration : 1f);
                 ResizeImageBar(currentExperience / this.maxExperience);
                 currentTime += Time.deltaTime;
                 yield return new WaitForEndOfFrame();
