@@ -102,6 +102,14 @@ namespace Zaltanix.Rings.UI
             }
         }
 
+        private void OnDestroy()
+        {
+            if (subscribedToFriends)
+            {
+                chat.OnStatusFriendChanged -= OnStatusFriendChanged;
+            }
+        }
+
         protected override void InitializeAfterEnable()
         {
             SetupCountDown();
@@ -111,7 +119,7 @@ namespace Zaltanix.Rings.UI
         #region OnClick Functions
         private void SetupCountDown()
         {
-            DateTime midnight = DateTime.Today;
+            DateTime midnight = DateTime.UtcNow.Date;
             var dayEnd = midnight.AddDays(1).AddTicks(-1);
             System.TimeSpan timeLeft = dayEnd.Subtract(DateTime.UtcNow);
 
@@ -286,6 +294,10 @@ namespace Zaltanix.Rings.UI
 
         public void ConfirmDeleteFriends()
         {
+            if (friendsToDelete.Count == 0)
+            {
+                return;
+            }
             string ltitle = LanguageWrapper.Get("BU_DELETE_FRIENDS_TITLE", LanguageSheetType.BUILDER);
             friendsToRefresh = new List<string>();
             string nicks = string.Empty;
@@ -424,7 +436,7 @@ namespace Zaltanix.Rings.UI
                 recentlyInvitedFriends[nick] = timeController.GetServerTimestamp();
                 for (int i = 0; i < recentlyInvitedFriendsList.Count; i++)
                 {
-                    if (recentlyInvitedFriendsList[i].Contains(nick))
+                    if (recentlyInvitedFriendsList[i].StartsWith(nick + "%%%%%", StringComparison.Ordinal))
                     {
                         recentlyInvitedFriendsList[i] = nick + "%%%%%" + timeController.GetServerTimestamp();
                     }
