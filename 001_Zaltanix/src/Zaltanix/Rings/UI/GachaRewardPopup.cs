@@ -35,6 +35,7 @@ namespace Zaltanix.Rings.UI
         [SerializeField] private float widgetsDelay = 0.15f;
         private List<GameObject> widgets;
         private List<GachaPrizesModel> prizes;
+        private Coroutine animateWidgetsRoutine;
 
         public SalePopupAnimationController anim;
 
@@ -48,7 +49,7 @@ namespace Zaltanix.Rings.UI
         protected override void InitializeAfterEnable()
         {
             anim.Play();
-            StartCoroutine(AnimateWidgets());
+            animateWidgetsRoutine = StartCoroutine(AnimateWidgets());
         }
         #endregion
 
@@ -124,7 +125,11 @@ namespace Zaltanix.Rings.UI
 
         public void Dispose()
         {
-            StopCoroutine(AnimateWidgets());
+            if (animateWidgetsRoutine != null)
+            {
+                StopCoroutine(animateWidgetsRoutine);
+                animateWidgetsRoutine = null;
+            }
             parentGrid.DetachChildren();
             foreach (GameObject widget in widgets)
             {
