@@ -102,7 +102,7 @@ namespace Zaltanix.Rings.UI
             for (int i = 0; i < sortedMessagesIds.Count; i++)
             {
                 Message message = coreInBoxSystem.GetMessage(sortedMessagesIds[i]);
-                int timeLeft = message.expiration - _serverTime.GetServerTimestamp();
+                int timeLeft = message != null ? message.expiration - _serverTime.GetServerTimestamp() : 0;
 
                 if (message != null && timeLeft > 0)
                 {
@@ -452,7 +452,7 @@ namespace Zaltanix.Rings.UI
             int newMessages = 0;
             for (int i = 0; i < messageList.Count; i++)
             {
-                if (PlayerPrefs.GetString(MESSAGE_SEEN + messageList[i], string.Empty) != string.Empty)
+                if (PlayerPrefs.GetString(MESSAGE_SEEN + messageList[i], string.Empty) == string.Empty)
                 {
                     newMessages++;
                 }
