@@ -27,6 +27,7 @@ namespace Zaltanix.Rings.UI
         {
             this.ringsStaticModel = ringsStaticModel;
             this._iGameDynamicModel = _iGameDynamicModel;
+            resourceIds.Clear();
             resourceIds.Add(type1.Description());
             resourceIds.Add(type2.Description());
             if (type1 != RESOURCE_TYPE.NONE)
