@@ -240,7 +240,10 @@ namespace Zaltanix.Rings.UI
         {
             base.FreeResources();
 
-            levelUpParticles.gameObject.SetActive(false);
+            if(levelUpParticles != null)
+            {
+                levelUpParticles.gameObject.SetActive(false);
+            }
 
             if(moreIconParticle != null)
             {
