@@ -97,8 +97,8 @@ namespace Zaltanix.Rings.UI
         {
             levelWidget.SetActive(data.level >= 0);
             iconCharacter.sprite = data.iconChar;
-            levelLabel.text = data.level.ToString();
-            nameLabel.text = data.levelLabel;
+            levelLabel.text = data.levelLabel;
+            nameLabel.text = data.name;
             expScroll.size = data.percentExp;
         }
 
