@@ -265,7 +265,7 @@ namespace Zaltanix.Rings.UI
 
         public static ItemInfoPopupUI EnableItemInfoPopup(string _itemID, Action _closeCallback = null, BaseMenuUI _fromMenu = null, bool _isMemory = false)
         {
-            return EnableItemPopup(new ItemInfoPopupData(_itemID, _isMemory, null), _fromMenu);
+            return EnableItemPopup(new ItemInfoPopupData(_itemID, _isMemory, _closeCallback), _fromMenu);
         }
 
         public static ItemInfoPopupUI EnableItemPopup(ItemInfoPopupData _menuData, BaseMenuUI _fromMenu = null)
