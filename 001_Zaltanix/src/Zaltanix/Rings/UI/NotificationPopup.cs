@@ -147,6 +147,12 @@ namespace Zaltanix.Rings.UI
             chat.OnStatusFriendChanged += OnStatusFriendChanged;
         }
 
+        private void OnDestroy()
+        {
+            bus.UnSubscribe<EventQuestCompleted>(OnQuestCompleted);
+            chat.OnStatusFriendChanged -= OnStatusFriendChanged;
+        }
+
         private void OnQuestCompleted (IMessageBusEvent data)
         {
             ProgressDynamicModel p = dynamicModel.GetProgressByTemplateId ("CHAPTER1_EASY");
