@@ -172,6 +172,7 @@ namespace Zaltanix.Rings.UI
                 string desc = LanguageWrapper.Get("ME_ERROR_ITEM_IMPROVE_MSG", LanguageSheetType.MESSAGES);
 
                 MenuProvider.EnablePopup(title, desc);
+                improvingItem = false;
                 return;
             }
 
@@ -188,6 +189,7 @@ namespace Zaltanix.Rings.UI
                 string desc = LanguageWrapper.Get("ME_ERROR_ITEM_MAX_LEVEL_MSG", LanguageSheetType.MESSAGES);
 
                 MenuProvider.EnablePopup(title, desc);
+                improvingItem = false;
                 return;
             }
 
@@ -248,6 +250,10 @@ namespace Zaltanix.Rings.UI
                         RefreshTransition(OneCharTransitionController.ONECHAR_MENU_STATUS.STATS);
                     }
                 }
+            }
+            else if (itemNeeded != null)
+            {
+                itemNeeded.charItem.EquipItem(itemNeeded.itemEquip);
             }
 
             improvingItem = false;
