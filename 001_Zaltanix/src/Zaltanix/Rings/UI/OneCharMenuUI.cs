@@ -400,7 +400,7 @@ namespace Zaltanix.Rings.UI
                 currentEvolveID = id;
                 LaunchFunction(3.4f, CallEvolve);
             }
-            else
+            else if (!inEvolve)
             {
                 string key = ConfigGeneral.GetErrorKey(methodResult);
                 ShowErrorPopup(key);
@@ -432,6 +432,7 @@ namespace Zaltanix.Rings.UI
 
             if (methodResult == zaltanix.ErrorCodes.CharacterNone && !inEvolve)
             {
+                inEvolve = true;
                 if (AudioCollection._instance != null)
                 {
                     AudioCollection._instance.Play("ui_build_summon");
@@ -444,7 +445,7 @@ namespace Zaltanix.Rings.UI
                 currentEvolveID = id;
                 LaunchFunction(3.4f, CallInvoke);
             }
-            else
+            else if (!inEvolve)
             {
                 string key = ConfigGeneral.GetErrorKey(methodResult);
                 ShowErrorPopup(key);
