@@ -8,6 +8,7 @@ namespace Zaltanix.Rings.UI
     {
         private ONECHAR_MENU_STATUS status;
         private ONECHAR_MENU_STATUS lastStatus;
+        private Coroutine enableWidgetRoutine;
 
         public CraftAreaItemInfoWidget craftAreaItemInfo;
 
@@ -53,6 +54,11 @@ namespace Zaltanix.Rings.UI
         {
             MenuWithStatus menuWidget = null;
             bool SameStatus = lastStatus == status;
+            if (enableWidgetRoutine != null)
+            {
+                StopCoroutine(enableWidgetRoutine);
+                enableWidgetRoutine = null;
+            }
             foreach (MenuWithStatus menu in menus)
             {
                 if (menu.status != status)
@@ -73,7 +79,7 @@ namespace Zaltanix.Rings.UI
                 }
                 else
                 {
-                    StartCoroutine(EnableWidget(menuWidget));
+                    enableWidgetRoutine = StartCoroutine(EnableWidget(menuWidget));
                 }
             }
         }
