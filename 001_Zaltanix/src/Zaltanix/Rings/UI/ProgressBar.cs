@@ -37,6 +37,9 @@ namespace Zaltanix.Rings.UI
         }
 
         public void Clear() {
+            foreach (ProgressBarIcon p in activeIcons.Values) {
+                p.UnLoad();
+            }
             activeIcons.Clear();
         }
 
