@@ -20,12 +20,12 @@ namespace Zaltanix.Rings.UI
 
         protected virtual void FillResources()
         {
-            int j = 0;
+            int j = -1;
             for (int i = 0; i < data.model.items.Length && i < resourceWidgets.Count; i++)
             {
                 if (data.model.items[i].Equals("none"))
                 {
-                    j--;
+                    j = i - 1;
                     break;
                 }
                 Sprite crafting = WidgetHelpers.GetResourceSprite(data.model.items[i], data.assetProvider);
@@ -46,15 +46,13 @@ namespace Zaltanix.Rings.UI
                 resourceWidgets[i].Enable();
                 j = i;
             }
-            j++;
-
-            var offset = j;
+            var offset = j + 1;
             for (int i = offset; i < data.model.resources.Length + offset && i < resourceWidgets.Count; i++)
             {
                 int idx = i - offset;
                 if (data.model.resources[idx].Equals("none"))
                 {
-                    j--;
+                    j = i - 1;
                     break;
                 }
 
