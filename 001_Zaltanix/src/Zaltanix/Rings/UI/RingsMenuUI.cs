@@ -527,6 +527,11 @@ namespace Zaltanix.Rings.UI
             StartCoroutine(ChangeSize(currentTab, normalSizeX, normalSizeY));
             StartCoroutine(ChangeSize(tabIndex, bigSizeX, bigSizeY));
             currentTab = tabIndex;
+            if (currentWidgetSelected != -1)
+                ringsWidgets[currentWidgetSelected].SelectRing(false);
+            currentWidgetSelected = -1;
+            canditateBackground.enabled = false;
+            equiButton.SetActive(false);
             RefreshRingsTab();
         }
 
@@ -907,12 +912,14 @@ namespace Zaltanix.Rings.UI
                     if (ringsToSell[i].IsEquipped())
                     {
                         //Hay que quitarlo de la cuenta
-                        character.UnEquipitem(ringSlots[slotId].GetRing());
+                        ItemRing soldRing = ringsToSell[i].GetRing();
+                        int soldSlot = ringSlots.FindIndex(s => s.GetRing() != null && s.GetRing().Id == soldRing.Id);
+                        character.UnEquipitem(soldRing);
                         analyticsProvider.SendEvent(new DesignEvent("RINGS:UNEQUIP:" +
-                        ringSlots[slotId].GetRing().Template.tab_id));
+                        soldRing.Template.tab_id));
                         //Quitamos la referencia de su matriz
-                        ringSlots[slotId].SetRing(null, assetProvider, slotId, OnSlotSelected);
-                        boardWidget.AddRing(slotId, null);
+                        ringSlots[soldSlot].SetRing(null, assetProvider, soldSlot, OnSlotSelected);
+                        boardWidget.AddRing(soldSlot, null);
                         RefreshMainStats();
                         equpipedRings.Add(ringsToSell[i].GetRing().Id);
                     }
