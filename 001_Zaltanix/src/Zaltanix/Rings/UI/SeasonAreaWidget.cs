@@ -94,8 +94,8 @@ namespace Zaltanix.Rings.UI
                         break;
                     }
                     lastTempPosition = tempPosition;
+                    currentRange = (lastTempPosition * 100) / currentTotal;
                     lastRange = currentRange;
-                    currentRange = lastTempPosition * currentTotal / 100;
                 }
                 else
                 {
