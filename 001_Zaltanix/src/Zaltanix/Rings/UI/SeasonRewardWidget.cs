@@ -34,13 +34,13 @@ namespace Zaltanix.Rings.UI
 
         protected override void FillResources()
         {
-            int j = 0;
+            int j = -1;
             int i = 0;
             for (i = 0; i < data.model.items.Length && i < resourceWidgets.Count; i++)
             {
                 if (data.model.items[i].Equals("none"))
                 {
-                    j--;
+                    j = i - 1;
                     break;
                 }
                 Sprite crafting = WidgetHelpers.GetResourceSprite(data.model.items[i], data.assetProvider);
@@ -78,7 +78,7 @@ namespace Zaltanix.Rings.UI
                 int idx = i - offset;
                 if (data.model.resources[idx].Equals("none"))
                 {
-                    j--;
+                    j = i - 1;
                     break;
                 }
 
