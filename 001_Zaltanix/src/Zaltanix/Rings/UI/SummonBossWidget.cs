@@ -121,6 +121,8 @@ namespace Zaltanix.Rings.UI
 
         void Restart()
         {
+            if (data.GetTime().TotalSeconds <= 0)
+                data.countDownMode = false;
             Refresh();
             if ( data.GetTime().TotalSeconds > 0)
             {
