@@ -704,7 +704,7 @@ namespace Zaltanix.Rings.UI
 
 			var listBool = new List<bool>();
 			var _slotsItems = GetSlotItems(_charModel, inventoryWarehouse);
-			foreach(var _it in _slotsItems)
+			foreach(var _it in _slotsItems ?? new List<string>())
             {
 				bool _canCraft = true;
 				bool _hasItems = true;
