@@ -93,7 +93,7 @@ namespace Zaltanix.Rings.Utils
                 }
             }
 
-            if (loopDuration > startLoopTime)
+            if (startLoopTime > 0 && loopDuration > startLoopTime)
             {
                 yield return new WaitForSeconds(particleEvent.time - firstEventTimeAfterLoop);
             }
