@@ -14,6 +14,7 @@ public class followCamera : MonoBehaviour {
 
      void Update () {
 	   
+        position = transform.position;
         position.y = camera.transform.position.y - delta;
         transform.position = position;
 	    
