@@ -61,7 +61,7 @@ namespace Zaltanix.Rings.Gameplay.Effect
 		
 		bool AcomplishCondition(RingsBattleCharacterController _target, float _damage)
 		{
-			float percent = Mathf.Abs(percentStat);
+			float percent = Mathf.Abs(percentStat) / 100f;
 			
 			
 			float currentDr = _target.GetStatValue(stat);
