@@ -294,6 +294,20 @@ namespace Zaltanix.Tests
         }
 
         [Fact]
+        public void ASavedTeamEndingWithAHeroNotOwnedStillLetsTheFightStart()
+        {
+            PlayerPrefsX.SetStringArray("CAMPAING_CHARACTERS_BUILD2", new[] { "HERO_FIRE_WARRIOR", "HERO_DARK_ROGUE" });
+            BootToMainMenu();
+            Press("PLAY");
+            Press("Chapter1");
+            Press("playButton");
+            RunUntil(() => Visible(TYPE_MENU.BattleCharacterSelectionMenuUI));
+            Wait(1f); // the saved team is shown hero after hero
+            Press("fightButton");
+            RunUntil(() => Battle != null && Battle.battleRunning);
+        }
+
+        [Fact]
         public void TurnsGoFirstToTheFastestAndComeBackSoonerToIt()
         {
             var turns = new TurnManager { test = true };
@@ -370,6 +384,16 @@ namespace Zaltanix.Tests
                 Assert.Empty(slime.Buffs);
             }
             Assert.Equal(0f, ConfigGameplay.CalculateFinalDamage(500f, 0f, warrior.GetElementType(), slimes[0]));
+        }
+
+        [Fact]
+        public void AHeroImmuneToDebuffsStillTakesABuff()
+        {
+            EnterFrozenBattle();
+            var warrior = Hero("HERO_FIRE_WARRIOR");
+            warrior.ApplyStatModifier(new StatModifierFactory().CreateAddModifier(RingsStatType.INMUNE_TO_DEBUFF, "imm", 1f, false, EStatValueType.BASIC_TYPE));
+            warrior.CreateBuff(Hero("HERO_NATURE_HEALER"), Result(EffectType.ATTACK_BUFF, warrior, 2));
+            Assert.Equal(EffectType.ATTACK_BUFF, warrior.Buffs.Single().EffectType);
         }
 
         [Fact]

@@ -94,6 +94,22 @@ namespace Zaltanix.Tests
         }
 
         [Fact]
+        public void TheArenasFirstDailyRewardShowsItsGoldInItsFirstResourceWidget()
+        {
+            BootToMainMenu();
+            Press("ARENA");
+            RunUntil(() => Visible(TYPE_MENU.SetDefenseMenu));
+            Press("CharacterInfoWidgetHERO_FIRE_WARRIOR");
+            Press("okButton");
+            RunUntil(() => Visible(TYPE_MENU.ArenaMenuUI));
+            Press("SeasonsButton");
+
+            // (the first daily reward: 3000 gold and no items)
+            var first = MenuProvider.GetMenu<ArenaMenuUI>(TYPE_MENU.ArenaMenuUI).seasonArea.dailyRewards[0].resourceWidgets[0];
+            Assert.Equal("3K", first.amountLabel.text);
+        }
+
+        [Fact]
         public void LeavingTheArenaDefenseEmptyShowsTheGamesPopup()
         {
             BootToMainMenu();

@@ -211,6 +211,20 @@ namespace Zaltanix.Tests
         }
 
         [Fact]
+        public void EssenceIsNotCraftedIntoAFullInventoryAndTakesNeitherEnergyNorMaterials()
+        {
+            BootGame();
+            var crafting = Inventory("CRAFTING");
+            // every free slot of the crafting inventory taken
+            for (int i = crafting.GetItems().Count; i < crafting.Size; i++)
+                crafting.Data.slots.Add(new InventoryDynamicModel.Slot { position = i, item = "it_held_" + i });
+            int energy = User.GetResourceAmount("energy");
+            Assert.Equal(ErrorCodes.ItemsInvalidOperation, C.Resolve<RingsItemSystem>().CraftItem("IRON_ESSENCE_RARE", crafting));
+            Assert.Equal(energy, User.GetResourceAmount("energy"));
+            Assert.Equal(40, crafting.GetitemByTemplate("IRON_ESSENCE_NORMAL").Quantity);
+        }
+
+        [Fact]
         public void RingIsEquippedOnTheHeroAndImprovedForGold()
         {
             BootGame();
