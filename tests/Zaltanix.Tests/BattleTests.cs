@@ -416,6 +416,29 @@ namespace Zaltanix.Tests
         }
 
         [Fact]
+        public void DefenseDebuffLowersTheTargetsDefense()
+        {
+            EnterFrozenBattle();
+            var slime = Enemies()[0];
+            float def = slime.GetStatValue(RingsStatType.DEF);
+            slime.CreateBuff(Hero("HERO_FIRE_WARRIOR"), Result(EffectType.DEFENSE_DEBUFF, slime, 2));
+            Assert.Equal(def * (1f - ConfigGameplay.BASE_STAT_MODIFIER), slime.GetStatValue(RingsStatType.DEF), 3);
+        }
+
+        [Fact]
+        public void ExecuteHitsATargetBelowHalfItsLifeTwiceAsHardAsOneAboveIt()
+        {
+            EnterFrozenBattle();
+            var warrior = Hero("HERO_FIRE_WARRIOR");
+            var slimes = Enemies();
+            warrior.ApplyStatModifier(new StatModifierFactory().CreateAddModifier(RingsStatType.CRIT, "crit", 100f, false, EStatValueType.BASIC_TYPE));
+            slimes[1].ApplyStatModifier(new StatModifierFactory().CreateSubMultModifier(StatType.HP, "hp", 0.6f, true));
+            var execute = C.Resolve<EffectControllerFactory>().CreateEffectController("EF_EXECUTE", 0);
+            float Hit(RingsBattleCharacterController slime) { return execute.Execute(Battle, warrior, new EffectTarget(warrior, new List<RingsBattleCharacterController> { slime }, 0f)).Single().amount; }
+            Assert.Equal(2f * Hit(slimes[0]), Hit(slimes[1]), 3);
+        }
+
+        [Fact]
         public void AiAimsAtTheEnemyItsElementBeatsAndThenAtTheWeakest()
         {
             EnterFrozenBattle();

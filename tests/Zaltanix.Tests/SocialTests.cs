@@ -319,5 +319,29 @@ namespace Zaltanix.Tests
             RunUntil(() => loggedIn);
             Assert.Equal("Zaltar#1000", c.Resolve<UserController>().GetNick());
         }
+
+        [Fact]
+        public void NickInvitedAgainLeavesTheRecentInviteOfALongerNickHoldingItAndTheFriendsMenuStillOpens()
+        {
+            BootToMainMenu();
+            // a new player is first asked a nick
+            Press("FRIENDS");
+            Host.Player.Fill("inputField", "Zaltar");
+            Press("AcceptButton");
+            RunUntil(() => Visible(TYPE_MENU.FriendsMenuUI));
+            foreach (var nick in new[] { "BOBBY", "BOB", "BOB" })
+            {
+                Host.Player.Fill("FriendsMenuUI/inputField", nick);
+                Press("AddFriendButton");
+                // no player has that nick: the game says so
+                Press("acceptAlertButton");
+            }
+            Press("FriendsMenuUI/closeButton");
+            RunUntil(() => Visible(TYPE_MENU.GameMenuUI));
+            // opened again as its button does (the button lets no second touch through within half a second)
+            MenuProvider.GetMenu<GameMenuUI>(TYPE_MENU.GameMenuUI).GoFriends();
+            RunUntil(() => Visible(TYPE_MENU.FriendsMenuUI));
+            Assert.Contains(PlayerPrefsX.GetStringArray("RECENTLY_INVITED_FRIENDS_ARRAY"), e => e.StartsWith("BOBBY%%%%%"));
+        }
     }
 }
