@@ -190,6 +190,10 @@ namespace Zaltanix.Tests
             Assert.True(Battle.GetBattleConfig().isTower);
             // the heroes who climbed a floor rest before the next one
             RunUntil(() => !Battle.pendingCallStart);
+            // asking for the dead of a team leaves its roster whole
+            var roster = Battle.GetBattleConfig().localPlayer.team.battleCharacters;
+            Battle.GetDeadCharactersForTeam(Battle.GetBattleConfig().localPlayer.team.teamId, true);
+            Assert.Equal(Team.Length, roster.Count);
             Assert.All(Team, id => Assert.True(((RingsCharacterDynamicModel)Player.GetCharacter(id)).TowerNextAvailableTime > 0));
 
             PlayOnAutoToTheEnd();

@@ -166,6 +166,7 @@ namespace Zaltanix.Tests
             var knight = C.Resolve<IWarehouse<RingsCharacterModel>>().Find("HERO_LIGHT_KNIGHT");
             Assert.Equal("HERO_LIGHT_KNIGHT_4", knight.TemplateId);
             Assert.Equal(gold - 4000, User.GetResourceAmount("gold"));
+            Assert.Equal(-4000, global::KongregateAPI.GetAPI().Analytics.Events.Last(e => e.Name == "economy_transactions").Fields["soft_currency_change"]);
             Assert.Equal(0, Inventory("FRAGMENTS").GetitemByTemplate("fragment_HERO_LIGHT_KNIGHT").Quantity);
 
             bool? recruited = null;

@@ -236,6 +236,8 @@ namespace Zaltanix.Tests
             var playStarts = events.Last(e => e.Name == "play_starts");
             Assert.Equal(playStarts.Fields["play_id"], playEnds.Fields["play_id"]);
             Assert.Equal("CHAPTER1_EASY_1", playEnds.Fields["map_name"]);
+            Assert.Equal("CAMPAIGN", playStarts.Fields["mode"]);
+            Assert.Equal("CAMPAIGN", playEnds.Fields["mode"]);
             Assert.Equal(config.Energy, playEnds.Fields["pve_energy_used"]);
             Assert.Equal(false, playEnds.Fields["is_pvp"]);
             Assert.Equal(JsonConvert.SerializeObject(new[] { "HERO_FIRE_WARRIOR" }), playEnds.Fields["player_loadout"]);
