@@ -30,8 +30,8 @@ namespace Zaltanix.ExtensionMethods {
 				target += 7;
 			}
 
-			var sadn = target-start;
-			return from.AddDays(sadn);
+			var daysAhead = target-start;
+			return from.AddDays(daysAhead);
 		}
 	}
 
