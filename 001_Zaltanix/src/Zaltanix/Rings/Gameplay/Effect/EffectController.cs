@@ -193,8 +193,7 @@ namespace Zaltanix.Rings.Gameplay.Effect{
             }
 
 
-            AttackAndDieParams errParam = new AttackAndDieParams(prob, stat, value, math, _statValueType, bonusEnergy, _onDeathSkill);
-            return errParam;
+            return new AttackAndDieParams(prob, stat, value, math, _statValueType, bonusEnergy, _onDeathSkill);
         }
     }
 }
