@@ -170,7 +170,7 @@ namespace Zaltanix.Rings.Gameplay
 						RingsBattleCharacterController enemyBM = _modelFactory.CreateCharacterControllerByCharacterModel(enemyModel, enemyPlayer);
 						enemyPlayer.team.battleCharacters.Add(enemyBM);
 					}
-					chat.SetStatus(1004);
+					chat.SetStatus((int)PhotonChatController.statusChat.ARENA);
 				}	
 				else
 				{
@@ -187,7 +187,7 @@ namespace Zaltanix.Rings.Gameplay
 						enemyPlayer.team.battleCharacters.Add(enemyBm);
 					}
 					
-					chat.SetStatus(1001);
+					chat.SetStatus((int)PhotonChatController.statusChat.CAMPAIGN);
 				}
 				
 				battleConfig.battleWaves.Add(battleWave);

@@ -174,7 +174,7 @@ namespace Zaltanix.Rings.UI
 			ShowKongregateZone();
 
 			if (chat.StatusChat!=PhotonChatController.statusChat.BUILDER) {
-				chat.SetStatus(1000);
+				chat.SetStatus((int)PhotonChatController.statusChat.BUILDER);
 			}
 
 			ShowTechResources();
