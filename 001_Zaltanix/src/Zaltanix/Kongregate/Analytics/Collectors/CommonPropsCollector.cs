@@ -72,7 +72,7 @@ namespace Zaltanix.Kongregate.Analytics.Collectors
             SetProp(CommonFieldsFields.max_pvp_energy, 0);
             SetProp(CommonFieldsFields.player_level, gameModel.GetMainCharacter().level);
             int progress_level = GameModel.GetProgressLevel("tutorial_RingsTutorial");
-            SetProp(CommonFieldsFields.tutorial_completed, progress_level == 100000);
+            SetProp(CommonFieldsFields.tutorial_completed, progress_level == Zaltanix.Controllers.Tutorial.TutorialController.COMPLETED_PROGRESS_LEVEL);
             SetProp(CommonFieldsFields.player_id, gameData.LocalUserId);
             SetProp(CommonFieldsFields.server_player_id, gameData.LocalUserId);
             SetProp(CommonFieldsFields.total_spent_in_usd, statistics.GetProgressValue("TOTAL_USD", 0));

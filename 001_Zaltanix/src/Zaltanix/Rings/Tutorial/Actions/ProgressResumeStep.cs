@@ -13,7 +13,7 @@ namespace Zaltanix.Rings.Tutorial.Actions
             TutorialController tutorialController = Owner.GetComponent<TutorialController>();
             int progress = tutorialController.GetProgress();
 
-            if (progress > maxProgressLevel.Value || progress == 100000)
+            if (progress > maxProgressLevel.Value || progress == TutorialController.COMPLETED_PROGRESS_LEVEL)
             {
                 return false;
             }

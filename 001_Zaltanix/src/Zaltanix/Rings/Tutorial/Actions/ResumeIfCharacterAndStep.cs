@@ -14,7 +14,7 @@ namespace Zaltanix.Rings.Tutorial.Actions
             TutorialController tutorialController = Owner.GetComponent<TutorialController>();
             int progress = tutorialController.GetProgress();
 
-            if (progress > maxProgressLevel.Value|| progress == 100000 || tutorialController.characterWarehouse.Find(character) != null)
+            if (progress > maxProgressLevel.Value|| progress == TutorialController.COMPLETED_PROGRESS_LEVEL || tutorialController.characterWarehouse.Find(character) != null)
             {
                 return false;
             }

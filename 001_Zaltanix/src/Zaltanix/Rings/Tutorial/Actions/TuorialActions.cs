@@ -269,7 +269,7 @@ namespace Zaltanix.Rings.Tutorial.Actions
             var userModel = tc.userModel;
             userModel.isTutorialRunning = false;
             userModel.currentTutorialId = null;
-            tc.SetProgress(100000);
+            tc.SetProgress(TutorialController.COMPLETED_PROGRESS_LEVEL);
             TaskInitTutorial.TutorialRunnig = false;
             tc.TrackTutorialCompletion();            
         }
