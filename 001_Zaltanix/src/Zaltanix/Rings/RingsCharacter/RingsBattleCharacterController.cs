@@ -207,8 +207,7 @@ namespace Zaltanix.Rings.RingsCharacter
 
         public bool IsStunned()
         {
-            var buff = this.buffController.HasBuff(EffectType.STUN);
-            return buff;
+            return this.buffController.HasBuff(EffectType.STUN);
         }
 
         public void InitializeForBattle()

@@ -58,8 +58,7 @@ namespace Zaltanix.Rings.UI
             {
                 if (menuStack.Count > 0)
                 {
-                    var _pop = menuStack.Pop();
-                    return _pop;
+                    return menuStack.Pop();
                 }
             }
             return null;

@@ -215,9 +215,7 @@ namespace Zaltanix.Rings.UI
 
 		private int GetAmount (GachaSpinStaticModel _model)
 		{
-			GachaSpinStaticModel model = _model;
-			int viAmount = _userController.GetResourceAmount(model.resource);
-			return viAmount;
+			return _userController.GetResourceAmount(_model.resource);
 		}
 
 		private Sprite GetResourceIcon (string _resourceID)

@@ -49,7 +49,7 @@ namespace Zaltanix.Rings.Gameplay.Effect {
             CleanDeadCharacters(ref targetCharacters);
 
             var valueToPass = 0f;
-            var countTargets = (int)targetCharacters.Count;
+            var countTargets = targetCharacters.Count;
             if (countTargets > 0) {
 
                 float owningValue = effectOwner.GetStatValue(parameters.ownParams.stat);

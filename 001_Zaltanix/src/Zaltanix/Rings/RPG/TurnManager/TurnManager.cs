@@ -102,8 +102,7 @@ namespace Zaltanix.Rings.RPG.TurnManager
         //This function should be only used before the execution of a turn.If we are just triying to predict more turns we should call the private one: GetNextTurn();
         public List<TurnCharacter> NextTurn()
         {
-            List<TurnCharacter> next = GetNextTurn();
-            return next;
+            return GetNextTurn();
         }
 
         private List<TurnCharacter> GetNextTurn(List<TurnCharacter> _characters = null)
