@@ -1,4 +1,4 @@
-// The chat in Game_Rings (job 24): the room's message list sits inside the chat menu's message area (the area fills it
+// The chat in Game_Rings: the room's message list sits inside the chat menu's message area (the area fills it
 // and reloads its scroller); the message prefabs hold their nick colours; SpecialEventsHandler posts a summon of a
 // rarity of 4 or more (and an evolution) to the current room and its history. The chat connects during the boot.
 using UnityEngine;

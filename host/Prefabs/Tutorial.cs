@@ -1,4 +1,4 @@
-// The tutorial's state machine (job 27), built from game data: Resources/Data/Tutorial/<tutorialId>.json lists the
+// The tutorial's state machine, built from game data: Resources/Data/Tutorial/<tutorialId>.json lists the
 // states, each with the first commit's tutorial actions (Zaltanix.Rings.Tutorial.Actions, by class name) and their
 // field values, and the events that lead to other states. This is what the PlayMakerFSM component of the Tutorial
 // prefab would hold; TutorialController runs it.

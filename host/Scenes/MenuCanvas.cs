@@ -82,7 +82,7 @@ namespace Host
             (nameof(TYPE_MENU.NotificationPopupUI), typeof(NotificationPopupUI)),
             (nameof(TYPE_MENU.SelectTeam), typeof(SelectTeam)),
             (nameof(TYPE_MENU.BattleEditorMenu), typeof(BattleEditorMenu)),
-            // designer menus that no TYPE_MENU value names (job 13): found by their objects' names
+            // designer menus that no TYPE_MENU value names: found by their objects' names
             ("LevelMenu", typeof(LevelMenu)),
             ("SkillsTestMenu", typeof(SkillsTestMenu)),
             ("ProjectilesTestMenu", typeof(ProjectilesTestMenu)),

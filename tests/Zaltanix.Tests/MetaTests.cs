@@ -37,7 +37,7 @@ using Zenject;
 
 namespace Zaltanix.Tests
 {
-    // The meta jobs (island, summons, heroes, items and rings, shop, merchant, explorer, quests, inbox and friends)
+    // The meta systems (island, summons, heroes, items and rings, shop, merchant, explorer, quests, inbox and friends)
     // through the game's own systems against the game server's stand-in, from the new player's data.
     public class MetaTests : EngineTest
     {

@@ -17,7 +17,7 @@ using Zenject;
 
 namespace Zaltanix.Tests
 {
-    // Chat, tutorial, analytics and sign-in (jobs 2, 24, 27, 28) through the game's own code, booted as the host does.
+    // Chat, tutorial, analytics and sign-in through the game's own code, booted as the host does.
     public class SocialTests : EngineTest
     {
         void BootToMainMenu()

@@ -8,7 +8,7 @@ using Zenject;
 
 namespace Zaltanix.Tests
 {
-    // The designers' tools (job 13) driven as the host's typed lines drive them.
+    // The designers' tools driven as the host's typed lines drive them.
     public class SweepTests : EngineTest
     {
         void BootToMainMenu()
