@@ -9,7 +9,7 @@ using Zenject;
 namespace Zaltanix.Tests
 {
     // The designers' tools driven as the host's typed lines drive them.
-    public class SweepTests : EngineTest
+    public class DesignerToolsTests : EngineTest
     {
         void BootToMainMenu()
         {
