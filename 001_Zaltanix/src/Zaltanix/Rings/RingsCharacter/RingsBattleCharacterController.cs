@@ -165,7 +165,7 @@ namespace Zaltanix.Rings.RingsCharacter
         {
             var old = this.progress;
             this.progress = progress;
-            this.progress = Mathf.Clamp(this.progress, 0f, 1000f);
+            this.progress = Mathf.Clamp(this.progress, 0f, TurnManager.MAX_PROGRESS);
             battleManager.tm.SetCharacterProgress(ID, this.progress, false);
 
             if (consumeSkill != -1)
@@ -180,13 +180,13 @@ namespace Zaltanix.Rings.RingsCharacter
             var old = this.progress;
             if (percentage)
             {
-                this.progress += (progress * 1000f);
+                this.progress += (progress * TurnManager.MAX_PROGRESS);
             }
             else
             {
                 this.progress = progress;
             }
-            this.progress = Mathf.Clamp(this.progress, 0f, 1000f);
+            this.progress = Mathf.Clamp(this.progress, 0f, TurnManager.MAX_PROGRESS);
             Debug.Log("#PROGRESS# ---- PERCENTAGE BY SKILL   " + ID + "  FROM " + old + "  TO " + this.progress);
 
             battleManager.tm.SetCharacterProgress(ID, this.progress,false);
@@ -197,7 +197,7 @@ namespace Zaltanix.Rings.RingsCharacter
         public void SetMaxProgress()
         {
             Debug.Log("#PROGRESS# ---- MAX PROGRESS");
-            this.SetProgress(1000f);
+            this.SetProgress(TurnManager.MAX_PROGRESS);
         }
 
         public int GetLevel()

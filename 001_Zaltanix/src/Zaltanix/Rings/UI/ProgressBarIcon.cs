@@ -6,6 +6,7 @@ using Zenject;
 using DG.Tweening;
 using Zaltanix.Rings.RingsCharacter;
 using Zaltanix.Rings.Player;
+using Zaltanix.Rings.RPG.TurnManager;
 
 namespace Zaltanix.Rings.UI
 {
@@ -110,11 +111,11 @@ namespace Zaltanix.Rings.UI
         public void UpdateProgress() {
             float progress = battleManager.GetActiveCharacterById(characterId).GetProgress();
 
-            float lerpProgress = progress / 1000f;
+            float lerpProgress = progress / TurnManager.MAX_PROGRESS;
 
             Vector2 finishMovementPosition = Vector2.Lerp(startPosition, finishPosition, lerpProgress);
             //if a character reaches the end of the progress bar we make it look like it goes back to the start to avoid weird movements
-            if (progress == 0 && currentProgress == 1000) {
+            if (progress == 0 && currentProgress == TurnManager.MAX_PROGRESS) {
                 StartCoroutine(AnimateToStart());
             }
             else {
