@@ -78,7 +78,7 @@ namespace Zaltanix.Tests
         }
 
         [Fact]
-        public void SettingTheArenaDefenseCallsTheServerThenShowsTheRivals()
+        public void SettingTheArenaDefenseCallsTheServerThenShowsTheRivalsAndTheSeasonsRewards()
         {
             BootToMainMenu();
             Press("ARENA");
@@ -91,20 +91,9 @@ namespace Zaltanix.Tests
             Assert.True(Resolve<ArenaSystem>().IsDefenseReady());
             var model = (RingsGameDynamicModel)ProjectContext.Instance.Container.ResolveId<IGameDynamicModel>("localplayer");
             RunUntil(() => model.arena.rivals.Any(r => Host.Player.Screen().Contains("Name: " + r.nick.Split('#')[0])));
-        }
 
-        [Fact]
-        public void TheArenasFirstDailyRewardShowsItsGoldInItsFirstResourceWidget()
-        {
-            BootToMainMenu();
-            Press("ARENA");
-            RunUntil(() => Visible(TYPE_MENU.SetDefenseMenu));
-            Press("CharacterInfoWidgetHERO_FIRE_WARRIOR");
-            Press("okButton");
-            RunUntil(() => Visible(TYPE_MENU.ArenaMenuUI));
+            // the seasons page: the first daily reward is 3000 gold and no items
             Press("SeasonsButton");
-
-            // (the first daily reward: 3000 gold and no items)
             var first = MenuProvider.GetMenu<ArenaMenuUI>(TYPE_MENU.ArenaMenuUI).seasonArea.dailyRewards[0].resourceWidgets[0];
             Assert.Equal("3K", first.amountLabel.text);
         }
