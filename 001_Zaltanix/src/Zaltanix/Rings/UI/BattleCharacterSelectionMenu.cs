@@ -704,14 +704,7 @@ namespace Zaltanix.Rings.UI
 			}
 			name = name + "_CHARACTERS_BUILD2";
 			string[] spawnChars = PlayerPrefsX.GetStringArray(name);
-			int lastValid = -1;
-			for (int i = 0; i < spawnChars.Length; i++)
-			{
-				if (((RingsGameDynamicModel)this._gameDynamicModel).GetCharacter(spawnChars[i]) != null)
-				{
-					lastValid = i;
-				}
-			}
+			int lastValid = System.Array.FindLastIndex(spawnChars, id => ((RingsGameDynamicModel)this._gameDynamicModel).GetCharacter(id) != null);
 			if (lastValid >= 0)
 			{
 				showingCharacters = true;
