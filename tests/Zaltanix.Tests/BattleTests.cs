@@ -443,6 +443,20 @@ namespace Zaltanix.Tests
         }
 
         [Fact]
+        public void BerserkThatKillsQueuesItsOnDeathSkill()
+        {
+            EnterFrozenBattle();
+            var warrior = Hero("HERO_FIRE_WARRIOR");
+            var slime = Enemies()[0];
+            C.Resolve<ModelFactory>().GetEffectModel("EF_BERSERK").Parameters = new[] { "HP&ATK%50=50%SK_SLASH" };
+            var berserk = C.Resolve<EffectControllerFactory>().CreateEffectController("EF_BERSERK", 0);
+            var skills = Object.FindObjectOfType<SceneContext>().Container.Resolve<SkillManager>();
+            Assert.False(skills.HasSkillsInQueue());
+            berserk.Execute(Battle, warrior, new EffectTarget(warrior, new List<RingsBattleCharacterController> { slime }, 0f));
+            Assert.True(skills.HasSkillsInQueue());
+        }
+
+        [Fact]
         public void AiAimsAtTheEnemyItsElementBeatsAndThenAtTheWeakest()
         {
             EnterFrozenBattle();

@@ -137,7 +137,13 @@ namespace Zaltanix.Rings.Gameplay.Effect
                 results.Add(result);
             }
 
+            for (int i = 0; i < amountKilled; i++)
+            {
+                EffectTarget selfTarget = new EffectTarget(effectOwner, new List<RingsBattleCharacterController> { effectOwner }, 0);
+                EnqueueOnFinishSkillIfExists(effectOwner, firstRangeParameters.onDeathSkill, selfTarget);
+            }
 
+            EnqueueOnFinishSkillIfExists(effectOwner, model.SkillWhenFinish, skillEffectTarget, 100f);
             return results;
         }
 
