@@ -473,6 +473,22 @@ namespace Zaltanix.Tests
             Assert.Same(Hero("HERO_WATER_MAGE"), Hero("HERO_WATER_MAGE").AIController.SelectTarget(EffectTargetType.ME, ELEMENT_TYPE.NONE, null, null));
         }
 
+        [Fact]
+        public void AiLifeConditionsAtExactlyTheirPercentHoldOnlyWhenOrEqual()
+        {
+            EnterFrozenBattle();
+            var warrior = Hero("HERO_FIRE_WARRIOR");
+            StatOperatorValue Full(TYPE_OPERATOR oper) { return new StatOperatorValue { oper = oper, stat = STAT_TYPE.HP, percent = 100 }; }
+            bool Holds(TYPE_OPERATOR oper) { return warrior.AIController.AcomplishRequirements(new List<StatOperatorValue> { Full(oper) }, ELEMENT_TYPE.NONE, null, ELEMENT_TYPE.NONE, null); }
+            // the warrior is at full life
+            Assert.True(Holds(TYPE_OPERATOR.MORE_OR_EQUAL));
+            Assert.True(Holds(TYPE_OPERATOR.LESS_OR_EQUAL));
+            Assert.False(Holds(TYPE_OPERATOR.MORE));
+            Assert.False(Holds(TYPE_OPERATOR.LESS));
+            // a heal leaves the target's whole life
+            Assert.True(warrior.AIController.PrecalculateHit(warrior, Hero("HERO_NATURE_HEALER").GetSkillByName("SK_BLOOM"), Full(TYPE_OPERATOR.MORE_OR_EQUAL)));
+        }
+
         static SkillResultTarget Result(EffectType type, RingsBattleCharacterController target, int duration, float amount = 0f)
         {
             return new SkillResultTarget(type, target, amount, amount > 0f, SkillResultPermanent.PERMANENT, duration, 0, 0, 0,

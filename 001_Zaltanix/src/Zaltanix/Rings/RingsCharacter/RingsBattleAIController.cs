@@ -399,19 +399,19 @@ namespace Zaltanix.Rings.RingsCharacter
                     switch (_stat.oper)
                     {
                         case TYPE_OPERATOR.LESS:
-                            if (_stat.percent < valueType)
-                                canElect = false;
-                            break;
-                        case TYPE_OPERATOR.MORE:
-                            if (_stat.percent > valueType)
-                                canElect = false;
-                            break;
-                        case TYPE_OPERATOR.LESS_OR_EQUAL:
                             if (_stat.percent <= valueType)
                                 canElect = false;
                             break;
-                        case TYPE_OPERATOR.MORE_OR_EQUAL:
+                        case TYPE_OPERATOR.MORE:
                             if (_stat.percent >= valueType)
+                                canElect = false;
+                            break;
+                        case TYPE_OPERATOR.LESS_OR_EQUAL:
+                            if (_stat.percent < valueType)
+                                canElect = false;
+                            break;
+                        case TYPE_OPERATOR.MORE_OR_EQUAL:
+                            if (_stat.percent > valueType)
                                 canElect = false;
                             break;
                     }
@@ -610,19 +610,19 @@ namespace Zaltanix.Rings.RingsCharacter
             switch (_stat.oper)
             {
                 case TYPE_OPERATOR.LESS:
-                    if (_stat.percent < calculedPerc)
-                        canTarget = false;
-                    break;
-                case TYPE_OPERATOR.MORE:
-                    if (_stat.percent > calculedPerc)
-                        canTarget = false;
-                    break;
-                case TYPE_OPERATOR.LESS_OR_EQUAL:
                     if (_stat.percent <= calculedPerc)
                         canTarget = false;
                     break;
-                case TYPE_OPERATOR.MORE_OR_EQUAL:
+                case TYPE_OPERATOR.MORE:
                     if (_stat.percent >= calculedPerc)
+                        canTarget = false;
+                    break;
+                case TYPE_OPERATOR.LESS_OR_EQUAL:
+                    if (_stat.percent < calculedPerc)
+                        canTarget = false;
+                    break;
+                case TYPE_OPERATOR.MORE_OR_EQUAL:
+                    if (_stat.percent > calculedPerc)
                         canTarget = false;
                     break;
             }
