@@ -297,6 +297,28 @@ namespace Zaltanix.Tests
             RunUntil(() => Log.Contains("#Animation# DoParticles 0"));
         }
 
+        // The character shown by the designers' skills test, whose animations run their events without a battle.
+        AnimationEventHandler CharacterInTheSkillsTest()
+        {
+            BootToMainMenu();
+            UnityEngine.SceneManagement.SceneManager.LoadScene(Host.DesignerTools.SkillsTestScene);
+            RunUntil(() => Object.FindObjectOfType<zaltanix.game.test.SkillsAnimationTestController>()?.currentCharacter != null);
+            return Object.FindObjectOfType<zaltanix.game.test.SkillsAnimationTestController>().currentCharacter.animationEvent;
+        }
+
+        [Fact]
+        public void AnAttackFinishedByItsClipDropsTheEventsOfItsListStillWaiting()
+        {
+            var character = CharacterInTheSkillsTest();
+            // the clip finishes the attack at 0.9 s, before a finish event of its list
+            character.animationConfig.First(c => c.visual == ConfigAnimation.ANIMATION_TYPE.ATTACK).eventsList
+                .Add(new AnimationConfigModel.ExternalEvent { typeEvent = ConfigAnimation.TYPE_EVENT.FINISH, secondsTime = 2f });
+            int finished = 0;
+            character.PlayAnim(ConfigAnimation.ANIMATION_TYPE.ATTACK, null, false, () => finished++);
+            Wait(3f);
+            Assert.Equal(1, finished);
+        }
+
         [Fact]
         public void ASavedTeamEndingWithAHeroNotOwnedStillLetsTheFightStart()
         {

@@ -307,7 +307,7 @@ namespace Zaltanix.Rings.RingsCharacter
                 if (skipReceiverFinish)
                     continue;
 
-                StartCoroutine(LaunchExternalEvent(_event));
+                StartCoroutine("LaunchExternalEvent", _event);
             }
         }
 
