@@ -320,6 +320,19 @@ namespace Zaltanix.Tests
         }
 
         [Fact]
+        public void AnimationEventsShowAndHideTheirGroupOfObjects()
+        {
+            var character = CharacterInTheSkillsTest();
+            var sword = new GameObject("Sword");
+            sword.SetActive(false);
+            character.animObjects.groupGameObjects = new[] { new AnimationObjects.GroupGameObjects { list = { sword } } };
+            character.ExternalEventAnimation(ConfigAnimation.TYPE_EVENT.GAMEOBJECT_ON, 0);
+            Assert.True(sword.activeSelf);
+            character.ExternalEventAnimation(ConfigAnimation.TYPE_EVENT.GAMEOBJECT_OFF, 0);
+            Assert.False(sword.activeSelf);
+        }
+
+        [Fact]
         public void ASavedTeamEndingWithAHeroNotOwnedStillLetsTheFightStart()
         {
             PlayerPrefsX.SetStringArray("CAMPAING_CHARACTERS_BUILD2", new[] { "HERO_FIRE_WARRIOR", "HERO_DARK_ROGUE" });

@@ -950,7 +950,7 @@ namespace Zaltanix.Rings.RingsCharacter
         {
             foreach (GameObject gameobject in _group.list)
             {
-                gameobject.SetActive(true);
+                gameobject.SetActive(false);
             }
         }
 
@@ -958,7 +958,7 @@ namespace Zaltanix.Rings.RingsCharacter
         {
             foreach (GameObject gameobject in _group.list)
             {
-                gameobject.SetActive(false);
+                gameobject.SetActive(true);
             }
         }
 
