@@ -99,6 +99,24 @@ namespace Zaltanix.Tests
         }
 
         [Fact]
+        public void TheArenasShopButtonOpensTheShopOnceAfterTheRivalsAreRefreshed()
+        {
+            BootToMainMenu();
+            Press("ARENA");
+            RunUntil(() => Visible(TYPE_MENU.SetDefenseMenu));
+            Press("CharacterInfoWidgetHERO_FIRE_WARRIOR");
+            Press("okButton");
+            RunUntil(() => Visible(TYPE_MENU.ArenaMenuUI));
+            // the new rivals set the arena up again
+            MenuProvider.GetMenu<ArenaMenuUI>(TYPE_MENU.ArenaMenuUI).LoadNewRivals();
+            RunUntil(() => Log.Count(l => l == "Analytics: design CLICK:ARENA") == 3);
+
+            Press("shopButton");
+            RunUntil(() => Visible(TYPE_MENU.ShopMenuUI));
+            Assert.Single(Log, l => l == "Analytics: design CLICK:STORE");
+        }
+
+        [Fact]
         public void LeavingTheArenaDefenseEmptyShowsTheGamesPopup()
         {
             BootToMainMenu();

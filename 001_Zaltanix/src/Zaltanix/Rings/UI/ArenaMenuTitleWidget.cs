@@ -32,6 +32,7 @@ namespace Zaltanix.Rings.UI {
 
 		public void AddListener(UnityAction action)
 		{
+			this.shopButton.onClick.RemoveListener (action);
 			this.shopButton.onClick.AddListener (action);
 		}
 
