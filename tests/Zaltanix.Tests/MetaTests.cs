@@ -243,6 +243,14 @@ namespace Zaltanix.Tests
         }
 
         [Fact]
+        public void RingMovedOntoItsOwnSlotStaysThereOnce()
+        {
+            BootGame();
+            Assert.Equal(ErrorCodes.ItemsNone, C.Resolve<ItemSystem>().Move("RINGS", 0, "RINGS", 0));
+            Assert.Equal(new[] { "it_ring_atk" }, Inventory("RINGS").GetItems().Select(item => item.Id));
+        }
+
+        [Fact]
         public void StorePurchaseEndsUnpaidWhileGemsBuyInGamePacksAndMerchantItems()
         {
             BootGame();

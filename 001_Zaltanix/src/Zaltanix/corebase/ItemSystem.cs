@@ -88,7 +88,7 @@ namespace zaltanix.corebase
 				return ErrorCodes.ItemsInvalidOperation;
 			InventoryDynamicModel.Slot replaced = target.Data.GetSlotByPosition(targetPosition);
 			source.Data.slots.Remove(moved);
-			if (replaced != null)
+			if (replaced != null && replaced != moved)
 			{
 				target.Data.slots.Remove(replaced);
 				replaced.position = sourcePosition;
