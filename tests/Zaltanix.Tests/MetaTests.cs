@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
+using System.Reflection;
 using System.Text;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -17,6 +18,7 @@ using zaltanix.inapp;
 using zaltanix.taskmanager;
 using zaltanix.video;
 using Zaltanix.Core.Game.Base.Model.Quests;
+using Zaltanix.Core.Game.Base.Model.Quests.Events;
 using Zaltanix.Core.Game.Base.Systems;
 using Zaltanix.Core.Game.Base.Warehouses;
 using Zaltanix.Kernel;
@@ -394,6 +396,39 @@ namespace Zaltanix.Tests
             EngineLoop.RunUntil(() => false, 100);
             Assert.DoesNotContain("[NotificationPopupUI]", Host.Player.Screen());
             Assert.Empty(syncErrors);
+        }
+
+        [Fact]
+        public void DailyQuestCompletedAgainAfterItsGroupIsRenewedIsToldAgain()
+        {
+            BootGame();
+            var told = new List<string>();
+            C.Resolve<IMessageBusGlobalSubscriber>().Subscribe<EventQuestCompleted>(e => told.Add(((EventQuestCompleted)e).IdQuestCompleted));
+            var quest = C.Resolve<IWarehouse<Quest>>().Find("q_summon");
+            void Summon()
+            {
+                var spin = C.Resolve<CallFactory>().Create<CallSpinLaunch>();
+                spin.spin = "BASIC_RUNE";
+                bool spun = false;
+                spin.Call(call => spun = true);
+                RunUntil(() => spun);
+            }
+            Summon();
+            Assert.Equal(new[] { "q_summon" }, told);
+
+            // a day later (the server's stand-in keeps the group as started then) the group is renewed: its quests
+            // come back under their ids, not done
+            var players = (System.Collections.IDictionary)typeof(Zaltanix.Server.GameServer).GetField("Players", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            foreach (object player in players.Values)
+                ((JObject)player.GetType().GetProperty("Dynamic").GetValue(player))["questGroups"]["DAILY_QUESTS"]["started_time"] = 0;
+            bool renewed = false;
+            C.Resolve<QuestsSystem>().Refresh(call => renewed = true, call => { });
+            RunUntil(() => renewed);
+            Assert.False(quest.IsCompleted);
+
+            Summon();
+            Assert.True(quest.IsCompleted);
+            Assert.Equal(new[] { "q_summon", "q_summon" }, told);
         }
 
         [Fact]

@@ -17,7 +17,7 @@ namespace Zaltanix.Core.Game.Base.Systems
 	/// The player's quests. Claiming a completed quest's reward and renewing the quest groups whose time has run out
 	/// are asked of the server, whose answer brings the quests, the groups and the resources as they are now. After
 	/// every answer of the server the quests are looked at: each one found completed and not claimed is told once on
-	/// the bus (EventQuestCompleted).
+	/// the bus (EventQuestCompleted), and once again when it is found completed after a renewal made it not done.
 	/// </summary>
 	public class QuestsSystem
 	{
@@ -99,6 +99,10 @@ namespace Zaltanix.Core.Game.Base.Systems
 				if (quest.IsCompleted && !quest.IsClaimed && toldCompleted.Add(quest.Id))
 				{
 					completed.Add(quest.Id);
+				}
+				else if (!quest.IsCompleted)
+				{
+					toldCompleted.Remove(quest.Id);
 				}
 			}
 			foreach (string questId in completed)
