@@ -353,10 +353,10 @@ namespace Zaltanix.ExtensionMethods
                     {
                         if (languageStr.Contains("cn"))
                         {
-                            language_code = LanguageCode.CHINESE;
+                            language_code = LanguageCode.CHINESE_SIMPLIFIED;
                         }
                         else {
-                            language_code = LanguageCode.CHINESE_SIMPLIFIED;
+                            language_code = LanguageCode.CHINESE;
                         }
 
                     }
