@@ -319,6 +319,22 @@ namespace Zaltanix.Tests
         }
 
         [Fact]
+        public void AVideoPlayedByTheNextProviderIsReportedOnlyOnceItEnds()
+        {
+            BootGame();
+            var videoAds = C.Resolve<VideoAdSystem>();
+            RunUntil(videoAds.IsVideoAvailable);
+            // a second provider comes first in the order, with no video loaded yet
+            var unloaded = videoAds.gameObject.AddComponent<IronSourceVideoAdProvider>();
+            videoAds.adProviders = new VideoAdProvider[] { unloaded, videoAds.adProviders[0] };
+            videoAds.Initialize();
+            var results = new List<bool>();
+            videoAds.ShowVideo("EXPLORER", results.Add);
+            RunUntil(() => results.Contains(true));
+            Assert.Equal(new[] { true }, results);
+        }
+
+        [Fact]
         public void FriendInvitedAcceptsAndTheirGiftIsClaimedFromTheInboxWhileOursGoesOnceADay()
         {
             BootGame();

@@ -244,19 +244,9 @@ namespace zaltanix.video {
                 _analyticsProvider.SendEvent(new VideoAdEvent(VideoAdEvent.VIDEO_AD_EVENT_ACTION.NoVideos, null, null));
             }
 
-            if (_showingVideo) {
-                _showingVideo = false;
-                
-                // send asynchronous result to callback
-                if (_onVideoShownAction != null) {
-                    _onVideoShownAction(false);
-                }
-            }
-            else {
-                // send asynchronous result to callback
-                if (_onVideoReceivedAction != null) {
-                    _onVideoReceivedAction(false);
-                }
+            // send asynchronous result to callback
+            if (_onVideoReceivedAction != null) {
+                _onVideoReceivedAction(false);
             }
             _onVideoReceivedAction = null;
         }
