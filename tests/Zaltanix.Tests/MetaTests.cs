@@ -335,6 +335,22 @@ namespace Zaltanix.Tests
         }
 
         [Fact]
+        public void AVideoAskedForBeforeTheNextIsLoadedReportsFalseAndTheOneAfterPlays()
+        {
+            BootGame();
+            var videoAds = C.Resolve<VideoAdSystem>();
+            RunUntil(videoAds.IsVideoAvailable);
+            var results = new List<bool>();
+            // asked for again as soon as the first ends: the next video is not loaded yet
+            videoAds.ShowVideo("EXPLORER", watched => { results.Add(watched); videoAds.ShowVideo("EXPLORER", results.Add); });
+            RunUntil(() => results.Count == 2);
+            RunUntil(videoAds.IsVideoAvailable);
+            videoAds.ShowVideo("EXPLORER", results.Add);
+            RunUntil(() => results.Count == 3);
+            Assert.Equal(new[] { true, false, true }, results);
+        }
+
+        [Fact]
         public void FriendInvitedAcceptsAndTheirGiftIsClaimedFromTheInboxWhileOursGoesOnceADay()
         {
             BootGame();

@@ -198,6 +198,8 @@ namespace zaltanix.video {
                     }
                 }
             }
+            _showingVideo = false;
+            onVideoShown?.Invoke(false);
         }
         
         private void ShowVideoInDefaultOrder(System.Action<bool> onVideoShown = null) {
@@ -209,6 +211,8 @@ namespace zaltanix.video {
                     return;
                 }
             }
+            _showingVideo = false;
+            onVideoShown?.Invoke(false);
         }
 
 
