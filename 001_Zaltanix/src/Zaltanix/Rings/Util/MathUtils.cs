@@ -6,7 +6,7 @@ namespace Zaltanix.Rings.Util
 	public static class MathUtils
 	{
 		// Eases t (0..1): speeds up along a quarter sine until k1, keeps its speed until k2, slows down after it.
-		public static float Ease(float t, int k1, int k2)
+		public static float Ease(float t, float k1, float k2)
 		{
 			if (t <= 0)
 				return 0;
