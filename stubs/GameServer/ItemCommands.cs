@@ -88,7 +88,7 @@ namespace Zaltanix.Server
             if (moved == null || to < 0 || to >= size) throw new Refused(ItemsInvalidOperation);
             JObject replaced = target["slots"].Cast<JObject>().FirstOrDefault(s => (int)s["position"] == to);
             moved.Remove();
-            if (replaced != null)
+            if (replaced != null && replaced != moved)
             {
                 replaced.Remove();
                 replaced["position"] = from;

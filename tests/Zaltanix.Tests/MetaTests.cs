@@ -250,6 +250,10 @@ namespace Zaltanix.Tests
             BootGame();
             Assert.Equal(ErrorCodes.ItemsNone, C.Resolve<ItemSystem>().Move("RINGS", 0, "RINGS", 0));
             Assert.Equal(new[] { "it_ring_atk" }, Inventory("RINGS").GetItems().Select(item => item.Id));
+            bool? answered = null;
+            C.Resolve<RingItemSystem>().ImproveRing("it_ring_atk", null, ok => answered = ok);
+            RunUntil(() => answered != null);
+            Assert.Empty(syncErrors);
         }
 
         [Fact]
