@@ -477,17 +477,20 @@ namespace Zaltanix.Tests
             Assert.Equal(2f * Hit(slimes[0]), Hit(slimes[1]), 3);
         }
 
-        [Fact]
-        public void BerserkThatKillsQueuesItsOnDeathSkill()
+        [Theory]
+        [InlineData("EF_BERSERK", "HP&ATK%50=50%SK_SLASH")]
+        [InlineData("EF_EXECUTE", "HP%50&ATK%50%SK_SLASH&ATK%50%SK_SLASH")]
+        [InlineData("EF_DRAGON_BREATH", "ATK%50%SK_SLASH&4%15")]
+        public void AttackThatKillsQueuesItsOnDeathSkill(string effect, string parameters)
         {
             EnterFrozenBattle();
             var warrior = Hero("HERO_FIRE_WARRIOR");
             var slime = Enemies()[0];
-            C.Resolve<ModelFactory>().GetEffectModel("EF_BERSERK").Parameters = new[] { "HP&ATK%50=50%SK_SLASH" };
-            var berserk = C.Resolve<EffectControllerFactory>().CreateEffectController("EF_BERSERK", 0);
+            C.Resolve<ModelFactory>().GetEffectModel(effect).Parameters = new[] { parameters };
+            var attack = C.Resolve<EffectControllerFactory>().CreateEffectController(effect, 0);
             var skills = Object.FindObjectOfType<SceneContext>().Container.Resolve<SkillManager>();
             Assert.False(skills.HasSkillsInQueue());
-            berserk.Execute(Battle, warrior, new EffectTarget(warrior, new List<RingsBattleCharacterController> { slime }, 0f));
+            attack.Execute(Battle, warrior, new EffectTarget(warrior, new List<RingsBattleCharacterController> { slime }, 0f));
             Assert.True(skills.HasSkillsInQueue());
         }
 

@@ -99,6 +99,7 @@ namespace Zaltanix.Rings.Gameplay.Effect
                 if (ConfigGameplay.AttackKillsEnemy(hitPower.power, 0, effectOwner.GetElementType(), target))
                 {
                     deaths++;
+                    EnqueueOnFinishSkillIfExists(effectOwner, parameterToUse.onDeathSkill, new EffectTarget(effectOwner, new List<RingsBattleCharacterController> { effectOwner }, 0));
                 }
 
                 var isCritical = hitPower.critical ? SkillResultIsCritical.CRITICAL : SkillResultIsCritical.NORMAL;
@@ -108,6 +109,7 @@ namespace Zaltanix.Rings.Gameplay.Effect
                 targetResults.Add(skillResultTarget);
             }
 
+            EnqueueOnFinishSkillIfExists(effectOwner, model.SkillWhenFinish, skillEffectTarget, 100f);
             return targetResults;
         }
 

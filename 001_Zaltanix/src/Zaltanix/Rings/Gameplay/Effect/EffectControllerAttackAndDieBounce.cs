@@ -241,6 +241,7 @@ namespace Zaltanix.Rings.Gameplay.Effect
             if (ConfigGameplay.AttackKillsEnemy(hitPower.power, 0, effectOwner.GetElementType(), lastChar))
             {
                 deaths++;
+                EnqueueOnFinishSkillIfExists(effectOwner, parameters.onDeathSkill, new EffectTarget(effectOwner, new List<RingsBattleCharacterController> { effectOwner }, 0));
             }
 
             var isCritical = hitPower.critical ? SkillResultIsCritical.CRITICAL : SkillResultIsCritical.NORMAL;
