@@ -78,7 +78,7 @@ namespace Zaltanix.Tests
         }
 
         [Fact]
-        public void SettingTheArenaDefenseCallsTheServerThenShowsTheRivalsAndTheSeasonsRewards()
+        public void SettingTheArenaDefenseCallsTheServerThenShowsTheRivalsTheSeasonsRewardsAndTheShop()
         {
             BootToMainMenu();
             Press("ARENA");
@@ -96,21 +96,10 @@ namespace Zaltanix.Tests
             Press("SeasonsButton");
             var first = MenuProvider.GetMenu<ArenaMenuUI>(TYPE_MENU.ArenaMenuUI).seasonArea.dailyRewards[0].resourceWidgets[0];
             Assert.Equal("3K", first.amountLabel.text);
-        }
 
-        [Fact]
-        public void TheArenasShopButtonOpensTheShopOnceAfterTheRivalsAreRefreshed()
-        {
-            BootToMainMenu();
-            Press("ARENA");
-            RunUntil(() => Visible(TYPE_MENU.SetDefenseMenu));
-            Press("CharacterInfoWidgetHERO_FIRE_WARRIOR");
-            Press("okButton");
-            RunUntil(() => Visible(TYPE_MENU.ArenaMenuUI));
-            // the new rivals set the arena up again
+            // new rivals set the arena up again, and its shop button still opens the shop once
             MenuProvider.GetMenu<ArenaMenuUI>(TYPE_MENU.ArenaMenuUI).LoadNewRivals();
             RunUntil(() => Log.Count(l => l == "Analytics: design CLICK:ARENA") == 3);
-
             Press("shopButton");
             RunUntil(() => Visible(TYPE_MENU.ShopMenuUI));
             Assert.Single(Log, l => l == "Analytics: design CLICK:STORE");
